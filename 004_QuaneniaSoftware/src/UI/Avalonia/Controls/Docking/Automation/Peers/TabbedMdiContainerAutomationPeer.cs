@@ -1,0 +1,31 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
+{
+	using System;
+
+	/// <summary>
+	/// Performs Automation peer handling for a <see cref="TabbedMdiContainer"/>.  
+	/// </summary>
+	public class TabbedMdiContainerAutomationPeer : DockingWindowContainerBaseAutomationPeer
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TabbedMdiContainerAutomationPeer"/> class.
+		/// </summary>
+		/// <param name="owner">The owner.</param>
+		/// <exception cref="ArgumentNullException"><paramref name="owner"/> is <see langword="null"/>.</exception>
+		public TabbedMdiContainerAutomationPeer(TabbedMdiContainer owner)
+			: base(owner)
+		{
+		}
+
+		/// <summary>
+		/// Gets a name of the <see cref="AutomationControlType"/> that is returned by <see cref="AutomationPeer.GetAutomationControlTypeCore"/>.
+		/// </summary>
+		/// <returns>
+		/// A <see langword="string"/> that contains the control type.
+		/// </returns>
+		protected override string? GetLocalizedControlTypeCore()
+		{
+			return "tabbed mdi container";
+		}
+	}
+}

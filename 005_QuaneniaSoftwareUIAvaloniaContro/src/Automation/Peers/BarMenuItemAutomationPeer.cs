@@ -1,0 +1,73 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+
+#region Usings
+
+using System.Collections.Generic;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+
+#endregion
+
+/// <summary>
+/// Exposes a type to UI automation.
+/// </summary>
+public class BarMenuItemAutomationPeer : MenuItemAutomationPeer
+{
+	#region Constructors and Destructor
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="BarMenuItemAutomationPeer"/> class.
+	/// </summary>
+	/// <param name="owner">The owner <see cref="MenuItem"/>.</param>
+	public BarMenuItemAutomationPeer(BarMenuItem owner) : base(owner)
+	{
+	}
+
+	#endregion
+
+	#region Base Overrides
+
+	/// <summary>
+	/// Gets the string that uniquely identifies the peer element that is implemented by the <see cref="AutomationPeer"/>.
+	/// </summary>
+	/// <returns>
+	/// The identifier that is used by the automation technology to identify the specific
+	/// element.
+	/// </returns>
+	protected override string GetAutomationIdCore() => AutomationPeerExtensions.ResolveAutomationId(this, base.GetAutomationIdCore);
+
+	/// <summary>
+	/// Gets the collection of child elements of the <see cref="AutomationPeer"/>.
+	/// </summary>
+	/// <returns>A collection of child elements of the <see cref="AutomationPeer"/>.</returns>
+	protected override IReadOnlyList<AutomationPeer>? GetChildrenCore()
+	{
+		return default;
+	}
+
+	/// <summary>
+	/// Gets the name of the class for the element for which this peer has been created.
+	/// </summary>
+	/// <returns>A string that contains the name of the class for the element.</returns>
+	protected override string GetClassNameCore()
+	{
+		return Owner.GetType().Name;
+	}
+
+	/// <summary>
+	/// Gets <see cref="T:System.String" /> that specifies the localized control type for the control associated with this ControlAutomationPeer.
+	/// </summary>
+	/// <returns>String that contains the type name.</returns>
+	protected override string GetLocalizedControlTypeCore()
+	{
+		return "bar menu item";
+	}
+
+	/// <summary>
+	/// Gets the text label of the element associated with this automation peer.
+	/// </summary>
+	/// <returns>The text label.</returns>
+	protected override string GetNameCore() => AutomationPeerExtensions.ResolveName(this, base.GetNameCore);
+
+	#endregion
+}

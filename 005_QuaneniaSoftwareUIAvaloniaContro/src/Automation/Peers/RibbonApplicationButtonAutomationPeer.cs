@@ -1,0 +1,41 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+
+#region Usings
+
+using global::Avalonia;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Primitives;
+
+#endregion
+
+/// <summary>
+/// Exposes a type to UI automation.
+/// </summary>
+public class RibbonApplicationButtonAutomationPeer : BarButtonAutomationPeer
+{
+	#region Constructors and Destructor
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="RibbonApplicationButtonAutomationPeer"/> class.
+	/// </summary>
+	/// <param name="owner">The owner <see cref="AvaloniaObject"/>.</param>
+	public RibbonApplicationButtonAutomationPeer(RibbonApplicationButton owner) : base(owner)
+	{
+	}
+
+	#endregion
+
+	#region Base Overrides
+
+	/// <summary>
+	/// Gets <see cref="T:System.String" /> that specifies the localized control type for the control associated with this ControlAutomationPeer.
+	/// </summary>
+	/// <returns>String that contains the type name.</returns>
+	protected override string GetLocalizedControlTypeCore()
+	{
+		return "ribbon application button";
+	}
+
+	#endregion
+}

@@ -1,0 +1,3 @@
+using MacPlatformBindings.SystemConfiguration;
+
+namespace MacPlatformBindings.AppKit;

@@ -1,0 +1,3 @@
+using MacPlatformBindings.AppKit;
+
+namespace MacPlatformBindings.AppKit;

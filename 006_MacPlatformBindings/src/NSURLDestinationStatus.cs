@@ -1,0 +1,3 @@
+using MacPlatformBindings.Foundation;
+
+namespace MacPlatformBindings;
