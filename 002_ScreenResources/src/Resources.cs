@@ -49,6 +49,8 @@ namespace ScreenResources
                     return stream;
                 }
             }
+            if (throwIfNotFound)
+                throw new Exception("Resource not found for: " + path);
             return null;            
         }
 
