@@ -51,7 +51,7 @@ public class NSFont : NSObject
     public static NSFont SystemFontOfSize(double size, NSFontWeight weight)
     {
         nint result = ObjCRuntime.objc_msgSend_IntPtr_nfloat_nfloat(
-            (nint)Classes.NSFont, (nint)_systemFontOfSizeWeight, size, (double)(int)weight);
+            (nint)Classes.NSFont, (nint)_systemFontOfSizeWeight, size, NSFontWeights.ToDouble(weight));
         ObjCRuntime.objc_msgSend_IntPtr(result, (nint)Selectors.Retain);
         return new NSFont(result);
     }
@@ -75,7 +75,7 @@ public class NSFont : NSObject
     public static NSFont MonospacedDigitSystemFontOfSize(double size, NSFontWeight weight)
     {
         nint result = ObjCRuntime.objc_msgSend_IntPtr_nfloat_nfloat(
-            (nint)Classes.NSFont, (nint)_monospacedDigitSystemFontOfSizeWeight, size, (double)(int)weight);
+            (nint)Classes.NSFont, (nint)_monospacedDigitSystemFontOfSizeWeight, size, NSFontWeights.ToDouble(weight));
         ObjCRuntime.objc_msgSend_IntPtr(result, (nint)Selectors.Retain);
         return new NSFont(result);
     }
@@ -83,7 +83,7 @@ public class NSFont : NSObject
     public static NSFont MonospacedSystemFontOfSize(double size, NSFontWeight weight)
     {
         nint result = ObjCRuntime.objc_msgSend_IntPtr_nfloat_nfloat(
-            (nint)Classes.NSFont, (nint)_monospacedSystemFontOfSizeWeight, size, (double)(int)weight);
+            (nint)Classes.NSFont, (nint)_monospacedSystemFontOfSizeWeight, size, NSFontWeights.ToDouble(weight));
         ObjCRuntime.objc_msgSend_IntPtr(result, (nint)Selectors.Retain);
         return new NSFont(result);
     }

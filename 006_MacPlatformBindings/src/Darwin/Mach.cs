@@ -9,13 +9,13 @@ public struct MachTaskBasicInfo
     /// Native memory is read by value, so the field order and widths must match exactly. Each time
     /// is split into seconds plus microseconds.
     /// </summary>
-    public int suspend_count;           // integer_t
     public ulong virtual_size;          // mach_vm_size_t
     public ulong resident_size;         // mach_vm_size_t
     public ulong resident_size_max;     // mach_vm_size_t
-    public ulong user_time_seconds;     // time_value.seconds
+    public int user_time_seconds;       // time_value.seconds
     public uint user_time_microseconds; // time_value.microseconds
-    public ulong system_time_seconds;   // time_value.seconds
+    public int system_time_seconds;     // time_value.seconds
     public uint system_time_microseconds; // time_value.microseconds
     public int policy;                  // policy_t
+    public int suspend_count;           // integer_t
 }

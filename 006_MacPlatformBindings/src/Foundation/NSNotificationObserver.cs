@@ -72,7 +72,7 @@ public class NSNotificationObserver : NSObject
                 throw new InvalidOperationException("Failed to create NSNotificationObserver proxy class");
             }
 
-            ObjCRuntime.class_addIvar(_proxyClass, IvarName, nint.Size, 3, "^v");
+            ObjCRuntime.class_addIvar(_proxyClass, IvarName, (nuint)nint.Size, 3, "^v");
 
             _handleNotificationCallback = HandleNotificationImpl;
             var handleNotificationImpl = Marshal.GetFunctionPointerForDelegate(_handleNotificationCallback);

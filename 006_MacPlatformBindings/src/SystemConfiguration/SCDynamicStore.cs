@@ -54,11 +54,11 @@ public class SCDynamicStore : IDisposable
 		// version must be 0. With info null, the retain and release slots are unused.
 		var context = new SCDynamicStoreContext
 		{
-			version = 0,
-			info = IntPtr.Zero,
-			retain = IntPtr.Zero,
-			release = IntPtr.Zero,
-			copyDescription = IntPtr.Zero
+			Version = 0,
+			Info = IntPtr.Zero,
+			Retain = IntPtr.Zero,
+			Release = IntPtr.Zero,
+			CopyDescription = IntPtr.Zero
 		};
 
 		_store = SCDynamicStoreNative.SCDynamicStoreCreate(
