@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls;
 [TemplatePart(Name = "PART_OverflowPresenter", Type = typeof(ScrollableOverflowPresenter))]
 [TemplatePart(Name = "PART_SelectionPresenter", Type = typeof(ContentPresenter))]
 [TemplatePart(Name = "PART_ItemsPresenter", Type = typeof(ItemsPresenter))]
-public class SegmentedBar : SelectingItemsControl, IOrientedElement
+public partial class SegmentedBar : SelectingItemsControl, IOrientedElement
 {
 	/// <summary>
 	/// Identifies the <see cref="IsAnimationEnabled"/> property.

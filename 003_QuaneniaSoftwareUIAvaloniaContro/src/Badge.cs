@@ -75,7 +75,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 
         private void OpenBadge()
         {
-            var t = (IsEffectiveVisible, IsActive) switch
+            var t = (IsEffectivelyVisible, IsActive) switch
             {
                 (true, true) => 0,
                 (false, false) => 1,

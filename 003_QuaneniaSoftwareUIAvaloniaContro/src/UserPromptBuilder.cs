@@ -56,15 +56,15 @@ public sealed class UserPromptBuilder {
 		return builder;
 	}
 
-	private Func<UserPromptControl, object?>? GetCheckBoxContentCallback { get; }
+	private Func<UserPromptControl, object?>? GetCheckBoxContentCallback { get; set; }
 
 	private Func<UserPromptControl, object?>? GetContentCallback { get; set; }
 
-	private Func<UserPromptControl, object?>? GetExpandedInformationContentCallback { get; }
+	private Func<UserPromptControl, object?>? GetExpandedInformationContentCallback { get; set; }
 
-	private Func<UserPromptControl, object?>? GetFooterContentCallback { get; }
+	private Func<UserPromptControl, object?>? GetFooterContentCallback { get; set; }
 
-	private Func<UserPromptControl, object?>? GetHeaderContentCallback { get; }
+	private Func<UserPromptControl, object?>? GetHeaderContentCallback { get; set; }
 
 	/// <summary>Executes a user callback after the control was initialized.</summary>
 	/// <param name="callback">The callback.</param>
@@ -702,6 +702,332 @@ public sealed class UserPromptBuilder {
 		return this;
 	}
 
+	/// <summary>Executes a user callback after the prompt was dismissed, with its result.</summary>
+	/// <param name="callback">The callback.</param>
+	public UserPromptBuilder AfterDisplay(Action<UserPromptBuilder, MessageBoxResult> callback) {
+		this.afterDisplayCallback += callback;
+		return this;
+	}
+
+	/// <summary>Executes a user callback before the prompt is displayed.</summary>
+	/// <param name="callback">The callback.</param>
+	public UserPromptBuilder BeforeDisplay(Action<UserPromptBuilder> callback) {
+		this.beforeDisplayCallback += callback;
+		return this;
+	}
+
+	/// <summary>Executes a user callback when the user responds, before the prompt closes; the callback may cancel or change the response.</summary>
+	/// <param name="callback">The callback.</param>
+	public UserPromptBuilder BeforeRespond(Action<UserPromptBuilder, UserPromptResponseEventArgs> callback) {
+		this.beforeRespondCallback += callback;
+		this.hasRespondingSubscribers = true;
+		return this;
+	}
+
+	/// <summary>Executes a user callback before the <see cref="WindowControl"/> of an overlay is sized.</summary>
+	/// <param name="callback">The callback.</param>
+	public UserPromptBuilder BeforeResizeWindow(Action<UserPromptBuilder, WindowControl> callback) {
+		this.beforeResizeWindowCallback += callback;
+		this.hasResizeWindowSubscribers = true;
+		return this;
+	}
+
+	/// <summary>Adds a custom button.</summary>
+	/// <param name="button">The builder of the button.</param>
+	public UserPromptBuilder WithButton(UserPromptButtonBuilder button) {
+		this.buttonFactories.Add(() => button.Build(this));
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the buttons.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithButtonItemsClipboardText(string? text) {
+		this.ButtonItemsClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures how the buttons are horizontally aligned.</summary>
+	/// <param name="alignment">The alignment.</param>
+	public UserPromptBuilder WithButtonItemsHorizontalAlignment(HorizontalAlignment? alignment) {
+		this.ButtonItemsHorizontalAlignment = alignment;
+		return this;
+	}
+
+	/// <summary>Configures the theme applied to the buttons.</summary>
+	/// <param name="theme">The theme.</param>
+	public UserPromptBuilder WithButtonTheme(ControlTheme? theme) {
+		this.ButtonTheme = theme;
+		return this;
+	}
+
+	/// <summary>Configures whether the window or overlay can be resized.</summary>
+	/// <param name="canResize">Whether it can be resized.</param>
+	public UserPromptBuilder WithCanResize(bool? canResize) {
+		this.CanResize = canResize;
+		return this;
+	}
+
+	/// <summary>Configures the content of the check box.</summary>
+	/// <param name="content">The content; a string may hold an access key.</param>
+	public UserPromptBuilder WithCheckBoxContent(object? content) {
+		this.GetCheckBoxContentCallback = _ => content;
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the check box.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithCheckBoxContentClipboardText(string? text) {
+		this.CheckBoxContentClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures the template of the check box content.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithCheckBoxContentTemplate(IDataTemplate? template) {
+		this.CheckBoxContentTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures the result when the prompt is closed without a button.</summary>
+	/// <param name="result">The result.</param>
+	public UserPromptBuilder WithCloseResult(MessageBoxResult? result) {
+		this.CloseResult = result;
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the content.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithContentClipboardText(string? text) {
+		this.ContentClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures the space-separated classes applied to the default button.</summary>
+	/// <param name="classes">The classes.</param>
+	public UserPromptBuilder WithDefaultButtonClasses(string? classes) {
+		this.DefaultButtonClasses = classes;
+		return this;
+	}
+
+	/// <summary>Configures the decorations drawn by the dialog window instead of the system.</summary>
+	/// <param name="decorations">The decorations.</param>
+	public UserPromptBuilder WithDialogChromedDecorations(ChromedDecorations? decorations) {
+		this.DialogChromedDecorations = decorations;
+		return this;
+	}
+
+	/// <summary>Configures how the prompt is displayed.</summary>
+	/// <param name="displayMode">The requested display mode.</param>
+	public UserPromptBuilder WithDisplayMode(UserPromptDisplayMode? displayMode) {
+		this.RequestedDisplayMode = displayMode;
+		return this;
+	}
+
+	/// <summary>Configures the header text of the expanded information while it is collapsed.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithExpandedInformationCollapsedHeaderText(string? text) {
+		this.ExpandedInformationCollapsedHeaderText = text;
+		return this;
+	}
+
+	/// <summary>Configures the expanded information content.</summary>
+	/// <param name="content">The content.</param>
+	public UserPromptBuilder WithExpandedInformationContent(object? content) {
+		this.GetExpandedInformationContentCallback = _ => content;
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the expanded information.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithExpandedInformationContentClipboardText(string? text) {
+		this.ExpandedInformationContentClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures the template of the expanded information content.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithExpandedInformationContentTemplate(IDataTemplate? template) {
+		this.ExpandedInformationContentTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures the header text of the expanded information while it is expanded.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithExpandedInformationExpandedHeaderText(string? text) {
+		this.ExpandedInformationExpandedHeaderText = text;
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the footer.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithFooterClipboardText(string? text) {
+		this.FooterClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures the footer content.</summary>
+	/// <param name="content">The content.</param>
+	public UserPromptBuilder WithFooterContent(object? content) {
+		this.GetFooterContentCallback = _ => content;
+		return this;
+	}
+
+	/// <summary>Configures the icon displayed beside the footer.</summary>
+	/// <param name="icon">The icon.</param>
+	public UserPromptBuilder WithFooterIcon(object? icon) {
+		this.FooterIcon = icon;
+		return this;
+	}
+
+	/// <summary>Configures the template of the footer icon.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithFooterIconTemplate(IDataTemplate? template) {
+		this.FooterIconTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures the template of the footer.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithFooterTemplate(IDataTemplate? template) {
+		this.FooterTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures the background of the header.</summary>
+	/// <param name="brush">The brush.</param>
+	public UserPromptBuilder WithHeaderBackground(IBrush? brush) {
+		this.HeaderBackground = brush;
+		return this;
+	}
+
+	/// <summary>Configures the border brush of the header.</summary>
+	/// <param name="brush">The brush.</param>
+	public UserPromptBuilder WithHeaderBorderBrush(IBrush? brush) {
+		this.HeaderBorderBrush = brush;
+		return this;
+	}
+
+	/// <summary>Configures the border thickness of the header.</summary>
+	/// <param name="thickness">The thickness.</param>
+	public UserPromptBuilder WithHeaderBorderThickness(Thickness? thickness) {
+		this.HeaderBorderThickness = thickness;
+		return this;
+	}
+
+	/// <summary>Configures the clipboard text of the header.</summary>
+	/// <param name="text">The text.</param>
+	public UserPromptBuilder WithHeaderClipboardText(string? text) {
+		this.HeaderClipboardText = text;
+		return this;
+	}
+
+	/// <summary>Configures the header content.</summary>
+	/// <param name="content">The content.</param>
+	public UserPromptBuilder WithHeaderContent(object? content) {
+		this.GetHeaderContentCallback = _ => content;
+		return this;
+	}
+
+	/// <summary>Configures the font size of the header.</summary>
+	/// <param name="fontSize">The font size.</param>
+	public UserPromptBuilder WithHeaderFontSize(double? fontSize) {
+		this.HeaderFontSize = fontSize;
+		return this;
+	}
+
+	/// <summary>Configures the foreground of the header.</summary>
+	/// <param name="brush">The brush.</param>
+	public UserPromptBuilder WithHeaderForeground(IBrush? brush) {
+		this.HeaderForeground = brush;
+		return this;
+	}
+
+	/// <summary>Configures the template of the header.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithHeaderTemplate(IDataTemplate? template) {
+		this.HeaderTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures the command invoked by the Help button and by F1.</summary>
+	/// <param name="command">The command.</param>
+	/// <param name="parameter">The parameter passed to the command.</param>
+	public UserPromptBuilder WithHelpCommand(ICommand? command, object? parameter = null) {
+		this.HelpCommand = command;
+		this.HelpCommandParameter = parameter;
+		return this;
+	}
+
+	/// <summary>Configures how the content is horizontally aligned.</summary>
+	/// <param name="alignment">The alignment.</param>
+	public UserPromptBuilder WithHorizontalContentAlignment(HorizontalAlignment? alignment) {
+		this.HorizontalContentAlignment = alignment;
+		return this;
+	}
+
+	/// <summary>Configures the visibility of the horizontal scroll bar.</summary>
+	/// <param name="visibility">The visibility.</param>
+	public UserPromptBuilder WithHorizontalScrollBarVisibility(ScrollBarVisibility? visibility) {
+		this.HorizontalScrollBarVisibility = visibility;
+		return this;
+	}
+
+	/// <summary>Configures whether the check box is initially checked.</summary>
+	/// <param name="isChecked">Whether it is checked.</param>
+	public UserPromptBuilder WithIsChecked(bool? isChecked) {
+		this.IsChecked = isChecked;
+		return this;
+	}
+
+	/// <summary>Configures whether the expanded information is initially expanded.</summary>
+	/// <param name="isExpanded">Whether it is expanded.</param>
+	public UserPromptBuilder WithIsExpanded(bool? isExpanded) {
+		this.IsExpanded = isExpanded;
+		return this;
+	}
+
+	/// <summary>Configures when an overlay shows its title.</summary>
+	/// <param name="mode">The mode.</param>
+	public UserPromptBuilder WithOverlayTitleMode(UserPromptOverlayTitleMode? mode) {
+		this.OverlayTitleMode = mode;
+		return this;
+	}
+
+	/// <summary>Configures a custom status icon, in place of a standard one.</summary>
+	/// <param name="icon">The icon.</param>
+	public UserPromptBuilder WithStatusIcon(object? icon) {
+		this.StatusIcon = icon;
+		return this;
+	}
+
+	/// <summary>Configures the template of the status icon.</summary>
+	/// <param name="template">The template.</param>
+	public UserPromptBuilder WithStatusIconTemplate(IDataTemplate? template) {
+		this.StatusIconTemplate = template;
+		return this;
+	}
+
+	/// <summary>Configures how the content is vertically aligned.</summary>
+	/// <param name="alignment">The alignment.</param>
+	public UserPromptBuilder WithVerticalContentAlignment(VerticalAlignment? alignment) {
+		this.VerticalContentAlignment = alignment;
+		return this;
+	}
+
+	/// <summary>Configures the visibility of the vertical scroll bar.</summary>
+	/// <param name="visibility">The visibility.</param>
+	public UserPromptBuilder WithVerticalScrollBarVisibility(ScrollBarVisibility? visibility) {
+		this.VerticalScrollBarVisibility = visibility;
+		return this;
+	}
+
+	/// <summary>Configures the initial position of the dialog window.</summary>
+	/// <param name="location">The location.</param>
+	public UserPromptBuilder WithWindowStartupLocation(WindowStartupLocation? location) {
+		this.WindowStartupLocation = location;
+		return this;
+	}
+
 	/// <summary>Gets the display mode of the user prompt that was actually used.</summary>
 	public UserPromptDisplayMode? ActualDisplayMode { get; private set; }
 
@@ -719,31 +1045,31 @@ public sealed class UserPromptBuilder {
 	}
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="UserPromptControl.ButtonItems" /> when the user selects the clipboard option.</summary>
-	public string? ButtonItemsClipboardText { get; }
+	public string? ButtonItemsClipboardText { get; private set; }
 
 	/// <summary>Gets how buttons are horizontally positioned within the visual representation of their <see cref="UserPromptControl.ButtonItems" /> owner.</summary>
-	public HorizontalAlignment? ButtonItemsHorizontalAlignment { get; }
+	public HorizontalAlignment? ButtonItemsHorizontalAlignment { get; private set; }
 
 	/// <summary>Gets the theme applied to the buttons.</summary>
-	public ControlTheme? ButtonTheme { get; }
+	public ControlTheme? ButtonTheme { get; private set; }
 
 	/// <summary>Gets whether the <see cref="UserPromptControl"/> should be resizable when shown in a window or overlay.</summary>
-	public bool? CanResize { get; }
+	public bool? CanResize { get; private set; }
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="UserPromptControl.CheckBoxContent" /> when the user selects the clipboard option.</summary>
-	public string? CheckBoxContentClipboardText { get; }
+	public string? CheckBoxContentClipboardText { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="UserPromptControl.CheckBoxContent" />.</summary>
-	public IDataTemplate? CheckBoxContentTemplate { get; }
+	public IDataTemplate? CheckBoxContentTemplate { get; private set; }
 
 	/// <summary>Gets the control's result if the control is closed without explicitly specifying a result.</summary>
-	public MessageBoxResult? CloseResult { get; }
+	public MessageBoxResult? CloseResult { get; private set; }
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="ContentControl.Content" /> when the user selects the clipboard option.</summary>
-	public string? ContentClipboardText { get; }
+	public string? ContentClipboardText { get; private set; }
 
 	/// <summary>Gets the classes applied to the default button.</summary>
-	public string? DefaultButtonClasses { get; }
+	public string? DefaultButtonClasses { get; private set; }
 
 	/// <summary>Gets the default chroming for a dialog window when dialog chromed decorations are not configured.</summary>
 	public static ChromedDecorations DefaultDialogChromedDecorations => defaultDialogChromedDecorations;
@@ -758,86 +1084,86 @@ public sealed class UserPromptBuilder {
 	public MessageBoxResult? DefaultResult { get; private set; }
 
 	/// <summary>Gets areas where system-drawn window decorations, such as title bar, maximize and minimize buttons, and so on, are expected to be rendered while using dialog mode.</summary>
-	public ChromedDecorations? DialogChromedDecorations { get; }
+	public ChromedDecorations? DialogChromedDecorations { get; private set; }
 
 	/// <summary>Gets collapsed header text about the expanded information to show in a checkbox.</summary>
-	public string? ExpandedInformationCollapsedHeaderText { get; }
+	public string? ExpandedInformationCollapsedHeaderText { get; private set; }
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="UserPromptControl.ExpandedInformationContent" /> when the user selects the clipboard option.</summary>
-	public string? ExpandedInformationContentClipboardText { get; }
+	public string? ExpandedInformationContentClipboardText { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="UserPromptControl.ExpandedInformationContent" />.</summary>
-	public IDataTemplate? ExpandedInformationContentTemplate { get; }
+	public IDataTemplate? ExpandedInformationContentTemplate { get; private set; }
 
 	/// <summary>Gets expanded header text about the expanded information to show in a checkbox.</summary>
-	public string? ExpandedInformationExpandedHeaderText { get; }
+	public string? ExpandedInformationExpandedHeaderText { get; private set; }
 
 	/// <summary>Gets the title used when no other title can be resolved.</summary>
 	public static string? FallbackTitle => fallbackTitle;
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="UserPromptControl.Footer" /> when the user selects the clipboard option.</summary>
-	public string? FooterClipboardText { get; }
+	public string? FooterClipboardText { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="UserPromptControl.Footer" />.</summary>
-	public IDataTemplate? FooterTemplate { get; }
+	public IDataTemplate? FooterTemplate { get; private set; }
 
 	/// <summary>Gets the icon displayed to the left of the <see cref="UserPromptControl.Footer" />.</summary>
-	public object? FooterIcon { get; }
+	public object? FooterIcon { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="FooterIcon" />.</summary>
-	public IDataTemplate? FooterIconTemplate { get; }
+	public IDataTemplate? FooterIconTemplate { get; private set; }
 
 	/// <summary>Gets the background color that renders behind the <see cref="UserPromptControl.Header" />.</summary>
-	public IBrush? HeaderBackground { get; }
+	public IBrush? HeaderBackground { get; private set; }
 
 	/// <summary>Gets the color that renders the border of the <see cref="UserPromptControl.Header" />.</summary>
-	public IBrush? HeaderBorderBrush { get; }
+	public IBrush? HeaderBorderBrush { get; private set; }
 
 	/// <summary>Gets the thickness of the border of the <see cref="UserPromptControl.Header" />.</summary>
-	public Thickness? HeaderBorderThickness { get; }
+	public Thickness? HeaderBorderThickness { get; private set; }
 
 	/// <summary>Gets clipboard text to show for the bound <see cref="UserPromptControl.Header" /> when the user selects the clipboard option.</summary>
-	public string? HeaderClipboardText { get; }
+	public string? HeaderClipboardText { get; private set; }
 
 	/// <summary>Gets the font size of the <see cref="UserPromptControl.Header" />.</summary>
-	public double? HeaderFontSize { get; }
+	public double? HeaderFontSize { get; private set; }
 
 	/// <summary>Gets the color that renders the foreground of the <see cref="UserPromptControl.Header" />.</summary>
-	public IBrush? HeaderForeground { get; }
+	public IBrush? HeaderForeground { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="UserPromptControl.Header" />.</summary>
-	public IDataTemplate? HeaderTemplate { get; }
+	public IDataTemplate? HeaderTemplate { get; private set; }
 
 	/// <summary>Gets the command to invoke when the user selects a button with a result of <see cref="MessageBoxResult.Help">MessageBoxResult.Help</see>.</summary>
-	public ICommand? HelpCommand { get; }
+	public ICommand? HelpCommand { get; private set; }
 
 	/// <summary>Gets the parameter to pass to the <see cref="HelpCommand"/>.</summary>
-	public object? HelpCommandParameter { get; }
+	public object? HelpCommandParameter { get; private set; }
 
 	/// <summary>Gets how the content is horizontally aligned inside the control.</summary>
-	public HorizontalAlignment? HorizontalContentAlignment { get; }
+	public HorizontalAlignment? HorizontalContentAlignment { get; private set; }
 
 	/// <summary>Gets visibility of the horizontal scroll bar of the control.</summary>
-	public ScrollBarVisibility? HorizontalScrollBarVisibility { get; }
+	public ScrollBarVisibility? HorizontalScrollBarVisibility { get; private set; }
 
 	/// <summary>Gets the control instance that is built.</summary>
 	public UserPromptControl? Instance { get; private set; }
 
 	/// <summary>Gets whether the checkbox content is checked.</summary>
-	public bool? IsChecked { get; }
+	public bool? IsChecked { get; private set; }
 
 	/// <summary>Gets whether the additional expanded information is initially expanded.</summary>
-	public bool? IsExpanded { get; }
+	public bool? IsExpanded { get; private set; }
 
 	/// <summary>Gets how an optional title of an overlay should be set.</summary>
-	public UserPromptOverlayTitleMode? OverlayTitleMode { get; }
+	public UserPromptOverlayTitleMode? OverlayTitleMode { get; private set; }
 
 	/// <summary>Gets the owner which owns the new user prompt window(s).
 	/// If this is not explicitly configured, an attempt will be made to retrieve the main <c>TopLevel</c>.</summary>
 	public TopLevel? Owner { get; private set; }
 
 	/// <summary>Gets the requested display mode of the user prompt (which may not be the actual display mode used).</summary>
-	public UserPromptDisplayMode? RequestedDisplayMode { get; }
+	public UserPromptDisplayMode? RequestedDisplayMode { get; private set; }
 
 	/// <summary>Gets one or more of the <see cref="MessageBoxButtons"/> values that indicate which standard buttons to include.</summary>
 	public MessageBoxButtons? StandardButtons { get; private set; }
@@ -846,10 +1172,10 @@ public sealed class UserPromptBuilder {
 	public MessageBoxImage? StandardStatusIcon { get; private set; }
 
 	/// <summary>Gets the icon that represents the purpose of the control.</summary>
-	public object? StatusIcon { get; }
+	public object? StatusIcon { get; private set; }
 
 	/// <summary>Gets a template that defines the visual representation of the <see cref="StatusIcon" />.</summary>
-	public IDataTemplate? StatusIconTemplate { get; }
+	public IDataTemplate? StatusIconTemplate { get; private set; }
 
 	/// <summary>Gets the optional title to display on a dialog window or overlay.</summary>
 	/// <remarks>
@@ -859,12 +1185,12 @@ public sealed class UserPromptBuilder {
 	public string? Title { get; private set; }
 
 	/// <summary>Gets how the content is vertically aligned inside the control.</summary>
-	public VerticalAlignment? VerticalContentAlignment { get; }
+	public VerticalAlignment? VerticalContentAlignment { get; private set; }
 
 	/// <summary>Gets visibility of the vertical scroll bar of the control.</summary>
-	public ScrollBarVisibility? VerticalScrollBarVisibility { get; }
+	public ScrollBarVisibility? VerticalScrollBarVisibility { get; private set; }
 
 	/// <summary>Gets the initial position of the dialog window.
 	/// <note type="implement">Overlays do not support this setting.</note></summary>
-	public WindowStartupLocation? WindowStartupLocation { get; }
+	public WindowStartupLocation? WindowStartupLocation { get; private set; }
 }

@@ -228,6 +228,86 @@ public sealed class UserPromptButtonBuilder {
 		=> this.theme;
 
 	/// <summary>
+	/// Sets an action to perform after the button is built.
+	/// </summary>
+	/// <param name="handler">The action.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder OnAfterBuild(Action<UserPromptButtonBuilder?> handler) {
+		this.onAfterBuildHandler += handler;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets an action to perform before the button is built.
+	/// </summary>
+	/// <param name="handler">The action.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder OnBeforeBuild(Action<UserPromptButtonBuilder?> handler) {
+		this.onBeforeBuildHandler += handler;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets the space-separated classes that are to be added to the button built by this instance.
+	/// </summary>
+	/// <param name="classes">The classes.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithClasses(string? classes) {
+		this.classes = classes;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets the content of the button built by this instance; a string may hold an access key.
+	/// </summary>
+	/// <param name="content">The content.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithContent(object? content) {
+		this.contentFactory = _ => content;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets the text that represents the button built by this instance in clipboard text.
+	/// </summary>
+	/// <param name="text">The text.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithContentClipboardText(string? text) {
+		this.contentClipboardText = text;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets whether the button built by this instance is the cancel button.
+	/// </summary>
+	/// <param name="isCancel">Whether it is the cancel button.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithIsCancel(bool? isCancel) {
+		this.isCancel = isCancel;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets whether the button built by this instance is the default button.
+	/// </summary>
+	/// <param name="isDefault">Whether it is the default button.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithIsDefault(bool? isDefault) {
+		this.isDefault = isDefault;
+		return this;
+	}
+
+	/// <summary>
+	/// Sets the theme of the button built by this instance.
+	/// </summary>
+	/// <param name="theme">The theme.</param>
+	/// <returns>The builder instance.</returns>
+	public UserPromptButtonBuilder WithTheme(ControlTheme? theme) {
+		this.theme = theme;
+		return this;
+	}
+
+	/// <summary>
 	/// Sets the command that is to be triggered by the button build by this instance.
 	/// </summary>
 	/// <param name="command">The <see cref="ICommand"/>.</param>

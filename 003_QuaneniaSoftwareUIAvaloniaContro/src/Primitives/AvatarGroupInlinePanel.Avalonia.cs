@@ -1,3 +1,9 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Layout;
+
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 
 /// <summary>

@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Layout;
 using Avalonia.Media;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Primitives;

@@ -1,3 +1,7 @@
+using System;
+using QuaneniaSoftware.Extensions;
+using Avalonia;
+using Avalonia.Controls;
 using System.Globalization;
 using Avalonia.Media;
 

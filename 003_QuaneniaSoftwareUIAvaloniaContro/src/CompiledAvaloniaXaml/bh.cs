@@ -1,0 +1,22 @@
+namespace CompiledAvaloniaXaml
+{
+    using global::Avalonia.Controls;
+
+    /// <summary>
+    /// Holds the converters that split one border thickness between the stacked parts of a control template:
+    /// each keeps the named sides of the thickness and zeroes the others.
+    /// </summary>
+    public partial class bh : ResourceDictionary
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="bh"/> class.
+        /// </summary>
+        public bh()
+        {
+            AddDeferred("TopThicknessConverter", XamlClosure_1.Build_47);
+            AddDeferred("LeftRightBottomThicknessConverter", XamlClosure_1.Build_48);
+            AddDeferred("BottomThicknessConverter", XamlClosure_1.Build_49);
+            AddDeferred("LeftTopRightThicknessConverter", XamlClosure_1.Build_50);
+        }
+    }
+}
