@@ -3,6 +3,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
+using Avalonia.Data;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings;
 using Avalonia.Markup.Xaml.Templates;
@@ -82,6 +83,46 @@ internal partial class MacOsTheme : Styles
             theme.Add(selectedStyle);
 
             return theme;
+        }
+
+        public static object Build_185(IServiceProvider provider)
+        {
+            var nameScope = (INameScope)provider.GetService(typeof(INameScope));
+            T Named<T>(T control, string name) where T : Control
+            {
+                control.Name = name;
+                nameScope.Register(name, control);
+                return control;
+            }
+
+            var itemBorder = Named(new Border(), "ItemBorder");
+            itemBorder.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty).ProvideValue());
+            var root = Named(new DataGridFrozenGrid
+            {
+                ColumnDefinitions = new ColumnDefinitions("Auto,*"),
+                RowDefinitions = new RowDefinitions("*,Auto,Auto"),
+            }, "PART_Root");
+            itemBorder.Child = root;
+
+            var invalidVisual = Named(new Rectangle(), "InvalidVisualElement");
+            invalidVisual.SetValue(Visual.OpacityProperty, 0.0, BindingPriority.Template);
+            invalidVisual.Bind(Shape.FillProperty, new DynamicResourceExtension("DataGridRowInvalidBrush"));
+            Grid.SetColumnSpan(invalidVisual, 2);
+            var rowHeader = Named(new DataGridRowHeader(), "PART_RowHeader");
+            Grid.SetRowSpan(rowHeader, 3);
+            DataGridFrozenGrid.SetIsFrozen(rowHeader, true);
+            var cellsPresenter = Named(new DataGridCellsPresenter(), "PART_CellsPresenter");
+            Grid.SetColumn(cellsPresenter, 1);
+            DataGridFrozenGrid.SetIsFrozen(cellsPresenter, true);
+            var detailsPresenter = Named(new DataGridDetailsPresenter(), "PART_DetailsPresenter");
+            Grid.SetRow(detailsPresenter, 1);
+            Grid.SetColumn(detailsPresenter, 1);
+            var bottomGridLine = Named(new Rectangle { Height = 1 }, "PART_BottomGridLine");
+            Grid.SetRow(bottomGridLine, 2);
+            Grid.SetColumn(bottomGridLine, 1);
+            root.Children.AddRange(new Control[] { invalidVisual, rowHeader, cellsPresenter, detailsPresenter, bottomGridLine });
+
+            return itemBorder;
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media;
 using Avalonia.Styling;
 
@@ -14,9 +16,49 @@ partial class MacOsTheme : Styles
         // This loads the styles and resources declared in the XAML into this instance. Until it
         // has run, the theme holds none of them.
         AvaloniaXamlLoader.Load(serviceProvider, this);
+        AddBuiltResources(serviceProvider);
     }
 
-    private class XamlClosure_54
+    /// <summary>
+    /// Registers what the compiled builders below make, deferred like the resources of the XAML: the DataGridRow
+    /// theme, the left/right Expander chevron themes in place of Fluent's, and the palette brushes.
+    /// </summary>
+    private unsafe void AddBuiltResources(IServiceProvider serviceProvider)
+    {
+        void Add(object key, delegate*<IServiceProvider, object> build) =>
+            ((ResourceDictionary)Resources).AddDeferred(key, XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<object>((nint)build, serviceProvider));
+
+        Add(typeof(DataGridRow), &XamlClosure_54.Build_184);
+        Add("FluentExpanderToggleButtonLeftTheme", &ExpanderChevronThemes.BuildLeftChevronTheme);
+        Add("FluentExpanderToggleButtonRightTheme", &ExpanderChevronThemes.BuildRightChevronTheme);
+
+        Add("ForegroundLowBrush", &XamlClosure_54.BuildBaseMediumColorBrush);
+        Add("TextBoxBottomBorderBrush", &XamlClosure_54.BuildBaseMediumLowColorOpaqueBrush);
+        Add("TagInputTagBackgroundBrush", &XamlClosure_54.BuildListMediumColorBrush);
+        Add("DataGridItemBackgroundAlternating", &XamlClosure_54.BuildListLowColorAlternateBrush);
+        Add("DataGridItemBackgroundSelected", &XamlClosure_54.BuildAccentColorBrush);
+        Add("SelectionInInactiveWindow", &XamlClosure_54.BuildListMediumColorSecondBrush);
+        Add("ChromeMediumColorBrush", &XamlClosure_54.BuildChromeMediumColorBrush);
+        Add("AltHighColorBrush", &XamlClosure_54.BuildAltHighColorBrush);
+        Add("ListLowColorBrush", &XamlClosure_54.BuildListLowColorBrush);
+        Add("ChromeMediumLowColorBrush", &XamlClosure_54.BuildChromeMediumLowColorBrush);
+        Add("ListMediumColorAlternateBrush", &XamlClosure_54.BuildListMediumColorAlternateBrush);
+        Add("BaseHighColorBrush", &XamlClosure_54.BuildBaseHighColorBrush);
+        Add("ListLowColorSecondBrush", &XamlClosure_54.BuildListLowColorSecondBrush);
+        Add("ErrorTextColorBrush", &XamlClosure_54.BuildErrorTextColorBrush);
+        Add("AccentColorSecondBrush", &XamlClosure_54.BuildAccentColorSecondBrush);
+        Add("AccentColorThirdBrush", &XamlClosure_54.BuildAccentColorThirdBrush);
+        Add("AccentColorFourthBrush", &XamlClosure_54.BuildAccentColorFourthBrush);
+        Add("BaseHighColorSecondBrush", &XamlClosure_54.BuildBaseHighColorSecondBrush);
+        Add("AltMediumColorBrush", &XamlClosure_54.BuildAltMediumColorBrush);
+        Add("ErrorTextColorSecondBrush", &XamlClosure_54.BuildErrorTextColorSecondBrush);
+        Add("ChromeMediumLowColorSecondBrush", &XamlClosure_54.BuildChromeMediumLowColorSecondBrush);
+        Add("BaseMediumColorSecondBrush", &XamlClosure_54.BuildBaseMediumColorSecondBrush);
+        Add("AltHighColorSecondBrush", &XamlClosure_54.BuildAltHighColorSecondBrush);
+        Add("ListLowColorThirdBrush", &XamlClosure_54.BuildListLowColorThirdBrush);
+    }
+
+    private partial class XamlClosure_54
     {
         public static object BuildBaseMediumColorBrush(IServiceProvider serviceProvider)
         {
