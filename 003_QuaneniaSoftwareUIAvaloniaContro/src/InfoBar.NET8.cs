@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.Avalonia.Media;
 using QuaneniaSoftware.UI.Avalonia.Themes;
 using Avalonia;

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Avalonia.Platform;
 using Avalonia.Styling;
 using QuaneniaSoftware.UI.Avalonia.Themes.Generation;
 
@@ -28,9 +27,12 @@ public abstract class ControlThemeResourceDictionaryBase : ResourceDictionary, I
 	/// </summary>
 	/// <param name="assembly">The product assembly, or <see langword="null"/> for that of the derived type.</param>
 	private protected ControlThemeResourceDictionaryBase(Assembly? assembly) {
-		var uri = GetControlThemesUri(assembly ?? GetType().Assembly);
-		if (AssetLoader.Exists(uri))
-			MergedDictionaries.Add((IResourceProvider)AvaloniaXamlLoader.Load(uri));
+		// Compiled XAML is no asset that AssetLoader sees, so the loader itself tells whether the file is there.
+		try {
+			MergedDictionaries.Add((IResourceProvider)AvaloniaXamlLoader.Load(GetControlThemesUri(assembly ?? GetType().Assembly)));
+		}
+		catch (XamlLoadException) {
+		}
 	}
 
 	#region Methods

@@ -13,18 +13,21 @@ namespace QuaneniaSoftware.UI.Avalonia.Themes;
 /// </summary>
 /// <remarks>
 /// The theme gathers the control themes of each product assembly that is or gets loaded, through the <see cref="UIAssemblyInfoBase"/>
-/// of the product (its <c>AssemblyInfo.Instance</c>), which creates them for the <see cref="Definition"/> of this theme.
+/// of the product (its <c>AssemblyInfo.Instance</c>), which creates them for the <see cref="Definition"/> of this theme;
+/// the control themes of the shared controls come first.
 /// </remarks>
 public class ModernTheme : Styles {
 
 	private static readonly string sharedAssemblyName = typeof(ModernTheme).Assembly.GetName().Name!;
 	private readonly List<UIAssemblyInfoBase> products = new();
+	private readonly ProductControlThemeResourceDictionary sharedControlThemes = new(typeof(ModernTheme).Assembly);
 	private ThemeDefinition? definition;
 
 	/// <summary>
 	/// Initializes a new instance of the <see cref="ModernTheme"/> class.
 	/// </summary>
 	public ModernTheme() {
+		Resources.MergedDictionaries.Add(sharedControlThemes);
 		AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
 		foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 			AddProduct(assembly);
@@ -40,6 +43,7 @@ public class ModernTheme : Styles {
 		set {
 			definition = value;
 			Resources.MergedDictionaries.Clear();
+			Resources.MergedDictionaries.Add(sharedControlThemes);
 			foreach (var product in products)
 				AddControlThemes(product);
 		}
