@@ -10,15 +10,15 @@ internal class DockGuideTarget
 
 	private readonly Dock? side;
 
-	private readonly nyf target;
+	private readonly IDockGuideTarget target;
 
 	public DockGuideBase DockGuide => dockGuide;
 
 	public Dock? Side => side;
 
-	public nyf Target => target;
+	public IDockGuideTarget Target => target;
 
-	public DockGuideTarget(DockGuideBase dockGuide, nyf target, Dock? side)
+	public DockGuideTarget(DockGuideBase dockGuide, IDockGuideTarget target, Dock? side)
 	{
 		this.dockGuide = dockGuide;
 		this.target = target ?? throw new ArgumentNullException("target");

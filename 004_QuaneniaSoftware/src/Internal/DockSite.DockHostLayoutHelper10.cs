@@ -247,15 +247,15 @@ internal class DockHostLayoutHelper10 : DockHostLayoutHelper
         var dockHost = DockHost;
         if (dockHost != null && !dockHost.GetIsTitleBarVisible())
         {
-            var results = ElementSearcher.FindDescendants<ToolWindowContainer>(dockHost, null);
+            var results = TreeSearch.FindDescendants<ToolWindowContainer>(dockHost, null);
             if (results != null)
             {
                 foreach (var result in results)
                 {
-                    var toolWindowContainer = result.GetElement();
+                    var toolWindowContainer = result.GetNode();
                     if (toolWindowContainer?.SelectedWindow != null)
                     {
-                        e.Handled = toolWindowContainer.ProcessTitleBarPointerReleased();
+                        e.Handled = toolWindowContainer.TryPopupContextMenu();
                         return;
                     }
                 }
@@ -461,8 +461,8 @@ internal class DockHostLayoutHelper10 : DockHostLayoutHelper
 
                     switch (dockHost.LayoutKind)
                     {
-                        case FloatingWindowLayoutKind.ToolWindow:
-                        case FloatingWindowLayoutKind.DockableWindow:
+                        case DockHostLayoutKind.Floating:
+                        case DockHostLayoutKind.Inner:
                             {
                                 var minAllowed = dockSite.FloatingToolWindowContainersHaveMinimizeButtons;
                                 var maxAllowed = dockSite.FloatingToolWindowContainersHaveMaximizeButtons;

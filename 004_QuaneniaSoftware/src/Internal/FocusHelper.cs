@@ -121,11 +121,11 @@ namespace QuaneniaSoftware.Internal
 			if (dockHost.IsFocusWithin())
 				return true;
 
-			var dockingWindows = dockHost.GetAllDockedElements<DockingWindow>(null);
+			var dockingWindows = TreeSearch.FindDescendants<DockingWindow>(dockHost, null);
 			if (dockingWindows != null)
 			{
 				var bestWindow = dockingWindows
-					.Select(x => x.GetDockingWindow())
+					.Select(x => x.GetNode())
 					.OrderByDescending(x => x.LastActiveDateTime)
 					.FirstOrDefault();
 				if (bestWindow != null)
@@ -326,8 +326,8 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Updates the dock site to identify the last active docking site.
 		/// </summary>
-		/// <param name="container">The <see cref="IDockableContainer"/> which just became the active container.</param>
-		public static void UpdateLastActiveDockingSite(IDockableContainer container)
+		/// <param name="container">The <see cref="IDockingWindowContainer"/> which just became the active container.</param>
+		public static void UpdateLastActiveDockingSite(IDockingWindowContainer container)
 		{
 			if (container == null)
 				throw new ArgumentNullException("container");

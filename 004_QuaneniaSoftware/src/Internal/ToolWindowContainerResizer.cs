@@ -49,12 +49,9 @@ internal class ToolWindowContainerResizer : h4O
 		}
 	}
 
-	public override Control vHJ
+	public override Control vHJ()
 	{
-		get
-		{
-			return dockHost.Tuc() ?? dockHost;
-		}
+		return dockHost.Tuc() ?? dockHost;
 	}
 
 	public ToolWindowContainerResizer(DockHost dockHost, KyD splitter, Dock dock, bool resizeImmediately, bool useHostedPopups)
@@ -72,7 +69,7 @@ internal class ToolWindowContainerResizer : h4O
 			return;
 		}
 		initialExtent = T4h.GetSizeExtent(toolWindowContainer.Bounds.Size);
-		Size hostSize = vHJ.Bounds.Size;
+		Size hostSize = vHJ().Bounds.Size;
 		Rect bounds = T4h.GetBounds();
 		DockingWindow selectedWindow = toolWindowContainer.SelectedWindow;
 		Size minSize = selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.Ppa();
@@ -112,7 +109,7 @@ internal class ToolWindowContainerResizer : h4O
 		}
 		double boundsExtent = T4h.GetSizeExtent(T4h.GetBounds());
 		double newExtent = System.Math.Max(0.0, InitialExtent + delta);
-		toolWindowContainer.SU0(T4h.CreateSize(newExtent, T4h.GetSizeAscent(toolWindowContainer.EU9())));
+		toolWindowContainer.SetWindowAutoHideSize(T4h.CreateSize(newExtent, T4h.GetSizeAscent(toolWindowContainer.GetWindowAutoHideSize())));
 		if (toolWindowContainer.Parent is Layoutable layoutable)
 		{
 			if (T4h.Orientation == Orientation.Horizontal)

@@ -40,8 +40,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 [TemplatePart(Name = "PART_Icon", Type = typeof(Control))]
 [PseudoClasses(":titlebar")]
 public class ToolWindowContainer : DockingWindowContainerBase,
-    IToolWindowContainer,
-    IDropTarget,
+    IDockTabStripTarget,
+    IDockGuideTarget,
     IDockTarget,
     IOrientedElement
 {
@@ -654,7 +654,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
                     case DockHostLayoutKind.Floating: {
                         if (dockHost.IsFloatingWindowShown) {
                             switch (dockHost.DockSite?.FloatingToolWindowContainerTitleBarDoubleClickMode) {
-                                case FloatingWindowTitleBarDoubleClickMode.Restore:
+                                case FloatingWindowTitleBarDoubleClickMode.ToggleMaximized:
                                     dockHost.DockState = IsRestoreButtonVisible
                                         ? WindowState.Normal
                                         : WindowState.Maximized;
@@ -791,7 +791,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// </summary>
     /// <param name="location">The location of a pointer relative to the object.</param>
     /// <returns><c>true</c> if the location is over the tab strip; otherwise, false.</returns>
-    bool IToolWindowContainer.IsOverTabStrip(Point location) {
+    bool IDockTabStripTarget.IsOverTabStrip(Point location) {
         return IsPointOverTabStrip(location);
     }
 
@@ -800,7 +800,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// </summary>
     /// <param name="location">The location of a pointer relative to the object.</param>
     /// <returns><c>true</c> if the location is over the title bar area; otherwise, false.</returns>
-    bool IToolWindowContainer.IsOverTitleBar(Point location) {
+    bool IDockTabStripTarget.IsOverTitleBar(Point location) {
         Control? titleBar = PseudoTitleBar;
         if (titleBar != null) {
             Matrix? rootTransform = titleBar.TransformToVisual(this);
@@ -815,7 +815,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// <summary>
     /// Gets the current size of the tab panel.
     /// </summary>
-    Size IToolWindowContainer.TabPanelSize => GetTabPanelSize();
+    Size IDockTabStripTarget.TabPanelSize => GetTabPanelSize();
 
     internal Size GetWindowAutoHideSize() {
         return SelectedToolWindow?.ContainerAutoHideSize ?? default;
@@ -913,9 +913,9 @@ public class ToolWindowContainer : DockingWindowContainerBase,
         if (dockSite != null) {
             DockManager docker = dockSite.DockingManager;
             if (dockSite.ClosePerContainer)
-                return docker.Close(Windows, DockHostLayoutKind.Floating, false, true);
+                return docker.Close(Windows, UY2.Undefined, false, true);
 
-            return docker.Close(SelectedWindow, DockHostLayoutKind.Floating, false, true);
+            return docker.Close(SelectedWindow, UY2.Undefined, false, true);
         }
 
         return false;
@@ -1097,12 +1097,12 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// Gets a value indicating whether this drop target has dock guides.
     /// </summary>
     /// <value><c>true</c> if the drop target has dock guides; otherwise, <c>false</c>.</value>
-    bool IDropTarget.HasDockGuides => true;
+    bool IDockGuideTarget.HasDockGuides => true;
 
     /// <summary>
     /// Gets a value indicating whether this instance requires reverse order insertion when dealing with {Binding} sources.
     /// </summary>
-    bool IDropTarget.RequiresReverseOrderInsertion => false;
+    bool IDockGuideTarget.RequiresReverseOrderInsertion => false;
 
     /// <summary>
     /// Gets a value indicating whether a drop target supports being attached to.
@@ -1112,7 +1112,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// <returns>
     /// <c>true</c> if the drop target supports being attached to; otherwise, <c>false</c>.
     /// </returns>
-    bool IDropTarget.SupportsAttach(DockHost draggedDockHost) {
+    bool IDockGuideTarget.SupportsAttach(DockHost draggedDockHost) {
         if (draggedDockHost != null) {
             DockHostLayoutKind dockHostType = draggedDockHost.LayoutKind;
             return (dockHostType is DockHostLayoutKind.Floating or DockHostLayoutKind.Inner) && Windows.All(item => item.CanAttachResolved);
@@ -1129,7 +1129,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// <returns>
     /// <c>true</c> if the drop target supports docking to sides inside the drop target; otherwise, <c>false</c>.
     /// </returns>
-    bool IDropTarget.SupportsInnerSideDock(DockHost draggedDockHost) {
+    bool IDockGuideTarget.SupportsInnerSideDock(DockHost draggedDockHost) {
         if (draggedDockHost != null && !draggedDockHost.HasSingleWindow) {
             DockHostLayoutKind dockHostType = draggedDockHost.LayoutKind;
             return dockHostType is DockHostLayoutKind.Floating or DockHostLayoutKind.Inner;
@@ -1146,7 +1146,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// <returns>
     /// <c>true</c> if the drop target supports docking to sides outside the drop target; otherwise, <c>false</c>.
     /// </returns>
-    bool IDropTarget.SupportsOuterSideDock(DockHost draggedDockHost) {
+    bool IDockGuideTarget.SupportsOuterSideDock(DockHost draggedDockHost) {
         return false;
     }
 
@@ -1664,20 +1664,20 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// </summary>
     public class ToolWindowContainerTemplateSettings : AvaloniaObject {
         /// <summary>
-        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see> property.
+        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see> property.
         /// This field is read-only.
         /// </summary>
-        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIToolWindowContainerCloseButtonTextWithKeyGestureProperty =
-            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIToolWindowContainerCloseButtonTextWithKeyGesture),
-                static x => x.UIToolWindowContainerCloseButtonTextWithKeyGesture);
+        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIDockTabStripTargetCloseButtonTextWithKeyGestureProperty =
+            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIDockTabStripTargetCloseButtonTextWithKeyGesture),
+                static x => x.UIDockTabStripTargetCloseButtonTextWithKeyGesture);
 
         /// <summary>
-        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see> property.
+        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see> property.
         /// This field is read-only.
         /// </summary>
-        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIToolWindowContainerOptionsButtonTextWithKeyGestureProperty =
-            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIToolWindowContainerOptionsButtonTextWithKeyGesture),
-                static x => x.UIToolWindowContainerOptionsButtonTextWithKeyGesture);
+        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIDockTabStripTargetOptionsButtonTextWithKeyGestureProperty =
+            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIDockTabStripTargetOptionsButtonTextWithKeyGesture),
+                static x => x.UIDockTabStripTargetOptionsButtonTextWithKeyGesture);
 
         private readonly WeakReference<ToolWindowContainer> owner;
 
@@ -1689,31 +1689,31 @@ public class ToolWindowContainer : DockingWindowContainerBase,
         }
 
         /// <summary>
-        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see>.
+        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see>.
         /// </summary>
-        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see>.</value>
-        public string? UIToolWindowContainerCloseButtonTextWithKeyGesture {
+        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see>.</value>
+        public string? UIDockTabStripTargetCloseButtonTextWithKeyGesture {
             get {
                 string? keyGestureText = null;
                 if (owner.TryGetTarget(out ToolWindowContainer? target)) {
                     keyGestureText = target.CloseKeyGesture?.ToPlatformString();
                 }
-                return SR.GetString(SRName.UIToolWindowContainerCloseButtonText, keyGestureText);
+                return StringResources.GetString(SRName.UIDockTabStripTargetCloseButtonText, keyGestureText);
             }
         }
 
         /// <summary>
-        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see>.
+        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see>.
         /// </summary>
-        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see>.
+        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see>.
         /// </value>
-        public string? UIToolWindowContainerOptionsButtonTextWithKeyGesture {
+        public string? UIDockTabStripTargetOptionsButtonTextWithKeyGesture {
             get {
                 string? keyGestureText = null;
                 if (owner.TryGetTarget(out ToolWindowContainer? target)) {
                     keyGestureText = target.OpenOptionsMenuKeyGesture?.ToPlatformString();
                 }
-                return SR.GetString(SRName.UIToolWindowContainerOptionsButtonText, keyGestureText);
+                return StringResources.GetString(SRName.UIDockTabStripTargetOptionsButtonText, keyGestureText);
             }
         }
     }

@@ -39,14 +39,14 @@ public abstract class DockGuideBase : ContentControl
 	public abstract Dock? Side { get; }
 
 	/// <summary>
-	/// Returns an <see cref="DockGuideHitResult"/> instance if the point relative to this guide lies within the guide; otherwise, <c>null</c>.
+	/// Returns an <see cref="DockGuideTarget"/> instance if the point relative to this guide lies within the guide; otherwise, <c>null</c>.
 	/// </summary>
 	/// <param name="pt">The point.</param>
 	/// <returns>
-	/// An <see cref="DockGuideHitResult"/> instance if the point relative to this guide lies within the guide;
+	/// An <see cref="DockGuideTarget"/> instance if the point relative to this guide lies within the guide;
 	/// otherwise, <c>null</c>.
 	/// </returns>
-	internal DockGuideHitResult? HitTest(Point pt)
+	internal DockGuideTarget? HitTest(Point pt)
 	{
 		// A target that is not an IDockGuideTarget, including a null target, makes every point a
 		// miss, even one inside the guide's bounds.
@@ -56,7 +56,7 @@ public abstract class DockGuideBase : ContentControl
 		// The point must be in this guide's own coordinates. The rectangle starts at the origin
 		// and takes only the size, so the guide's offset within its parent plays no part.
 		if (new Rect(default, this.Bounds.Size).Contains(pt))
-			return new DockGuideHitResult(this, dockTarget, Side);
+			return new DockGuideTarget(this, dockTarget, Side);
 
 		return default;
 	}

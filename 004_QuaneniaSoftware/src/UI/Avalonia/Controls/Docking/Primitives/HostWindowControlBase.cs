@@ -42,7 +42,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives {
 		/// </summary>
 		/// <returns><c>true</c> if the control is activated; otherwise, <c>false</c>.</returns>
 		public override bool Activate() {
-			return this.IsFocusWithin() || WindowFocusHelper.tfp(this);
+			return this.IsFocusWithin() || FocusHelper.SetFocusTo(this);
 		}
 
 		/// <inheritdoc />

@@ -1,4 +1,5 @@
 using QuaneniaSoftware.Internal; using QuaneniaSoftware.UI.Avalonia;
+using Avalonia;
 using Avalonia.VisualTree;
 using System;
 using System.Collections.Generic;

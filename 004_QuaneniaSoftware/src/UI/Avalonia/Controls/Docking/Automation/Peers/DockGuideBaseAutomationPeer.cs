@@ -52,7 +52,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 					_ => "Center",
 				};
 				result += $"{(dockGuide.IsInner ? "Inner" : "Outer")}{sideDescription}";
-				if (dockGuide.Target is IHostsMdiContents || dockGuide.Target is TabbedMdiContainer)
+				if (dockGuide.Target is IMdiHost || dockGuide.Target is TabbedMdiContainer)
 					result += $"Mdi";
 			}
 
@@ -90,7 +90,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 					_ => "center",
 				};
 				result += $"{(dockGuide.IsInner ? " inner " : " outer ")}{sideDescription}";
-				if (dockGuide.Target is IHostsMdiContents || dockGuide.Target is TabbedMdiContainer)
+				if (dockGuide.Target is IMdiHost || dockGuide.Target is TabbedMdiContainer)
 					result += $" in mdi";
 			}
 

@@ -96,7 +96,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 			if (this.Owner is DockingWindowContainerBase container)
 			{
 				// Add peer for any panel used for a tab strip
-				var panel = container.TabControl?.ItemsPanelContainer;
+				var panel = container.TabControl?.ItemsPanelRoot;
 				if (panel != null)
 				{
 					if (panel.Children.OfType<Visual>().Any(x => x.IsVisible))

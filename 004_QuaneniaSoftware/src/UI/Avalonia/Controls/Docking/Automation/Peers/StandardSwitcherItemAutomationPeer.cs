@@ -117,7 +117,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 		{
 			if (Owner is StandardSwitcherItem item)
 			{
-				if (item.Window is DocumentWindow documentWindow)
+				if (item.ContextWindow is DocumentWindow documentWindow)
 				{
 					if (!string.IsNullOrEmpty(documentWindow.FileName) && documentWindow.Title != documentWindow.FileName)
 						return documentWindow.FileName;
@@ -148,7 +148,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 		{
 			if (Owner is StandardSwitcherItem item)
 			{
-				var text = item.Window?.Title;
+				var text = item.ContextWindow?.Title;
 				if (text != null)
 					return text;
 			}
@@ -161,8 +161,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 		{
 			if (Owner is StandardSwitcherItem item)
 			{
-				if (item.Window != null)
-					item.Window.Activate(true);
+				if (item.ContextWindow != null)
+					item.ContextWindow.Activate(true);
 			}
 		}
 

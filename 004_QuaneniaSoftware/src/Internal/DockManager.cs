@@ -14,7 +14,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 
 [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-internal class T2f
+internal class DockManager
 {
 	// Private fields
 	private readonly DockSite dockSite;
@@ -22,7 +22,7 @@ internal class T2f
 	private readonly Dictionary<DockingWindow, WindowSnapshot> originalWindowStates = [];
 
 	// Constructors
-	public T2f(DockSite dockSite)
+	public DockManager(DockSite dockSite)
 	{
 		this.dockSite = dockSite ?? throw new ArgumentNullException(nameof(dockSite));
 	}
@@ -32,7 +32,7 @@ internal class T2f
 	{
 		if ((dockingWindow != null) && (target != null))
 		{
-			if (target is oyi mdiHost) return mdiHost.RestoreToDefaultLocation(dockingWindow);
+			if (target is IMdiHost mdiHost) return mdiHost.RestoreToDefaultLocation(dockingWindow);
 			var targetWindow = target as DockingWindow ?? (target as TabbedMdiContainer)?.Windows?.FirstOrDefault();
 			if (targetWindow?.IsCurrentlyOpen == true)
 			{
@@ -78,7 +78,7 @@ internal class T2f
 	{
 		if (window != null)
 		{
-			if (window.drO is gy8 mdiContainer)
+			if (window.drO is IMdiWrapperContainer mdiContainer)
 			{
 				mdiContainer.MdiHost?.BringToFront(window);
 			}
@@ -123,7 +123,7 @@ internal class T2f
 					topLevel?.Activate();
 				});
 
-				BfX.tfp(window);
+				FocusHelper.SetFocusTo(window);
 			}
 		}
 	}
@@ -191,15 +191,15 @@ internal class T2f
 			if (dockPane != null)
 			{
 				var allWindowsToIgnore = (windowsToIgnore != null) ? windowsToIgnore.ToArray() : [];
-				var candidates = Syu.Dy5<DockingWindow>(dockPane, x => (x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide))
-					.Select(x => x.Iy3())
+				var candidates = TreeSearch.FindDescendants<DockingWindow>(dockPane, x => (x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide))
+					.Select(x => x.GetNode())
 					.OrderByDescending(x => x.LastActiveDateTime);
 				var newActiveWindow = candidates.FirstOrDefault();
 
 				if (newActiveWindow == null)
 				{
-					candidates = Syu.Dy5<DockingWindow>(this.dockSite, x => ((x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide)))
-						.Select(x => x.Iy3())
+					candidates = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => ((x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide)))
+						.Select(x => x.GetNode())
 						.OrderByDescending(x => x.LastActiveDateTime);
 					newActiveWindow = candidates.FirstOrDefault();
 				}
@@ -275,7 +275,7 @@ internal class T2f
 	}
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-	private void InsertContainer(Ny6 unhostedContainer, IDockTarget target, Dock side)
+	private void InsertContainer(ITreeNode unhostedContainer, IDockTarget target, Dock side)
 	{
 		if (unhostedContainer is Control container)
 		{
@@ -285,7 +285,7 @@ internal class T2f
 			// Follow some more checks to see if we can find an open window
 			if (host == null)
 			{
-				var windowGroupBase = target as cyc ?? (target as DockingWindow)?.drO as cyc;
+				var windowGroupBase = target as IDockedContainer ?? (target as DockingWindow)?.drO as IDockedContainer;
 				if (windowGroupBase != null)
 				{
 					// Find the host
@@ -299,12 +299,12 @@ internal class T2f
 							var windowTabGroup = this.dockSite.tVb(host);
 
 							// Match any given child size if open
-							var dockedSize = (unhostedContainer is cyc containerBase)
+							var dockedSize = (unhostedContainer is IDockedContainer containerBase)
 								? containerBase.DockedSize
 								: windowTabGroup.Ep0();
 
 							// Move any open windows to the new group
-							foreach (var openWindow in Syu.Dy5<DockingWindow>(unhostedContainer, null).Select(x => x.Iy3()).ToArray())
+							foreach (var openWindow in TreeSearch.FindDescendants<DockingWindow>(unhostedContainer, null).Select(x => x.GetNode()).ToArray())
 							{
 								if (openWindow != null)
 								{
@@ -357,10 +357,10 @@ internal class T2f
 						// Otherwise, do what we can to fit it in based on the side
 						else if (isTabbedMdiWindowBase)
 						{
-							var firstTabbedMdiWindowBase = Syu.Dy5<cyc>(host, x => (x == windowGroupBase)).FirstOrDefault();
+							var firstTabbedMdiWindowBase = TreeSearch.FindDescendants<IDockedContainer>(host, x => (x == windowGroupBase)).FirstOrDefault();
 							if (firstTabbedMdiWindowBase != null)
 							{
-								var tabbedMdiHost = firstTabbedMdiWindowBase.vyK() as TabbedMdiHost;
+								var tabbedMdiHost = firstTabbedMdiWindowBase.GetParentNode() as TabbedMdiHost;
 								if (tabbedMdiHost != null)
 								{
 									this.InvalidateDockHost(host);
@@ -510,9 +510,9 @@ internal class T2f
 					// If an eligible host exists and was previously floating, re-use
 					var id = firstWindow.UniqueId;
 					var floatingState = isToolWindows ? DockingWindowState.Docked : DockingWindowState.Document;
-					foreach (var item in Syu.Kyg<kgV>(this.dockSite.FloatingDockHosts, x => x.UniqueId == id))
+					foreach (var item in TreeSearch.FindDescendantsInNodes<DockingWindowLayout>(this.dockSite.FloatingDockHosts, x => x.UniqueId == id))
 					{
-						var item2 = item.vyK() as pyN;
+						var item2 = item.GetParentNode() as IBreadcrumbHost;
 						if ((item2 != null) && (item2.State == floatingState))
 						{
 							var dockHost = item2.DockHost;
@@ -618,7 +618,7 @@ internal class T2f
 				}
 
 				var showInsteadOfShowInactive = !size.HasValue && targetWindow.SizeToContentModes.HasFlag(SizeToContentModes.Floating);
-				floatingDockHostWindow.MCi(true, true, showInsteadOfShowInactive);
+				floatingDockHostWindow.ShowChromedWindow(true, true, showInsteadOfShowInactive);
 
 				return true;
 			}
@@ -678,7 +678,7 @@ internal class T2f
 	{
 		if (dockHost != null)
 		{
-			Ny6 root = dockHost;
+			ITreeNode root = dockHost;
 			if (dockHost.WdN()) root = dockHost.kd9() ?? root;
 			if (root is DockingWindow rootWindow)
 			{
@@ -686,11 +686,11 @@ internal class T2f
 				yield break;
 			}
                     			
-			foreach (var item in Syu.Dy5<DockingWindowContainerBase>(dockHost, null))
+			foreach (var item in TreeSearch.FindDescendants<DockingWindowContainerBase>(dockHost, null))
 			{
 				if (item != null)
 				{
-					Ny6 node = item.Iy3();
+					ITreeNode node = item.GetNode();
 					if (node != null)
 					{
 						var children = node.ChildNodes;
@@ -699,7 +699,7 @@ internal class T2f
 							foreach (var item2 in children)
 							{
 								if (item2 is DockingWindow window) yield return window.UniqueId;
-								else if (item2 is kgV group) yield return group.UniqueId;
+								else if (item2 is DockingWindowLayout group) yield return group.UniqueId;
 							}
 						}
 					}
@@ -814,7 +814,7 @@ internal class T2f
 						var child = splitContainer.Children[0];
 
 						// Store the dock size of the child from the split container
-						if (child is cyc groupContainer)
+						if (child is IDockedContainer groupContainer)
 						{
 							if (splitContainer.Orientation == Orientation.Horizontal) groupContainer.DockedSize = new Size(splitContainer.Bounds.Width, groupContainer.DockedSize.Height);
 							else groupContainer.DockedSize = new Size(groupContainer.DockedSize.Width, splitContainer.Bounds.Height);
@@ -869,7 +869,7 @@ internal class T2f
 							var child2 = childSplitPane.Children[0];
 
 							// Store the dock size of the child from the split container
-							if (child2 is cyc groupContainer)
+							if (child2 is IDockedContainer groupContainer)
 							{
 								if (childSplitPane.Orientation == Orientation.Horizontal) groupContainer.DockedSize = new Size(childSplitPane.Bounds.Width, groupContainer.DockedSize.Height);
 								else groupContainer.DockedSize = new Size(groupContainer.DockedSize.Width, childSplitPane.Bounds.Height);
@@ -968,7 +968,7 @@ internal class T2f
 						var child = splitPane.Children[0];
 
 						// Store the dock size of the child from the split container
-						if (child is cyc groupContainer)
+						if (child is IDockedContainer groupContainer)
 						{
 							if (splitPane.Orientation == Orientation.Horizontal) groupContainer.DockedSize = new Size(splitPane.Bounds.Width, groupContainer.DockedSize.Height);
 							else groupContainer.DockedSize = new Size(groupContainer.DockedSize.Width, splitPane.Bounds.Height);
@@ -1024,15 +1024,15 @@ internal class T2f
 
 	private void RemoveAllBreadcrumbs(bool includeDocumentWindows)
 	{
-		foreach (var entry in Syu.Dy5<kgV>(this.dockSite, null))
+		foreach (var entry in TreeSearch.FindDescendants<DockingWindowLayout>(this.dockSite, null))
 		{
-			var breadcrumb = entry.Iy3();
+			var breadcrumb = entry.GetNode();
 			if (breadcrumb != null)
 			{
 				var window = this.dockSite.foR(breadcrumb.UniqueId);
 				if (includeDocumentWindows || (window != null ? window is ToolWindow : this.dockSite.Joc(breadcrumb.UniqueId, DockingWindowItemKind.Tool)))
 				{
-					if (entry.vyK() is pyN dockingWindowGroup)
+					if (entry.GetParentNode() is IBreadcrumbHost dockingWindowGroup)
 					{
 						var dockPane = dockingWindowGroup.DockHost;
 						if (dockPane != null) this.InvalidateDockHost(dockPane);
@@ -1046,28 +1046,28 @@ internal class T2f
 
 	private void RemoveBreadcrumb(Guid id, DockingWindowState? state, DockHost dockHost)
 	{
-		IList<TyF<kgV>> windowItems;
+		IList<NodeMatch<DockingWindowLayout>> windowItems;
 		if (dockHost != null) 
 		{
 			windowItems = dockHost.Kdk()
-				? Syu.Dy5<kgV>(dockHost, x => (x.UniqueId == id))
-				: Syu.Kyg<kgV>(this.dockSite.FloatingDockHosts, x => (x.UniqueId == id));
+				? TreeSearch.FindDescendants<DockingWindowLayout>(dockHost, x => (x.UniqueId == id))
+				: TreeSearch.FindDescendantsInNodes<DockingWindowLayout>(this.dockSite.FloatingDockHosts, x => (x.UniqueId == id));
 		}
 		else
 		{
-			windowItems = Syu.Dy5<kgV>(this.dockSite, x => (x.UniqueId == id));
+			windowItems = TreeSearch.FindDescendants<DockingWindowLayout>(this.dockSite, x => (x.UniqueId == id));
 		}
 
 		foreach (var windowItem in windowItems)
 		{
-			if (windowItem.vyK() is pyN dockingWindowGroup)
+			if (windowItem.GetParentNode() is IBreadcrumbHost dockingWindowGroup)
 			{
 				if (!state.HasValue || (dockingWindowGroup.State == state.Value))
 				{
 					var dockPane = dockingWindowGroup.DockHost;
 					if (dockPane != null) this.InvalidateDockHost(dockPane);
 
-					dockingWindowGroup.RemoveBreadcrumb(windowItem.Iy3());
+					dockingWindowGroup.RemoveBreadcrumb(windowItem.GetNode());
 				}
 			}
 		}
@@ -1101,7 +1101,7 @@ internal class T2f
 					}
 					break;
 				case DockingWindowState.Document:
-					if (window.drO is gy8 mdiContainer)
+					if (window.drO is IMdiWrapperContainer mdiContainer)
 					{
 						var mdiHost = mdiContainer.MdiHost;
 						if (mdiHost != null)
@@ -1146,9 +1146,9 @@ internal class T2f
 		if (!string.IsNullOrEmpty(windowGroupName))
 		{
 			// Find most recent window in group to determine default location based on
-			eventArgs.Target = Syu.Dy5<DockingWindow>(this.dockSite, x => (x != window) && x.IsCurrentlyOpen && (x.B5f() == state) && (x.WindowGroupName == windowGroupName))
-				.OrderByDescending(x => x.Iy3().LastActiveDateTime)
-				.Select(x => x.Iy3())
+			eventArgs.Target = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => (x != window) && x.IsCurrentlyOpen && (x.B5f() == state) && (x.WindowGroupName == windowGroupName))
+				.OrderByDescending(x => x.GetNode().LastActiveDateTime)
+				.Select(x => x.GetNode())
 				.FirstOrDefault();
 		}
 
@@ -1242,20 +1242,20 @@ internal class T2f
 		if (window != null)
 		{
 			var id = window.UniqueId;
-			var nodes = Syu.Dy5<kgV>(this.dockSite, x => (x.UniqueId == id));
+			var nodes = TreeSearch.FindDescendants<DockingWindowLayout>(this.dockSite, x => (x.UniqueId == id));
 
 			if ((dockPane != null) && nodes.Any())
 			{
 				for (var i = nodes.Count - 1; i >= 0; i--)
 				{
-					var container = nodes[i].vyK() as cyc;
+					var container = nodes[i].GetParentNode() as IDockedContainer;
 					if ((container != null) && (container.DockHost != dockPane)) nodes.RemoveAt(i);
 				}
 			}
 
 			foreach (var windowItem in nodes)
 			{
-				var container = windowItem.vyK() as ToolWindowContainer;
+				var container = windowItem.GetParentNode() as ToolWindowContainer;
 				if (container != null)
 				{
 					if (container.State == state)
@@ -1266,16 +1266,16 @@ internal class T2f
 						if (!success && (window is ToolWindow toolWindow) &&
 							!(side.HasValue &&
 							(state == DockingWindowState.AutoHide) &&
-							(container.sUE() != side)))
+							(container.AutoHideSide != side)))
 						{
-							success = container.WpX(windowItem.Iy3(), toolWindow);
+							success = container.WpX(windowItem.GetNode(), toolWindow);
 							EnsureVisible(dockHost);
 							continue;
 						}
 
 						if ((state != DockingWindowState.Docked) || (dockHost == null) || dockHost.fdv())
 						{
-							container.tpU(windowItem.Iy3());
+							container.tpU(windowItem.GetNode());
 						}
 					}
 				}
@@ -1283,19 +1283,19 @@ internal class T2f
 				{
 					if (state == DockingWindowState.Document)
 					{
-						var documentTabContainer = windowItem.vyK() as TabbedMdiContainer;
+						var documentTabContainer = windowItem.GetParentNode() as TabbedMdiContainer;
 						if (documentTabContainer != null)
 						{
 							var documentTabHost = documentTabContainer.DockHost;
 							if (!success && (documentTabHost != null))
 							{
 								this.InvalidateDockHost(documentTabHost);
-								success = documentTabContainer.WpX(windowItem.Iy3(), window);
+								success = documentTabContainer.WpX(windowItem.GetNode(), window);
 								EnsureVisible(documentTabHost);
 							}
 							else
 							{
-								documentTabContainer.tpU(windowItem.Iy3());
+								documentTabContainer.tpU(windowItem.GetNode());
 							}
 						}
 					}
@@ -1377,7 +1377,7 @@ internal class T2f
 		}
 	}
 
-	public void NcL(IEnumerable<ToolWindow> windows, Dock? side)
+	public void AutoHideWindows(IEnumerable<ToolWindow> windows, Dock? side)
 	{
 		if (windows != null)
 		{
@@ -1403,7 +1403,7 @@ internal class T2f
 					{
 						// No updating required if the tool window is already auto-hidden on that side
 						var oldContainer = window.Jei;
-						var oldSide = oldContainer?.sUE();
+						var oldSide = oldContainer?.AutoHideSide;
 						if (oldSide != eventSide) 
 						{
 							if (window.IsActive) this.ActivateNextWindow(window, windowsArray);
@@ -1442,7 +1442,7 @@ internal class T2f
 				var restoredContainer = window.Jei;
 				if (restoredContainer != null)
 				{
-					var restoredSide = restoredContainer.sUE();
+					var restoredSide = restoredContainer.AutoHideSide;
 					Dock desiredSide = eventSide;
 					
 					if (restoredSide == desiredSide)
@@ -1465,7 +1465,7 @@ internal class T2f
 		}
 	}
 
-	public void jcs(DockHost dockHost, oyi oldMdiHost, oyi newMdiHost)
+	public void jcs(DockHost dockHost, IMdiHost oldMdiHost, IMdiHost newMdiHost)
 	{
 		if (newMdiHost != null)
 		{
@@ -1474,8 +1474,8 @@ internal class T2f
 		}
 		if (oldMdiHost != null)
 		{
-			var windows = Syu.Dy5<DockingWindow>(oldMdiHost, null)
-				.Select(x => x.Iy3())
+			var windows = TreeSearch.FindDescendants<DockingWindow>(oldMdiHost, null)
+				.Select(x => x.GetNode())
 				.OrderByDescending(x => x.LastActiveDateTime)
 				.ToArray();
 
@@ -1532,11 +1532,11 @@ internal class T2f
 			if (success)
 			{
 				// Make sure the primary dock host is focused if all open windows are removed from the final dock host
-				var commandTarget = BfX.cfW(this.dockSite) as DockHost;
+				var commandTarget = FocusHelper.GetFocusedElement(this.dockSite) as DockHost;
 				if ((commandTarget != null) && commandTarget.fdv() && commandTarget.IsEmpty)
 				{
 					var primaryDockHost = this.dockSite.PrimaryDockHost;
-					if (primaryDockHost != null) BfX.tfp(primaryDockHost);
+					if (primaryDockHost != null) FocusHelper.SetFocusTo(primaryDockHost);
 				}
 			}
 
@@ -1561,6 +1561,8 @@ internal class T2f
 		return success;
 	}
 
+	public bool IsDocumentWindow(DockingWindow window) => window?.B5f() == DockingWindowState.Document;
+
 	public void BcF(DockingWindow window)
 	{
 		if (window != null) this.ActivateNextWindow(window, null);
@@ -1583,16 +1585,16 @@ internal class T2f
 	{
 		if ((oldDockPane != null) && (newDockPane != null))
 		{
-			Ny6 originalChild = oldDockPane.kd9() ?? (oldDockPane.Child as cyc);
+			ITreeNode originalChild = oldDockPane.kd9() ?? (oldDockPane.Child as IDockedContainer);
 			if (originalChild != null)
 			{
 				if (side == null)
 				{
-					var children = Syu.Dy5<DockingWindow>(oldDockPane, null);
+					var children = TreeSearch.FindDescendants<DockingWindow>(oldDockPane, null);
 					if ((children != null) && children.Any())
 					{
 						var oldWindows = children
-							.Select(x => x.Iy3())
+							.Select(x => x.GetNode())
 							.ToArray();
 
 						this.TrackWindows(oldWindows);
@@ -1605,7 +1607,7 @@ internal class T2f
 						}
 
 						this.InvalidateDockHost(oldDockPane);
-						this.UcX(oldWindows, newDockPane.GetState(side), newDockPane);
+						this.DockWindows(oldWindows, newDockPane.GetState(side), newDockPane);
 						return true;
 					}
 				}
@@ -1614,8 +1616,8 @@ internal class T2f
 					var targetOldPane = newDockPane.DockHost;
 					if ((targetOldPane != null) && (targetOldPane != oldDockPane))
 					{
-						var oldWindows = Syu.Dy5<DockingWindow>(oldDockPane, null)
-							.Select(x => x.Iy3())
+						var oldWindows = TreeSearch.FindDescendants<DockingWindow>(oldDockPane, null)
+							.Select(x => x.GetNode())
  							.ToArray();
 
 						this.TrackWindows(oldWindows);
@@ -1629,7 +1631,7 @@ internal class T2f
 						if ((activeWindow != null) && oldWindows.Any(x => x == activeWindow))
 						{
 							reactivate = true;
-							BfX.jfk(targetOldPane);
+							FocusHelper.jfk(targetOldPane);
 						}
 
 						var desiredState = newDockPane.GetState(side);
@@ -1641,7 +1643,7 @@ internal class T2f
 							var newContainer = this.dockSite.eVa(targetOldPane);
 
 							// Move the children to a new container
-							foreach (var windowGroup in ((Ny6)toolWindowContainer).ChildNodes.ToArray())
+							foreach (var windowGroup in ((ITreeNode)toolWindowContainer).ChildNodes.ToArray())
 							{
 								if (windowGroup is DockingWindow window)
 								{
@@ -1650,10 +1652,10 @@ internal class T2f
 									newContainer.Windows.Add(window);
 									window.p5O();
 								}
-								else if (windowGroup is kgV group)
+								else if (windowGroup is DockingWindowLayout group)
 								{
 									toolWindowContainer.tpU(group);
-									newContainer.Dp7(new kgV(group));
+									newContainer.Dp7(new DockingWindowLayout(group));
 								}
 							}
 
@@ -1710,7 +1712,7 @@ internal class T2f
 	}
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-	public void UcX(IEnumerable<DockingWindow> windows, DockingWindowState state, IDockTarget target)
+	public void DockWindows(IEnumerable<DockingWindow> windows, DockingWindowState state, IDockTarget target)
 	{
 		if (windows != null)
 		{
@@ -1720,7 +1722,7 @@ internal class T2f
 				this.TrackWindows(windowsArray);
 
 				// Add windows in reverse order so they appear in the order of the source
-				if ((target is nyf groupCollection1) && groupCollection1.RequiresReverseOrderInsertion) Array.Reverse(windowsArray);
+				if ((target is IDockGuideTarget groupCollection1) && groupCollection1.RequiresReverseOrderInsertion) Array.Reverse(windowsArray);
 
 				// Prepare any windows that are not currently open
 				var closedWindows = windowsArray.Where(x => !x.IsCurrentlyOpen).ToArray();
@@ -1791,7 +1793,7 @@ internal class T2f
 				var shouldReactivate = (active == window);
 				if (active == window)
 				{
-					BfX.jfk(targetHost);
+					FocusHelper.jfk(targetHost);
 				}
 
 				this.RemoveBreadcrumb(window.UniqueId, target.GetState(dock), targetHost);
@@ -1827,8 +1829,8 @@ internal class T2f
 
 				switch (targetPane.LayoutKind)
 				{
-					case UY2.FocusedWindow:
-					case UY2.MergedDocumentWindow:
+					case DockHostLayoutKind.Floating:
+					case DockHostLayoutKind.Inner:
 						target = this.dockSite.PrimaryDockHost;
 						break;
 					default:
@@ -1857,12 +1859,12 @@ internal class T2f
 	{
 		this.RemoveEmptyContainers();
 
-		var windowGroupContainerBaseProviders = Syu.Dy5<DockingWindowContainerBase>(this.dockSite, null);
+		var windowGroupContainerBaseProviders = TreeSearch.FindDescendants<DockingWindowContainerBase>(this.dockSite, null);
 		if (windowGroupContainerBaseProviders != null)
 		{
 			foreach (var windowGroupContainerBaseProvider in windowGroupContainerBaseProviders)
 			{
-				windowGroupContainerBaseProvider.Iy3().fpE();
+				windowGroupContainerBaseProvider.GetNode().fpE();
 			}
 		}
 	}
@@ -1898,9 +1900,9 @@ internal class T2f
 					if (!targetWindow.IsCurrentlyOpen && (targetWindow.B5f() == DockingWindowState.Docked) && (windows.Count() == 1))
 					{
 						var id = targetWindow.UniqueId;
-						foreach (var item in Syu.Dy5<kgV>(this.dockSite, x => x.UniqueId == id))
+						foreach (var item in TreeSearch.FindDescendants<DockingWindowLayout>(this.dockSite, x => x.UniqueId == id))
 						{
-							if (item.vyK() is pyN dockingWindowGroup)
+							if (item.GetParentNode() is IBreadcrumbHost dockingWindowGroup)
 							{
 								if (dockingWindowGroup.State == DockingWindowState.Docked)
 								{
@@ -1934,7 +1936,7 @@ internal class T2f
 		}
 	}
 
-	public void ycE(ToolWindowContainer toolWindowContainer, Vector startPoint, PointerPressedEventArgs e, PixelPoint? dragOffset)
+	public void BeginDrag(ToolWindowContainer toolWindowContainer, Vector startPoint, PointerPressedEventArgs e, PixelPoint? dragOffset)
 	{
 		if ((toolWindowContainer != null) && (toolWindowContainer.Windows.Count > 0))
 		{
@@ -1950,13 +1952,13 @@ internal class T2f
 			this.dockSite.rV9(newDockPane, toolWindowContainer, startPoint, allowTabbed);
 			if ((selectedWindow != null) && !allowTabbed) this.ActivateNextWindow(selectedWindow, toolWindowContainer.Windows);
 
-			Func<T2f, DockHost, bool, Ny6> defaultSetupProc = (processor, targetDockHost, onlyRemove) =>
+			Func<DockManager, DockHost, bool, ITreeNode> defaultSetupProc = (processor, targetDockHost, onlyRemove) =>
 			{
 				var unhostedContainer = this.dockSite.eVa(targetDockHost);
 
 				if (!onlyRemove) targetDockHost.Child = unhostedContainer;
 
-				foreach (var windowGroup in ((Ny6)toolWindowContainer).ChildNodes.ToArray())
+				foreach (var windowGroup in ((ITreeNode)toolWindowContainer).ChildNodes.ToArray())
 				{
 					if (windowGroup is DockingWindow window)
 					{
@@ -1969,10 +1971,10 @@ internal class T2f
 						if (!onlyRemove) this.RemoveBreadcrumb(window.UniqueId, window.B5f(), targetDockHost);
 						window.p5O();
 					}
-					else if (windowGroup is kgV group)
+					else if (windowGroup is DockingWindowLayout group)
 					{
 						toolWindowContainer.tpU(group);
-						unhostedContainer.Dp7(new kgV(group));
+						unhostedContainer.Dp7(new DockingWindowLayout(group));
 					}
 				}
 
@@ -2032,7 +2034,7 @@ internal class T2f
 			this.dockSite.rV9(newDockPane, originalControl, startPoint, allowTabbed);
 
 			var toolWindow = dockingWindow as ToolWindow;
-			Func<T2f, DockHost, bool, Ny6> defaultSetupProc;
+			Func<DockManager, DockHost, bool, ITreeNode> defaultSetupProc;
 			if (toolWindow != null)
 			{
 				defaultSetupProc = (processor, targetDockHost, onlyRemove) =>
@@ -2118,7 +2120,7 @@ internal class T2f
 			else
 			{
 				defaultSetupProc(this, newDockPane, false);
-				BfX.tfp(dockingWindow);
+				FocusHelper.SetFocusTo(dockingWindow);
 			}
 
 			this.U2D();
@@ -2130,8 +2132,8 @@ internal class T2f
 	{
 		if (pane != null)
 		{
-			var children = Syu.Dy5<DockingWindow>(pane, null)
-				.Select(x => x.Iy3());
+			var children = TreeSearch.FindDescendants<DockingWindow>(pane, null)
+				.Select(x => x.GetNode());
 			if (children.Any() && children.All(CanFloat))
 			{
 				// Prime the state transfer from the old pane to the new one
@@ -2154,9 +2156,9 @@ internal class T2f
 					pane.Idb = null;
 				}
 
-				floatingDockHostWindow.MCi(false, true, false);
+				floatingDockHostWindow.ShowChromedWindow(false, true, false);
 
-				BfX.tfp(floatingDockHost);
+				FocusHelper.SetFocusTo(floatingDockHost);
 				this.U2D();
 
 				return true;
