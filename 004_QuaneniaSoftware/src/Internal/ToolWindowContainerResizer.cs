@@ -54,7 +54,7 @@ internal class ToolWindowContainerResizer : h4O
 		return dockHost.Tuc() ?? dockHost;
 	}
 
-	public ToolWindowContainerResizer(DockHost dockHost, KyD splitter, Dock dock, bool resizeImmediately, bool useHostedPopups)
+	public ToolWindowContainerResizer(DockHost dockHost, IDockGuideElement splitter, Dock dock, bool resizeImmediately, bool useHostedPopups)
 		: base(splitter, resizeImmediately, useHostedPopups)
 	{
 		this.dockHost = dockHost ?? throw new ArgumentNullException("dockHost");

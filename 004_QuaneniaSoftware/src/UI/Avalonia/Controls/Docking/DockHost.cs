@@ -146,8 +146,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets the layout kind of the host.</summary>
 		internal DockHostLayoutKind LayoutKind
 			=> !isFloating ? DockHostLayoutKind.Inner
-				: (deferredContent ?? child) is Workspace || deferredContent is DocumentWindow ? DockHostLayoutKind.DocumentHostWindow
-				: (deferredContent ?? child) is ToolWindowContainer || deferredContent is ToolWindow ? DockHostLayoutKind.Floating
+				: (deferredContent ?? (ITreeNode)(child as IDockedContainer)) is Workspace || deferredContent is DocumentWindow ? DockHostLayoutKind.DocumentHostWindow
+				: (deferredContent ?? (ITreeNode)(child as IDockedContainer)) is ToolWindowContainer || deferredContent is ToolWindow ? DockHostLayoutKind.Floating
 				: DockHostLayoutKind.Inner;
 
 		/// <summary>Gets the tab strip at the left.</summary>

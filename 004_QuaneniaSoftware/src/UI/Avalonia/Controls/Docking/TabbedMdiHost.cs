@@ -62,7 +62,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <inheritdoc/>
-		public IMdiHost CloneForFloatingDockHost() => new TabbedMdiHost();
+		IMdiHost IMdiHost.CloneForFloatingDockHost() => new TabbedMdiHost();
 
 		/// <inheritdoc/>
 		public DockingWindowState GetState(Dock? side) => DockingWindowState.Document;

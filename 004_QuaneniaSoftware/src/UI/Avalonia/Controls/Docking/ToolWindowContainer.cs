@@ -1664,20 +1664,20 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// </summary>
     public class ToolWindowContainerTemplateSettings : AvaloniaObject {
         /// <summary>
-        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see> property.
+        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see> property.
         /// This field is read-only.
         /// </summary>
-        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIDockTabStripTargetCloseButtonTextWithKeyGestureProperty =
-            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIDockTabStripTargetCloseButtonTextWithKeyGesture),
-                static x => x.UIDockTabStripTargetCloseButtonTextWithKeyGesture);
+        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIToolWindowContainerCloseButtonTextWithKeyGestureProperty =
+            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIToolWindowContainerCloseButtonTextWithKeyGesture),
+                static x => x.UIToolWindowContainerCloseButtonTextWithKeyGesture);
 
         /// <summary>
-        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see> property.
+        /// Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see> property.
         /// This field is read-only.
         /// </summary>
-        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIDockTabStripTargetOptionsButtonTextWithKeyGestureProperty =
-            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIDockTabStripTargetOptionsButtonTextWithKeyGesture),
-                static x => x.UIDockTabStripTargetOptionsButtonTextWithKeyGesture);
+        public static readonly DirectProperty<ToolWindowContainerTemplateSettings, string?> UIToolWindowContainerOptionsButtonTextWithKeyGestureProperty =
+            AvaloniaProperty.RegisterDirect<ToolWindowContainerTemplateSettings, string?>(nameof(UIToolWindowContainerOptionsButtonTextWithKeyGesture),
+                static x => x.UIToolWindowContainerOptionsButtonTextWithKeyGesture);
 
         private readonly WeakReference<ToolWindowContainer> owner;
 
@@ -1689,31 +1689,31 @@ public class ToolWindowContainer : DockingWindowContainerBase,
         }
 
         /// <summary>
-        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see>.
+        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see>.
         /// </summary>
-        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetCloseButtonTextWithKeyGesture">UIDockTabStripTargetCloseButtonTextWithKeyGesture</see>.</value>
-        public string? UIDockTabStripTargetCloseButtonTextWithKeyGesture {
+        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerCloseButtonTextWithKeyGesture">UIToolWindowContainerCloseButtonTextWithKeyGesture</see>.</value>
+        public string? UIToolWindowContainerCloseButtonTextWithKeyGesture {
             get {
                 string? keyGestureText = null;
                 if (owner.TryGetTarget(out ToolWindowContainer? target)) {
                     keyGestureText = target.CloseKeyGesture?.ToPlatformString();
                 }
-                return StringResources.GetString(SRName.UIDockTabStripTargetCloseButtonText, keyGestureText);
+                return StringResources.GetString(SRName.UIToolWindowContainerCloseButtonText, keyGestureText);
             }
         }
 
         /// <summary>
-        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see>.
+        /// Gets the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see>.
         /// </summary>
-        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIDockTabStripTargetOptionsButtonTextWithKeyGesture">UIDockTabStripTargetOptionsButtonTextWithKeyGesture</see>.
+        /// <value>The <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Docking.ToolWindowContainer.ToolWindowContainerTemplateSettings.UIToolWindowContainerOptionsButtonTextWithKeyGesture">UIToolWindowContainerOptionsButtonTextWithKeyGesture</see>.
         /// </value>
-        public string? UIDockTabStripTargetOptionsButtonTextWithKeyGesture {
+        public string? UIToolWindowContainerOptionsButtonTextWithKeyGesture {
             get {
                 string? keyGestureText = null;
                 if (owner.TryGetTarget(out ToolWindowContainer? target)) {
                     keyGestureText = target.OpenOptionsMenuKeyGesture?.ToPlatformString();
                 }
-                return StringResources.GetString(SRName.UIDockTabStripTargetOptionsButtonText, keyGestureText);
+                return StringResources.GetString(SRName.UIToolWindowContainerOptionsButtonText, keyGestureText);
             }
         }
     }

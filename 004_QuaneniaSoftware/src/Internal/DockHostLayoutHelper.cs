@@ -1,0 +1,149 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.VisualTree;
+using QuaneniaSoftware.UI.Avalonia.Controls;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
+
+namespace QuaneniaSoftware.Internal
+{
+	/// <summary>
+	/// Shows a floating <see cref="DockHost"/> in a chromed window, and keeps the window in step with the host.
+	/// </summary>
+	internal abstract class DockHostLayoutHelper
+	{
+		private readonly ChromedWindow chromedWindow;
+		private WindowDragMoveSession dragSession;
+
+		protected DockHostLayoutHelper(DockHost dockHost)
+		{
+			DockHost = dockHost ?? throw new ArgumentNullException(nameof(dockHost));
+			chromedWindow = CreateChromedWindow();
+			chromedWindow.Closing += (_, e) => e.Cancel = !OnClosing();
+			OnChromedWindowChanged(null, chromedWindow);
+		}
+
+		/// <summary>Gets the floating host.</summary>
+		public DockHost DockHost { get; }
+
+		/// <summary>Gets the site of the host.</summary>
+		public DockSite DockSite => DockHost.DockSite;
+
+		/// <summary>Gets the chromed window.</summary>
+		public ChromedWindow GetChromedWindow() => chromedWindow;
+
+		/// <summary>Starts a drag of the window from the pointer press.</summary>
+		public void BeginDrag(PointerPressedEventArgs e, PixelPoint? pointerScreenPosition)
+		{
+			if (e == null || !chromedWindow.IsVisible)
+				return;
+			dragSession?.Dispose();
+			var session = dragSession = new WindowDragMoveSession(chromedWindow, e, pointerScreenPosition);
+			chromedWindow.OnDragStarted(CreateArgs(session));
+			session.OnDragMove(s =>
+			{
+				var args = CreateArgs(s);
+				chromedWindow.OnDragMove(args);
+				if (args.UpdatedWindowPosition is { } position)
+					s.CurrentWindowScreenPosition = position;
+			});
+			session.OnDragComplete(s =>
+			{
+				dragSession = null;
+				chromedWindow.OnDragStopped(new UndockingMouseReleasedEventArgs(GetPointerPosition(s), GetModifiers(s), s.CurrentPointerScreenPosition, chromedWindow.Position, !s.Canceled));
+			});
+		}
+
+		/// <summary>Closes the window.</summary>
+		public void Close()
+		{
+			dragSession?.Dispose();
+			chromedWindow.Content = null;
+			chromedWindow.Close();
+		}
+
+		/// <summary>Brings the window in step with the host.</summary>
+		public void Refresh()
+		{
+			chromedWindow.Title = DockHost.GetWindows().OrderByDescending(x => x.IsSelected).Select(x => x.Title).FirstOrDefault();
+			HydrateChromedWindow();
+			HydrateObservers();
+			HydrateWindowState();
+		}
+
+		/// <summary>Shows the window.</summary>
+		public abstract void ShowChromedWindow(bool snapToScreen, bool activateWindow, bool sizeToContent);
+
+		protected abstract ChromedWindow CreateChromedWindow();
+
+		protected abstract PixelPoint? GetMouseScreenPosition();
+
+		protected abstract void HydrateChromedWindow();
+
+		protected abstract void HydrateObservers();
+
+		protected abstract void HydrateWindowState();
+
+		protected abstract void UpdateChromedWindowTitleBarButtons();
+
+		protected abstract void UpdateMinMaxButtonState();
+
+		protected abstract void UpdateWin32CloseButtonState();
+
+		protected virtual void OnChromedWindowChanged(Window oldWindow, Window newWindow)
+		{
+		}
+
+		/// <summary>Gives the window the size and position that the host holds, centred over the site when it holds none.</summary>
+		protected void CorrectInitialWindowState()
+		{
+			var size = DockHost.wuB();
+			chromedWindow.Width = Math.Max(100, size.Width);
+			chromedWindow.Height = Math.Max(60, size.Height);
+			var location = DockHost.Iu8();
+			var dockSite = DockSite;
+			if (dockSite != null && TopLevel.GetTopLevel(dockSite) is { } topLevel)
+			{
+				var origin = location ?? new Point((dockSite.Bounds.Width - chromedWindow.Width) / 2, (dockSite.Bounds.Height - chromedWindow.Height) / 2);
+				chromedWindow.Position = dockSite.PointToScreen(origin);
+			}
+			chromedWindow.WindowStartupLocation = WindowStartupLocation.Manual;
+		}
+
+		/// <summary>Moves the window so that it lies within the working area of its screen.</summary>
+		protected void SnapToScreen()
+		{
+			var screen = chromedWindow.Screens.ScreenFromPoint(chromedWindow.Position) ?? chromedWindow.Screens.Primary;
+			if (screen == null)
+				return;
+			var area = screen.WorkingArea;
+			var width = (int)(chromedWindow.Width * screen.Scaling);
+			var height = (int)(chromedWindow.Height * screen.Scaling);
+			var x = Math.Max(area.X, Math.Min(area.Right - width, chromedWindow.Position.X));
+			var y = Math.Max(area.Y, Math.Min(area.Bottom - height, chromedWindow.Position.Y));
+			chromedWindow.Position = new PixelPoint(x, y);
+		}
+
+		private bool OnClosing()
+		{
+			if (DockSite is not { } dockSite || DockHost.IsEmpty)
+				return true;
+			dockSite.DockingManager.Close(DockHost.GetWindows().ToArray(), UY2.Undefined, false, true);
+			return false;
+		}
+
+		private Point GetPointerPosition(IDragSession session)
+		{
+			var screen = session.CurrentPointerScreenPosition;
+			return screen != null && DockSite != null ? DockSite.PointToClient(screen.Value) : default;
+		}
+
+		private static KeyModifiers GetModifiers(IDragSession session)
+			=> (session.IsCtrlKeyDown ? KeyModifiers.Control : KeyModifiers.None) | (session.IsShiftKeyDown ? KeyModifiers.Shift : KeyModifiers.None);
+
+		private UndockingMouseEventArgs CreateArgs(IDragSession session)
+			=> new UndockingMouseEventArgs(GetPointerPosition(session), GetModifiers(session), session.CurrentPointerScreenPosition, session.CurrentWindowScreenPosition ?? chromedWindow.Position);
+	}
+}

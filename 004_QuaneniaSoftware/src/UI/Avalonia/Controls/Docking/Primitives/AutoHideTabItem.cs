@@ -1,0 +1,27 @@
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+using global::Avalonia.Input;
+
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
+{
+	/// <summary>
+	/// Represents the tab of an auto-hidden window; clicking it slides the window out.
+	/// </summary>
+	public class AutoHideTabItem : ContentControl
+	{
+		/// <inheritdoc/>
+		protected override void OnPointerPressed(PointerPressedEventArgs e)
+		{
+			base.OnPointerPressed(e);
+			if (!e.Handled && DataContext is DockingWindow window && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
+			{
+				e.Handled = true;
+				window.Activate(true);
+			}
+		}
+
+		/// <inheritdoc/>
+		protected override AutomationPeer OnCreateAutomationPeer() => new AutoHideTabItemAutomationPeer(this);
+	}
+}
