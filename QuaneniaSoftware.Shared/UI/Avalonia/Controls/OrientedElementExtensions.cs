@@ -60,4 +60,12 @@ public static class OrientedElementExtensions {
 	/// <returns>The length along the orientation.</returns>
 	public static double GetSizeExtent(this IOrientedElement element, Size size) => IsHorizontal(element) ? size.Width : size.Height;
 
+	/// <summary>
+	/// Returns the length of the rectangle along the orientation.
+	/// </summary>
+	/// <param name="element">The element.</param>
+	/// <param name="rect">The rectangle.</param>
+	/// <returns>The length along the orientation.</returns>
+	public static double GetSizeExtent(this IOrientedElement element, Rect rect) => GetSizeExtent(element, rect.Size);
+
 }

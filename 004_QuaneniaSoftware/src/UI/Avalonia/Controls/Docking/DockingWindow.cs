@@ -289,6 +289,22 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			DockSite?.DockingManager.Qco(this, focus);
 		}
 
+		/// <summary>Opens the window in the target, as a tab beside the target's windows.</summary>
+		/// <param name="target">The container, window or host in which the window opens.</param>
+		public void AttachTo(IDockTarget target)
+		{
+			if (target != null)
+				DockSite?.DockingManager.DockWindows(new[] { this }, target.GetState(null), target);
+		}
+
+		/// <summary>Docks the window at a side of the target, in a new container.</summary>
+		/// <param name="target">The container, window or host beside which the window docks.</param>
+		/// <param name="side">The side of the target.</param>
+		public void DockTo(IDockTarget target, Dock side)
+		{
+			DockSite?.DockingManager.lcq(this, target, side);
+		}
+
 		/// <summary>Activates the window and gives it focus.</summary>
 		public void Activate() => Activate(true);
 
