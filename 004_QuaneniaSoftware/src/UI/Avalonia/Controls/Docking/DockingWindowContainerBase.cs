@@ -399,9 +399,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 
 		private void OnTabPointerPressed(object sender, PointerPressedEventArgs e)
 		{
-			var tabItem = (e.Source as Visual)?.FindAncestorOfType<AdvancedTabItem>(true);
-			if (tabItem?.Content is DockingWindow window && windows.Contains(window) && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
+			var source = e.Source as Visual;
+			if (source?.FindAncestorOfType<Button>(true) != null || source?.FindAncestorOfType<AdvancedTabItem>(true) is not { Content: DockingWindow window } || !windows.Contains(window))
+				return;
+			var properties = e.GetCurrentPoint(this).Properties;
+			if (properties.IsLeftButtonPressed)
 				window.Activate(true);
+			else if (properties.IsMiddleButtonPressed && CanTabsCloseOnMiddleClick && window.CanCloseResolved)
+			{
+				e.Handled = true;
+				DockingManager?.Close(window, UY2.Undefined, false, true);
+			}
 		}
 
 		private void OnWindowsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
