@@ -174,6 +174,28 @@ public class DockingTests
     }
 
     [AvaloniaFact]
+    public void TheMenusDockCommandPutsAFloatingToolWindowBackInItsContainer()
+    {
+        var (window, view, site) = Show();
+        var output = Named<ToolWindow>(view, "Output");
+        var container = output.ParentContainer!;
+        MenuItem Item(string name) => site.CreateToolWindowTabDefaultMenu(output).Items.Cast<MenuItem>().Single(x => x.Name == name);
+
+        Item("UICommandMakeFloatingWindowText").Command!.Execute(null);
+        Settle(window);
+        Assert.True(output.IsFloating);
+        Assert.NotSame(site.PrimaryDockHost, output.DockHost);
+
+        var dock = Item("UICommandMakeDockedWindowText");
+        Assert.True(dock.IsEnabled);
+        dock.Command!.Execute(null);
+        Settle(window);
+        Assert.False(output.IsFloating);
+        Assert.Same(container, output.ParentContainer);
+        Assert.Empty(site.FloatingDockHosts);
+    }
+
+    [AvaloniaFact]
     public void DockingToASideWrapsTheRootInASplitOfThatOrientationOrReusesIt()
     {
         var (window, view, site) = Show();
