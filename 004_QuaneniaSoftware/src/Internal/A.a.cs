@@ -325,7 +325,7 @@ namespace QuaneniaSoftware.Internal
 
 	/// <summary>
 	/// Host of a breadcrumb trail of layouts within a DockHost. RemoveBreadcrumb drops the
-	/// breadcrumb after the given layout, not the given layout itself.
+	/// given layout.
 	/// </summary>
 	internal interface IBreadcrumbHost
 	{
@@ -335,10 +335,10 @@ namespace QuaneniaSoftware.Internal
 		QuaneniaSoftware.UI.Avalonia.Controls.Docking.DockHost DockHost { get; }
 
 		/// <summary>
-		/// Removes the breadcrumb directly after the specified one.
+		/// Removes the specified breadcrumb.
 		/// </summary>
 		/// <param name="documentBreadcrumb">
-		/// The <see cref="DockingWindowLayout"/> on which to base the removal.
+		/// The <see cref="DockingWindowLayout"/> to remove.
 		/// </param>
 		void RemoveBreadcrumb(DockingWindowLayout documentBreadcrumb);
 

@@ -289,7 +289,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var items = new[]
 			{
 				CreateMenuItem(SRName.UICommandMakeDockedWindowText, toolWindow.DockCommand, toolWindow.CanDockResolved && (state != DockingWindowState.Docked || toolWindow.IsFloating)),
-				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Rcv(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating && VL1 != null || toolWindow.CanFloatResolved && !toolWindow.IsFloating),
+				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Rcv(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandToggleWindowAutoHideStateText, toolWindow.AutoHideCommand, toolWindow.CanAutoHideResolved && state == DockingWindowState.Docked && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Wcp(toolWindow, null)), VL1 != null && state != DockingWindowState.Document),
 				CreateMenuItem(SRName.UICommandCloseWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Close(toolWindow, UY2.Undefined, false, true)), toolWindow.CanCloseResolved),
