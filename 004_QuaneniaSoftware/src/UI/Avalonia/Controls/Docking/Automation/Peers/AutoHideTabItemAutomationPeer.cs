@@ -6,6 +6,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers
 	using global::Avalonia.Automation.Peers;
 	using global::Avalonia.Automation.Provider;
 	using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
+	using QuaneniaSoftware.UI.Avalonia.Data;
 
 	/// <summary>
 	/// Performs Automation peer handling for an <see cref="AutoHideTabItem"/>.
