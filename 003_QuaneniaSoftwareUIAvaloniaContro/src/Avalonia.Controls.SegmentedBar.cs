@@ -70,6 +70,7 @@ public partial class SegmentedBar : SelectingItemsControl, IOrientedElement
 	/// </summary>
 	/// <param name="c">The event data.</param>
 	private void OnItemContainerThemeChanged(AvaloniaPropertyChangedEventArgs c) {
+		InvalidateArrange();
 	}
 	
 	/// <summary>
@@ -77,6 +78,7 @@ public partial class SegmentedBar : SelectingItemsControl, IOrientedElement
 	/// </summary>
 	/// <param name="c">The event data.</param>
 	private void OnOrientationChanged(AvaloniaPropertyChangedEventArgs c) {
+		UpdatePseudoClasses();
 	}
 	
 	/// <summary>

@@ -31,5 +31,6 @@ public partial class SegmentedBarItem : ContentControl, ISelectable
 	/// Called when the <see cref="IsSelectedProperty"/> value is changed.
 	/// </summary>
 	private void OnIsSelectedChanged() {
+		PseudoClasses.Set(":selected", IsSelected);
 	}
 }

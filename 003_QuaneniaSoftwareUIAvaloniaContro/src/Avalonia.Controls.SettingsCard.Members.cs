@@ -83,6 +83,23 @@ public partial class SettingsCard {
 	public bool? IsWrapped => GetValue(IsWrappedProperty);
 
 	/// <summary>
+	/// Runs the click action only while <see cref="IsClickEnabled"/> is on.
+	/// </summary>
+	protected override void OnClick() {
+		if (IsClickEnabled)
+			base.OnClick();
+	}
+
+	/// <summary>
+	/// Coerces <see cref="IsWrapped"/> again for the new width.
+	/// </summary>
+	/// <param name="e">The event data.</param>
+	protected override void OnSizeChanged(SizeChangedEventArgs e) {
+		base.OnSizeChanged(e);
+		CoerceValue(IsWrappedProperty);
+	}
+
+	/// <summary>
 	/// Updates the pseudo-classes from the state of the card.
 	/// </summary>
 	private void UpdatePseudoClasses() => PseudoClasses.Set(":wrapped", IsWrapped == true);

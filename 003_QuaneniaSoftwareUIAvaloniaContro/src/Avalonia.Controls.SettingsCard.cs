@@ -222,7 +222,7 @@ public partial class SettingsCard : Button
 	}
 	
 	/// <summary>
-	/// Gets a value representing the source that provides the action icon content.
+	/// Gets or sets a value representing the source that provides the action icon content.
 	/// </summary>
 	/// <remarks>
 	/// This is usually rendered via the <see cref="ActionIconTemplate"/> property.
@@ -230,10 +230,11 @@ public partial class SettingsCard : Button
 	[DependsOn(nameof(ActionIconTemplate))]
 	public object? ActionIcon {
 		get => GetValue(ActionIconProperty);
+		set => SetValue(ActionIconProperty, value);
 	}
 	
 	/// <summary>
-	/// Gets a value representing the source that provides the description content.
+	/// Gets or sets a value representing the source that provides the description content.
 	/// </summary>
 	/// <remarks>
 	/// This is usually rendered via the <see cref="DescriptionTemplate"/> property.
@@ -241,6 +242,7 @@ public partial class SettingsCard : Button
 	[DependsOn(nameof(DescriptionTemplate))]
 	public object? Description {
 		get => GetValue(DescriptionProperty);
+		set => SetValue(DescriptionProperty, value);
 	}
 	
 	/// <summary>
@@ -264,7 +266,7 @@ public partial class SettingsCard : Button
 	}
 	
 	/// <summary>
-	/// Gets a value representing the source that provides the header icon content.
+	/// Gets or sets a value representing the source that provides the header icon content.
 	/// </summary>
 	/// <remarks>
 	/// This is usually rendered via the <see cref="HeaderIconTemplate"/> property.
@@ -272,6 +274,7 @@ public partial class SettingsCard : Button
 	[DependsOn(nameof(HeaderIconTemplate))]
 	public object? HeaderIcon {
 		get => GetValue(HeaderIconProperty);
+		set => SetValue(HeaderIconProperty, value);
 	}
 	
 	/// <summary>

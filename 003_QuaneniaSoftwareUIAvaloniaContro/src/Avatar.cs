@@ -255,9 +255,20 @@ public class Avatar : Button {
 	}
 
 	/// <summary>
-	/// Gets the textual description for the represented person.
+	/// Gets or sets the textual description for the represented person.
 	/// </summary>
-	public string? Description => GetValue(DescriptionProperty);
+	public string? Description {
+		get => GetValue(DescriptionProperty);
+		set => SetValue(DescriptionProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the template of the content shown while the avatar has none.
+	/// </summary>
+	public IDataTemplate? EmptyContentTemplate {
+		get => GetValue(EmptyContentTemplateProperty);
+		set => SetValue(EmptyContentTemplateProperty, value);
+	}
 
 	/// <inheritdoc/>
 	protected override Size MeasureOverride(Size availableSize) {
@@ -287,10 +298,13 @@ public class Avatar : Button {
 	}
 
 	/// <summary>
-	/// Gets how the <see cref="Avatar"/>-related text content should be displayed.
+	/// Gets or sets how the <see cref="Avatar"/>-related text content should be displayed.
 	/// The default value is <see cref="AvatarTextAppearanceKind.AutomaticSolid"/>.
 	/// </summary>
-	public AvatarTextAppearanceKind TextAppearanceKind => GetValue(TextAppearanceKindProperty);
+	public AvatarTextAppearanceKind TextAppearanceKind {
+		get => GetValue(TextAppearanceKindProperty);
+		set => SetValue(TextAppearanceKindProperty, value);
+	}
 
 	/// <summary>
 	/// Returns a <see cref="String"/> that represents the current <see cref="object"/>.

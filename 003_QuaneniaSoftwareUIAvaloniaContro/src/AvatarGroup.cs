@@ -6,6 +6,7 @@ using global::Avalonia.Controls.Metadata;
 using global::Avalonia.Layout;
 using Primitives;
 using System;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 
 /// <summary>
@@ -14,6 +15,10 @@ using System.Runtime.CompilerServices;
 [TemplatePart("PART_OverflowPanel", typeof(Panel))]
 [TemplatePart("PART_OverflowButton", typeof(global::Avalonia.Controls.Button))]
 public class AvatarGroup : ItemsControl, IOverflowingItemsControl {
+
+	private bool isOverflowed;
+	private global::Avalonia.Controls.Button? overflowButton;
+	private Panel? overflowPanel;
 
 	/// <summary>
 	/// The DependencyProperty for the <see cref="IsOverflowed"/> property.
@@ -97,29 +102,38 @@ public class AvatarGroup : ItemsControl, IOverflowingItemsControl {
 
 	bool IOverflowingItemsControl.CanOverflow {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => OverflowKind == AvatarGroupOverflowKind.Popup;
 	}
 
 	Panel IOverflowingItemsControl.OverflowPanel {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => overflowPanel!;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	void OnOverflowedItemCountChanged() => throw new NotSupportedException("Linked away");
+	void OnOverflowedItemCountChanged() {
+		var count = OverflowedItemCount;
+		IsOverflowed = (count > 0);
+		if (overflowButton != null)
+			overflowButton.Content = string.Format(CultureInfo.CurrentCulture, OverflowStringFormat ?? "{0}", count);
+	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	void OnOverflowKindPropertyChanged() => throw new NotSupportedException("Linked away");
+	void OnOverflowKindPropertyChanged() => OnOverflowPropertyChanged();
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	void OnOverflowPropertyChanged() => throw new NotSupportedException("Linked away");
+	void OnOverflowPropertyChanged() {
+		ItemsPanelRoot?.InvalidateMeasure();
+		overflowPanel?.InvalidateMeasure();
+	}
 
 	/// <summary>
 	/// Gets a value indicating whether one or more items are overflowing.
 	/// </summary>
 	public bool IsOverflowed {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => isOverflowed;
+		private set => SetAndRaise(IsOverflowedProperty, ref isOverflowed, value);
 	}
 
 	/// <summary>
@@ -128,17 +142,18 @@ public class AvatarGroup : ItemsControl, IOverflowingItemsControl {
 	/// </summary>
 	public double ItemLength {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => GetValue(ItemLengthProperty);
 	}
 
 	/// <summary>
-	/// Gets the maximum number of items to be displayed before clipping occurs when
+	/// Gets or sets the maximum number of items to be displayed before clipping occurs when
 	/// <see cref="OverflowKindProperty"/> is <see cref="AvatarGroupOverflowKind.Clip"/> or when the pop-up overflow is open.
 	/// The default value is <see cref="Int32.MaxValue"/>.
 	/// </summary>
 	public int MaxInlineCount {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => GetValue(MaxInlineCountProperty);
+		set => SetValue(MaxInlineCountProperty, value);
 	}
 
 	/// <summary>
@@ -147,7 +162,7 @@ public class AvatarGroup : ItemsControl, IOverflowingItemsControl {
 	/// </summary>
 	public Orientation Orientation {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => GetValue(OrientationProperty);
 	}
 
 	/// <summary>
@@ -156,7 +171,54 @@ public class AvatarGroup : ItemsControl, IOverflowingItemsControl {
 	/// </summary>
 	public double OverlapPercentage {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => GetValue(OverlapPercentageProperty);
+	}
+
+	/// <summary>
+	/// Gets the number of items that are in the overflow.
+	/// </summary>
+	public int OverflowedItemCount => GetValue(OverflowedItemCountProperty);
+
+	/// <summary>
+	/// Gets or sets how the items that do not fit are handled: in <see cref="AvatarGroupOverflowKind.Popup"/> they move into the pop-up
+	/// of the overflow button; in <see cref="AvatarGroupOverflowKind.Clip"/> only those beyond <see cref="MaxInlineCount"/> do, and the rest are clipped.
+	/// The default value is <see cref="AvatarGroupOverflowKind.Popup"/>.
+	/// </summary>
+	public AvatarGroupOverflowKind OverflowKind {
+		get => GetValue(OverflowKindProperty);
+		set => SetValue(OverflowKindProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the orientation of the items in the overflow pop-up.
+	/// </summary>
+	public Orientation OverflowOrientation {
+		get => GetValue(OverflowOrientationProperty);
+		set => SetValue(OverflowOrientationProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the format of the overflow button's text, whose argument is the number of overflowed items.
+	/// The default value is <c>+{0}</c>.
+	/// </summary>
+	public string? OverflowStringFormat {
+		get => GetValue(OverflowStringFormatProperty);
+		set => SetValue(OverflowStringFormatProperty, value);
+	}
+
+	/// <inheritdoc/>
+	protected override global::Avalonia.Controls.Control CreateContainerForItemOverride(object? item, int index, object? recycleKey) => new Avatar();
+
+	/// <inheritdoc/>
+	protected override bool NeedsContainerOverride(object? item, int index, out object? recycleKey) => NeedsContainer<Avatar>(item, out recycleKey);
+
+	/// <inheritdoc/>
+	protected override void OnApplyTemplate(global::Avalonia.Controls.Primitives.TemplateAppliedEventArgs e) {
+		base.OnApplyTemplate(e);
+		overflowButton = e.NameScope.Find<global::Avalonia.Controls.Button>("PART_OverflowButton");
+		overflowPanel = e.NameScope.Find<Panel>("PART_OverflowPanel");
+		OnOverflowedItemCountChanged();
+		OnOverflowPropertyChanged();
 	}
 
 }

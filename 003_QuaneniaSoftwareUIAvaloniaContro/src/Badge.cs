@@ -51,7 +51,42 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
             });
         }
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Badge"/> class, shown as a dot until it gets content.
+        /// </summary>
+        public Badge()
+        {
+            UpdateTemplateState();
+        }
+
         internal bool? IsAdornedElementVisible => (Parent as Control)?.IsVisible;
+
+        /// <summary>
+        /// Gets or sets the length of the dot shown while the badge has no content.
+        /// </summary>
+        public double DotLength
+        {
+            get => GetValue(DotLengthProperty);
+            set => SetValue(DotLengthProperty, value);
+        }
+
+        /// <summary>
+        /// Gets or sets whether the badge animates showing and hiding.
+        /// </summary>
+        public bool IsAnimationEnabled
+        {
+            get => GetValue(IsAnimationEnabledProperty);
+            set => SetValue(IsAnimationEnabledProperty, value);
+        }
+
+        /// <summary>
+        /// Gets or sets the kind of the badge.
+        /// </summary>
+        public BadgeKind Kind
+        {
+            get => GetValue(KindProperty);
+            set => SetValue(KindProperty, value);
+        }
 
         private void CollapseBadge()
         {
@@ -60,11 +95,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
         }
 
         /// <summary>
-        /// Gets whether this <see cref="Badge"/> is active.
+        /// Gets or sets whether this <see cref="Badge"/> is active.
         /// </summary>
         public bool IsActive
         {
             get { return GetValue(IsActiveProperty); }
+            set { SetValue(IsActiveProperty, value); }
         }
 
         private void FadeIn()

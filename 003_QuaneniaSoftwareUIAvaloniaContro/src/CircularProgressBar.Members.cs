@@ -1,7 +1,9 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls;
 
 using global::Avalonia;
+using global::Avalonia.Collections;
 using global::Avalonia.Controls;
+using global::Avalonia.Media;
 using System;
 using System.Globalization;
 
@@ -11,6 +13,46 @@ public partial class CircularProgressBar {
 	/// Gets the settings that the template uses to draw the ring and the progress text.
 	/// </summary>
 	public CircularProgressBarTemplateSettings TemplateSettings { get; } = new();
+
+	/// <summary>
+	/// Gets or sets the brush of the progress arc.
+	/// </summary>
+	public IBrush IndicatorBrush {
+		get => GetValue(IndicatorBrushProperty);
+		set => SetValue(IndicatorBrushProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the cap of the ends of the lines.
+	/// </summary>
+	public PenLineCap LineCap {
+		get => GetValue(LineCapProperty);
+		set => SetValue(LineCapProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the dash pattern of the lines.
+	/// </summary>
+	public AvaloniaList<double>? LineDashArray {
+		get => GetValue(LineDashArrayProperty);
+		set => SetValue(LineDashArrayProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the offset of the dash pattern of the lines.
+	/// </summary>
+	public double LineDashOffset {
+		get => GetValue(LineDashOffsetProperty);
+		set => SetValue(LineDashOffsetProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the brush of the track behind the arc.
+	/// </summary>
+	public IBrush TrackBrush {
+		get => GetValue(TrackBrushProperty);
+		set => SetValue(TrackBrushProperty, value);
+	}
 
 	/// <summary>
 	/// Gets or sets a value indicating whether the progress is indeterminate.
@@ -75,7 +117,7 @@ public partial class CircularProgressBar {
 		settings.Percentage = percentage;
 		settings.ProgressText = string.Format(CultureInfo.CurrentCulture, this.ProgressTextFormat, this.Value, percentage);
 		settings.Radius = Math.Max(0, (Math.Min(this.Bounds.Width, this.Bounds.Height) - this.LineThickness) / 2);
-		settings.StartAngle = 0;
+		settings.StartAngle = -90;
 		settings.SweepAngle = percentage * 3.6;
 		this.UpdatePseudoClasses();
 	}

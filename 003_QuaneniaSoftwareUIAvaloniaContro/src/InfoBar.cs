@@ -18,6 +18,12 @@ public partial class InfoBar
   private bool isWrapped;
   private Button? closeButton;
 
+  /// <summary>Initializes a new instance of the <see cref="InfoBar"/> class with the icon of its severity.</summary>
+  public InfoBar()
+  {
+    CoerceValue(IconProperty);
+  }
+
   /// <summary>Occurs when the info bar is about to close; setting Cancel keeps it open.</summary>
   public event EventHandler<CancelEventArgs>? Closing;
 
@@ -26,6 +32,9 @@ public partial class InfoBar
 
   /// <summary>Gets or sets the action content, typically a button.</summary>
   public object? Action { get => GetValue(ActionProperty); set => SetValue(ActionProperty, value); }
+
+  /// <summary>Gets or sets the template of the action content.</summary>
+  public IDataTemplate? ActionTemplate { get => GetValue(ActionTemplateProperty); set => SetValue(ActionTemplateProperty, value); }
 
   /// <summary>Gets or sets a value indicating whether the close button is shown.</summary>
   public bool CanClose { get => GetValue(CanCloseProperty); set => SetValue(CanCloseProperty, value); }

@@ -122,11 +122,12 @@ public abstract class OverflowingItemsControlPanelBase : VirtualizingPanel {
 	}
 
 	private void RemoveAllContainers(Panel? overflowPanel, global::Avalonia.Controls.Generators.ItemContainerGenerator? generator) {
+		// While the panel detaches from its items control, it has none any more and clears its own children afterwards.
 		foreach (var container in containers) {
-			if (Children.Contains(container))
-				RemoveInternalChild(container);
-			else
+			if (!Children.Contains(container))
 				overflowPanel?.Children.Remove(container);
+			else if (ItemsControl != null)
+				RemoveInternalChild(container);
 			if (!ownContainers.Contains(container))
 				generator?.ClearItemContainer(container);
 		}
