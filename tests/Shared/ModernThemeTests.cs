@@ -1,3 +1,4 @@
+using System.Linq;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Styling;
@@ -33,14 +34,14 @@ public class ModernThemeTests
     [AvaloniaFact]
     public void ThemeGathersEachProductsControlThemesByItsDefinition()
     {
+        // Other products name their themes by the same kinds, so the kind's theme is taken from this product's own dictionary.
+        static object? Own(ModernTheme theme, ControlThemeKind kind) => theme.Resources.MergedDictionaries.OfType<Themes>().Single()[kind.ToString()];
         var theme = new ModernTheme();
         Assert.True(theme.TryGetResource(typeof(ThemedControl), null, out var standard));
-        Assert.True(theme.TryGetResource(nameof(ControlThemeKind.Badge), null, out var badge));
-        Assert.Same(badge, standard);
+        Assert.Same(Own(theme, ControlThemeKind.Badge), standard);
 
         theme.Definition = new ThemeDefinition { BadgeAppearanceKind = BadgeAppearanceKind.Round };
         Assert.True(theme.TryGetResource(typeof(ThemedControl), null, out var round));
-        Assert.True(theme.TryGetResource(nameof(ControlThemeKind.BadgeRound), null, out var badgeRound));
-        Assert.Same(badgeRound, round);
+        Assert.Same(Own(theme, ControlThemeKind.BadgeRound), round);
     }
 }
