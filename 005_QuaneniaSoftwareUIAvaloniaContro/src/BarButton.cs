@@ -1,3 +1,4 @@
+using System;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using UiAutomation = Avalonia.Automation;
 using UiBase = Avalonia;

@@ -236,4 +236,116 @@ public partial class BarControlService {
     }
 
     #endregion
+
+    #region Attached property getters
+
+    /// <summary>
+    /// Returns the value of the <c>AllowContextMenu</c> attached property: whether the element allows a context menu.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetAllowContextMenu(AvaloniaObject obj) {
+        return obj.GetValue(AllowContextMenuProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>CanCloneToRibbonQuickAccessToolBar</c> attached property: whether the element can be cloned to the ribbon quick access toolbar.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetCanCloneToRibbonQuickAccessToolBar(AvaloniaObject obj) {
+        return obj.GetValue(CanCloneToRibbonQuickAccessToolBarProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>CloneToRibbonQuickAccessToolBarStrategy</c> attached property: how the element is cloned to the ribbon quick access toolbar.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static CloneToRibbonQuickAccessToolBarStrategy GetCloneToRibbonQuickAccessToolBarStrategy(AvaloniaObject obj) {
+        return obj.GetValue(CloneToRibbonQuickAccessToolBarStrategyProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>HasExternalHeader</c> attached property: whether the element shows its header outside of itself.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetHasExternalHeader(AvaloniaObject obj) {
+        return obj.GetValue(HasExternalHeaderProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>IconResolved</c> attached property: the icon resolved for the variant size of the element.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static object? GetIconResolved(AvaloniaObject obj) {
+        return obj.GetValue(IconResolvedProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>IsChecked</c> attached property: whether the element is checked.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetIsChecked(AvaloniaObject obj) {
+        return obj.GetValue(IsCheckedProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>IsInWindowTitleBar</c> attached property: whether the element is in a window title bar.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetIsInWindowTitleBar(AvaloniaObject obj) {
+        return obj.GetValue(IsInWindowTitleBarProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>IsMenuItemHost</c> attached property: whether the element hosts menu items.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetIsMenuItemHost(AvaloniaObject obj) {
+        return obj.GetValue(IsMenuItemHostProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>IsOverflowMenuItemHost</c> attached property: whether the element hosts overflow menu items.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static bool GetIsOverflowMenuItemHost(AvaloniaObject obj) {
+        return obj.GetValue(IsOverflowMenuItemHostProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>Title</c> attached property: the title of the element.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static string? GetTitle(AvaloniaObject obj) {
+        return obj.GetValue(TitleProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>ToolBarItemCollapseBehavior</c> attached property: the collapse behavior of the element on a toolbar.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static ItemCollapseBehavior GetToolBarItemCollapseBehavior(AvaloniaObject obj) {
+        return obj.GetValue(ToolBarItemCollapseBehaviorProperty);
+    }
+
+    /// <summary>
+    /// Returns the value of the <c>ToolBarItemVariantBehavior</c> attached property: the variant behavior of the element on a toolbar.
+    /// </summary>
+    /// <param name="obj">The object from which the attached property is read.</param>
+    /// <returns>The value of the property.</returns>
+    public static ItemVariantBehavior GetToolBarItemVariantBehavior(AvaloniaObject obj) {
+        return obj.GetValue(ToolBarItemVariantBehaviorProperty);
+    }
+
+    #endregion
 }

@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 	/// <summary>
 	/// Represents an item within a <see cref="BarGallery"/> container.
 	/// </summary>
-	[Avalonia.Controls.Metadata.PseudoClasses(":highlighted", ":label-visible", ":pressed", ":selected")]
+	[global::Avalonia.Controls.Metadata.PseudoClasses(":highlighted", ":label-visible", ":pressed", ":selected")]
 	[System.ComponentModel.ToolboxItem(false)]
 	public class BarGalleryItem : ContentControl {
 

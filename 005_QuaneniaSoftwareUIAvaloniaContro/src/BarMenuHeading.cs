@@ -1,6 +1,9 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
+using System.ComponentModel;
+using global::Avalonia;
+using global::Avalonia.Controls;
 
 /// <summary>
 /// Represents the heading within a Bar menu.

@@ -4,8 +4,18 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using System.Windows.Input;
 using QuaneniaSoftware.UI.Avalonia.Input;
-using Avalonia.Controls.Templates;
-using Avalonia.LogicalTree;
+using global::Avalonia.Controls.Templates;
+using global::Avalonia.LogicalTree;
+using global::Avalonia;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Metadata;
+using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Data;
+using global::Avalonia.Input;
+using global::Avalonia.Interactivity;
+using System;
+using System.ComponentModel;
 
 /// <summary>
 /// Represents a menu item contained within a menu or RibbonControl.

@@ -2,6 +2,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Input;
+using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Interactivity;
 
 partial class BarMenuItem
 {

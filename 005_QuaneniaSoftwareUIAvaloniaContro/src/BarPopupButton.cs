@@ -102,7 +102,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	static BarPopupButton() {
 		BarControlService.CanResolveIconsProperty.OverrideMetadata<BarPopupButton>(new StyledPropertyMetadata<bool>(true));
 		BarControlService.IsVerticalLayoutOrientationSupportedProperty.OverrideDefaultValue<BarPopupButton>(true);
-		IsVisibleProperty.OverrideMetadata<BarPopupButton>(new StyledPropertyMetadata<bool>(true, coerce: (obj, value) => ((BarPopupButton)obj).VariantSize != VariantSize.None ? value : false));
+		IsVisibleProperty.OverrideMetadata<BarPopupButton>(new StyledPropertyMetadata<bool>(true, coerce: (obj, value) => ((BarPopupButton)obj).VariantSize != VariantSize.Collapsed ? value : false));
 
 		HasLabelProperty.Changed.AddClassHandler<BarPopupButton>((x, e) => x.OnPseudoClassesRequireUpdate());
 		IconResolvedProperty.Changed.AddClassHandler<BarPopupButton>((x, e) => x.OnPseudoClassesRequireUpdate());
@@ -126,7 +126,7 @@ public class BarPopupButton : BarPopupButtonBase, IVariantSizeItem, ISupportsCoe
 	bool IVariantSizeItem.IsVariantSizeSupported(IVariantSizeItemContainer container, VariantSize variantSize) {
 		if (container is AvaloniaObject parent && Ribbon.GetLayoutMode(parent) == RibbonLayoutMode.Simplified)
 			return BarControlService.IsToolBarVariantSizeSupportedByBehavior(this.ToolBarItemCollapseBehavior, this.ToolBarItemVariantBehavior, variantSize);
-		return variantSize > VariantSize.None;
+		return variantSize > VariantSize.Collapsed;
 	}
 
 	/// <summary>

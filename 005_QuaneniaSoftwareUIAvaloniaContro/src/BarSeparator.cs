@@ -1,5 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Metadata;
@@ -22,9 +20,17 @@ public class BarSeparator : Separator {
 		BarControlService.IsVerticalLayoutOrientationSupportedProperty.Changed.AddClassHandler<BarSeparator>((x, e) => x.OnIsVerticalLayoutOrientationSupportedPropertyChanged());
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
+	/// <summary>
+	/// Initializes a new instance of the <see cref="BarSeparator"/> class.
+	/// </summary>
+	public BarSeparator() {
+		this.OnIsVerticalLayoutOrientationSupportedPropertyChanged();
+	}
+
 	private void OnIsVerticalLayoutOrientationSupportedPropertyChanged() {
-		throw new NotSupportedException("Linked away");
+		var isVertical = BarControlService.GetIsVerticalLayoutOrientationSupported(this);
+		this.PseudoClasses.SetWorkaround(":vertical", isVertical);
+		this.PseudoClasses.SetWorkaround(":horizontal", !isVertical);
 	}
 
 }

@@ -167,6 +167,8 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 		throw new NotSupportedException("Linked away");
 	}
 
+	void ICommandSource.CanExecuteChanged(object sender, EventArgs e) => this.CoerceValue(IsEnabledProperty);
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	private bool CoerceIsEnabled() {
 		throw new NotSupportedException("Linked away");

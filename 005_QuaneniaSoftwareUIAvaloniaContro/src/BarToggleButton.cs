@@ -3,7 +3,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 #region Using Directives
 
 using System;
-using System.Runtime.CompilerServices;
 using global::Avalonia;
 using global::Avalonia.Controls;
 using global::Avalonia.Interactivity;
@@ -34,10 +33,47 @@ public class BarToggleButton : BarButton {
 	static BarToggleButton() {
 		IsCheckedProperty.Changed.AddClassHandler<BarToggleButton>((x, e) => x.OnIsCheckedChanged());
 	}
-	
-	[MethodImpl(MethodImplOptions.NoInlining)]
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="BarToggleButton"/> class.
+	/// </summary>
+	public BarToggleButton() {
+		this.UpdatePseudoClasses();
+	}
+
+	/// <summary>
+	/// Gets or sets whether the button is checked.
+	/// </summary>
+	/// <value><see langword="true"/> if the button is checked; otherwise, <see langword="false"/>.</value>
+	public bool IsChecked {
+		get => this.GetValue(IsCheckedProperty);
+		set => this.SetValue(IsCheckedProperty, value);
+	}
+
+	/// <summary>
+	/// Occurs when the value of <see cref="IsChecked"/> changes.
+	/// </summary>
+	public event EventHandler<RoutedEventArgs>? IsCheckedChanged {
+		add => this.AddHandler(IsCheckedChangedEvent, value);
+		remove => this.RemoveHandler(IsCheckedChangedEvent, value);
+	}
+
+	/// <summary>
+	/// Toggles <see cref="IsChecked"/>, then runs the command, when the button is clicked.
+	/// </summary>
+	protected override void OnClick() {
+		this.SetCurrentValue(IsCheckedProperty, !this.IsChecked);
+		base.OnClick();
+	}
+
 	private void OnIsCheckedChanged() {
-		throw new NotSupportedException("Linked away");
+		this.UpdatePseudoClasses();
+		this.RaiseEvent(new RoutedEventArgs(IsCheckedChangedEvent, this));
+	}
+
+	private void UpdatePseudoClasses() {
+		this.PseudoClasses.SetWorkaround(":checked", this.IsChecked);
+		this.PseudoClasses.SetWorkaround(":unchecked", !this.IsChecked);
 	}
 	
 }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using Avalonia.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 
-namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 /// <summary>
 /// Represents the button used for to display a flyout gallery in the collapsed <see cref="RibbonGallery"/> state.

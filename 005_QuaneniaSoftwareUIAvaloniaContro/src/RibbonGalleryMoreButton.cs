@@ -9,7 +9,7 @@ using Avalonia.Controls.Primitives.PopupPositioning;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 
-namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 /// <summary>
 /// Represents the "More" button that can be shown at the bottom of a gallery.
@@ -33,8 +33,7 @@ public class RibbonGalleryMoreButton : BarPopupButtonBase
 	{
 		get
 		{
-			_ = this.TemplatedParent;
-			return null;
+			return this.TemplatedParent as RibbonGallery;
 		}
 	}
 	

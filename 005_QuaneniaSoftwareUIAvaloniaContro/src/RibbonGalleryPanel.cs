@@ -184,8 +184,7 @@ public class RibbonGalleryPanel : AnimatedPanelBase
 	{
 		get
 		{
-			_ = this.TemplatedParent;
-			return null;
+			return this.TemplatedParent as RibbonGallery;
 		}
 	}
 

@@ -215,8 +215,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		{
 			get
 			{
-				BarControlService.GetRootBarControl(this);
-				return null;
+				return BarControlService.GetRootBarControl(this) as Ribbon;
 			}
 		}
 		private void UpdateInlineVariantSize()

@@ -361,6 +361,9 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
     private void Command_CanExecuteChanged(object? sender, EventArgs e)
         => this.CoerceCommandCanExecute();
 
+    void ICommandSource.CanExecuteChanged(object sender, EventArgs e)
+        => this.Command_CanExecuteChanged(sender, e);
+
     /// <summary>
     /// Called when the <see cref="CommandProperty"/> property value has changed.
     /// </summary>

@@ -324,8 +324,7 @@ public class RibbonControlGroupPanel : AnimatedPanelBase, IOrientedElement
 	{
 		get
 		{
-			_ = this.TemplatedParent;
-			return null;
+			return this.TemplatedParent as RibbonControlGroup;
 		}
 	}
 

@@ -1,12 +1,12 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 using System.ComponentModel;
-using Avalonia.Controls;
-using Avalonia.Controls.Shapes;
-using Avalonia.Input;
-using Avalonia.Interactivity;
-using Avalonia.Layout;
-using Avalonia.Markup.Xaml;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Shapes;
+using global::Avalonia.Input;
+using global::Avalonia.Interactivity;
+using global::Avalonia.Layout;
+using global::Avalonia.Markup.Xaml;
 
 /// <summary>
 /// Represents a down scroll button within a <see cref="RibbonGallery"/>.

@@ -1,10 +1,10 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 using System.ComponentModel;
-using Avalonia.Controls;
-using Avalonia.Controls.Shapes;
-using Avalonia.Input;
-using Avalonia.Interactivity;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Shapes;
+using global::Avalonia.Input;
+using global::Avalonia.Interactivity;
 
 /// <summary>
 /// Represents a up scroll button within a <see cref="RibbonGallery"/>.

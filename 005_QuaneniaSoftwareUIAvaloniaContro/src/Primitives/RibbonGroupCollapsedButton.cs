@@ -3,14 +3,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using Automation.Peers;
-using Avalonia;
-using Avalonia.Automation.Peers;
-using Avalonia.Controls;
-using Avalonia.Controls.Primitives;
-using Avalonia.Input;
-using Avalonia.Layout;
-using Avalonia.Threading;
-using Avalonia.VisualTree;
+using global::Avalonia;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Input;
+using global::Avalonia.Layout;
+using global::Avalonia.Threading;
+using global::Avalonia.VisualTree;
 
 /// <summary>
 /// Represents a button that displays the content of a collapsed <see cref="RibbonGroup"/> within a flyout.

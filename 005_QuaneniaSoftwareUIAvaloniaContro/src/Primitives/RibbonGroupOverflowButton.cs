@@ -1,14 +1,15 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 using System.Collections.Generic;
+using System;
 using System.ComponentModel;
 using System.Threading;
 using Automation.Peers;
-using Avalonia.Automation.Peers;
-using Avalonia.Controls;
-using Avalonia.Controls.Primitives;
-using Avalonia.Interactivity;
-using Avalonia.Threading;
+using global::Avalonia.Automation.Peers;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Interactivity;
+using global::Avalonia.Threading;
 
 /// <summary>
 /// Represents a button that opens up the hidden <see cref="RibbonGroup"/> content.

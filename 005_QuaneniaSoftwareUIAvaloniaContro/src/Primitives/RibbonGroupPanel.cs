@@ -3,13 +3,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Avalonia;
-using Avalonia.Controls;
-using Avalonia.Controls.Primitives;
-using Avalonia.Layout;
-using Avalonia.LogicalTree;
-using Avalonia.Media;
-using Avalonia.VisualTree;
+using global::Avalonia;
+using global::Avalonia.Controls;
+using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Layout;
+using global::Avalonia.LogicalTree;
+using global::Avalonia.Media;
+using global::Avalonia.VisualTree;
 
 /// <summary>
 /// Renders the contents of a <see cref="RibbonGroup"/>.

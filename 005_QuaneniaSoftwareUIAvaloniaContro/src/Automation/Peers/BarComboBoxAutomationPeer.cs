@@ -49,6 +49,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers {
 			}
 		}
 
+		/// <summary>
+		/// Gets whether expanding shows a menu; the drop-down of a combo box is a list, not a menu.
+		/// </summary>
+		bool IExpandCollapseProvider.ShowsMenu => false;
+
 		internal void RaiseExpandCollapseStatePropertyChangedAutomationEvent(bool isPopupOpen) {
 			this.RaisePropertyChangedEvent(ExpandCollapsePatternIdentifiers.ExpandCollapseStateProperty, isPopupOpen ? ExpandCollapseState.Collapsed : ExpandCollapseState.Expanded, isPopupOpen ? ExpandCollapseState.Expanded : ExpandCollapseState.Collapsed);
 		}

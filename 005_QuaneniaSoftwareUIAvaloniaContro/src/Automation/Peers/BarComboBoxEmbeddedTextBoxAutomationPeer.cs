@@ -47,6 +47,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers {
 			}
 		}
 
+		/// <summary>
+		/// Gets whether expanding shows a menu; the drop-down of a combo box is a list, not a menu.
+		/// </summary>
+		bool IExpandCollapseProvider.ShowsMenu => false;
+
 		private BarComboBox BarComboBox => ((Primitives.BarComboBoxEmbeddedTextBox)this.Owner).TemplatedParent as BarComboBox;
 
 		private AutomationPeer BarComboBoxAutomationPeer {

@@ -138,6 +138,11 @@ public class BarPopupButtonBaseAutomationPeer : ControlAutomationPeer, IExpandCo
 		}
 	}
 
+	/// <summary>
+	/// Gets whether expanding shows a menu, which the popup of a popup button is.
+	/// </summary>
+	bool IExpandCollapseProvider.ShowsMenu => true;
+
 	#endregion
 
 	#region Internal Methods

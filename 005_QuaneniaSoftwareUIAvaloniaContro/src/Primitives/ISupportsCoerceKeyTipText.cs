@@ -1,0 +1,7 @@
+namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
+
+/// <summary>
+/// Marks a control whose key tip text is generated from its label when none is set.
+/// </summary>
+public interface ISupportsCoerceKeyTipText {
+}
