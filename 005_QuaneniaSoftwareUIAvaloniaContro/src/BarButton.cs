@@ -1,4 +1,5 @@
 using System;
+using Avalonia;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using UiAutomation = Avalonia.Automation;
 using UiBase = Avalonia;

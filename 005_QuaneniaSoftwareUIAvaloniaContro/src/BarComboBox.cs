@@ -83,7 +83,7 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 	/// Identifies the <see cref="IsReadOnly"/> dependency property.
 	/// </summary>
 	public static readonly StyledProperty<bool> IsReadOnlyProperty =
-		TextBox.IsReadOnlyProperty.AddOwner<BarComboBox>();
+		global::Avalonia.Controls.TextBox.IsReadOnlyProperty.AddOwner<BarComboBox>();
 
 	/// <summary>
 	/// Identifies the <see cref="IsStarSizingAllowed"/> dependency property.
@@ -1500,4 +1500,12 @@ public class BarComboBox : BarMenuGalleryHostBase, ISupportsStarSizing, IVariant
 	#endregion
 
 	#endregion
+
+	/// <summary>
+	/// Gets or sets the template of the indicator that shows that the combo box opens a popup.
+	/// </summary>
+	public IDataTemplate? PopupIndicatorTemplate {
+		get => this.GetValue(PopupIndicatorTemplateProperty);
+		set => this.SetValue(PopupIndicatorTemplateProperty, value);
+	}
 }

@@ -152,6 +152,11 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         CoerceValue(ItemsSourceProperty);
     }
 
+    /// <summary>
+    /// Gets whether the user has resized the gallery.
+    /// </summary>
+    internal bool HasRequestedSize => this.GetResizablePanel()?.RequestedSize.HasValue == true;
+
     /// <inheritdoc cref="IDragResizableControl.ApplyDragResizeDelta" />
     void IDragResizableControl.ApplyDragResizeDelta(double horizontalDelta, double verticalDelta)
     {

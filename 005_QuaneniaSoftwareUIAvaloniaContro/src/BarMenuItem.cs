@@ -16,6 +16,7 @@ using global::Avalonia.Input;
 using global::Avalonia.Interactivity;
 using System;
 using System.ComponentModel;
+using System.Linq;
 
 /// <summary>
 /// Represents a menu item contained within a menu or RibbonControl.

@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
+using global::Avalonia.Controls;
+
 partial class BarMenuItem
 {
     /// <summary>

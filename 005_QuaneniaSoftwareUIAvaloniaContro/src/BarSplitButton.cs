@@ -53,4 +53,20 @@ public class BarSplitButton : BarPopupButton {
 			}
 		}
 	}
+
+	/// <summary>
+	/// Gets or sets the margin of the indicator that shows that the button opens a popup.
+	/// </summary>
+	public Thickness PopupIndicatorMargin {
+		get => this.GetValue(PopupIndicatorMarginProperty);
+		set => this.SetValue(PopupIndicatorMarginProperty, value);
+	}
+
+	/// <summary>
+	/// Occurs when the button part of the split button is clicked.
+	/// </summary>
+	public event System.EventHandler<RoutedEventArgs>? Click {
+		add => this.AddHandler(ClickEvent, value);
+		remove => this.RemoveHandler(ClickEvent, value);
+	}
 }

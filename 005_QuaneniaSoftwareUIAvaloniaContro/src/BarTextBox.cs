@@ -225,4 +225,19 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 		set => throw new NotSupportedException("Linked away");
 	}
 
+	/// <summary>
+	/// Gets or sets the text shown while the text box is empty.
+	/// </summary>
+	public string? PlaceholderText {
+		get => this.GetValue(PlaceholderTextProperty);
+		set => this.SetValue(PlaceholderTextProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the width that the text box asks for.
+	/// </summary>
+	public double RequestedWidth {
+		get => this.GetValue(RequestedWidthProperty);
+		set => this.SetValue(RequestedWidthProperty, value);
+	}
 }

@@ -110,7 +110,7 @@ internal static class BarsHelper {
 	/// <typeparam name="T">The type of control that will be yielded.</typeparam>
 	/// <param name="itemsControl">The items control.</param>
 	/// <param name="action">The action to execute.</param>
-	public static void ExecuteOnItemsControlChildren<T>(ItemsControl itemsControl, Action<T> action) where T : Control {
+	public static void ExecuteOnItemsControlChildren<T>(this ItemsControl itemsControl, Action<T> action) where T : Control {
 		if (itemsControl != null) {
 			if (action != null) {
 				for (int index = 0; index < itemsControl.Items.Count; index++) {
@@ -125,6 +125,20 @@ internal static class BarsHelper {
 			}
 		}
 	}
+	/// <summary>
+	/// Returns the root bar control of the specified object.
+	/// </summary>
+	/// <param name="obj">The object.</param>
+	/// <returns>The root bar control, or <see langword="null"/>.</returns>
+	public static IRootBarControl? GetRootBarControl(this AvaloniaObject obj) => BarControlService.GetRootBarControl(obj);
+
+	/// <summary>
+	/// Returns the variant size of the specified object.
+	/// </summary>
+	/// <param name="obj">The object.</param>
+	/// <returns>The variant size.</returns>
+	public static VariantSize GetVariantSize(this AvaloniaObject obj) => BarControlService.GetVariantSize(obj);
+
 	/// <summary>
 	/// Returns the root <see cref="IRootBarControl"/> visual ancestor.
 	/// </summary>
@@ -214,7 +228,7 @@ internal static class BarsHelper {
 	/// <param name="childObj">The child object to which a property value will be assigned.</param>
 	/// <param name="property">The property to which the value will be assigned.</param>
 	/// <param name="value">The value to assign to the property.</param>
-	public static void TransferPropertyValueToControlChild<T>(Control childObj, AvaloniaProperty property, object value) where T : Control {
+	public static void TransferPropertyValueToControlChild<T>(this Control childObj, AvaloniaProperty property, object value) where T : Control {
 		if ((childObj is T) && (property != null))
 			childObj.SetValue(property, value);
 	}
@@ -225,7 +239,7 @@ internal static class BarsHelper {
 	/// <param name="itemsControl">The items control whose children will be updated.</param>
 	/// <param name="property">The property to which the value will be assigned.</param>
 	/// <param name="elementValueFunc">A function that will yield the value to assign.</param>
-	public static void TransferPropertyValueToItemsControlChildren<T>(ItemsControl itemsControl, AvaloniaProperty property, System.Func<T, object> elementValueFunc) where T : Control {
+	public static void TransferPropertyValueToItemsControlChildren<T>(this ItemsControl itemsControl, AvaloniaProperty property, System.Func<T, object> elementValueFunc) where T : Control {
 		if (itemsControl != null) {
 			// Must iterate backwards due to how Items can be manipulated internally
 			for (int index = (itemsControl.Items.Count - 1); index >= 0; index--) {

@@ -24,4 +24,10 @@ internal static class MenuHelper
         BarControlService.SetAllowContextMenu(item, false);
         return item;
     }
+
+    /// <summary>
+    /// Creates a read-only <see cref="BarMenuItem"/> wrapper instance for the item, keyed like the source control.
+    /// </summary>
+    public static BarMenuItem CreateBarMenuItem(global::Avalonia.Controls.Control? sourceControl, string label, ICommand? command = null, object? commandParameter = null, bool? isChecked = null)
+        => CreateBarMenuItem(sourceControl is null ? null : BarControlService.GetKey(sourceControl), label, command, commandParameter, isChecked);
 }

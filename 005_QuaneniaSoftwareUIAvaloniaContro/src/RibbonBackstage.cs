@@ -11,7 +11,6 @@ using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
-using QuaneniaSoftware.UI.Avalonia.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;

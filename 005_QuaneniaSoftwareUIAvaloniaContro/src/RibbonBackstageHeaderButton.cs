@@ -6,7 +6,6 @@ using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 using Avalonia.VisualTree;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;

@@ -4,7 +4,6 @@ using Avalonia.Controls.Metadata;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 using Avalonia.VisualTree;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;

@@ -5,5 +5,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 /// </summary>
 public enum RibbonFooterKind {
 	/// <summary>A default message.</summary>
-	Default
+	Default,
+
+	/// <summary>A warning.</summary>
+	Warning
 }

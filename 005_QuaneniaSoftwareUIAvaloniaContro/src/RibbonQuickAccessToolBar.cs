@@ -305,7 +305,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		protected override void PrepareContainerForItemOverride(global::Avalonia.Controls.Control container, object item, int index)
 		{
 			BarsHelper.BindToCommonPropertiesFromParentElement(container, this, BarControlService.IsInRibbonQuickAccessToolBarProperty, BarControlService.IsInWindowTitleBarProperty, ThemeProperties.IsActiveProperty);
-			BarsHelper.TransferPropertyValueToControlChild(container, BarControlService.VariantSizeProperty, GetInlineItemsVariantSize(container));
+			BarsHelper.TransferPropertyValueToControlChild<global::Avalonia.Controls.Control>(container, BarControlService.VariantSizeProperty, GetInlineItemsVariantSize(container));
 			base.PrepareContainerForItemOverride(container, item, index);
 		}
 	}

@@ -24,6 +24,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 	[TemplatePart("PART_OverflowPanel", typeof(StandaloneToolBarOverflowPanel))]
 	public partial class StandaloneToolBar : ItemsControl, IOrientedElement, IOverflowingBarItemsControl, IOverflowingItemsControl, IRootBarControl, IVariantSizeItemContainer
 	{
+		/// <summary>Identifies the <c>MenuOpening</c> routed event, raised when a menu of the toolbar is opening.</summary>
+		public static readonly RoutedEvent<BarMenuEventArgs> MenuOpeningEvent;
+
 		/// <summary>Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Bars.StandaloneToolBar.HasShadow" /> styled property. </summary>
 		public static readonly StyledProperty<bool> HasShadowProperty;
 
@@ -104,7 +107,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 								x.InvalidateItemsHostPanelLayout();
 							}
 							);
-			OverflowingItemsControlPanelBase.OverflowedItemCountProperty.Changed.AddClassHandler((Action<StandaloneToolBar, AvaloniaPropertyChangedEventArgs>)delegate(StandaloneToolBar x, AvaloniaPropertyChangedEventArgs e)
+			OverflowingItemsControlPanelBase.OverflowedItemCountProperty.Changed.AddClassHandler<StandaloneToolBar>((Action<StandaloneToolBar, AvaloniaPropertyChangedEventArgs>)delegate(StandaloneToolBar x, AvaloniaPropertyChangedEventArgs e)
 			{
 				x.OnOverflowedItemCountChanged(e);
 			});

@@ -7,7 +7,6 @@ using Avalonia.Controls.Templates;
 using QuaneniaSoftware.UI.Avalonia;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
-using QuaneniaSoftware.UI.Avalonia.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 

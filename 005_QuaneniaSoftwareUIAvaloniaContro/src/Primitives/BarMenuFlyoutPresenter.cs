@@ -5,7 +5,6 @@ using Avalonia.Automation.Peers;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
-using QuaneniaSoftware.UI.Avalonia.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Templates;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;

@@ -11,7 +11,6 @@ using QuaneniaSoftware.UI.Avalonia.Controls;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Input;
-using QuaneniaSoftware.UI.Avalonia.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 

@@ -10,11 +10,8 @@ using System.Collections.Specialized;
 using System.Windows.Input;
 using QuaneniaSoftware.Extensions;
 using QuaneniaSoftware.UI.Avalonia;
-using QuaneniaSoftware.UI.Avalonia.Collections;
-using QuaneniaSoftware.UI.Avalonia.Controls.Input;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Templates;
-using QuaneniaSoftware.UI.Avalonia.Primitives;
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 /// <summary>
@@ -298,6 +295,102 @@ public abstract class BarMenuGalleryHostBase : BarGalleryBase {
 					contentControl.SetCurrentValue(ContentControl.ContentTemplateProperty, newItemTemplate);
 			}
 		}
+	}
+
+	/// <summary>
+	/// Gets or sets whether separators are placed around the gallery in its menu.
+	/// </summary>
+	public bool AreSurroundingSeparatorsAllowedOnMenu {
+		get => this.GetValue(AreSurroundingSeparatorsAllowedOnMenuProperty);
+		set => this.SetValue(AreSurroundingSeparatorsAllowedOnMenuProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets whether the gallery groups its items into categories in its menu.
+	/// </summary>
+	public bool CanCategorizeOnMenu {
+		get => this.GetValue(CanCategorizeOnMenuProperty);
+		set => this.SetValue(CanCategorizeOnMenuProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets whether the gallery lets the user filter its items by category in its menu.
+	/// </summary>
+	public bool CanFilterOnMenu {
+		get => this.GetValue(CanFilterOnMenuProperty);
+		set => this.SetValue(CanFilterOnMenuProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the template of the category headers.
+	/// </summary>
+	public IDataTemplate? CategoryHeaderTemplate {
+		get => this.GetValue(CategoryHeaderTemplateProperty);
+		set => this.SetValue(CategoryHeaderTemplateProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets whether the categories have headers in the menu.
+	/// </summary>
+	public bool HasCategoryHeadersOnMenu {
+		get => this.GetValue(HasCategoryHeadersOnMenuProperty);
+		set => this.SetValue(HasCategoryHeadersOnMenuProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the maximum height of the gallery in its menu.
+	/// </summary>
+	public double MaxMenuGalleryHeight {
+		get => this.GetValue(MaxMenuGalleryHeightProperty);
+		set => this.SetValue(MaxMenuGalleryHeightProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets how the user may resize the gallery in its menu.
+	/// </summary>
+	public ControlResizeMode MenuResizeMode {
+		get => this.GetValue(MenuResizeModeProperty);
+		set => this.SetValue(MenuResizeModeProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the minimum number of columns of the gallery in its menu.
+	/// </summary>
+	public int MinMenuColumnCount {
+		get => this.GetValue(MinMenuColumnCountProperty);
+		set => this.SetValue(MinMenuColumnCountProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the command executed when the menu of the gallery opens.
+	/// </summary>
+	public ICommand? PopupOpeningCommand {
+		get => this.GetValue(PopupOpeningCommandProperty);
+		set => this.SetValue(PopupOpeningCommandProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the category by which the items are filtered, or <see langword="null"/> for all.
+	/// </summary>
+	public string? SelectedFilterCategory {
+		get => this.GetValue(SelectedFilterCategoryProperty);
+		set => this.SetValue(SelectedFilterCategoryProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets whether the items look like menu items in the menu.
+	/// </summary>
+	public bool UseMenuItemAppearance {
+		get => this.GetValue(UseMenuItemAppearanceProperty);
+		set => this.SetValue(UseMenuItemAppearanceProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets whether the items are indented like menu items in the menu.
+	/// </summary>
+	public bool UseMenuItemIndent {
+		get => this.GetValue(UseMenuItemIndentProperty);
+		set => this.SetValue(UseMenuItemIndentProperty, value);
 	}
 
 }

@@ -46,7 +46,7 @@ public class RibbonBackstagePanel : Panel {
 		}
 
 		// Update the child extent of an ancestor scrollable overflow presenter
-		var scrollableOverflowPresenter = VisualExtensions.FindAncestorOfType<ScrollableOverflowPresenter>(this, false);
+		var scrollableOverflowPresenter = global::Avalonia.VisualTree.VisualExtensions.FindAncestorOfType<ScrollableOverflowPresenter>(this, false);
 		
 		if (scrollableOverflowPresenter != null) {
 			scrollableOverflowPresenter.ChildExtent = topOffset + backstageCloseButtonOffset;

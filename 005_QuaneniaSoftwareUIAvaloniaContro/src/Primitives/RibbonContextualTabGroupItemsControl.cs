@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Internal;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;

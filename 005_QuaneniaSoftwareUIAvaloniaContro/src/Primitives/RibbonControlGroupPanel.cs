@@ -9,6 +9,7 @@ using Avalonia.Data;
 using Avalonia.Layout;
 
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
+using QuaneniaSoftware.Extensions;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;

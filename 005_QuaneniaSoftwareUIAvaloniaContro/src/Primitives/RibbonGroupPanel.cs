@@ -1,8 +1,10 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using QuaneniaSoftware.Extensions;
 using global::Avalonia;
 using global::Avalonia.Controls;
 using global::Avalonia.Controls.Primitives;
