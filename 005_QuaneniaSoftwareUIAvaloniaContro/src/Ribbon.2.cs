@@ -9,6 +9,7 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Styling;
+using Avalonia.Threading;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Templates;
@@ -35,6 +36,7 @@ public partial class Ribbon {
 	/// Initializes a new instance of the <see cref="Ribbon"/> class.
 	/// </summary>
 	public Ribbon() {
+		this.SelectionMode = SelectionMode.AlwaysSelected;
 		BarControlService.SetRootBarControl(this, this);
 		this.CoerceValue(ApplicationButtonContentProperty);
 		this.CoerceValue(QuickAccessToolBarContentProperty);
@@ -292,7 +294,8 @@ public partial class Ribbon {
 	protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change) {
 		base.OnPropertyChanged(change);
 		if (change.Property == SelectedItemProperty) {
-			this.AnimateTabSelectionIndicator();
+			// The headers take the selection from their tabs after this change
+			Dispatcher.UIThread.Post(this.AnimateTabSelectionIndicator, DispatcherPriority.Loaded);
 		}
 		else if (change.Property == IsMinimizableProperty) {
 			this.canMinimize = this.IsMinimizable && (this.primaryContentHost is not null);

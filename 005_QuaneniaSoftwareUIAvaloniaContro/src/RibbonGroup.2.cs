@@ -10,6 +10,7 @@ using global::Avalonia.Controls.Primitives;
 using global::Avalonia.Interactivity;
 using global::Avalonia.Layout;
 using global::Avalonia.Media;
+using global::Avalonia.Threading;
 
 public partial class RibbonGroup {
 
@@ -23,7 +24,6 @@ public partial class RibbonGroup {
 	/// </summary>
 	public RibbonGroup() {
 		this.CoerceValue(KeyProperty);
-		this.AddHandler(Button.ClickEvent, this.OnChildClick, RoutingStrategies.Bubble, handledEventsToo: true);
 		this.UpdatePseudoClasses();
 	}
 
@@ -147,18 +147,22 @@ public partial class RibbonGroup {
 		// Give the expanded content back to the inline host of the former template
 		if ((this.expandedControl is { } oldExpandedControl) && (this.popupContentHost?.Child == oldExpandedControl))
 			this.popupContentHost.Child = null;
+		this.popupContentHost?.RemoveHandler(Button.ClickEvent, this.OnPopupContentClick);
 
 		this.collapsedButton = e.NameScope.Find<RibbonGroupCollapsedButton>("PART_CollapsedButton");
 		this.expandedControl = e.NameScope.Find<Control>("PART_ExpandedControl");
 		this.inlineContentHost = e.NameScope.Find<Decorator>("PART_InlineContentHost");
 		this.popupContentHost = e.NameScope.Find<Decorator>("PART_PopupContentHost");
+		this.popupContentHost?.AddHandler(Button.ClickEvent, this.OnPopupContentClick, RoutingStrategies.Bubble, handledEventsToo: true);
 		this.UpdateExpandedControlPlacement();
 	}
 
-	private void OnChildClick(object? sender, RoutedEventArgs e) {
-		// A click on a control within the popup of the collapsed group closes the popup
-		if (this.IsPopupOpen && (e.Source != this.collapsedButton))
+	private void OnPopupContentClick(object? sender, RoutedEventArgs e) {
+		// A click on a control within the popup of the collapsed group closes the popup, once the control has run its command
+		Dispatcher.UIThread.Post(() => {
 			this.SetCurrentValue(IsPopupOpenProperty, false);
+			this.collapsedButton?.Flyout?.Hide();
+		});
 	}
 
 	private void OnChildOverflowTargetPropertyChanged() => this.InvalidateMeasure();

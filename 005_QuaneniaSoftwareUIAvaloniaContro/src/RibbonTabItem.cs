@@ -9,6 +9,8 @@ using global::Avalonia.Controls;
 using global::Avalonia.Controls.Metadata;
 using global::Avalonia.Controls.Primitives;
 using global::Avalonia.Data;
+using global::Avalonia.Layout;
+using global::Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
@@ -17,9 +19,9 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 /// </summary>
 /// <remarks>
 /// The tab sets the variant sizes of its groups so that they fit its width (see <see cref="IVariantSizeItemContainer.ApplyVariantSizing"/>):
-/// when the groups are too wide, they step down one size at a time, <see cref="VariantSize.Large"/> to <see cref="VariantSize.Medium"/>
-/// to <see cref="VariantSize.Small"/> to <see cref="VariantSize.Collapsed"/>, the largest and then the right-most group first;
-/// when room returns, the steps are undone in reverse order.
+/// when the groups are too wide, they step down one group at a time, <see cref="VariantSize.Large"/> to <see cref="VariantSize.Medium"/>
+/// to <see cref="VariantSize.Small"/> to <see cref="VariantSize.Collapsed"/> (passing over a size at which the group is no narrower),
+/// the largest and then the right-most group first; when room returns, the steps are undone in reverse order.
 /// </remarks>
 [TemplatePart("PART_OverflowButton", typeof(RibbonTabItemOverflowButton))]
 [PseudoClasses(":selected")]
@@ -209,40 +211,63 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 		}
 
 		// Step groups down until they fit
-		while ((width > availableSize.Width) && (this.GetNextItemToReduce(items) is { } next)) {
-			this.variantSizingSteps.Push((next.Item, BarControlService.GetVariantSize(next.Item)));
-			SetVariantSize(next.Item, next.Size, measureSize);
-			width = GetTotalWidth(items);
+		var exhaustedItems = new HashSet<Control>();
+		while ((width > availableSize.Width) && (this.GetNextItemToReduce(items, exhaustedItems) is { } next)) {
+			if (this.TryReduce(next, measureSize))
+				width = GetTotalWidth(items);
+			else
+				exhaustedItems.Add(next);
 		}
 
 		return new Size(width, items.Count > 0 ? items.Max(c => c.DesiredSize.Height) : 0);
 	}
 
 	/// <summary>
-	/// Returns the group to step down next, and the size it steps down to: the group with the largest size that can step down, the right-most one
+	/// Returns the group to step down next: of the groups that can step down to a smaller size, the one with the largest size, the right-most one
 	/// among equals.
 	/// </summary>
-	private (Control Item, VariantSize Size)? GetNextItemToReduce(IList<Control> items) {
-		(Control Item, VariantSize Size)? result = null;
-		var resultCurrentSize = VariantSize.Collapsed;
+	private Control? GetNextItemToReduce(IList<Control> items, ISet<Control> exhaustedItems) {
+		Control? result = null;
+		var resultSize = VariantSize.Collapsed;
 		foreach (var item in items) {
-			if (item is not IVariantSizeItem variantSizeItem)
-				continue;
-
 			var currentSize = BarControlService.GetVariantSize(item);
-			if ((result is not null) && (currentSize < resultCurrentSize))
-				continue;
-
-			for (var size = currentSize - 1; size >= VariantSize.Collapsed; size--) {
-				if (variantSizeItem.IsVariantSizeSupported(this, size)) {
-					result = (item, size);
-					resultCurrentSize = currentSize;
-					break;
-				}
+			if ((item is IVariantSizeItem) && !exhaustedItems.Contains(item) && ((result is null) || (currentSize >= resultSize))
+				&& (this.GetSmallerSupportedSizes(item).Any())) {
+				result = item;
+				resultSize = currentSize;
 			}
 		}
 
 		return result;
+	}
+
+	/// <summary>
+	/// Returns the sizes smaller than its current one that a group supports, from the largest.
+	/// </summary>
+	private IEnumerable<VariantSize> GetSmallerSupportedSizes(Control item) {
+		for (var size = BarControlService.GetVariantSize(item) - 1; size >= VariantSize.Collapsed; size--) {
+			if (((IVariantSizeItem)item).IsVariantSizeSupported(this, size))
+				yield return size;
+		}
+	}
+
+	/// <summary>
+	/// Steps a group down to the largest smaller size at which it is narrower, and records the step so that it can be undone.
+	/// </summary>
+	/// <returns><see langword="true"/> if the group stepped down; <see langword="false"/> if no smaller size makes it narrower.</returns>
+	private bool TryReduce(Control item, Size measureSize) {
+		var currentSize = BarControlService.GetVariantSize(item);
+		var currentWidth = item.DesiredSize.Width;
+		foreach (var size in this.GetSmallerSupportedSizes(item).ToList()) {
+			SetVariantSize(item, size, measureSize);
+			if (item.DesiredSize.Width < currentWidth) {
+				this.variantSizingSteps.Push((item, currentSize));
+				return true;
+			}
+		}
+
+		SetVariantSize(item, currentSize, measureSize);
+		return false;
 	}
 
 	private static double GetTotalWidth(IList<Control> items) => items.Sum(c => c.DesiredSize.Width);
@@ -300,7 +325,10 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 			variantSizeItem.VariantSize = size;
 		else
 			BarControlService.SetVariantSize(item, size);
-		item.InvalidateMeasure();
+
+		// The items of the group changed sizes deep within it, so the whole group is measured again now
+		foreach (var visual in item.GetSelfAndVisualDescendants())
+			(visual as Layoutable)?.InvalidateMeasure();
 		item.Measure(measureSize);
 	}
 

@@ -9,6 +9,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 public partial class RibbonTabHeaderItemsControl {
 
 	/// <summary>
+	/// Gets the content of the popup that shows the contents of a tab while the ribbon is minimized.
+	/// </summary>
+	public object? MinimizedPopupContent => this.GetValue(MinimizedPopupContentProperty);
+
+	/// <summary>
 	/// Places the selection element of the template under the selection element of the selected tab header, hiding it when no tab content is
 	/// shown; with <paramref name="animate"/>, it slides there from where it was.
 	/// </summary>

@@ -169,6 +169,27 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives {
 		}
 
 		/// <summary>
+		/// Gets whether a popup indicator follows the text.
+		/// </summary>
+		public bool HasPopup {
+			get { return this.GetValue(HasPopupProperty); }
+		}
+
+		/// <summary>
+		/// Gets the popup indicator that follows the text.
+		/// </summary>
+		public object PopupIndicator {
+			get { return this.GetValue(PopupIndicatorProperty); }
+		}
+
+		/// <summary>
+		/// Gets the template of the popup indicator.
+		/// </summary>
+		public IDataTemplate PopupIndicatorTemplate {
+			get { return this.GetValue(PopupIndicatorTemplateProperty); }
+		}
+
+		/// <summary>
 		/// Gets the <see cref="string"/> to display.
 		/// </summary>
 		/// <value>The <see cref="string"/> to display.</value>

@@ -85,6 +85,15 @@ public class ScrollableOverflowPresenter : ContentControl, IOrientedElement {
 
 	#endregion
 
+	#region Events
+
+	/// <summary>
+	/// Occurs when the content scrolls.
+	/// </summary>
+	public event EventHandler<global::Avalonia.Interactivity.RoutedEventArgs>? ScrollOffsetChanged;
+
+	#endregion
+
 	#region Methods
 
 	/// <inheritdoc/>
@@ -151,7 +160,10 @@ public class ScrollableOverflowPresenter : ContentControl, IOrientedElement {
 		=> ScrollTo(offset + (sender == decreaseButton ? -ScrollStep : ScrollStep));
 
 	private void ScrollTo(double value) {
+		var oldOffset = offset;
 		offset = Math.Clamp(value, 0, ScrollableExtent);
+		if (offset != oldOffset)
+			ScrollOffsetChanged?.Invoke(this, new global::Avalonia.Interactivity.RoutedEventArgs());
 		if (contentPart != null)
 			contentPart.RenderTransform = new TranslateTransform(-this.GetOrientedValue(offset, 0), -this.GetOrientedValue(0, offset));
 		if (decreaseButton != null)
