@@ -50,4 +50,12 @@ public partial class DockingView : UserControl
     }
 
     private void OnCloseAll(object? sender, RoutedEventArgs e) => Site.CloseAll(true);
+
+    /// <summary>Switches the workspace between tabbed and standard MDI; the documents move to the new host.</summary>
+    private void OnToggleMdiKind(object? sender, RoutedEventArgs e)
+    {
+        var isStandard = DocumentWorkspace.Content is StandardMdiHost;
+        DocumentWorkspace.Content = isStandard ? new TabbedMdiHost() : new StandardMdiHost();
+        MdiKindButton.Content = isStandard ? "Standard MDI" : "Tabbed MDI";
+    }
 }

@@ -11,6 +11,10 @@ using global::Avalonia.Controls;
 using global::Avalonia.Input;
 using global::Avalonia.Layout;
 using global::Avalonia.LogicalTree;
+using global::Avalonia.Media;
+using global::Avalonia.Styling;
+using global::Avalonia.VisualTree;
+using QuaneniaSoftware.UI.Avalonia.Animation;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 {
@@ -18,8 +22,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// Represents the area of a <see cref="DockSite"/>, or of one of its floating windows, that hosts docked containers
 	/// in its center and auto-hidden containers in tab strips at its sides.
 	/// </summary>
-	public class DockHost : Control, ITreeNode, IDockTarget
+	public class DockHost : Control, ITreeNode, IDockTarget, f39
 	{
+		private readonly DockPanel autoHidePopup = new DockPanel { IsVisible = false, ZIndex = 1, RenderTransform = new TranslateTransform() };
+		private readonly zMg autoHidePopupAnimator = new zMg();
+		private readonly SplitContainerSplitter autoHideSplitter = new SplitContainerSplitter();
+		private ToolWindowContainer autoHidePopupContainer;
+		private Dock autoHidePopupSide;
 		private readonly ObservableCollection<ToolWindowContainer> autoHideLeft = new ObservableCollection<ToolWindowContainer>();
 		private readonly ObservableCollection<ToolWindowContainer> autoHideTop = new ObservableCollection<ToolWindowContainer>();
 		private readonly ObservableCollection<ToolWindowContainer> autoHideRight = new ObservableCollection<ToolWindowContainer>();
@@ -46,6 +55,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			RightTabStrip = CreateTabStrip(Dock.Right, autoHideRight);
 			BottomTabStrip = CreateTabStrip(Dock.Bottom, autoHideBottom);
 			Focusable = true;
+			AutoHidePopupDelayController = new AutoHidePopupDelayController(this);
+			autoHidePopup.Children.Add(autoHideSplitter);
+			autoHidePopup.PointerEntered += (_, _) => AutoHidePopupDelayController.OnPopupPointerEntered();
+			autoHidePopup.PointerExited += (_, _) => AutoHidePopupDelayController.OnPopupPointerExited();
+			AddHandler(GotFocusEvent, (_, e) =>
+			{
+				if (e.Source != this && !(e.Source is Visual visual && autoHidePopup.IsVisualAncestorOf(visual)))
+					CloseAutoHidePopup(false, false);
+			}, handledEventsToo: true);
+			VisualChildren.Add(autoHidePopup);
+			LogicalChildren.Add(autoHidePopup);
 		}
 
 		#region Properties
@@ -63,7 +83,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public IList<ToolWindowContainer> AutoHideTopContainers => autoHideTop;
 
 		/// <summary>Gets the control that hosts the auto-hide popup, if open.</summary>
-		public Control AutoHidePopupHost => AutoHidePopupToolWindow?.ParentContainer;
+		public Control AutoHidePopupHost => IsAutoHidePopupOpen ? autoHidePopup : null;
+
+		/// <summary>Gets the controller of the delays with which the auto-hide popup opens and closes.</summary>
+		internal AutoHidePopupDelayController AutoHidePopupDelayController { get; }
 
 		/// <summary>Gets the tool window shown in the auto-hide popup.</summary>
 		public ToolWindow AutoHidePopupToolWindow { get; private set; }
@@ -197,10 +220,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Closes the auto-hide popup.</summary>
 		public void CloseAutoHidePopup(bool immediate, bool restoreFocus)
 		{
-			if (AutoHidePopupToolWindow == null)
+			var toolWindow = AutoHidePopupToolWindow;
+			if (toolWindow == null)
 				return;
+			var hadFocus = autoHidePopup.IsKeyboardFocusWithin;
 			AutoHidePopupToolWindow = null;
-			InvalidateMeasure();
+			RemoveAutoHidePopupContainer();
+			if (restoreFocus && hadFocus)
+				dockSite?.DockingManager.BcF(toolWindow);
+			qh5?.Invoke(this, new kYE());
 		}
 
 		/// <summary>Gets whether the host holds open windows that show in a floating window.</summary>
@@ -209,7 +237,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gives focus to the most recently active window of the host.</summary>
 		public void FocusActiveStatefulElement() => FocusHelper.SetFocusTo(this);
 
-		/// <summary>Gets the side at which the container is auto-hidden, or the side of the host nearest to it.</summary>
+		/// <summary>Gets the side at which the container is auto-hidden, or <c>null</c> if it is not auto-hidden.</summary>
 		public Dock? GetDockSideForAutoHide(ToolWindowContainer container)
 		{
 			if (container == null)
@@ -218,18 +246,24 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (autoHideTop.Contains(container)) return Dock.Top;
 			if (autoHideRight.Contains(container)) return Dock.Right;
 			if (autoHideBottom.Contains(container)) return Dock.Bottom;
-			var origin = container.TranslatePoint(default, this);
+			return null;
+		}
+
+		/// <summary>Gets the side of the host that the docked element touches along most of its length.</summary>
+		internal Dock? GetNearestSide(Control element)
+		{
+			var origin = element?.TranslatePoint(default, this);
 			if (origin == null || Bounds.Width <= 0 || Bounds.Height <= 0)
 				return null;
-			var rect = new Rect(origin.Value, container.Bounds.Size);
-			var distances = new[]
+			var rect = new Rect(origin.Value, element.Bounds.Size);
+			var sides = new[]
 			{
-				(Dock.Left, rect.Left / Bounds.Width),
-				(Dock.Top, rect.Top / Bounds.Height),
-				(Dock.Right, (Bounds.Width - rect.Right) / Bounds.Width),
-				(Dock.Bottom, (Bounds.Height - rect.Bottom) / Bounds.Height),
+				(Side: Dock.Left, Distance: rect.Left, Length: rect.Height / Bounds.Height),
+				(Side: Dock.Top, Distance: rect.Top, Length: rect.Width / Bounds.Width),
+				(Side: Dock.Right, Distance: Bounds.Width - rect.Right, Length: rect.Height / Bounds.Height),
+				(Side: Dock.Bottom, Distance: Bounds.Height - rect.Bottom, Length: rect.Width / Bounds.Width),
 			};
-			return distances.OrderBy(x => x.Item2).First().Item1;
+			return sides.OrderBy(x => Math.Max(x.Distance, 10)).ThenByDescending(x => x.Length).First().Side;
 		}
 
 		/// <summary>Gets the location of the floating window.</summary>
@@ -304,12 +338,50 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets whether the auto-hide popup is kept open, because it holds focus.</summary>
 		internal bool Fub() => AutoHidePopupToolWindow?.IsKeyboardFocusWithin == true;
 
-		/// <summary>Opens the auto-hide popup of the tool window.</summary>
+		/// <summary>Opens the auto-hide popup of the tool window: its container slides out from the side of its tab.</summary>
 		internal void KTa(ToolWindow toolWindow)
 		{
+			var container = toolWindow?.Jei;
+			if (GetDockSideForAutoHide(container) is not { } side || dockSite?.IsAutoHidePopupAllowed() == false)
+				return;
+			RemoveAutoHidePopupContainer();
 			AutoHidePopupToolWindow = toolWindow;
+			autoHidePopupContainer = container;
+			autoHidePopupSide = side;
+			var isHorizontal = side is Dock.Left or Dock.Right;
+			var splitterSize = dockSite?.SplitterSize ?? 5;
+			var size = toolWindow.GetContainerAutoHideSize();
+			autoHideSplitter.Orientation = isHorizontal ? Orientation.Horizontal : Orientation.Vertical;
+			autoHideSplitter.ElementBefore = side is Dock.Left or Dock.Top ? container : null;
+			autoHideSplitter.ElementAfter = side is Dock.Right or Dock.Bottom ? container : null;
+			DockPanel.SetDock(autoHideSplitter, side switch { Dock.Left => Dock.Right, Dock.Top => Dock.Bottom, Dock.Right => Dock.Left, _ => Dock.Top });
+			autoHideSplitter.Width = isHorizontal ? splitterSize : double.NaN;
+			autoHideSplitter.Height = isHorizontal ? double.NaN : splitterSize;
+			autoHidePopup.Width = isHorizontal ? size.Width + splitterSize : double.NaN;
+			autoHidePopup.Height = isHorizontal ? double.NaN : size.Height + splitterSize;
+			autoHidePopup.Children.Add(container);
+			autoHidePopup.IsVisible = true;
+			var offsetProperty = isHorizontal ? TranslateTransform.XProperty : TranslateTransform.YProperty;
+			var offset = (side is Dock.Left or Dock.Top ? -1 : 1) * (isHorizontal ? autoHidePopup.Width : autoHidePopup.Height);
+			autoHidePopupAnimator.HMV(autoHidePopup, new[] { new Setter(offsetProperty, offset) }, new[] { new Setter(offsetProperty, 0d) },
+				TimeSpan.FromMilliseconds(150), AnimationSettings.Instance.StandardEnterEasing, null);
 			qh5?.Invoke(this, new kYE());
+			InvalidateMeasure();
 		}
+
+		/// <summary>Takes the container out of the auto-hide popup and hides the popup.</summary>
+		private void RemoveAutoHidePopupContainer()
+		{
+			if (autoHidePopupContainer != null)
+				autoHidePopup.Children.Remove(autoHidePopupContainer);
+			autoHidePopupContainer = null;
+			autoHideSplitter.ElementBefore = autoHideSplitter.ElementAfter = null;
+			autoHidePopup.IsVisible = false;
+			InvalidateMeasure();
+		}
+
+		/// <summary>Lays out the auto-hide popup again after its container was resized.</summary>
+		void f39.v3a() => InvalidateMeasure();
 
 		/// <summary>Gets the MDI host of the host's workspace.</summary>
 		internal IMdiHost bdI() => TreeSearch.FindDescendants<Workspace>(this).FirstOrDefault()?.GetNode().Content as IMdiHost;
@@ -426,6 +498,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			{
 				foreach (var container in containers)
 					container.DockHost = this;
+				if (autoHidePopupContainer != null && GetDockSideForAutoHide(autoHidePopupContainer) == null)
+					CloseAutoHidePopup(true, false);
 				InvalidateMeasure();
 			};
 			VisualChildren.Add(strip);
@@ -435,10 +509,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 
 		private IEnumerable<(AutoHideTabStrip Strip, Dock Side)> VisibleStrips()
 		{
-			if (autoHideLeft.Count > 0) yield return (LeftTabStrip, Dock.Left);
-			if (autoHideTop.Count > 0) yield return (TopTabStrip, Dock.Top);
-			if (autoHideRight.Count > 0) yield return (RightTabStrip, Dock.Right);
-			if (autoHideBottom.Count > 0) yield return (BottomTabStrip, Dock.Bottom);
+			if (autoHideLeft.Any(x => x.Windows.Count > 0)) yield return (LeftTabStrip, Dock.Left);
+			if (autoHideTop.Any(x => x.Windows.Count > 0)) yield return (TopTabStrip, Dock.Top);
+			if (autoHideRight.Any(x => x.Windows.Count > 0)) yield return (RightTabStrip, Dock.Right);
+			if (autoHideBottom.Any(x => x.Windows.Count > 0)) yield return (BottomTabStrip, Dock.Bottom);
+		}
+
+		/// <inheritdoc/>
+		protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+		{
+			base.OnPropertyChanged(change);
+			if (change.Property == IsKeyboardFocusWithinProperty && !IsKeyboardFocusWithin)
+				CloseAutoHidePopup(false, false);
 		}
 
 		/// <inheritdoc/>
@@ -456,6 +538,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 					: remaining.WithHeight(Math.Max(0, remaining.Height - strip.DesiredSize.Height));
 			}
 			child?.Measure(remaining);
+			autoHidePopup.Measure(remaining);
 			var childSize = child?.DesiredSize ?? default;
 			return new Size(Math.Min(availableSize.Width, childSize.Width + availableSize.Width - remaining.Width), Math.Min(availableSize.Height, childSize.Height + availableSize.Height - remaining.Height));
 		}
@@ -488,6 +571,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				}
 			}
 			child?.Arrange(rect);
+			var popupSize = autoHidePopup.DesiredSize;
+			autoHidePopup.Arrange(autoHidePopupSide switch
+			{
+				Dock.Left => rect.WithWidth(popupSize.Width),
+				Dock.Top => rect.WithHeight(popupSize.Height),
+				Dock.Right => new Rect(rect.Right - popupSize.Width, rect.Y, popupSize.Width, rect.Height),
+				_ => new Rect(rect.X, rect.Bottom - popupSize.Height, rect.Width, popupSize.Height),
+			});
 			return finalSize;
 		}
 

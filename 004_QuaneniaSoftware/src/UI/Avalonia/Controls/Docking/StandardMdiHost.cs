@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 using global::Avalonia;
 using global::Avalonia.Automation.Peers;
 using global::Avalonia.Controls;
@@ -14,10 +15,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// <summary>
 	/// Represents an MDI host that shows documents as inner windows that move and resize.
 	/// </summary>
+	[global::Avalonia.Controls.Metadata.TemplatePart("PART_ItemsControl", typeof(StandardMdiItemsControl))]
 	public class StandardMdiHost : TemplatedControl, IMdiHost, IMdiWrapperContainer
 	{
 		private readonly ObservableCollection<DockingWindow> windows = new ObservableCollection<DockingWindow>();
 		private DockHost dockHost;
+		private StandardMdiItemsControl itemsControl;
 		private DockingWindow selectedWindow;
 		private int zIndex;
 
@@ -64,11 +67,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (window == null || !windows.Contains(window))
 				return;
 			selectedWindow = window;
-			window.ZIndex = GetNextZIndex(window);
+			if (window.StandardMdiWindowState == WindowState.Minimized)
+				window.StandardMdiWindowState = WindowState.Normal;
+			if (itemsControl?.ContainerFromItem(window) is { } container)
+				container.ZIndex = GetNextZIndex(window);
 		}
 
 		/// <inheritdoc/>
-		IMdiHost IMdiHost.CloneForFloatingDockHost() => new TabbedMdiHost();
+		IMdiHost IMdiHost.CloneForFloatingDockHost() => new StandardMdiHost();
 
 		/// <summary>Gets the z-index that puts the window in front of the others.</summary>
 		public int GetNextZIndex(DockingWindow window) => ++zIndex;
@@ -98,11 +104,71 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		{
 			if (window == null)
 				return false;
+			if (window.StandardMdiBounds == default)
+			{
+				var offset = 24 * (windows.Count % 8);
+				var size = (Parent as Control ?? this).Bounds.Size;
+				window.StandardMdiBounds = new Rect(offset, offset, Math.Max(250, size.Width * 0.6), Math.Max(180, size.Height * 0.6));
+			}
 			windows.Add(window);
 			window.SetContainer(this);
 			window.StateCore = DockingWindowState.Document;
 			BringToFront(window);
 			return true;
+		}
+
+		/// <summary>Places each inner window by its state: a maximized one fills the host, minimized ones line up along its bottom,
+		/// the others take their restored bounds.</summary>
+		internal void UpdateWindowLayouts()
+		{
+			if (itemsControl == null)
+				return;
+			var size = Bounds.Size;
+			var minimizedLeft = 0.0;
+			foreach (var container in itemsControl.GetRealizedContainers().OfType<StandardMdiWindowControl>())
+			{
+				switch (container.WindowState)
+				{
+					case WindowState.Maximized:
+						container.Left = container.Top = 0;
+						container.Width = size.Width;
+						container.Height = size.Height;
+						break;
+					case WindowState.Minimized:
+						container.Width = 160;
+						container.Height = double.NaN;
+						container.Measure(Size.Infinity);
+						container.Left = minimizedLeft;
+						container.Top = Math.Max(0, size.Height - container.DesiredSize.Height);
+						minimizedLeft += container.Width;
+						break;
+					default:
+						if (container.RestoredBounds is { Width: > 0, Height: > 0 } bounds)
+						{
+							container.Left = bounds.X;
+							container.Top = bounds.Y;
+							container.Width = bounds.Width;
+							container.Height = bounds.Height;
+						}
+						break;
+				}
+			}
+		}
+
+		/// <inheritdoc/>
+		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
+		{
+			base.OnApplyTemplate(e);
+			itemsControl = e.NameScope.Find<StandardMdiItemsControl>("PART_ItemsControl");
+			if (itemsControl != null)
+				itemsControl.ContainerPrepared += (_, _) => UpdateWindowLayouts();
+		}
+
+		/// <inheritdoc/>
+		protected override void OnSizeChanged(SizeChangedEventArgs e)
+		{
+			base.OnSizeChanged(e);
+			UpdateWindowLayouts();
 		}
 
 		/// <inheritdoc/>

@@ -109,7 +109,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				return null;
 			if (container.State == DockingWindowState.AutoHide)
 				return container.AutoHideSide;
-			return DockHost?.GetDockSideForAutoHide(container);
+			return DockHost?.GetNearestSide(container);
 		}
 
 		/// <summary>Gets the side at which the window prefers to dock.</summary>

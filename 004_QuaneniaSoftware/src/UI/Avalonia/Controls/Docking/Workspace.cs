@@ -47,7 +47,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
 		{
 			base.OnPropertyChanged(change);
-			if (change.Property == ContentProperty && change.NewValue is IMdiHost mdiHost && dockHost != null)
+			if (change.Property != ContentProperty)
+				return;
+			if (dockHost?.DockSite is { } dockSite)
+				dockSite.DockingManager.jcs(dockHost, change.OldValue as IMdiHost, change.NewValue as IMdiHost);
+			else if (change.NewValue is IMdiHost mdiHost && dockHost != null)
 				mdiHost.DockHost = dockHost;
 		}
 

@@ -27,6 +27,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 			if (container is AutoHideTabItem tabItem && item is DockingWindow window)
 			{
 				tabItem.DataContext = window;
+				tabItem.Classes.Set("vertical", Classes.Contains("vertical"));
 				tabItem.Bind(ContentControl.ContentProperty, window.GetObservable(DockingWindow.TitleProperty));
 			}
 		}

@@ -2,6 +2,7 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers;
 using global::Avalonia.Automation.Peers;
 using global::Avalonia.Controls;
 using global::Avalonia.Input;
+using global::Avalonia.VisualTree;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 {
@@ -19,6 +20,20 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 				e.Handled = true;
 				window.Activate(true);
 			}
+		}
+
+		/// <inheritdoc/>
+		protected override void OnPointerEntered(PointerEventArgs e)
+		{
+			base.OnPointerEntered(e);
+			this.FindAncestorOfType<DockHost>()?.AutoHidePopupDelayController.OnTabPointerEntered(DataContext as ToolWindow, false);
+		}
+
+		/// <inheritdoc/>
+		protected override void OnPointerExited(PointerEventArgs e)
+		{
+			base.OnPointerExited(e);
+			this.FindAncestorOfType<DockHost>()?.AutoHidePopupDelayController.OnTabPointerExited(DataContext as ToolWindow, false);
 		}
 
 		/// <inheritdoc/>

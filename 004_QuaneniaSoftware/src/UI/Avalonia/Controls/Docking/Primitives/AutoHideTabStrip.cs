@@ -26,7 +26,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 		{
 			base.PrepareContainerForItemOverride(container, item, index);
 			if (container is AutoHideTabGroup group && item is ToolWindowContainer toolWindowContainer)
+			{
+				group.Classes.Set("vertical", Side is Dock.Left or Dock.Right);
+				group.Bind(IsVisibleProperty, toolWindowContainer.GetObservable(IsVisibleProperty));
 				group.ItemsSource = toolWindowContainer.Windows;
+			}
 		}
 	}
 }

@@ -34,7 +34,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 
 		/// <inheritdoc/>
 		internal override E2N CreateSplitDragProcessor()
-			=> ElementBefore is IDockedContainer && ElementAfter is IDockedContainer && Parent is SplitContainerPanel panel ? new SlotResizer(this, panel) : null;
+			=> ElementBefore is IDockedContainer && ElementAfter is IDockedContainer && Parent is SplitContainerPanel panel ? new SlotResizer(this, panel)
+				: (ElementBefore ?? ElementAfter) is ToolWindowContainer { DockHost: { } dockHost } container && dockHost.GetDockSideForAutoHide(container) is { } side
+					? new ToolWindowContainerResizer(dockHost, this, side, true, false) : null;
 
 		/// <summary>Resizes the two slots beside a splitter when the drag ends.</summary>
 		private sealed class SlotResizer : h4O
