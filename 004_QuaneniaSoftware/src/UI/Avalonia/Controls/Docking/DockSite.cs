@@ -9,6 +9,7 @@ using global::Avalonia;
 using global::Avalonia.Automation.Peers;
 using global::Avalonia.Controls;
 using global::Avalonia.Controls.Primitives;
+using global::Avalonia.Input;
 using global::Avalonia.Interactivity;
 using global::Avalonia.Layout;
 using global::Avalonia.Metadata;
@@ -20,6 +21,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// Represents the root of a docking layout: it hosts tool windows around a workspace of documents, and their floating windows.
 	/// </summary>
 	[global::Avalonia.Controls.Metadata.TemplatePart("PART_DockHost", typeof(DockHost))]
+	[global::Avalonia.Controls.Metadata.TemplatePart("PART_Switcher", typeof(StandardSwitcher))]
 	public class DockSite : TemplatedControl, ITreeNode
 	{
 		private readonly ObservableCollection<DocumentWindow> documentWindows = new ObservableCollection<DocumentWindow>();
@@ -28,6 +30,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		private DockingWindow activeWindow;
 		private DockManager dockingManager;
 		private DockHost primaryDockHost;
+		private StandardSwitcher switcher;
 
 		#region Properties
 
@@ -495,6 +498,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
 		{
 			base.OnApplyTemplate(e);
+			switcher = e.NameScope.Find<StandardSwitcher>("PART_Switcher");
 			var dockHost = e.NameScope.Find<DockHost>("PART_DockHost");
 			if (dockHost == null || dockHost == primaryDockHost)
 				return;
@@ -504,6 +508,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			DockingManager.ic3();
 			foreach (var window in OL6())
 				window.p5O();
+		}
+
+		/// <inheritdoc/>
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (e.Handled || e.Key != Key.Tab || !e.KeyModifiers.HasFlag(KeyModifiers.Control) || switcher == null || switcher.IsOpen)
+				return;
+			e.Handled = true;
+			switcher.IsOpen = true;
+			switcher.MoveSelection(e.KeyModifiers.HasFlag(KeyModifiers.Shift) ? -1 : 1);
 		}
 
 		/// <inheritdoc/>
