@@ -15,13 +15,27 @@ namespace QuaneniaSoftware.Internal
 	internal abstract class DockHostLayoutHelper
 	{
 		private readonly ChromedWindow chromedWindow;
-		private WindowDragMoveSession dragSession;
 
 		protected DockHostLayoutHelper(DockHost dockHost)
 		{
 			DockHost = dockHost ?? throw new ArgumentNullException(nameof(dockHost));
 			chromedWindow = CreateChromedWindow();
 			chromedWindow.Closing += (_, e) => e.Cancel = !OnClosing();
+			chromedWindow.PositionChanged += (_, e) =>
+			{
+				if (chromedWindow.IsVisible && DockSite != null && chromedWindow.WindowState == WindowState.Normal)
+					DockHost.qui(DockSite.PointToClient(e.Point));
+			};
+			chromedWindow.SizeChanged += (_, e) =>
+			{
+				if (chromedWindow.IsVisible && chromedWindow.WindowState == WindowState.Normal)
+					DockHost.Uut(e.NewSize);
+			};
+			chromedWindow.PropertyChanged += (_, e) =>
+			{
+				if (e.Property == Window.WindowStateProperty)
+					DockHost.DockState = chromedWindow.WindowState;
+			};
 			OnChromedWindowChanged(null, chromedWindow);
 		}
 
@@ -34,32 +48,21 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>Gets the chromed window.</summary>
 		public ChromedWindow GetChromedWindow() => chromedWindow;
 
+		/// <summary>Gets or sets how far the pointer had moved from its press when the window was placed for a drag.</summary>
+		public Vector DragOffset { get; set; }
+
 		/// <summary>Starts a drag of the window from the pointer press.</summary>
 		public void BeginDrag(PointerPressedEventArgs e, PixelPoint? pointerScreenPosition)
 		{
-			if (e == null || !chromedWindow.IsVisible)
-				return;
-			dragSession?.Dispose();
-			var session = dragSession = new WindowDragMoveSession(chromedWindow, e, pointerScreenPosition);
-			chromedWindow.OnDragStarted(CreateArgs(session));
-			session.OnDragMove(s =>
-			{
-				var args = CreateArgs(s);
-				chromedWindow.OnDragMove(args);
-				if (args.UpdatedWindowPosition is { } position)
-					s.CurrentWindowScreenPosition = position;
-			});
-			session.OnDragComplete(s =>
-			{
-				dragSession = null;
-				chromedWindow.OnDragStopped(new UndockingMouseReleasedEventArgs(GetPointerPosition(s), GetModifiers(s), s.CurrentPointerScreenPosition, chromedWindow.Position, !s.Canceled));
-			});
+			if (pointerScreenPosition == null && DragOffset != default && e?.Source is Visual source && TopLevel.GetTopLevel(source) is { } topLevel)
+				pointerScreenPosition = topLevel.PointToScreen(e.GetPosition(topLevel) + DragOffset);
+			DragOffset = default;
+			chromedWindow.BeginDrag(e, pointerScreenPosition);
 		}
 
 		/// <summary>Closes the window.</summary>
 		public void Close()
 		{
-			dragSession?.Dispose();
 			chromedWindow.Content = null;
 			chromedWindow.Close();
 		}
@@ -71,6 +74,13 @@ namespace QuaneniaSoftware.Internal
 			HydrateChromedWindow();
 			HydrateObservers();
 			HydrateWindowState();
+		}
+
+		/// <summary>Gives a shown window the size and position that the host holds.</summary>
+		public void ApplyBounds()
+		{
+			if (chromedWindow.IsVisible)
+				CorrectInitialWindowState();
 		}
 
 		/// <summary>Shows the window.</summary>
@@ -133,17 +143,5 @@ namespace QuaneniaSoftware.Internal
 			dockSite.DockingManager.Close(DockHost.GetWindows().ToArray(), UY2.Undefined, false, true);
 			return false;
 		}
-
-		private Point GetPointerPosition(IDragSession session)
-		{
-			var screen = session.CurrentPointerScreenPosition;
-			return screen != null && DockSite != null ? DockSite.PointToClient(screen.Value) : default;
-		}
-
-		private static KeyModifiers GetModifiers(IDragSession session)
-			=> (session.IsCtrlKeyDown ? KeyModifiers.Control : KeyModifiers.None) | (session.IsShiftKeyDown ? KeyModifiers.Shift : KeyModifiers.None);
-
-		private UndockingMouseEventArgs CreateArgs(IDragSession session)
-			=> new UndockingMouseEventArgs(GetPointerPosition(session), GetModifiers(session), session.CurrentPointerScreenPosition, session.CurrentWindowScreenPosition ?? chromedWindow.Position);
 	}
 }

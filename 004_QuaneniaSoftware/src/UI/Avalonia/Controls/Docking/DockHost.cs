@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// Represents the area of a <see cref="DockSite"/>, or of one of its floating windows, that hosts docked containers
 	/// in its center and auto-hidden containers in tab strips at its sides.
 	/// </summary>
-	public class DockHost : Control, ITreeNode, IDockTarget, f39
+	public class DockHost : Control, ITreeNode, IDockGuideTarget, f39
 	{
 		private readonly DockPanel autoHidePopup = new DockPanel { IsVisible = false, ZIndex = 1, RenderTransform = new TranslateTransform() };
 		private readonly zMg autoHidePopupAnimator = new zMg();
@@ -163,8 +163,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets whether the host is shown in a floating window.</summary>
 		public bool IsFloatingWindowShown => isFloating && FloatingWindow?.IsVisible == true;
 
-		/// <summary>Gets whether the host holds one container and nothing else.</summary>
-		public bool IsSingleInnerTarget => child is DockingWindowContainerBase;
+		/// <summary>Gets whether a drag of one of the host's containers takes that container out, rather than moving the host's floating window.</summary>
+		public bool IsSingleInnerTarget => LayoutKind == DockHostLayoutKind.Inner;
 
 		/// <summary>Gets the layout kind of the host.</summary>
 		internal DockHostLayoutKind LayoutKind
@@ -288,10 +288,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public WindowState GetWindowState() => dockState;
 
 		/// <summary>Sets the location of the floating window.</summary>
-		public void SetFloatingWindowLocation(Point? location) => floatingLocation = location;
+		public void SetFloatingWindowLocation(Point? location)
+		{
+			floatingLocation = location;
+			LayoutHelper?.ApplyBounds();
+		}
 
 		/// <summary>Sets the size of the floating window.</summary>
-		public void SetFloatingWindowSize(Size size) => floatingSize = size;
+		public void SetFloatingWindowSize(Size size)
+		{
+			floatingSize = size;
+			LayoutHelper?.ApplyBounds();
+		}
 
 		/// <summary>Sets the window state of the floating window.</summary>
 		public void SetFloatingWindowState(WindowState state) => DockState = state;
@@ -490,6 +498,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal IEnumerable<DockingWindow> GetWindows() => TreeSearch.FindDescendants<DockingWindow>(this).Select(x => x.GetNode());
 
 		DockingWindowState IDockTarget.GetState(Dock? side) => DockingWindowState.Docked;
+
+		bool IDockGuideTarget.HasDockGuides => true;
+
+		bool IDockGuideTarget.RequiresReverseOrderInsertion => false;
+
+		bool IDockGuideTarget.SupportsAttach(DockHost guestHost) => false;
+
+		bool IDockGuideTarget.SupportsInnerSideDock(DockHost guestHost) => false;
+
+		/// <summary>Gets whether a dragged host may dock at the sides of the host: the primary host takes tool windows.</summary>
+		bool IDockGuideTarget.SupportsOuterSideDock(DockHost guestHost) => isPrimary && guestHost != null && guestHost.LayoutKind != DockHostLayoutKind.DocumentHostWindow;
 
 		private AutoHideTabStrip CreateTabStrip(Dock side, ObservableCollection<ToolWindowContainer> containers)
 		{

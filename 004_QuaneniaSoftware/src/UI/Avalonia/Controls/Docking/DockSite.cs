@@ -328,16 +328,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Creates the handlers that resolve drop targets while a floating window is dragged.</summary>
 		internal UndockingMouseHandlers CreateUndockingMouseHandlers(DockHostLayoutHelper layoutHelper) => new UndockingMouseHandlers(this, layoutHelper);
 
-		/// <summary>Completes the drag of a floating window.</summary>
-		internal void CompleteFloatingWindowDrag(DockHostLayoutHelper layoutHelper, bool isCanceled, IDockTarget target)
+		/// <summary>Completes the drag of a floating window: docks it to the guide target unless the drag was cancelled; otherwise it stays floating.</summary>
+		internal void CompleteFloatingWindowDrag(DockHostLayoutHelper layoutHelper, bool isCanceled, DockGuideTarget target)
 		{
 			var dockHost = layoutHelper?.DockHost;
 			if (dockHost == null)
 				return;
+			if (!isCanceled && target != null && DockingManager.RcU(dockHost, target.Target, target.Side))
+				return;
 			if (dockHost.WdN())
 				DockingManager.ncK(dockHost);
-			if (!isCanceled && target != null)
-				DockingManager.RcU(dockHost, target, null);
 		}
 
 		/// <summary>Gets the floating dock hosts.</summary>
@@ -379,7 +379,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		{
 			var layoutHelper = dockHost.LayoutHelper ??= new DockHostLayoutHelper10(dockHost);
 			if (origin != null && dockHost.Iu8() == null && origin.TranslatePoint(default, this) is { } position)
+			{
 				dockHost.qui(position + offset);
+				dockHost.Uut(origin.Bounds.Size);
+				layoutHelper.DragOffset = offset;
+			}
+			else if (origin == null && offset != default && dockHost.Iu8() == null)
+				dockHost.qui((Point)offset);
 			return layoutHelper;
 		}
 

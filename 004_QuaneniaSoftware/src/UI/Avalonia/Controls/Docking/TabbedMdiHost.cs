@@ -10,7 +10,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// <summary>
 	/// Represents an MDI host that shows documents as tabs in one or more <see cref="TabbedMdiContainer"/> objects.
 	/// </summary>
-	public class TabbedMdiHost : Decorator, IMdiHost
+	public class TabbedMdiHost : Decorator, IMdiHost, IDockedContainer
 	{
 		private DockHost dockHost;
 		private int suspendCount;
@@ -43,6 +43,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		IEnumerable<ITreeNode> ITreeNode.ChildNodes => Child is ITreeNode node ? new[] { node } : Array.Empty<ITreeNode>();
+
+		bool IDockedContainer.ContainsDockingWindows => GetContainers().Any(x => x.Windows.Count > 0);
+
+		bool IDockedContainer.ContainsWorkspace => false;
+
+		Size IDockedContainer.DockedSize { get => Bounds.Size; set { } }
+
+		Size IDockedContainer.MaxSize => new Size(double.PositiveInfinity, double.PositiveInfinity);
+
+		Size IDockedContainer.MinSize => default;
+
+		int IDockedContainer.GetVisibleToolWindowContainerCount() => 0;
 
 		/// <summary>Gets the tabbed MDI containers of the host.</summary>
 		internal IEnumerable<TabbedMdiContainer> GetContainers() => TreeSearch.FindDescendants<TabbedMdiContainer>(this).Select(x => x.GetNode()).ToArray();
