@@ -65,9 +65,11 @@ namespace QuaneniaSoftware.Internal
 		public void Complete(DockGuideTarget target)
 		{
 			target ??= SelectedTarget;
-			ShowGuides(null);
 			dockSite.CompleteFloatingWindowDrag(layoutHelper, target == null, target);
 		}
+
+		/// <summary>Closes the guides.</summary>
+		public void Close() => ShowGuides(null);
 
 		private void Update()
 		{

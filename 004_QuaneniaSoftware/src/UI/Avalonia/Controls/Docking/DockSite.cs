@@ -31,6 +31,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		private DockManager dockingManager;
 		private DockHost primaryDockHost;
 		private StandardSwitcher switcher;
+		private UndockingMouseHandlers undockingMouseHandlers;
 
 		#region Properties
 
@@ -326,11 +327,17 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public Workspace CreateWorkspace() => new Workspace();
 
 		/// <summary>Creates the handlers that resolve drop targets while a floating window is dragged.</summary>
-		internal UndockingMouseHandlers CreateUndockingMouseHandlers(DockHostLayoutHelper layoutHelper) => new UndockingMouseHandlers(this, layoutHelper);
+		internal UndockingMouseHandlers CreateUndockingMouseHandlers(DockHostLayoutHelper layoutHelper)
+		{
+			undockingMouseHandlers?.Close();
+			return undockingMouseHandlers = new UndockingMouseHandlers(this, layoutHelper);
+		}
 
 		/// <summary>Completes the drag of a floating window: docks it to the guide target unless the drag was cancelled; otherwise it stays floating.</summary>
 		internal void CompleteFloatingWindowDrag(DockHostLayoutHelper layoutHelper, bool isCanceled, DockGuideTarget target)
 		{
+			undockingMouseHandlers?.Close();
+			undockingMouseHandlers = null;
 			var dockHost = layoutHelper?.DockHost;
 			if (dockHost == null)
 				return;

@@ -32,6 +32,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		private DockingWindowState state;
 		private int suppressNodeUpdates;
 		private AdvancedTabControl tabControl;
+		private PointerPressedEventArgs tabPressArgs;
+		private Point tabPressPoint;
 
 		#region Properties
 
@@ -72,6 +74,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		{
 			windows.CollectionChanged += OnWindowsCollectionChanged;
 			AddHandler(PointerPressedEvent, OnTabPointerPressed, RoutingStrategies.Bubble, true);
+			AddHandler(PointerMovedEvent, OnTabPointerMoved, RoutingStrategies.Bubble, true);
+			AddHandler(PointerReleasedEvent, (_, _) => tabPressArgs = null, RoutingStrategies.Bubble, true);
 			AddHandler(AdvancedTabItem.CloseRequestedEvent, OnTabCloseRequested);
 			IsVisible = false;
 		}
@@ -404,11 +408,36 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				return;
 			var properties = e.GetCurrentPoint(this).Properties;
 			if (properties.IsLeftButtonPressed)
+			{
 				window.Activate(true);
+				if (e.ClickCount == 1 && window.CanDragTabResolved && TopLevel.GetTopLevel(this) is { } topLevel)
+				{
+					tabPressArgs = e;
+					tabPressPoint = e.GetPosition(topLevel);
+				}
+			}
 			else if (properties.IsMiddleButtonPressed && CanTabsCloseOnMiddleClick && window.CanCloseResolved)
 			{
 				e.Handled = true;
 				DockingManager?.Close(window, UY2.Undefined, false, true);
+			}
+		}
+
+		/// <summary>Floats the window of the pressed tab once the pointer has left the tab strip, and drags its floating window.</summary>
+		private void OnTabPointerMoved(object sender, PointerEventArgs e)
+		{
+			if (tabPressArgs is not { } pressArgs || TopLevel.GetTopLevel(this) is not { } topLevel || IsPointOverTabStrip(e.GetPosition(this)))
+				return;
+			var offset = e.GetPosition(topLevel) - tabPressPoint;
+			if (Math.Abs(offset.X) <= 10 && Math.Abs(offset.Y) <= 10)
+				return;
+			tabPressArgs = null;
+			if ((pressArgs.Source as Visual)?.FindAncestorOfType<AdvancedTabItem>(true) is { Content: DockingWindow window } tabItem && windows.Contains(window))
+			{
+				// The floating window takes the pointer where the tab had it
+				var start = e.GetPosition(this) - pressArgs.GetPosition(tabItem);
+				e.Pointer.Capture(topLevel);
+				DockingManager?.Gcn(window, start, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
 			}
 		}
 
