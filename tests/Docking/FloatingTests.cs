@@ -1,0 +1,191 @@
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using ExampleApp.Views;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
+using Xunit;
+
+namespace Tests.Docking;
+
+/// <summary>Floating tool windows and docking them back by dragging onto dock guides, in the example's docking view.</summary>
+public class FloatingTests
+{
+    private static (Window Window, DockingView View, DockSite Site) Show()
+    {
+        var view = new DockingView();
+        var window = new Window { Content = view, Width = 1200, Height = 800 };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return (window, view, view.FindControl<DockSite>("Site")!);
+    }
+
+    private static void Settle(params Window[] windows)
+    {
+        Dispatcher.UIThread.RunJobs();
+        foreach (var window in windows)
+            window.UpdateLayout();
+    }
+
+    private static Window FloatingWindow(Control control) => (Window)TopLevel.GetTopLevel(control)!;
+
+    private static Control TitleBar(DockingWindow window) => window.ParentContainer!.GetVisualDescendants().OfType<Control>().Single(x => x.Name == "PART_TitleBar");
+
+    /// <summary>The screen point at the given offset from the top-left corner of the control.</summary>
+    private static PixelPoint ScreenPoint(Control control, double x, double y) => control.PointToScreen(new Point(x, y));
+
+    private static void MoveTo(Window window, PixelPoint screenPoint)
+    {
+        window.MouseMove(window.PointToClient(screenPoint));
+        Settle(window);
+    }
+
+    [AvaloniaFact]
+    public void DoubleClickOnTheTitleBarFloatsAToolWindowInItsOwnWindowAndDocksItBack()
+    {
+        var (window, view, site) = Show();
+        var properties = view.FindControl<ToolWindow>("Properties")!;
+        var container = properties.ParentContainer!;
+        var size = container.Bounds.Size;
+
+        var point = TitleBar(properties).TranslatePoint(new Point(20, 8), window)!.Value;
+        window.MouseDown(point, MouseButton.Left);
+        window.MouseUp(point, MouseButton.Left);
+        window.MouseDown(point, MouseButton.Left);
+        window.MouseUp(point, MouseButton.Left);
+        Settle(window);
+
+        Assert.True(properties.IsFloating);
+        var floatingHost = Assert.Single(site.FloatingDockHosts);
+        Assert.Same(floatingHost, properties.DockHost);
+        Assert.True(floatingHost.IsFloatingWindowShown);
+        var floatingWindow = FloatingWindow(properties);
+        Assert.NotSame(window, floatingWindow);
+        Assert.Equal(size.Width + 2, floatingWindow.Width, 0);
+
+        point = TitleBar(properties).TranslatePoint(new Point(20, 8), floatingWindow)!.Value;
+        floatingWindow.MouseDown(point, MouseButton.Left);
+        floatingWindow.MouseUp(point, MouseButton.Left);
+        floatingWindow.MouseDown(point, MouseButton.Left);
+        Settle(window);
+
+        Assert.False(properties.IsFloating);
+        Assert.Same(container, properties.ParentContainer);
+        Assert.Empty(site.FloatingDockHosts);
+        Assert.False(floatingWindow.IsVisible);
+    }
+
+    [AvaloniaFact]
+    public void DraggingATitleBarOutFloatsTheWindowWhichDocksOnlyWhenDroppedOnAGuide()
+    {
+        var (window, view, site) = Show();
+        var properties = view.FindControl<ToolWindow>("Properties")!;
+        var output = view.FindControl<ToolWindow>("Output")!;
+        var documents = view.FindControl<DocumentWindow>("Document1")!.ParentContainer!;
+
+        // Dragged out by its docked title bar, a floating window follows the pointer
+        var press = TitleBar(properties).TranslatePoint(new Point(20, 8), window)!.Value;
+        window.MouseDown(press, MouseButton.Left);
+        MoveTo(window, window.PointToScreen(press + new Point(-30, 20)));
+        var drop = ScreenPoint(documents, 40, 200);
+        MoveTo(window, drop - new PixelVector(10, 10));
+        Assert.True(properties.IsFloating);
+        var floatingWindow = FloatingWindow(properties);
+        var position = floatingWindow.Position;
+        MoveTo(window, drop);
+        Assert.Equal(position + new PixelVector(10, 10), floatingWindow.Position);
+
+        // Dropped where no guide is, it stays floating
+        window.MouseUp(window.PointToClient(drop), MouseButton.Left);
+        Settle(window, floatingWindow);
+        Assert.True(properties.IsFloating);
+        Assert.True(floatingWindow.IsVisible);
+
+        // Dragged by its title bar onto the center guide of Output's container, it docks there as a tab
+        var outputContainer = output.ParentContainer!;
+        DragTitleBar(properties, ScreenPoint(outputContainer, outputContainer.Bounds.Width / 2, outputContainer.Bounds.Height / 2));
+        Settle(window);
+
+        Assert.False(properties.IsFloating);
+        Assert.Same(outputContainer, properties.ParentContainer);
+        Assert.Equal(new DockingWindow[] { output, properties }, outputContainer.Windows);
+        Assert.Empty(site.FloatingDockHosts);
+        Assert.False(floatingWindow.IsVisible);
+    }
+
+    /// <summary>Drags a floating window by its title bar to the screen point and drops it there.</summary>
+    private static void DragTitleBar(DockingWindow dockingWindow, PixelPoint target)
+    {
+        var floatingWindow = FloatingWindow(dockingWindow);
+        floatingWindow.MouseDown(TitleBar(dockingWindow).TranslatePoint(new Point(20, 8), floatingWindow)!.Value, MouseButton.Left);
+        // The first move starts the drag, the next shows the guides, the last one hits them once laid out
+        MoveTo(floatingWindow, target);
+        MoveTo(floatingWindow, target);
+        MoveTo(floatingWindow, target);
+        floatingWindow.MouseUp(floatingWindow.PointToClient(target), MouseButton.Left);
+    }
+
+    [AvaloniaFact]
+    public void DroppingOnTheOuterLeftGuideDocksAtTheLeftOfTheSite()
+    {
+        var (window, view, site) = Show();
+        var properties = view.FindControl<ToolWindow>("Properties")!;
+        site.CreateToolWindowTabDefaultMenu(properties).Items.Cast<MenuItem>().Single(x => x.Name == "UICommandMakeFloatingWindowText").Command!.Execute(null);
+        Settle(window);
+
+        DragTitleBar(properties, ScreenPoint(site.PrimaryDockHost!, 8 + 16, site.PrimaryDockHost!.Bounds.Height / 2));
+        Settle(window);
+
+        Assert.False(properties.IsFloating);
+        Assert.Equal(Dock.Left, properties.GetCurrentSide());
+        Assert.Same(properties.ParentContainer, ((SplitContainer)site.PrimaryDockHost.Child!).Children[0]);
+    }
+
+    [AvaloniaFact]
+    public void AFloatingWindowSnapsToAnotherWithinTheSnapDistanceOnly()
+    {
+        var (window, view, site) = Show();
+        ToolWindow Float(string name)
+        {
+            var toolWindow = view.FindControl<ToolWindow>(name)!;
+            site.CreateToolWindowTabDefaultMenu(toolWindow).Items.Cast<MenuItem>().Single(x => x.Name == "UICommandMakeFloatingWindowText").Command!.Execute(null);
+            Settle(window);
+            return toolWindow;
+        }
+        var explorerWindow = FloatingWindow(Float("Explorer"));
+        var output = Float("Output");
+        var outputWindow = FloatingWindow(output);
+        explorerWindow.Position = new PixelPoint(100, 100);
+        outputWindow.Position = new PixelPoint(600, 400);
+        Settle(explorerWindow, outputWindow);
+        var explorerRight = explorerWindow.Position.X + (int)explorerWindow.Bounds.Width;
+
+        var pressX = 10;
+        void DragOutputBy(int dx)
+        {
+            // Each press somewhere else on the title bar, so that no two make a double click
+            var start = TitleBar(output).TranslatePoint(new Point(pressX += 20, 8), outputWindow)!.Value;
+            var target = outputWindow.PointToScreen(start) + new PixelVector(dx, 0);
+            outputWindow.MouseDown(start, MouseButton.Left);
+            MoveTo(outputWindow, target);
+            MoveTo(outputWindow, target);
+            outputWindow.MouseUp(outputWindow.PointToClient(target), MouseButton.Left);
+            Settle(outputWindow);
+        }
+
+        Assert.Equal(10, site.MagnetismSnapDistance);
+        DragOutputBy(explorerRight + 15 - outputWindow.Position.X);
+        Assert.Equal(explorerRight + 15, outputWindow.Position.X);
+        DragOutputBy(-6);
+        Assert.Equal(explorerRight, outputWindow.Position.X);
+
+        site.MagnetismSnapDistance = 0;
+        DragOutputBy(4);
+        Assert.Equal(explorerRight + 4, outputWindow.Position.X);
+    }
+}
