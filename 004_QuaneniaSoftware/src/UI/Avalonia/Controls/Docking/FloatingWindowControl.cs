@@ -5,5 +5,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// </summary>
 	public class FloatingWindowControl : WindowControl
 	{
+		/// <inheritdoc/>
+		protected override System.Type StyleKeyOverride => typeof(WindowControl);
 	}
 }
