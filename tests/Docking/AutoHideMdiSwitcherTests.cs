@@ -85,12 +85,7 @@ public class AutoHideMdiSwitcherTests
         var popup = host.AutoHidePopupHost!;
         Assert.Same(properties.ParentContainer, popup.GetVisualChildren().OfType<ToolWindowContainer>().Single());
         Assert.Equal(host.RightTabStrip.Bounds.X, popup.Bounds.Right, 0);
-
-        var splitter = popup.GetVisualChildren().OfType<SplitContainerSplitter>().Single();
-        var width = popup.Bounds.Width;
-        Drag(window, Center(splitter, window), new Vector(-80, 0));
-        Assert.Equal(width + 80, popup.Bounds.Width, 0);
-        Assert.Equal(properties.ParentContainer!.Bounds.Width, properties.ContainerAutoHideSize.Width, 0);
+        Assert.False(properties.IsActive);
 
         window.MouseMove(new Point(400, 400));
         Run(window, 100);
@@ -101,6 +96,12 @@ public class AutoHideMdiSwitcherTests
 
         properties.Activate();
         Run(window, 250);
+        var splitter = host.AutoHidePopupHost!.GetVisualChildren().OfType<SplitContainerSplitter>().Single();
+        var width = host.AutoHidePopupHost.Bounds.Width;
+        Drag(window, Center(splitter, window), new Vector(-80, 0));
+        Assert.Equal(width + 80, host.AutoHidePopupHost.Bounds.Width, 0);
+        Assert.Equal(properties.ParentContainer!.Bounds.Width, properties.ContainerAutoHideSize.Width, 0);
+
         Click(window, Center(Part<Button>(properties.ParentContainer!, "PART_ToggleAutoHideButton"), window));
         Assert.Equal(DockingWindowState.Docked, properties.State);
         Assert.False(host.IsAutoHidePopupOpen);

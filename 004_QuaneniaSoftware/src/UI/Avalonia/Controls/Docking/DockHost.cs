@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// </summary>
 	public class DockHost : Control, ITreeNode, IDockGuideTarget, f39
 	{
-		private readonly DockPanel autoHidePopup = new DockPanel { IsVisible = false, ZIndex = 1, RenderTransform = new TranslateTransform() };
+		private readonly DockPanel autoHidePopup = new DockPanel { IsVisible = false, ZIndex = 1, RenderTransform = new TranslateTransform(), Focusable = true };
 		private readonly zMg autoHidePopupAnimator = new zMg();
 		private readonly SplitContainerSplitter autoHideSplitter = new SplitContainerSplitter();
 		private ToolWindowContainer autoHidePopupContainer;
@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			autoHidePopup.PointerExited += (_, _) => AutoHidePopupDelayController.OnPopupPointerExited();
 			AddHandler(GotFocusEvent, (_, e) =>
 			{
-				if (e.Source != this && !(e.Source is Visual visual && autoHidePopup.IsVisualAncestorOf(visual)))
+				if (e.Source != this && !(e.Source is Visual visual && (visual == autoHidePopup || autoHidePopup.IsVisualAncestorOf(visual))))
 					CloseAutoHidePopup(false, false);
 			}, handledEventsToo: true);
 			VisualChildren.Add(autoHidePopup);
@@ -344,7 +344,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		};
 
 		/// <summary>Gets whether the auto-hide popup is kept open, because it holds focus.</summary>
-		internal bool Fub() => AutoHidePopupToolWindow?.IsKeyboardFocusWithin == true;
+		internal bool Fub() => autoHidePopup.IsKeyboardFocusWithin;
 
 		/// <summary>Opens the auto-hide popup of the tool window: its container slides out from the side of its tab.</summary>
 		internal void KTa(ToolWindow toolWindow)
