@@ -133,6 +133,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
                 if (ctrl is Control control)
                     UpdateIsActiveRootKeyTipScope(control);
             });
+
+            // A root key tip scope (such as a Ribbon or BarMainMenu) is active while it is in a visual tree
+            Control.LoadedEvent.AddClassHandler<Control>((ctrl, e) =>
+            {
+                if (GetIsRootKeyTipScope(ctrl))
+                    UpdateIsActiveRootKeyTipScope(ctrl);
+            });
+            Control.UnloadedEvent.AddClassHandler<Control>((ctrl, e) =>
+            {
+                if (GetIsRootKeyTipScope(ctrl))
+                    UpdateIsActiveRootKeyTipScope(ctrl);
+            });
         }
 
         #endregion
@@ -158,6 +170,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         }
 
         /// <summary>
+        /// Sets a value indicating whether the control is a boundary at which the search for key tip elements stops.
+        /// </summary>
+        /// <param name="obj">The object to set the property on.</param>
+        /// <param name="value">The value to set.</param>
+        public static void SetIsKeyTipBoundary(AvaloniaObject obj, bool value)
+        {
+            obj.SetValue(IsKeyTipBoundaryProperty, value);
+        }
+
+        /// <summary>
         /// Gets a value indicating whether the control is a root scope for key tips.
         /// </summary>
         /// <param name="obj">The object to retrieve the property from.</param>
@@ -173,6 +195,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         public static string GetKeyTipText(AvaloniaObject obj)
         {
             return obj.GetValue(KeyTipTextProperty);
+        }
+
+        /// <summary>
+        /// Sets the key tip text for the specified object.
+        /// </summary>
+        /// <param name="obj">The object to set the value on.</param>
+        /// <param name="value">The key tip text: up to three letters or digits.</param>
+        public static void SetKeyTipText(AvaloniaObject obj, string value)
+        {
+            obj.SetValue(KeyTipTextProperty, value);
         }
 
         /// <summary>

@@ -1,8 +1,9 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
-using System;
 using global::Avalonia;
 using global::Avalonia.Controls;
+using global::Avalonia.Controls.Diagnostics;
+using global::Avalonia.Controls.Primitives;
 
 /// <summary>
 /// Represents a tooltip with a header above its content and an optional footer below it, shown for bar controls.
@@ -28,6 +29,7 @@ public class ScreenTip : ToolTip {
 	/// <param name="isImplicit">Whether the screen tip is created implicitly from the label and tooltip of a control.</param>
 	public ScreenTip(bool isImplicit) {
 		this.isImplicit = isImplicit;
+		((IPopupHostProvider)this).PopupHostChanged += this.OnPopupHostChanged;
 	}
 
 	/// <summary>
@@ -46,9 +48,6 @@ public class ScreenTip : ToolTip {
 		set => this.SetValue(HeaderProperty, value);
 	}
 
-	/// <inheritdoc/>
-	protected override Type StyleKeyOverride => typeof(ToolTip);
-
 	/// <summary>
 	/// Returns whether the screen tip was created implicitly and shows nothing but the specified header text.
 	/// </summary>
@@ -56,4 +55,15 @@ public class ScreenTip : ToolTip {
 	/// <returns><see langword="true"/> if the screen tip only repeats the text; otherwise, <see langword="false"/>.</returns>
 	public bool IsImplicitlyCreatedWithHeaderText(string? text)
 		=> this.isImplicit && (this.Content is null) && (this.Footer is null) && (this.Header as string == text);
+
+	/// <summary>
+	/// Makes the screen tip the current one of the <see cref="ScreenTipService"/> while it is open.
+	/// </summary>
+	/// <param name="host">The popup host that shows the screen tip, or <see langword="null"/> when it closed.</param>
+	private void OnPopupHostChanged(IPopupHost? host) {
+		if (host is not null)
+			ScreenTipService.Current.UpdateCurrentScreenTip(this, (this.Parent as Popup)?.PlacementTarget);
+		else if (ReferenceEquals(ScreenTipService.Current.CurrentScreenTip, this))
+			ScreenTipService.Current.UpdateCurrentScreenTip();
+	}
 }

@@ -211,5 +211,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		public static object? GetScreenTipFooter(AvaloniaObject obj) => obj.GetValue(ScreenTipFooterProperty);
 
 		public static object? GetScreenTipHeader(AvaloniaObject obj) => obj.GetValue(ScreenTipHeaderProperty);
+
+		/// <summary>Sets the footer of the screen tip of the specified object.</summary>
+		public static void SetScreenTipFooter(AvaloniaObject obj, object? value) => obj.SetValue(ScreenTipFooterProperty, value);
+
+		/// <summary>Sets the header of the screen tip of the specified object.</summary>
+		public static void SetScreenTipHeader(AvaloniaObject obj, object? value) => obj.SetValue(ScreenTipHeaderProperty, value);
 	}
 }

@@ -44,6 +44,7 @@ public class BarPopupButtonBase : ItemsControl {
 	static BarPopupButtonBase() {
 		FocusableProperty.OverrideDefaultValue<BarPopupButtonBase>(true);
 		IsOpenProperty.Changed.AddClassHandler<BarPopupButtonBase>((x, e) => x.PseudoClasses.SetWorkaround(":open", x.IsOpen));
+		KeyTipService.KeyTipInvokedEvent.AddClassHandler<BarPopupButtonBase>((x, e) => x.OnKeyTipInvoked(e), RoutingStrategies.Bubble | RoutingStrategies.Direct);
 		KeyTipService.KeyTipOpeningEvent.AddClassHandler<BarPopupButtonBase>((x, e) => x.OnKeyTipOpening(e), RoutingStrategies.Bubble | RoutingStrategies.Direct);
 	}
 
@@ -224,6 +225,23 @@ public class BarPopupButtonBase : ItemsControl {
 			this.Focus(NavigationMethod.Tab);
 			e.Handled = true;
 		}
+	}
+
+	/// <summary>
+	/// Opens the popup when the key tip of the control is invoked; the key tips of the popup's content form the next scope.
+	/// </summary>
+	/// <param name="e">The event data.</param>
+	protected virtual void OnKeyTipInvoked(KeyTipInvokedEventArgs e) {
+		if (e.Source != this)
+			return;
+		this.WasPopupOpenedWithKeyboard = true;
+		this.Open();
+		e.Handled = true;
+		e.TargetScope = this.Popup?.Child;
+		e.PopScopeAction = () => {
+			this.Close();
+			this.Focus(NavigationMethod.Tab);
+		};
 	}
 
 	/// <summary>
