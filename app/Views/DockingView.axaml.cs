@@ -51,6 +51,9 @@ public partial class DockingView : UserControl
 
     private void OnCloseAll(object? sender, RoutedEventArgs e) => Site.CloseAll(true);
 
+    /// <summary>Dragged tool windows stay in place until dropped, and float there unless dropped on a guide.</summary>
+    private void OnTabbedDraggingChanged(object? sender, RoutedEventArgs e) => Site.IsTabbedDraggingEnabled = TabbedDraggingCheckBox.IsChecked == true;
+
     /// <summary>Switches the workspace between tabbed and standard MDI; the documents move to the new host.</summary>
     private void OnToggleMdiKind(object? sender, RoutedEventArgs e)
     {

@@ -188,4 +188,75 @@ public class FloatingTests
         DragOutputBy(4);
         Assert.Equal(explorerRight + 4, outputWindow.Position.X);
     }
+
+    /// <summary>Presses the window's tab at the offset and drags it out of the tab strip to the screen point.</summary>
+    private static void DragTabOut(Window window, DockingWindow dockingWindow, double x, PixelPoint target)
+    {
+        var tab = dockingWindow.ParentContainer!.GetVisualDescendants().OfType<AdvancedTabItem>().Single(x => x.Content == dockingWindow);
+        var press = tab.TranslatePoint(new Point(x, 5), window)!.Value;
+        window.MouseDown(press, MouseButton.Left);
+        MoveTo(window, window.PointToScreen(press + new Point(0, -40)));
+        MoveTo(window, target);
+        MoveTo(window, target);
+    }
+
+    [AvaloniaFact]
+    public void AToolWindowThatCannotFloatDocksOnAGuideAndElseStaysWhereItWas()
+    {
+        var (window, view, site) = Show();
+        var classView = view.FindControl<ToolWindow>("ClassView")!;
+        var explorer = view.FindControl<ToolWindow>("Explorer")!;
+        var container = classView.ParentContainer!;
+        Assert.False(classView.CanFloatResolved);
+
+        // Dropped where no guide is, it stays in its container and no floating host is left
+        var drop = ScreenPoint(view.FindControl<DocumentWindow>("Document1")!.ParentContainer!, 40, 200);
+        DragTabOut(window, classView, 10, drop);
+        Assert.False(classView.IsFloating);
+        window.MouseUp(window.PointToClient(drop), MouseButton.Left);
+        Settle(window);
+        Assert.Same(container, classView.ParentContainer);
+        Assert.Equal(new DockingWindow[] { explorer, classView }, container.Windows);
+        Assert.Empty(site.FloatingDockHosts);
+
+        // Dropped on the center guide of Output's container, it docks there as a tab
+        var outputContainer = view.FindControl<ToolWindow>("Output")!.ParentContainer!;
+        var center = ScreenPoint(outputContainer, outputContainer.Bounds.Width / 2, outputContainer.Bounds.Height / 2);
+        DragTabOut(window, classView, 20, center);
+        window.MouseUp(window.PointToClient(center), MouseButton.Left);
+        Settle(window);
+        Assert.Same(outputContainer, classView.ParentContainer);
+        Assert.Equal(new DockingWindow[] { explorer }, container.Windows);
+        Assert.False(classView.IsFloating);
+        Assert.Empty(site.FloatingDockHosts);
+    }
+
+    [AvaloniaFact]
+    public void WithTabbedDraggingAWindowStaysUntilDroppedAndFloatsWhereItsPreviewWas()
+    {
+        var (window, view, site) = Show();
+        site.IsTabbedDraggingEnabled = true;
+        var properties = view.FindControl<ToolWindow>("Properties")!;
+        var container = properties.ParentContainer!;
+        var previews = new System.Collections.Generic.List<FloatPreview>();
+        using var _ = Control.LoadedEvent.AddClassHandler<FloatPreview>((x, _) => previews.Add(x));
+
+        var press = TitleBar(properties).TranslatePoint(new Point(20, 8), window)!.Value;
+        window.MouseDown(press, MouseButton.Left);
+        var drop = window.PointToScreen(press + new Point(-300, 100));
+        MoveTo(window, window.PointToScreen(press + new Point(-30, 20)));
+        MoveTo(window, drop);
+        Assert.Same(container, properties.ParentContainer);
+        var preview = Assert.Single(previews);
+        var previewWindow = FloatingWindow(preview);
+        Assert.True(previewWindow.IsVisible);
+        var previewPosition = previewWindow.Position;
+
+        window.MouseUp(window.PointToClient(drop), MouseButton.Left);
+        Settle(window);
+        Assert.False(previewWindow.IsVisible);
+        Assert.True(properties.IsFloating);
+        Assert.Equal(previewPosition, FloatingWindow(properties).Position);
+        Assert.Single(site.FloatingDockHosts);
+    }
 }

@@ -31,6 +31,12 @@ namespace QuaneniaSoftware.Internal
 				if (chromedWindow.IsVisible && chromedWindow.WindowState == WindowState.Normal)
 					DockHost.Uut(e.NewSize);
 			};
+			chromedWindow.DragMoved += (_, e) =>
+			{
+				// A host that holds its windows back until the drop is not shown; its location follows the drag
+				if (DockHost.WdN() && DockSite != null && (e.UpdatedWindowPosition ?? e.GetWindowPosition()) is { } position)
+					DockHost.qui(DockSite.PointToClient(position));
+			};
 			chromedWindow.PropertyChanged += (_, e) =>
 			{
 				if (e.Property == Window.WindowStateProperty)
@@ -51,9 +57,13 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>Gets or sets how far the pointer had moved from its press when the window was placed for a drag.</summary>
 		public Vector DragOffset { get; set; }
 
-		/// <summary>Starts a drag of the window from the pointer press.</summary>
+		/// <summary>Starts a drag of the window from the pointer press; the window of a host that holds its windows back stays hidden.</summary>
 		public void BeginDrag(PointerPressedEventArgs e, PixelPoint? pointerScreenPosition)
 		{
+			if (DockHost.WdN())
+				CorrectInitialWindowState();
+			else if (!chromedWindow.IsVisible)
+				return;
 			if (pointerScreenPosition == null && DragOffset != default && e?.Source is Visual source && TopLevel.GetTopLevel(source) is { } topLevel)
 				pointerScreenPosition = topLevel.PointToScreen(e.GetPosition(topLevel) + DragOffset);
 			DragOffset = default;

@@ -11,7 +11,8 @@ namespace QuaneniaSoftware.Internal
 {
 	/// <summary>
 	/// Follows the pointer while a floating window is dragged: shows the dock guides of the dock host and the container under it,
-	/// previews where a selected guide docks the window, and docks there on release.
+	/// previews where a selected guide docks the window, and docks there on release. Where no guide is selected, a host that holds
+	/// its windows back until the drop previews where they float, if they can.
 	/// </summary>
 	internal class UndockingMouseHandlers
 	{
@@ -24,6 +25,8 @@ namespace QuaneniaSoftware.Internal
 		private readonly DockGuideBase[] innerGuides = { new DockGuideInnerLeft(), new DockGuideInnerTop(), new DockGuideInnerRight(), new DockGuideInnerBottom(), new DockGuideCenter() };
 		private readonly DockPreview preview = new DockPreview { IsVisible = false };
 		private readonly Canvas guidePanel = new Canvas();
+		private readonly FloatPreview floatPreview = new FloatPreview();
+		private Window floatPopup;
 		private KeyModifiers keyModifiers;
 		private PixelPoint? pointerScreenPosition;
 		private DockingOverlayPopup popup;
@@ -65,11 +68,15 @@ namespace QuaneniaSoftware.Internal
 		public void Complete(DockGuideTarget target)
 		{
 			target ??= SelectedTarget;
-			dockSite.CompleteFloatingWindowDrag(layoutHelper, target == null, target);
+			dockSite.CompleteFloatingWindowDrag(layoutHelper, false, target);
 		}
 
-		/// <summary>Closes the guides.</summary>
-		public void Close() => ShowGuides(null);
+		/// <summary>Closes the guides and the float preview.</summary>
+		public void Close()
+		{
+			ShowGuides(null);
+			ShowFloatPreview(false);
+		}
 
 		private void Update()
 		{
@@ -78,10 +85,15 @@ namespace QuaneniaSoftware.Internal
 			ShowGuides(host);
 			SelectedTarget = null;
 			preview.IsVisible = false;
-			if (host == null)
-				return;
+			if (host != null)
+				UpdateGuides(host, screenPoint.Value);
+			var dragged = layoutHelper.DockHost;
+			ShowFloatPreview(SelectedTarget == null && screenPoint != null && dragged.WdN() && dragged.GetWindows().All(x => x.CanFloatResolved));
+		}
 
-			var point = host.PointToClient(screenPoint.Value);
+		private void UpdateGuides(DockHost host, PixelPoint screenPoint)
+		{
+			var point = host.PointToClient(screenPoint);
 			var dragged = layoutHelper.DockHost;
 			var container = TreeSearch.HitTestDockGuides(host, point);
 			var hostBounds = new Rect(host.Bounds.Size);
@@ -127,6 +139,33 @@ namespace QuaneniaSoftware.Internal
 				popup = new DockingOverlayPopup(host, guidePanel, false, true, true);
 				popup.ShowDrag();
 			}
+		}
+
+		/// <summary>Shows, at the location and size that the held back windows take when they float, where they float; or hides that.</summary>
+		private void ShowFloatPreview(bool isVisible)
+		{
+			if (!isVisible)
+			{
+				floatPopup?.Close();
+				floatPopup = null;
+				return;
+			}
+			var dragged = layoutHelper.DockHost;
+			var size = dragged.wuB();
+			var position = dockSite.PointToScreen(dragged.Iu8() ?? default);
+			if (floatPopup == null)
+			{
+				floatPopup = new Window
+				{
+					Background = Brushes.Transparent, CanResize = false, Content = floatPreview, Focusable = false, IsHitTestVisible = false, ShowActivated = false,
+					ShowInTaskbar = false, SystemDecorations = SystemDecorations.None, Topmost = true, TransparencyLevelHint = new[] { WindowTransparencyLevel.Transparent },
+					WindowStartupLocation = WindowStartupLocation.Manual, Position = position, Width = size.Width, Height = size.Height,
+				};
+				floatPopup.Show();
+			}
+			floatPopup.Position = position;
+			floatPopup.Width = size.Width;
+			floatPopup.Height = size.Height;
 		}
 
 		/// <summary>Places the outer guides at the sides of the bounds, or the inner guides as a cross at their center.</summary>

@@ -72,7 +72,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
 		/// <param name="pointerScreenPosition">The screen position of the pointer to which the window position belongs, or <c>null</c> for that of the press.</param>
 		internal void BeginDrag(PointerPressedEventArgs e, PixelPoint? pointerScreenPosition)
 		{
-			if (e == null || !IsVisible)
+			if (e == null)
 				return;
 			dragSession?.Dispose();
 			var session = dragSession = new WindowDragMoveSession(this, e, pointerScreenPosition);

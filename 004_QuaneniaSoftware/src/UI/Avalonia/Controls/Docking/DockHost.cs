@@ -204,6 +204,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				if (child is ITreeNode childNode)
 					nodes.Add(childNode);
 				nodes.AddRange(autoHideLeft.Concat(autoHideTop).Concat(autoHideRight).Concat(autoHideBottom));
+				if (deferredContent != null)
+					nodes.Add(deferredContent);
 				return nodes;
 			}
 		}
@@ -421,7 +423,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal Point? Iu8() => floatingLocation;
 
 		/// <summary>Gets whether the floating window of the host waits to be shown.</summary>
-		internal bool idn() => isFloating && !IsEmpty && LayoutHelper != null && FloatingWindow?.IsVisible != true;
+		internal bool idn() => isFloating && deferredContent == null && !IsEmpty && LayoutHelper != null && FloatingWindow?.IsVisible != true;
 
 		/// <summary>Gets the deferred drag content.</summary>
 		internal ITreeNode kd9() => deferredContent;
@@ -429,10 +431,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets whether the host is the primary host of its site.</summary>
 		internal bool Kdk() => isPrimary;
 
-		/// <summary>Assigns the host to every container below it.</summary>
+		/// <summary>Assigns the host to every container below it, but not to deferred drag content, which stays in its own host.</summary>
 		internal void kuP()
 		{
-			foreach (var item in TreeSearch.FindDescendants<IDockedContainer>(this))
+			foreach (var item in TreeSearch.FindDescendants<IDockedContainer>(this, x => x != deferredContent))
 				item.GetNode().DockHost = this;
 			var mdiHost = child is Workspace workspace ? workspace.Content as IMdiHost : null;
 			if (mdiHost != null)

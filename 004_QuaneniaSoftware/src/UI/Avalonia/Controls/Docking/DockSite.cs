@@ -190,6 +190,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets or sets whether floating windows are kept within the screen.</summary>
 		public bool IsFloatingWindowSnapToScreenEnabled { get; set; } = true;
 
+		/// <summary>
+		/// Gets or sets whether a dragged window stays tabbed where it is until it is dropped, with a preview of where it would float,
+		/// rather than floating at once; windows that cannot float are always dragged so.
+		/// </summary>
+		public bool IsTabbedDraggingEnabled { get; set; }
+
 		/// <summary>Gets or sets the gap between snapped floating windows.</summary>
 		public double MagnetismGapDistance { get; set; }
 
@@ -333,7 +339,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			return undockingMouseHandlers = new UndockingMouseHandlers(this, layoutHelper);
 		}
 
-		/// <summary>Completes the drag of a floating window: docks it to the guide target unless the drag was cancelled; otherwise it stays floating.</summary>
+		/// <summary>
+		/// Completes the drag of a floating window: docks it to the guide target unless the drag was cancelled; otherwise it stays floating.
+		/// Windows held back by the drag float where they were dropped if they can, and else stay where they were.
+		/// </summary>
 		internal void CompleteFloatingWindowDrag(DockHostLayoutHelper layoutHelper, bool isCanceled, DockGuideTarget target)
 		{
 			undockingMouseHandlers?.Close();
@@ -343,8 +352,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				return;
 			if (!isCanceled && target != null && DockingManager.RcU(dockHost, target.Target, target.Side))
 				return;
-			if (dockHost.WdN())
-				DockingManager.ncK(dockHost);
+			if (dockHost.WdN() && (isCanceled || !DockingManager.ncK(dockHost)))
+			{
+				dockHost.nd0(null);
+				dockHost.Idb = null;
+				dockHost.Fus();
+			}
 		}
 
 		/// <summary>Gets the floating dock hosts.</summary>
@@ -472,7 +485,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal bool Joc(Guid uniqueId, DockingWindowItemKind kind) => false;
 
 		/// <summary>Gets whether drags keep the dragged windows in place until they are dropped.</summary>
-		internal bool vLG() => false;
+		internal bool vLG() => IsTabbedDraggingEnabled;
 
 		/// <summary>Closes any auto-hide popup.</summary>
 		internal void fVU(bool immediate)
