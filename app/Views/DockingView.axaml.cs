@@ -1,13 +1,18 @@
+using System;
+using System.IO;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 
 namespace ExampleApp.Views;
 
 /// <summary>A dock site with a tabbed workspace of documents and tool windows docked left, right and bottom.</summary>
 public partial class DockingView : UserControl
 {
+    private static readonly Guid NotesId = new("a1f0c7a2-5e0b-4d3c-9a61-0d2f3b7e1007");
+    private readonly DockSiteLayoutSerializer layoutSerializer = new() { DocumentWindowDeserializationBehavior = DockingWindowDeserializationBehavior.LazyLoad };
     private int documentCount = 2;
 
     public DockingView()
@@ -28,6 +33,43 @@ public partial class DockingView : UserControl
         document.Activate();
         return document;
     }
+
+    /// <summary>The file beside the program that holds the saved layout.</summary>
+    public static string LayoutPath => Path.Combine(AppContext.BaseDirectory, "DockingLayout.xml");
+
+    /// <summary>Saves the layout of the site as XML text to <see cref="LayoutPath"/>.</summary>
+    public string SaveLayout()
+    {
+        var layout = layoutSerializer.SaveToString(Site);
+        File.WriteAllText(LayoutPath, layout);
+        DockingStatus.Text = $"Layout saved to {LayoutPath}";
+        return layout;
+    }
+
+    /// <summary>Restores the layout saved in <see cref="LayoutPath"/>; a saved document that is not open (Notes) waits until it is opened.</summary>
+    public void RestoreLayout()
+    {
+        if (!File.Exists(LayoutPath))
+            return;
+        layoutSerializer.LoadFromString(Site, File.ReadAllText(LayoutPath));
+        MdiKindButton.Content = DocumentWorkspace.Content is StandardMdiHost ? "Tabbed MDI" : "Standard MDI";
+        DockingStatus.Text = "Layout restored";
+    }
+
+    /// <summary>Creates the Notes document on demand and opens it: in its saved place when the restored layout holds one.</summary>
+    public DocumentWindow OpenNotes()
+    {
+        var notes = Site.DocumentWindows.FirstOrDefault(x => x.UniqueId == NotesId)
+            ?? new DocumentWindow(Site) { UniqueId = NotesId, Title = "Notes.txt", Content = new TextBox { AcceptsReturn = true, Text = "Notes" } };
+        notes.Activate();
+        return notes;
+    }
+
+    private void OnSaveLayout(object? sender, RoutedEventArgs e) => SaveLayout();
+
+    private void OnRestoreLayout(object? sender, RoutedEventArgs e) => RestoreLayout();
+
+    private void OnOpenNotes(object? sender, RoutedEventArgs e) => OpenNotes();
 
     private void OnNewDocument(object? sender, RoutedEventArgs e) => NewDocument();
 

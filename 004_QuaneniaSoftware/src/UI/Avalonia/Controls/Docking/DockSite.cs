@@ -5,6 +5,7 @@ using System.Linq;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Properties.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Automation.Peers;
+using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization;
 using global::Avalonia;
 using global::Avalonia.Automation.Peers;
 using global::Avalonia.Controls;
@@ -26,6 +27,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	{
 		private readonly ObservableCollection<DocumentWindow> documentWindows = new ObservableCollection<DocumentWindow>();
 		private readonly List<DockHost> floatingDockHosts = new List<DockHost>();
+		private readonly Dictionary<Guid, XmlDockingWindow> lazyLoadWindows = new Dictionary<Guid, XmlDockingWindow>();
 		private readonly ObservableCollection<ToolWindow> toolWindows = new ObservableCollection<ToolWindow>();
 		private DockingWindow activeWindow;
 		private DockManager dockingManager;
@@ -482,7 +484,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal DockingWindow foR(Guid uniqueId) => toolWindows.Cast<DockingWindow>().Concat(documentWindows).FirstOrDefault(x => x.UniqueId == uniqueId);
 
 		/// <summary>Gets whether a window that is not yet created is registered for lazy loading.</summary>
-		internal bool Joc(Guid uniqueId, DockingWindowItemKind kind) => false;
+		internal bool Joc(Guid uniqueId, DockingWindowItemKind kind)
+			=> lazyLoadWindows.TryGetValue(uniqueId, out var window) && (window is XmlToolWindow ? DockingWindowItemKind.Tool : DockingWindowItemKind.Document) == kind;
+
+		/// <summary>Gets the lazily loaded layouts of windows that are not yet created, by unique identifier.</summary>
+		internal IDictionary<Guid, XmlDockingWindow> LazyLoadWindows => lazyLoadWindows;
 
 		/// <summary>Gets whether drags keep the dragged windows in place until they are dropped.</summary>
 		internal bool vLG() => IsTabbedDraggingEnabled;
@@ -494,8 +500,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				dockHost.CloseAutoHidePopup(immediate, false);
 		}
 
-		/// <summary>Prepares a window to open in the site.</summary>
-		internal void zo3(DockingWindow window) => window.DockSite = this;
+		/// <summary>Prepares a window to open in the site; a window whose layout was lazily loaded takes it now.</summary>
+		internal void zo3(DockingWindow window)
+		{
+			window.DockSite = this;
+			if (lazyLoadWindows.Remove(window.UniqueId, out var layout))
+				layout.Deserialize(window);
+		}
 
 		/// <summary>Runs after the engine updated the layout.</summary>
 		internal void to6() => InvalidateMeasure();

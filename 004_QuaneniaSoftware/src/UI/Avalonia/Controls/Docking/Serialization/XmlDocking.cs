@@ -570,6 +570,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization {
 		}
 
 		/// <summary>
+		/// Gets or sets the version number of the layout format.
+		/// </summary>
+		/// <value>The version number.</value>
+		[XmlAttribute]
+		public int VersionNumber {
+			get { return this.versionNumber; }
+			set { this.versionNumber = value; }
+		}
+
+		/// <summary>
 		/// Gets the set of <see cref="XmlToolWindow"/>.
 		/// </summary>
 		/// <value>The set of <see cref="XmlToolWindow"/>.</value>
