@@ -498,6 +498,9 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
 
     protected override Control CreateContainerForItemOverride(object item, int index, object recycleKey)
     {
+        // The categories of the view get category containers that head their items
+        if (item is ICollectionViewGroup)
+            return new BarMenuGalleryGroupItem();
         return base.CreateContainerForItemOverride(item, index, recycleKey);
     }
 
@@ -550,6 +553,8 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
 
     protected override void PrepareContainerForItemOverride(Control container, object item, int index)
     {
+        if ((container is GroupItem) && (this.CategoryContainerTheme is { } categoryContainerTheme))
+            container.Theme = categoryContainerTheme;
         container.TransferPropertyValueToControlChild<BarGalleryItem>(BarGalleryItem.UseMenuItemAppearanceProperty,
             this.UseMenuItemAppearance);
         base.PrepareContainerForItemOverride(container, item, index);

@@ -477,7 +477,8 @@ public partial class BarMenuItem : MenuItem, ISupportsCoerceKeyTipText, ISupport
 	{
 		base.OnKeyDown(e);
 
-		if (e.Handled)
+		// Keys that bubble up from the items of the submenu are theirs
+		if (e.Handled || (e.Source != this))
 			return;
 
 		// Runs only when the base handler left the key unhandled.

@@ -6,6 +6,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 public partial class BarSizeSelectionMenuGallery {
 
 	/// <summary>
+	/// Initializes a new instance of the <see cref="BarSizeSelectionMenuGallery"/> class.
+	/// </summary>
+	public BarSizeSelectionMenuGallery() {
+		this.UpdateCells();
+		this.OnHeadingTextPropertyChanged();
+	}
+
+	/// <summary>
 	/// Gets or sets the heading text shown while no size is picked.
 	/// </summary>
 	public string DefaultHeadingText {
@@ -40,7 +48,28 @@ public partial class BarSizeSelectionMenuGallery {
 		this.UpdateCells();
 	}
 
-	private void OnHeadingTextPropertyChanged() => this.HeadingText = this.DefaultHeadingText;
+	private void OnHeadingTextPropertyChanged() => this.UpdateHighlightedSize();
+
+	/// <inheritdoc/>
+	protected override void OnHighlightedItemChanged() {
+		this.UpdateHighlightedSize();
+		base.OnHighlightedItemChanged();
+	}
+
+	/// <summary>
+	/// Highlights the cells of the size that the highlighted cell picks, from the first row and column up to that cell, and shows the size in
+	/// the heading.
+	/// </summary>
+	private void UpdateHighlightedSize() {
+		var size = this.HighlightedItem as PixelSize?;
+		foreach (var container in this.GetRealizedContainers()) {
+			var isWithin = (size is { } s) && (container.DataContext is PixelSize cell) && (cell.Width <= s.Width) && (cell.Height <= s.Height);
+			container.SetCurrentValue(BarGalleryItem.IsHighlightedProperty, isWithin);
+		}
+		this.HeadingText = ((size is { } picked) && (this.SizeHeadingTextFormat is { } format))
+			? string.Format(format, picked.Width, picked.Height)
+			: this.DefaultHeadingText;
+	}
 
 	private void OnRowCountPropertyChanged() => this.UpdateCells();
 

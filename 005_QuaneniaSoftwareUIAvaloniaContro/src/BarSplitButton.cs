@@ -12,8 +12,24 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 /// <summary>
 /// Represents a bar split button that invokes a menu when the popup toggle is pressed.
 /// </summary>
+[PseudoClasses(":pressed")]
 public class BarSplitButton : BarPopupButton {
+	// Fields
+	private bool isButtonPressed;
+
 	// Properties
+	/// <summary>
+	/// Identifies the <see cref="Command"/> property.
+	/// </summary>
+	public static readonly StyledProperty<System.Windows.Input.ICommand?> CommandProperty =
+		AvaloniaProperty.Register<BarSplitButton, System.Windows.Input.ICommand?>(nameof(Command));
+
+	/// <summary>
+	/// Identifies the <see cref="CommandParameter"/> property.
+	/// </summary>
+	public static readonly StyledProperty<object?> CommandParameterProperty =
+		AvaloniaProperty.Register<BarSplitButton, object?>(nameof(CommandParameter));
+
 	/// <summary>
 	/// Identifies the <see cref="PopupIndicatorMargin"/> property.
 	/// </summary>
@@ -68,5 +84,71 @@ public class BarSplitButton : BarPopupButton {
 	public event System.EventHandler<RoutedEventArgs>? Click {
 		add => this.AddHandler(ClickEvent, value);
 		remove => this.RemoveHandler(ClickEvent, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the command that the button part runs.
+	/// </summary>
+	public System.Windows.Input.ICommand? Command {
+		get => this.GetValue(CommandProperty);
+		set => this.SetValue(CommandProperty, value);
+	}
+
+	/// <summary>
+	/// Gets or sets the parameter of the <see cref="Command"/>.
+	/// </summary>
+	public object? CommandParameter {
+		get => this.GetValue(CommandParameterProperty);
+		set => this.SetValue(CommandParameterProperty, value);
+	}
+
+	/// <summary>
+	/// Raises the <see cref="Click"/> event and runs the <see cref="Command"/>, as the button part was clicked.
+	/// </summary>
+	private void ClickButtonPart() {
+		this.RaiseEvent(new RoutedEventArgs(ClickEvent, this));
+		CommandHelper.Invoke(this.Command, this.CommandParameter, CommandOperation.Execute);
+	}
+
+	/// <summary>
+	/// Returns whether the pointer is over the button part, which is all of the control but the popup toggle.
+	/// </summary>
+	private bool IsOverButtonPart(PointerEventArgs e) => e.IsPointerOver(this) && (this.PopupToggle is not Visual popupToggle || !e.IsPointerOver(popupToggle));
+
+	/// <inheritdoc/>
+	protected override void OnKeyDown(KeyEventArgs e) {
+		// Enter and Space run the button part; Alt+Down opens the popup
+		if (!e.Handled && !this.IsOpen && (e.Key is Key.Enter or Key.Space) && (e.KeyModifiers == KeyModifiers.None)) {
+			this.ClickButtonPart();
+			e.Handled = true;
+		}
+		base.OnKeyDown(e);
+	}
+
+	/// <inheritdoc/>
+	protected override void OnPointerPressed(PointerPressedEventArgs e) {
+		if (e.GetCurrentPoint(this).Properties.IsLeftButtonPressed && this.IsOverButtonPart(e)) {
+			// The button part is pressed, also when the tunneling handler has already marked the event handled to keep the focus where it is
+			this.isButtonPressed = true;
+			this.PseudoClasses.SetWorkaround(":pressed", true);
+			e.Pointer.Capture(this);
+			e.Handled = true;
+			return;
+		}
+		base.OnPointerPressed(e);
+	}
+
+	/// <inheritdoc/>
+	protected override void OnPointerReleased(PointerReleasedEventArgs e) {
+		base.OnPointerReleased(e);
+		if (!this.isButtonPressed)
+			return;
+		this.isButtonPressed = false;
+		this.PseudoClasses.SetWorkaround(":pressed", false);
+		e.Pointer.Capture(null);
+		if ((e.InitialPressMouseButton == MouseButton.Left) && this.IsOverButtonPart(e)) {
+			this.ClickButtonPart();
+			e.Handled = true;
+		}
 	}
 }

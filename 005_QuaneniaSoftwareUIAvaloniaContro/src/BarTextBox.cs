@@ -11,6 +11,7 @@ using global::Avalonia.Data;
 using global::Avalonia.Input;
 using global::Avalonia.Interactivity;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
+using QuaneniaSoftware.UI.Avalonia.Input;
 using Logging = QuaneniaSoftware.Logging;
 
 #endregion
@@ -162,51 +163,52 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 	}
 
 	/// <inheritdoc/>
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	bool IVariantSizeItem.IsVariantSizeSupported(IVariantSizeItemContainer container, VariantSize variantSize) {
-		throw new NotSupportedException("Linked away");
-	}
+	bool IVariantSizeItem.IsVariantSizeSupported(IVariantSizeItemContainer container, VariantSize variantSize)
+		=> BarControlService.IsVariantSizeSupportedByBehavior(this.ToolBarItemCollapseBehavior, ItemVariantBehavior.AlwaysSmall, variantSize);
 
 	void ICommandSource.CanExecuteChanged(object sender, EventArgs e) => this.CoerceValue(IsEnabledProperty);
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	private bool CoerceIsEnabled() {
-		throw new NotSupportedException("Linked away");
-	}
-
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnCommandChanged(AvaloniaPropertyChangedEventArgs e) {
-		throw new NotSupportedException("Linked away");
-	}
-
-	[MethodImpl(MethodImplOptions.NoInlining)]
-	private void OnCommandParameterChanged() {
-		throw new NotSupportedException("Linked away");
-	}
+	private bool CoerceIsEnabled() => CommandHelper.CanExecute(this.Command!, this.CommandParameter!);
 
 	/// <summary>
-	/// Gets the command to invoke when this <see cref="BarTextBox"/> is invoked.
+	/// Returns the parameter that the <see cref="Command"/> gets: the <see cref="CommandParameter"/>, or else the text.
+	/// </summary>
+	private object? GetCommandParameter() => this.CommandParameter ?? this.Text;
+
+	private void OnCommandChanged(AvaloniaPropertyChangedEventArgs e) {
+		var (oldCommand, newCommand) = e.GetOldAndNewValue<ICommand?>();
+		if (oldCommand is not null)
+			oldCommand.CanExecuteChanged -= this.OnCommandCanExecuteChanged;
+		if (newCommand is not null)
+			newCommand.CanExecuteChanged += this.OnCommandCanExecuteChanged;
+		this.CoerceValue(IsEnabledProperty);
+		BarControlService.RequestCoerceLabelPropertyValue(this);
+	}
+
+	private void OnCommandCanExecuteChanged(object? sender, EventArgs e) => this.CoerceValue(IsEnabledProperty);
+
+	private void OnCommandParameterChanged() => this.CoerceValue(IsEnabledProperty);
+
+	/// <summary>
+	/// Gets or sets the command to invoke when this <see cref="BarTextBox"/> is invoked.
 	/// </summary>
 	public ICommand? Command {
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => this.GetValue(CommandProperty);
+		set => this.SetValue(CommandProperty, value);
 	}
 
 	/// <summary>
-	/// Gets the parameter to pass to the <see cref="Command"/> property.
+	/// Gets or sets the parameter to pass to the <see cref="Command"/> property; while none is set, the command gets the text.
 	/// </summary>
 	public object? CommandParameter {
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
+		get => this.GetValue(CommandParameterProperty);
+		set => this.SetValue(CommandParameterProperty, value);
 	}
 
 	/// <summary>
 	/// Gets a value indicating whether fractional star sizing is allowed.
 	/// </summary>
-	public bool IsStarSizingAllowed {
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
-	}
+	public bool IsStarSizingAllowed => this.GetValue(IsStarSizingAllowedProperty);
 
 	/// <summary>
 	/// Called when a key tip text is invoked to access this item.
@@ -219,11 +221,25 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 	/// </summary>
 	/// <value>The size the items are to be displayed in.</value>
 	public VariantSize VariantSize {
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => throw new NotSupportedException("Linked away");
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		set => throw new NotSupportedException("Linked away");
+		get => this.GetValue(VariantSizeProperty);
+		set => this.SetValue(VariantSizeProperty, value);
 	}
+
+	/// <summary>
+	/// Gets the item collapse behavior to use in a toolbar.
+	/// </summary>
+	public ItemCollapseBehavior ToolBarItemCollapseBehavior => this.GetValue(ToolBarItemCollapseBehaviorProperty);
+
+	/// <inheritdoc/>
+	protected override void OnKeyDown(KeyEventArgs e) {
+		// Enter invokes the command with the text
+		if (!e.Handled && (e.Key == Key.Enter) && (this.Command is { } command)) {
+			CommandHelper.Invoke(command, this.GetCommandParameter()!, CommandOperation.Execute);
+			e.Handled = true;
+		}
+		base.OnKeyDown(e);
+	}
+
 
 	/// <summary>
 	/// Gets or sets the text shown while the text box is empty.

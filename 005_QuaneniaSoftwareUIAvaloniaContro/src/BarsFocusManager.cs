@@ -58,6 +58,10 @@ internal static class BarsFocusManager {
 				if (menuItem.IsSubMenuOpen)
 					menuItem.Close();
 			}
+			else if (element is BarPopupButtonBase popupButton) {
+				if (popupButton.IsOpen)
+					popupButton.Close();
+			}
 
 			// Close Ribbon items
 			else if (element is RibbonQuickAccessToolBar quickAccessToolBar) {

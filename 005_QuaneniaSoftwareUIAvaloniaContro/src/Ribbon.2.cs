@@ -567,8 +567,9 @@ public partial class Ribbon {
 	}
 
 	private bool RaiseMenuOpening(Control source) {
+		// Raised on the element whose menu opens, so that handlers see it as the source; it bubbles up to the ribbon
 		var e = new BarMenuEventArgs(MenuOpeningEvent, source);
-		this.RaiseEvent(e);
+		source.RaiseEvent(e);
 		return !e.Cancel;
 	}
 

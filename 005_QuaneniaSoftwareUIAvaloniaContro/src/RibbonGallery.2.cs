@@ -1,14 +1,19 @@
 using System;
+using System.Windows.Input;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
+using QuaneniaSoftware.UI.Avalonia.Input;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 {
     public partial class RibbonGallery
     {
         #region Properties
+
+        private DelegateCommand<object?>? scrollDownCommand;
+        private DelegateCommand<object?>? scrollUpCommand;
 
         /// <summary>
         /// Gets the element that shows the items in the ribbon, from which the menu of the gallery opens.
@@ -71,9 +76,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         public int MinMediumColumnCount => GetValue(MinMediumColumnCountProperty);
 
         /// <summary>
-        /// Gets the number of columns that the gallery shows at most.
+        /// Gets or sets the number of columns that the gallery shows at most.
         /// </summary>
-        public int MaxColumnCount => GetValue(MaxColumnCountProperty);
+        public int MaxColumnCount { get => GetValue(MaxColumnCountProperty); set => SetValue(MaxColumnCountProperty, value); }
 
         /// <inheritdoc/>
         protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
@@ -81,6 +86,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
             base.OnApplyTemplate(e);
             this.ExpandedElement = e.NameScope.Find<Control>("PART_ExpandedElement");
             this.MoreButton = e.NameScope.Find<RibbonGalleryMoreButton>("PART_MoreButton");
+
+            // The More button opens the menu of the gallery
+            if (this.MoreButton is { } moreButton)
+                moreButton.ItemsSource = this.MenuItemsSource;
         }
 
         private void OnLabelPropertyChanged(AvaloniaPropertyChangedEventArgs e) => this.CoerceValue(KeyTipTextProperty);
@@ -103,10 +112,36 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         public ItemVariantBehavior ToolBarItemVariantBehavior => GetValue(ToolBarItemVariantBehaviorProperty);
 
         /// <summary>
-        /// Updates whether the gallery scrolls, after the rows that its panel shows changed.
+        /// Gets the command that scrolls the items in the ribbon down by one row.
+        /// </summary>
+        public ICommand ScrollDownCommand => this.scrollDownCommand ??= new DelegateCommand<object?>(
+            _ => this.ScrollRows(1),
+            _ => this.ItemsPanelRoot is RibbonGalleryPanel panel && panel.FirstRowIndex < panel.MaxFirstRowIndex);
+
+        /// <summary>
+        /// Gets the command that scrolls the items in the ribbon up by one row.
+        /// </summary>
+        public ICommand ScrollUpCommand => this.scrollUpCommand ??= new DelegateCommand<object?>(
+            _ => this.ScrollRows(-1),
+            _ => this.ItemsPanelRoot is RibbonGalleryPanel panel && panel.FirstRowIndex > 0);
+
+        /// <summary>
+        /// Scrolls the items in the ribbon by the specified number of rows.
+        /// </summary>
+        private void ScrollRows(int rowCount)
+        {
+            if (this.ItemsPanelRoot is RibbonGalleryPanel panel)
+                panel.SetCurrentValue(RibbonGalleryPanel.FirstRowIndexProperty, Math.Max(0, panel.FirstRowIndex + rowCount));
+        }
+
+        /// <summary>
+        /// Updates whether the scroll commands can execute, after the rows that its panel shows changed.
         /// </summary>
         internal void UpdateScrollCommands()
-            => this.SetCurrentValue(IsScrollingProperty, (this.ItemsPanelRoot as RibbonGalleryPanel)?.MaxFirstRowIndex > 0);
+        {
+            this.scrollDownCommand?.RaiseCanExecuteChanged();
+            this.scrollUpCommand?.RaiseCanExecuteChanged();
+        }
 
         #endregion
     }

@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Media;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Input;
 
 namespace ExampleApp.Views;
 
-/// <summary>The example of the Bars (005): a ribbon with tabs, groups of buttons and toggle buttons; the status line shows what they did.</summary>
+/// <summary>The example of the Bars (005): a main menu and a ribbon with tabs, groups of buttons, toggle, popup and split buttons, combo boxes,
+/// a text box, a gallery with live preview and a size picker; the status line shows what they did, the sample text wears the picked style.</summary>
 public partial class RibbonView : UserControl
 {
     private int pasteCount;
@@ -21,6 +25,13 @@ public partial class RibbonView : UserControl
         RunCommand = new DelegateCommand<object?>(p => Report($"{p} clicked."));
         ToggleCommand = new DelegateCommand<object?>(p => Report($"{p} is {(toggleStates.TryGetValue($"{p}", out var isOn) && isOn ? "on" : "off")}."));
         LauncherCommand = new DelegateCommand<object?>(p => Report($"{p} options opened."));
+        CheckCommand = new DelegateCommand<object?>(p => Report(p is BarMenuItem item ? $"{item.Label} is {(item.IsChecked ? "on" : "off")}." : ""));
+        TableCommand = new DelegateCommand<object?>(p => Report(p is PixelSize size ? $"Inserted a {size.Width} x {size.Height} table." : ""));
+        FontCommand = new DelegateCommand<object?>(p => Report($"Font: {p}."));
+        SizeCommand = new DelegateCommand<object?>(p => Report($"Font size: {p}."));
+        FindCommand = new DelegateCommand<object?>(p => Report($"Find \"{p}\"."));
+        StyleCommand = new TextStyleCommand(this);
+        ResetStyleCommand = new DelegateCommand<object?>(_ => ApplyStyle(null, commit: true));
         DataContext = this;
         InitializeComponent();
         // A toggle button flips IsChecked before its command runs; the command reports the new state
@@ -38,6 +49,56 @@ public partial class RibbonView : UserControl
     public DelegateCommand<object?> RunCommand { get; }
     public DelegateCommand<object?> ToggleCommand { get; }
     public DelegateCommand<object?> LauncherCommand { get; }
+    public DelegateCommand<object?> CheckCommand { get; }
+    public DelegateCommand<object?> TableCommand { get; }
+    public DelegateCommand<object?> FontCommand { get; }
+    public DelegateCommand<object?> SizeCommand { get; }
+    public DelegateCommand<object?> FindCommand { get; }
+    public DelegateCommand<object?> ResetStyleCommand { get; }
+    public IPreviewableCommand StyleCommand { get; }
+
+    public string[] Fonts { get; } = { "Arial", "Calibri", "Cambria", "Courier New", "Georgia", "Times New Roman", "Verdana" };
+    public string[] Sizes { get; } = { "8", "10", "12", "14", "18", "24" };
+
+    /// <summary>The styles of the gallery, grouped by category; the gallery's menu filters them by category.</summary>
+    public TextStyleCollectionView Styles { get; } = new(new TextStyle[]
+    {
+        new("Title", "Headings", 18, FontWeight.Bold, Brushes.DarkSlateBlue),
+        new("Heading 1", "Headings", 15, FontWeight.Bold, Brushes.SteelBlue),
+        new("Heading 2", "Headings", 13, FontWeight.SemiBold, Brushes.SteelBlue),
+        new("Heading 3", "Headings", 12, FontWeight.SemiBold, Brushes.Gray),
+        new("Normal", "Body", 12, FontWeight.Normal, Brushes.Black),
+        new("Quote", "Body", 12, FontWeight.Light, Brushes.DimGray),
+        new("Strong", "Body", 12, FontWeight.Bold, Brushes.Black),
+        new("Emphasis", "Body", 12, FontWeight.Normal, Brushes.DarkRed),
+        new("Code", "Body", 11, FontWeight.Normal, Brushes.DarkGreen),
+        new("Caption", "Notes", 10, FontWeight.Normal, Brushes.Gray),
+        new("Footnote", "Notes", 9, FontWeight.Normal, Brushes.Gray),
+        new("Warning", "Notes", 12, FontWeight.Bold, Brushes.OrangeRed),
+    });
+
+    private TextStyle? committedStyle;
+
+    /// <summary>Shows the style on the sample text; a committed style stays, a previewed one lasts until the preview is cancelled.</summary>
+    private void ApplyStyle(TextStyle? style, bool commit)
+    {
+        if (commit)
+            committedStyle = style;
+        SampleText.FontSize = style?.FontSize ?? 12;
+        SampleText.FontWeight = style?.Weight ?? FontWeight.Normal;
+        SampleText.Foreground = style?.Foreground ?? Brushes.Black;
+        Report(commit ? $"Style: {style?.Name ?? "none"}." : style is null ? $"Style: {committedStyle?.Name ?? "none"}." : $"Previewing {style.Name}.");
+    }
+
+    /// <summary>The gallery's command: previews a style while an item is hovered, restores the committed one on leave, commits on click.</summary>
+    private sealed class TextStyleCommand(RibbonView view) : IPreviewableCommand
+    {
+        public event EventHandler? CanExecuteChanged { add { } remove { } }
+        public bool CanExecute(object? parameter) => true;
+        public void Execute(object? parameter) => view.ApplyStyle(parameter as TextStyle, commit: true);
+        public void Preview(object? parameter) => view.ApplyStyle(parameter as TextStyle, commit: false);
+        public void CancelPreview(object? parameter) => view.ApplyStyle(view.committedStyle, commit: false);
+    }
 
     private void Report(string text, bool undoable = false)
     {

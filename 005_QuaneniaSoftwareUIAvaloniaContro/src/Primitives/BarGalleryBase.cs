@@ -614,9 +614,13 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
     }
 
     /// <summary>
-    /// Gets the command to invoke when this button is pressed.
+    /// Gets or sets the command to invoke when an item is picked, and to preview an item if it is an <see cref="IPreviewableCommand"/>.
     /// </summary>
-    public ICommand? Command => this.GetValue(CommandProperty);
+    public ICommand? Command
+    {
+        get => this.GetValue(CommandProperty);
+        set => this.SetValue(CommandProperty, value);
+    }
 
     /// <summary>
     /// Creates or identifies the element that is used to display the specified item.

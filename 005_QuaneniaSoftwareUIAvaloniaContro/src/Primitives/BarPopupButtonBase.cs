@@ -1,6 +1,7 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 
 using System;
+using System.Linq;
 using global::Avalonia;
 using global::Avalonia.Automation.Peers;
 using global::Avalonia.Controls;
@@ -8,6 +9,8 @@ using global::Avalonia.Controls.Metadata;
 using global::Avalonia.Controls.Primitives;
 using global::Avalonia.Input;
 using global::Avalonia.Interactivity;
+using global::Avalonia.LogicalTree;
+using global::Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Automation.Peers;
 
 /// <summary>
@@ -154,8 +157,13 @@ public class BarPopupButtonBase : ItemsControl {
 		if (!this.IsOpen)
 			return;
 		this.SetCurrentValue(IsOpenProperty, false);
+
+		// Focus that was within the popup returns to the control
+		var hadFocusWithin = this.Popup?.Child?.IsKeyboardFocusWithin == true;
 		if (this.Popup is { IsOpen: true } openPopup)
 			openPopup.Close();
+		if (hadFocusWithin)
+			this.Focus(NavigationMethod.Tab);
 		this.OnClosed(new RoutedEventArgs(ClosedEvent, this));
 	}
 
@@ -172,9 +180,14 @@ public class BarPopupButtonBase : ItemsControl {
 			return;
 
 		this.UpdatePopupPlacement();
+		this.UpdatePopupSizeLimits();
 		this.SetCurrentValue(IsOpenProperty, true);
 		if (this.Popup is { } targetPopup)
 			targetPopup.Open();
+
+		// A popup opened with the keyboard takes the focus to its first item
+		if (this.WasPopupOpenedWithKeyboard && (this.ItemsPanelRoot is { } panel))
+			KeyboardNavigationHelper.GetNext(null, NavigationDirection.First, panel)?.Focus(NavigationMethod.Tab);
 		this.OnOpened(new RoutedEventArgs(OpenedEvent, this));
 	}
 
@@ -225,6 +238,11 @@ public class BarPopupButtonBase : ItemsControl {
 			this.Focus(NavigationMethod.Tab);
 			e.Handled = true;
 		}
+		else if ((e.Key == Key.Enter) && this.IsOpen && (e.Source is MenuItem { HasSubMenu: false, IsEffectivelyEnabled: true } menuItem)) {
+			// A menu item of the popup is invoked with the keyboard as with the pointer
+			menuItem.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+			e.Handled = true;
+		}
 	}
 
 	/// <summary>
@@ -271,7 +289,9 @@ public class BarPopupButtonBase : ItemsControl {
 	/// <inheritdoc/>
 	protected override void OnPointerPressed(PointerPressedEventArgs e) {
 		base.OnPointerPressed(e);
-		if (e.Handled || !e.GetCurrentPoint(this).Properties.IsLeftButtonPressed)
+
+		// Presses within the popup, which bubble up from its items, are theirs
+		if (e.Handled || !e.GetCurrentPoint(this).Properties.IsLeftButtonPressed || (e.Source is not Visual source) || !this.IsVisualAncestorOf(source) && (source != this))
 			return;
 		if ((this.PopupToggle is { } toggle) && !e.IsPointerOver(toggle))
 			return;
@@ -288,14 +308,24 @@ public class BarPopupButtonBase : ItemsControl {
 	protected virtual bool SetFocusForPopupTogglePointerPressed() => this.Focus(NavigationMethod.Pointer);
 
 	/// <summary>
-	/// Places the popup below the control and applies the size limits of its content.
+	/// Places the popup below the control.
 	/// </summary>
 	protected virtual void UpdatePopupPlacement() {
-		if (this.Popup is not { } targetPopup)
-			return;
-		targetPopup.PlacementTarget ??= this;
-		if (targetPopup.Child is Control child) {
-			child.MinWidth = Math.Max(this.MinPopupWidth, this.ParentGalleryMinWidth);
+		if (this.Popup is { } targetPopup)
+			targetPopup.PlacementTarget ??= this;
+	}
+
+	/// <summary>
+	/// Applies the size limits of the popup content: the minimum width (at least that of the gallery that owns the control), which a resizable
+	/// content host passes on to its galleries, and the maximum height.
+	/// </summary>
+	private void UpdatePopupSizeLimits() {
+		if (this.Popup?.Child is Control child) {
+			var minWidth = Math.Max(this.MinPopupWidth, this.ParentGalleryMinWidth);
+			if (child.GetLogicalDescendants().OfType<ResizablePopupContentHost>().FirstOrDefault() is { } contentHost)
+				contentHost.RequestedMinWidth = minWidth;
+			else
+				child.MinWidth = minWidth;
 			child.MaxHeight = this.MaxPopupHeight;
 		}
 	}

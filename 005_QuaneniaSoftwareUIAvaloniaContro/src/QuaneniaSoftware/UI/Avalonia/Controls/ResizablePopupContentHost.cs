@@ -4,7 +4,8 @@ using Avalonia.Controls;
 namespace QuaneniaSoftware.UI.Avalonia.Controls;
 
 /// <summary>
-/// Represents the host of the content of a popup that the user may resize: the resizing is applied to its <see cref="DragResizableControl"/>.
+/// Represents the host of the content of a popup: the content takes at least the <see cref="RequestedMinWidth"/>, which the galleries within
+/// read to fill it; <see cref="DragResizableControl"/> is the gallery that a resizing of the popup applies to.
 /// </summary>
 public class ResizablePopupContentHost : ContentControl {
 	/// <summary>
@@ -12,6 +13,10 @@ public class ResizablePopupContentHost : ContentControl {
 	/// </summary>
 	public static readonly StyledProperty<double> RequestedMinWidthProperty =
 		AvaloniaProperty.Register<ResizablePopupContentHost, double>(nameof(RequestedMinWidth));
+
+	static ResizablePopupContentHost() {
+		AffectsMeasure<ResizablePopupContentHost>(RequestedMinWidthProperty);
+	}
 
 	/// <summary>
 	/// Gets or sets the control that the resizing is applied to.
@@ -24,5 +29,11 @@ public class ResizablePopupContentHost : ContentControl {
 	public double RequestedMinWidth {
 		get => this.GetValue(RequestedMinWidthProperty);
 		set => this.SetValue(RequestedMinWidthProperty, value);
+	}
+
+	/// <inheritdoc/>
+	protected override Size MeasureOverride(Size availableSize) {
+		var size = base.MeasureOverride(availableSize);
+		return size.WithWidth(System.Math.Min(availableSize.Width, System.Math.Max(size.Width, this.RequestedMinWidth)));
 	}
 }
