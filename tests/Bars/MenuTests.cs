@@ -108,10 +108,10 @@ public class MenuTests
         Assert.Equal("Ribbon: Report.txt clicked.", driver.Status);
         Assert.False(file.IsSubMenuOpen);
 
-        // Keyboard: Alt selects the first item of the main menu, Down opens it, Right opens the submenu on its first item
+        // Keyboard: Alt shows the key tips, F opens the File menu on its first item, Right opens the submenu on its first item
         driver.Named<BarButton>("PasteButton").Focus();
-        driver.Key(Key.LeftAlt);
-        driver.Key(Key.Down);
+        driver.Key(Key.LeftAlt, RawInputModifiers.Alt);
+        driver.Type("f");
         Assert.True(file.IsSubMenuOpen);
         driver.Key(Key.Down);
         driver.Key(Key.Down);

@@ -63,14 +63,14 @@ public class TipTests
         var ribbon = Named<Ribbon>(view, "MainRibbon");
 
         Press(window, Key.LeftAlt, PhysicalKey.AltLeft, RawInputModifiers.Alt);
-        Assert.Equal(new[] { "1", "2", "H", "N", "W" }, KeyTips(window));
+        Assert.Equal(new[] { "1", "2", "F", "H", "N", "O", "V", "W" }, KeyTips(window));
 
         // Key tips generated from the labels of the Insert tab's buttons
         Type(window, "n");
         Assert.Same(Named<RibbonTabItem>(view, "InsertTab"), ribbon.SelectedItem);
         Assert.Equal(new[] { "C", "L", "P", "S", "T" }, KeyTips(window));
-        Type(window, "t");
-        Assert.Equal("Ribbon: Insert Table clicked.", Status(view));
+        Type(window, "p");
+        Assert.Equal("Ribbon: Insert Pictures clicked.", Status(view));
         Assert.Empty(KeyTips(window));
 
         // Key tips that the Home tab's controls share are numbered: the group's launcher, Copy and Center
@@ -95,7 +95,7 @@ public class TipTests
         Assert.DoesNotContain("H", KeyTips(window));
 
         Press(window, Key.Escape, PhysicalKey.Escape);
-        Assert.Equal(new[] { "1", "2", "H", "N", "W" }, KeyTips(window));
+        Assert.Equal(new[] { "1", "2", "F", "H", "N", "O", "V", "W" }, KeyTips(window));
         Press(window, Key.Escape, PhysicalKey.Escape);
         Assert.Empty(KeyTips(window));
         Assert.Same(Named<RibbonTabItem>(view, "ViewTab"), ribbon.SelectedItem);
