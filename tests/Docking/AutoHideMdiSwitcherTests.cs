@@ -234,21 +234,4 @@ public class AutoHideMdiSwitcherTests
         Assert.False(switcher.IsOpen);
         Assert.Same(Named<ToolWindow>(view, "Explorer"), site.ActiveWindow);
     }
-
-    [AvaloniaFact]
-    public void EscapeClosesTheSwitcherWithoutChangingTheActiveWindow()
-    {
-        var (window, view, site) = Show();
-        var document1 = Named<DocumentWindow>(view, "Document1");
-        document1.Activate();
-        Dispatcher.UIThread.RunJobs();
-
-        window.KeyPressQwerty(PhysicalKey.Tab, RawInputModifiers.Control);
-        window.KeyPressQwerty(PhysicalKey.Escape, RawInputModifiers.Control);
-        window.KeyReleaseQwerty(PhysicalKey.ControlLeft, RawInputModifiers.None);
-        Dispatcher.UIThread.RunJobs();
-
-        Assert.False(site.GetVisualDescendants().OfType<StandardSwitcher>().Single().IsOpen);
-        Assert.Same(document1, site.ActiveWindow);
-    }
 }

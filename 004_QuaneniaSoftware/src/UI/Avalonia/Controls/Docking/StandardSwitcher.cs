@@ -149,10 +149,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 					var row = Grid.GetRow(SelectedItem);
 					SelectTool(items.Where(x => Grid.GetColumn(x) != column).OrderBy(x => Math.Abs(Grid.GetRow(x) - row)).FirstOrDefault() ?? SelectedItem);
 					break;
-				case Key.Escape:
-					IsOpen = false;
-					(TemplatedParent as DockSite)?.ActiveWindow?.Activate(true);
-					break;
 				default:
 					return;
 			}
