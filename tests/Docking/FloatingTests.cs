@@ -201,6 +201,30 @@ public class FloatingTests
     }
 
     [AvaloniaFact]
+    public void AFloatingDocumentDraggedByItsTabDocksOnTheCenterGuideOfTheDocuments()
+    {
+        var (window, view, site) = Show();
+        var document2 = view.FindControl<DocumentWindow>("Document2")!;
+        var documents = view.FindControl<DocumentWindow>("Document1")!.ParentContainer!;
+        DragTabOut(window, document2, 10, ScreenPoint(documents, 40, 200));
+        window.MouseUp(window.PointToClient(ScreenPoint(documents, 40, 200)), MouseButton.Left);
+        Settle(window);
+        var floatingWindow = FloatingWindow(document2);
+        Assert.True(document2.IsFloating);
+
+        // The only tab of a floating window drags that window, which stays under the pointer
+        var center = ScreenPoint(documents, documents.Bounds.Width / 2, documents.Bounds.Height / 2);
+        DragTabOut(floatingWindow, document2, 10, center);
+        Assert.Same(floatingWindow, FloatingWindow(document2));
+        floatingWindow.MouseUp(floatingWindow.PointToClient(center), MouseButton.Left);
+        Settle(window);
+
+        Assert.False(document2.IsFloating);
+        Assert.Same(documents, document2.ParentContainer);
+        Assert.Empty(site.FloatingDockHosts);
+    }
+
+    [AvaloniaFact]
     public void AToolWindowThatCannotFloatDocksOnAGuideAndElseStaysWhereItWas()
     {
         var (window, view, site) = Show();

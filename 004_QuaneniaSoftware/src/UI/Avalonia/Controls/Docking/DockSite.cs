@@ -400,9 +400,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal DockHostLayoutHelper rV9(DockHost dockHost, Control origin, Vector offset, bool isDeferred)
 		{
 			var layoutHelper = dockHost.LayoutHelper ??= new DockHostLayoutHelper10(dockHost);
-			if (origin != null && dockHost.Iu8() == null && origin.TranslatePoint(default, this) is { } position)
+			if (origin != null && dockHost.Iu8() == null && TopLevel.GetTopLevel(origin) != null)
 			{
-				dockHost.qui(position + offset);
+				dockHost.qui(this.PointToClient(origin.PointToScreen(default)) + offset);
 				dockHost.Uut(origin.Bounds.Size);
 				layoutHelper.DragOffset = offset;
 			}

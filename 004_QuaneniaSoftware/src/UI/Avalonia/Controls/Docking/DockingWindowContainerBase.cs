@@ -434,10 +434,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			tabPressArgs = null;
 			if ((pressArgs.Source as Visual)?.FindAncestorOfType<AdvancedTabItem>(true) is { Content: DockingWindow window } tabItem && windows.Contains(window))
 			{
-				// The floating window takes the pointer where the tab had it
+				// The floating window takes the pointer where the tab had it; the only window of a floating window drags that window
 				var start = e.GetPosition(this) - pressArgs.GetPosition(tabItem);
 				e.Pointer.Capture(topLevel);
-				DockingManager?.Gcn(window, start, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
+				if (DockHost is { IsFloatingWindowShown: true, HasSingleWindow: true } dockHost)
+					dockHost.BeginFloatingWindowDrag(Vector.Zero, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
+				else
+					DockingManager?.Gcn(window, start, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
 			}
 		}
 
