@@ -1,8 +1,11 @@
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using Xunit;
@@ -96,5 +99,32 @@ public class LayoutSerializationTests
         Assert.IsType<TabbedMdiContainer>(restoredNotes.ParentContainer);
         Assert.NotSame(document1.ParentContainer, restoredNotes.ParentContainer);
         Assert.True(Left(restoredNotes.ParentContainer!) > Left(document1.ParentContainer!));
+    }
+
+    [AvaloniaFact]
+    public void ASavedFloatingDocumentThatIsNotOpenIsCreatedOnDemandInItsFloatingWindow()
+    {
+        var (window, view, site) = Show();
+        var notes = view.OpenNotes();
+        Settle(window);
+        var tab = notes.ParentContainer!.GetVisualDescendants().OfType<AdvancedTabItem>().Single(x => x.Content == notes);
+        var press = tab.TranslatePoint(new Point(10, 5), window)!.Value;
+        window.MouseDown(press, MouseButton.Left);
+        window.MouseMove(press + new Point(0, 150));
+        window.MouseUp(press + new Point(0, 150), MouseButton.Left);
+        Settle(window);
+        Assert.True(notes.IsFloating);
+        view.SaveLayout();
+        notes.Close();
+        Settle(window);
+
+        view.RestoreLayout();
+        Settle(window);
+        Assert.DoesNotContain(site.FloatingDockHosts, x => x.IsFloatingWindowShown);
+
+        var restoredNotes = view.OpenNotes();
+        Settle(window);
+        Assert.True(restoredNotes.IsFloating);
+        Assert.True(Assert.Single(site.FloatingDockHosts).IsFloatingWindowShown);
     }
 }

@@ -159,7 +159,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				xmlDockHost.Deserialize(dockHost);
 				dockHost.Child = BuildElement(context, dockHost, xmlDockHost.Content);
 				BuildAutoHideContainers(context, dockHost, xmlDockHost.AutoHideContainers);
-				if (!dockHost.Fus())
+				// A host that holds only the places of windows not created yet stays hidden until one of them opens there
+				var lazyPlace = dockHost.IsEmpty ? TreeSearch.FindDescendants<DockingWindowLayout>(dockHost, x => dockSite.LazyLoadWindows.ContainsKey(x.UniqueId)).FirstOrDefault()?.GetNode() : null;
+				if (lazyPlace != null)
+				{
+					if (dockHost.wuB() == default)
+						dockHost.Uut(lazyPlace.ContainerDockedSize);
+					dockSite.rV9(dockHost, null, default, false);
+				}
+				else if (!dockHost.Fus())
 					floatingDockHosts.Add(dockHost);
 			}
 			dockSite.DockingManager.ic3();
