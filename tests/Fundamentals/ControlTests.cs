@@ -159,6 +159,12 @@ public class ControlTests
         Assert.Equal("3 more", Part<Avatar>(popup, "PART_OverflowButton").Content);
         Assert.Equal(5, ((Panel)popup.ItemsPanelRoot!).Children.Count);
 
+        // Given room, the overflowed avatars move back out of the overflow panel.
+        popup.Width = 400;
+        Settle();
+        Assert.Equal(0, popup.OverflowedItemCount);
+        Assert.Equal(8, ((Panel)popup.ItemsPanelRoot!).Children.Count);
+
         Assert.Equal(0, Group(AvatarGroupOverflowKind.Popup, 5, 200).OverflowedItemCount);
         Assert.Equal(0, Group(AvatarGroupOverflowKind.Clip, 8, 100).OverflowedItemCount);
         Assert.Equal(2, Group(AvatarGroupOverflowKind.Clip, 5, 300, maxInlineCount: 3).OverflowedItemCount);
