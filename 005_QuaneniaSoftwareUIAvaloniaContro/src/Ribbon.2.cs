@@ -13,6 +13,7 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Templates;
+using QuaneniaSoftware.Properties.Bars;
 using QuaneniaSoftware.UI.Avalonia.Input;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
@@ -41,6 +42,7 @@ public partial class Ribbon {
 		this.CoerceValue(ApplicationButtonContentProperty);
 		this.CoerceValue(QuickAccessToolBarContentProperty);
 		this.CoerceValue(ClearFooterCommandProperty);
+		this.AddHandler(ContextRequestedEvent, (_, e) => this.NotifyContextRequested(e));
 	}
 
 	#region Properties
@@ -480,10 +482,10 @@ public partial class Ribbon {
 	private void UpdateQuickAccessToolBarPlacement() {
 		var content = (this.QuickAccessToolBarMode == RibbonQuickAccessToolBarMode.None) ? null : this.QuickAccessToolBarContent;
 		var isAbove = this.QuickAccessToolBarLocation == RibbonQuickAccessToolBarLocation.Above;
-		if (this.qatAbovePresenter is { } above)
-			above.Content = isAbove ? content : null;
-		if (this.qatBelowPresenter is { } below)
-			below.Content = isAbove ? null : content;
+
+		// The presenter that loses the toolbar lets go of it first
+		(isAbove ? this.qatBelowPresenter : this.qatAbovePresenter)?.SetCurrentValue(ContentPresenter.ContentProperty, null);
+		(isAbove ? this.qatAbovePresenter : this.qatBelowPresenter)?.SetCurrentValue(ContentPresenter.ContentProperty, content);
 	}
 
 	#endregion
@@ -514,17 +516,52 @@ public partial class Ribbon {
 	#region Menus
 
 	/// <summary>
-	/// Prepares the menu of the options button before it opens; the menu shows the items that the button holds.
+	/// Fills the menu of the options button before it opens: showing the tabs only (minimizing), the layout modes and showing the quick access toolbar.
 	/// </summary>
 	/// <param name="button">The options button.</param>
 	internal void InitializeOptionsButtonMenu(RibbonOptionsButton button) {
+		var items = button.Items;
+		items.Clear();
+		if (this.IsMinimizable)
+			items.Add(CreateMenuItem(SR.GetString(SRName.UIRibbonMinimizeText), () => this.SetCurrentValue(IsMinimizedProperty, !this.IsMinimized), this.IsMinimized));
+		if (this.CanChangeLayoutMode) {
+			items.Add(CreateMenuItem(SR.GetString(SRName.UIRibbonClassicLayoutText), () => this.SetCurrentValue(LayoutModeProperty, RibbonLayoutMode.Classic),
+				this.LayoutMode == RibbonLayoutMode.Classic, MenuItemToggleType.Radio));
+			items.Add(CreateMenuItem(SR.GetString(SRName.UIRibbonSimplifiedLayoutText), () => this.SetCurrentValue(LayoutModeProperty, RibbonLayoutMode.Simplified),
+				this.LayoutMode == RibbonLayoutMode.Simplified, MenuItemToggleType.Radio));
+		}
+		if (this.QuickAccessToolBar is not null) {
+			var isShown = this.QuickAccessToolBarMode != RibbonQuickAccessToolBarMode.None;
+			items.Add(CreateMenuItem(SR.GetString(SRName.UIQuickAccessToolBarShowText),
+				() => this.SetCurrentValue(QuickAccessToolBarModeProperty, isShown ? RibbonQuickAccessToolBarMode.None : RibbonQuickAccessToolBarMode.Visible), isShown));
+		}
 	}
 
 	/// <summary>
-	/// Prepares the menu of the customize button of the quick access toolbar before it opens; the menu shows the items that the button holds.
+	/// Fills the menu of the customize button of the quick access toolbar before it opens: an item per toolbar item (and per common item), checked
+	/// while it is shown, which shows or hides it; and an item that moves the toolbar below or above the ribbon.
 	/// </summary>
 	/// <param name="button">The customize button.</param>
 	internal void InitializeQuickAccessToolBarCustomizeButtonMenu(RibbonQuickAccessToolBarCustomizeButton button) {
+		var items = button.Items;
+		items.Clear();
+		if (this.QuickAccessToolBar is not { } toolBar)
+			return;
+
+		items.Add(CreateMenuHeading(SR.GetString(SRName.UIQuickAccessToolBarCustomizeButtonText)));
+		var toolBarItems = toolBar.Items.OfType<Control>().ToList();
+		var commonItems = toolBar.GetValue(RibbonQuickAccessToolBar.CommonItemsProperty)?.OfType<Control>().Except(toolBarItems) ?? Enumerable.Empty<Control>();
+		foreach (var control in toolBarItems.Concat(commonItems).ToList()) {
+			var isShown = toolBarItems.Contains(control) && control.IsVisible;
+			items.Add(CreateMenuItem(BarControlService.GetLabel(control), () => {
+				if (toolBar.Items.Contains(control))
+					control.SetCurrentValue(IsVisibleProperty, !isShown);
+				else
+					toolBar.Items.Add(control);
+			}, isShown));
+		}
+		items.Add(new BarMenuSeparator());
+		items.Add(this.CreateQuickAccessToolBarLocationMenuItem());
 	}
 
 	/// <summary>
@@ -535,11 +572,22 @@ public partial class Ribbon {
 	internal System.Collections.Generic.List<IDisposable> InitializeRibbonGroupOverflowButtonMenu(RibbonGroupOverflowButton button) => new();
 
 	/// <summary>
-	/// Prepares the menu of the overflow button of a tab before it opens; the menu shows the items that the button holds.
+	/// Fills the menu of the overflow button of a tab before it opens: the groups that the simplified layout has no room for, each under a heading.
 	/// </summary>
 	/// <param name="button">The overflow button.</param>
-	/// <returns>The bindings to dispose when the menu closes; none.</returns>
-	internal System.Collections.Generic.List<IDisposable> InitializeRibbonTabItemOverflowButtonMenu(RibbonTabItemOverflowButton button) => new();
+	/// <returns>The bindings that tie the menu items to their controls, to dispose when the menu closes.</returns>
+	internal System.Collections.Generic.List<IDisposable> InitializeRibbonTabItemOverflowButtonMenu(RibbonTabItemOverflowButton button) {
+		var bindings = new System.Collections.Generic.List<IDisposable>();
+		button.Items.Clear();
+		if (button.TemplatedParent is RibbonTabItem tabItem) {
+			foreach (var group in tabItem.Items.OfType<RibbonGroup>().Where(RibbonTabItem.IsOverflowed)) {
+				button.Items.Add(CreateMenuHeading(group.Label));
+				AddMenuItemsForControls(button.Items, group.Items, bindings);
+			}
+		}
+
+		return bindings;
+	}
 
 	/// <summary>
 	/// Asks the ribbon for a context menu for the element that requested one.
@@ -555,12 +603,32 @@ public partial class Ribbon {
 	bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.RaiseMenuOpening(popupButton);
 
 	/// <summary>
-	/// Opens the context menu of the ribbon for the specified element, if the element allows one and the ribbon has one.
+	/// Opens the context menu of the ribbon for the specified element, if the element allows one: the <see cref="Control.ContextMenu"/> of the
+	/// ribbon if it has one; otherwise a menu that adds the element to the quick access toolbar (or removes it from there) and moves the toolbar.
 	/// </summary>
 	/// <param name="sourceObj">The element for which the context menu is requested.</param>
 	/// <returns><see langword="true"/> if a context menu was opened; otherwise, <see langword="false"/>.</returns>
 	public bool OpenContextMenuForElement(Control sourceObj) {
-		if (!BarControlService.GetAllowContextMenu(sourceObj) || (this.ContextMenu is not { } contextMenu))
+		if (!BarControlService.GetAllowContextMenu(sourceObj))
+			return false;
+
+		var contextMenu = this.ContextMenu;
+		if ((contextMenu is null) && (this.QuickAccessToolBar is { } toolBar) && (this.QuickAccessToolBarMode != RibbonQuickAccessToolBarMode.None)) {
+			var items = new System.Collections.Generic.List<Control>();
+			if (this.GetQuickAccessToolBarMenuTarget(sourceObj) is { } target) {
+				if (toolBar.Items.Contains(target))
+					items.Add(CreateMenuItem(SR.GetString(SRName.UIQuickAccessToolBarRemoveItemText), () => toolBar.Items.Remove(target)));
+				else if (CreateQuickAccessToolBarItem(target) is not null) {
+					var addItem = CreateMenuItem(SR.GetString(SRName.UIQuickAccessToolBarAddItemText), () => this.AddToQuickAccessToolBar(target));
+					addItem.IsEnabled = !this.IsInQuickAccessToolBar(target);
+					items.Add(addItem);
+				}
+			}
+			items.Add(this.CreateQuickAccessToolBarLocationMenuItem());
+			contextMenu = new ContextMenu { ItemsSource = items };
+		}
+
+		if (contextMenu is null)
 			return false;
 		contextMenu.Open(sourceObj);
 		return true;

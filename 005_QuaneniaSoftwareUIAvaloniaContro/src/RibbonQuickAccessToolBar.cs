@@ -247,6 +247,26 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 			global::Avalonia.Controls.Control container = (itemContainerTemplateSelector == null) ? null : BarsHelper.CreateItemsControlContainer(itemContainerTemplateSelector, this, item);
 			return container ?? base.CreateContainerForItemOverride(item, index, recycleKey);
 		}
+		public string CustomizeButtonKeyTipText
+		{
+			get => this.GetValue(RibbonQuickAccessToolBar.CustomizeButtonKeyTipTextProperty);
+			set => this.SetValue(RibbonQuickAccessToolBar.CustomizeButtonKeyTipTextProperty, value);
+		}
+		public object CustomizeButtonToolTip
+		{
+			get => this.GetValue(RibbonQuickAccessToolBar.CustomizeButtonToolTipProperty);
+			set => this.SetValue(RibbonQuickAccessToolBar.CustomizeButtonToolTipProperty, value);
+		}
+		public string OverflowButtonKeyTipText
+		{
+			get => this.GetValue(RibbonQuickAccessToolBar.OverflowButtonKeyTipTextProperty);
+			set => this.SetValue(RibbonQuickAccessToolBar.OverflowButtonKeyTipTextProperty, value);
+		}
+		public object OverflowButtonToolTip
+		{
+			get => this.GetValue(RibbonQuickAccessToolBar.OverflowButtonToolTipProperty);
+			set => this.SetValue(RibbonQuickAccessToolBar.OverflowButtonToolTipProperty, value);
+		}
 		public bool IsCustomizeButtonVisible
 		{
 			get

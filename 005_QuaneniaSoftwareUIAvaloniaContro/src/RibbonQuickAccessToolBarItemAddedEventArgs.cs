@@ -12,6 +12,13 @@ public class RibbonQuickAccessToolBarItemAddedEventArgs : RoutedEventArgs {
 	/// </summary>
 	/// <param name="routedEvent">The routed event.</param>
 	/// <param name="source">The control from which the item is made.</param>
-	public RibbonQuickAccessToolBarItemAddedEventArgs(RoutedEvent routedEvent, Control source) : base(routedEvent, source) {
+	/// <param name="item">The item that is added.</param>
+	public RibbonQuickAccessToolBarItemAddedEventArgs(RoutedEvent routedEvent, Control source, Control item) : base(routedEvent, source) {
+		this.Item = item;
 	}
+
+	/// <summary>
+	/// Gets the control that was added to the quick access toolbar.
+	/// </summary>
+	public Control Item { get; }
 }

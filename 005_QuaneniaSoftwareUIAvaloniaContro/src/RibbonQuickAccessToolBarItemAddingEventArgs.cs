@@ -12,6 +12,13 @@ public class RibbonQuickAccessToolBarItemAddingEventArgs : CancelRoutedEventArgs
 	/// </summary>
 	/// <param name="routedEvent">The routed event.</param>
 	/// <param name="source">The control from which the item is made.</param>
-	public RibbonQuickAccessToolBarItemAddingEventArgs(RoutedEvent routedEvent, Control source) : base(routedEvent, source) {
+	/// <param name="item">The item that is added.</param>
+	public RibbonQuickAccessToolBarItemAddingEventArgs(RoutedEvent routedEvent, Control source, Control item) : base(routedEvent, source) {
+		this.Item = item;
 	}
+
+	/// <summary>
+	/// Gets or sets the control that is added to the quick access toolbar: a copy of the source control, which a handler may replace.
+	/// </summary>
+	public Control Item { get; set; }
 }

@@ -20,8 +20,9 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 /// <remarks>
 /// The tab sets the variant sizes of its groups so that they fit its width (see <see cref="IVariantSizeItemContainer.ApplyVariantSizing"/>):
 /// when the groups are too wide, they step down one group at a time, <see cref="VariantSize.Large"/> to <see cref="VariantSize.Medium"/>
-/// to <see cref="VariantSize.Small"/> to <see cref="VariantSize.Collapsed"/> (passing over a size at which the group is no narrower),
-/// the largest and then the right-most group first; when room returns, the steps are undone in reverse order.
+/// to <see cref="VariantSize.Small"/> (passing over a size at which the group is no narrower), the largest and then the right-most group
+/// first, and then collapse, the right-most group first; when room returns, the steps are undone in reverse order. In the simplified layout
+/// the groups start at the largest size it supports, and a collapsed group goes to the menu of the overflow button.
 /// </remarks>
 [TemplatePart("PART_OverflowButton", typeof(RibbonTabItemOverflowButton))]
 [PseudoClasses(":selected")]
@@ -182,7 +183,7 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 	/// <param name="availableSize">The available size.</param>
 	/// <returns>The desired size of the groups.</returns>
 	Size IVariantSizeItemContainer.ApplyVariantSizing(Size availableSize) {
-		var items = this.ItemsPanelRoot?.Children.Where(c => c.IsVisible).ToList() ?? new List<Control>();
+		var items = this.ItemsPanelRoot?.Children.Where(c => c.IsVisible || IsOverflowed(c)).ToList() ?? new List<Control>();
 		var measureSize = new Size(double.PositiveInfinity, availableSize.Height);
 
 		// Start over from the largest sizes when the groups or the layout mode changed
@@ -191,13 +192,23 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 		this.variantSizedItems = items;
 		this.variantSizedLayoutMode = this.LayoutMode;
 
-		foreach (var item in items)
-			item.Measure(measureSize);
+		// Groups take the largest size that the layout mode supports
+		foreach (var item in items) {
+			if ((item is IVariantSizeItem variantSizeItem) && !variantSizeItem.IsVariantSizeSupported(this, BarControlService.GetVariantSize(item))
+				&& this.GetSmallerSupportedSizes(item).Select(size => (VariantSize?)size).FirstOrDefault() is { } supportedSize) {
+				this.variantSizingSteps.Push((item, BarControlService.GetVariantSize(item)));
+				SetVariantSize(item, supportedSize, measureSize);
+			}
+			else
+				item.Measure(measureSize);
+		}
 		var width = GetTotalWidth(items);
 
-		// Undo the last steps while their groups fit again
+		// Undo the last steps while their groups fit again, up to the sizes that the layout mode supports
 		while ((width < availableSize.Width) && (this.variantSizingSteps.Count > 0)) {
 			var (item, previousSize) = this.variantSizingSteps.Peek();
+			if (!((IVariantSizeItem)item).IsVariantSizeSupported(this, previousSize))
+				break;
 			var currentSize = BarControlService.GetVariantSize(item);
 			SetVariantSize(item, previousSize, measureSize);
 			var newWidth = GetTotalWidth(items);
@@ -210,29 +221,40 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 			width = newWidth;
 		}
 
-		// Step groups down until they fit
-		var exhaustedItems = new HashSet<Control>();
-		while ((width > availableSize.Width) && (this.GetNextItemToReduce(items, exhaustedItems) is { } next)) {
-			if (this.TryReduce(next, measureSize))
-				width = GetTotalWidth(items);
-			else
-				exhaustedItems.Add(next);
+		// Step groups down until they fit: first to smaller sizes at which they stay shown, then collapsing them
+		foreach (var collapse in new[] { false, true }) {
+			var exhaustedItems = new HashSet<Control>();
+			while ((width > availableSize.Width) && (this.GetNextItemToReduce(items, exhaustedItems, collapse) is { } next)) {
+				if (this.TryReduce(next, measureSize, collapse))
+					width = GetTotalWidth(items);
+				else
+					exhaustedItems.Add(next);
+			}
 		}
 
+		// Groups that the simplified layout has no room for go to the menu of the overflow button
+		this.IsOverflowButtonVisible = items.Any(IsOverflowed);
 		return new Size(width, items.Count > 0 ? items.Max(c => c.DesiredSize.Height) : 0);
 	}
 
 	/// <summary>
-	/// Returns the group to step down next: of the groups that can step down to a smaller size, the one with the largest size, the right-most one
-	/// among equals.
+	/// Returns whether a group is hidden in the menu of the overflow button: in the simplified layout, a group collapses into that menu.
 	/// </summary>
-	private Control? GetNextItemToReduce(IList<Control> items, ISet<Control> exhaustedItems) {
+	/// <param name="item">The group.</param>
+	/// <returns><see langword="true"/> if the group is in the overflow menu; otherwise, <see langword="false"/>.</returns>
+	internal static bool IsOverflowed(Control item) => item is RibbonGroup { LayoutMode: RibbonLayoutMode.Simplified, VariantSize: VariantSize.Collapsed };
+
+	/// <summary>
+	/// Returns the group to step down next: of the groups that can step down to a smaller shown size, the one with the largest size, the
+	/// right-most one among equals; of those that can collapse, the right-most one.
+	/// </summary>
+	private Control? GetNextItemToReduce(IList<Control> items, ISet<Control> exhaustedItems, bool collapse) {
 		Control? result = null;
 		var resultSize = VariantSize.Collapsed;
 		foreach (var item in items) {
 			var currentSize = BarControlService.GetVariantSize(item);
-			if ((item is IVariantSizeItem) && !exhaustedItems.Contains(item) && ((result is null) || (currentSize >= resultSize))
-				&& (this.GetSmallerSupportedSizes(item).Any())) {
+			if ((item is IVariantSizeItem) && !exhaustedItems.Contains(item) && (collapse || (result is null) || (currentSize >= resultSize))
+				&& (this.GetSmallerSupportedSizes(item, collapse).Any())) {
 				result = item;
 				resultSize = currentSize;
 			}
@@ -242,8 +264,11 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 	}
 
 	/// <summary>
-	/// Returns the sizes smaller than its current one that a group supports, from the largest.
+	/// Returns the sizes smaller than its current one that a group supports, from the largest: the collapsed size alone, or the shown ones.
 	/// </summary>
+	private IEnumerable<VariantSize> GetSmallerSupportedSizes(Control item, bool collapse)
+		=> this.GetSmallerSupportedSizes(item).Where(size => (size == VariantSize.Collapsed) == collapse);
+
 	private IEnumerable<VariantSize> GetSmallerSupportedSizes(Control item) {
 		for (var size = BarControlService.GetVariantSize(item) - 1; size >= VariantSize.Collapsed; size--) {
 			if (((IVariantSizeItem)item).IsVariantSizeSupported(this, size))
@@ -252,13 +277,13 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 	}
 
 	/// <summary>
-	/// Steps a group down to the largest smaller size at which it is narrower, and records the step so that it can be undone.
+	/// Steps a group down to the largest smaller size (shown, or collapsed) at which it is narrower, and records the step so that it can be undone.
 	/// </summary>
 	/// <returns><see langword="true"/> if the group stepped down; <see langword="false"/> if no smaller size makes it narrower.</returns>
-	private bool TryReduce(Control item, Size measureSize) {
+	private bool TryReduce(Control item, Size measureSize, bool collapse) {
 		var currentSize = BarControlService.GetVariantSize(item);
 		var currentWidth = item.DesiredSize.Width;
-		foreach (var size in this.GetSmallerSupportedSizes(item).ToList()) {
+		foreach (var size in this.GetSmallerSupportedSizes(item, collapse).ToList()) {
 			SetVariantSize(item, size, measureSize);
 			if (item.DesiredSize.Width < currentWidth) {
 				this.variantSizingSteps.Push((item, currentSize));
@@ -299,6 +324,7 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 	protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
 		base.OnApplyTemplate(e);
 		this.OverflowButton = e.NameScope.Find<RibbonTabItemOverflowButton>("PART_OverflowButton");
+		this.OverflowButton?.BindToCommonPropertiesFromParentElement(this);
 	}
 
 	/// <inheritdoc/>

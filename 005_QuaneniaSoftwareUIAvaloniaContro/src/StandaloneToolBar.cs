@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using QuaneniaSoftware.Extensions;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Primitives;
@@ -48,37 +47,36 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// <summary>Identifies the <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Bars.StandaloneToolBar.OverflowButtonToolTip">OverflowButtonToolTip</see> styled property. </summary>
 		public static readonly StyledProperty<object?> OverflowButtonToolTipProperty;
 
-		bool QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives.IOverflowingBarItemsControl.IsOverflowed
+		private StandaloneToolBarOverflowButton? overflowButton;
+
+		private StandaloneToolBarOverflowPanel? overflowPanel;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="StandaloneToolBar"/> class, which is the root bar control of its items.
+		/// </summary>
+		public StandaloneToolBar()
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				throw new NotSupportedException("Linked away");
-			}
+			BarControlService.SetRootBarControl(this, this);
 		}
+
+		bool QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives.IOverflowingBarItemsControl.IsOverflowed => this.GetValue(IsOverflowedProperty);
 
 		bool QuaneniaSoftware.UI.Avalonia.Controls.Primitives.IOverflowingItemsControl.CanOverflow => true;
 
-		Panel QuaneniaSoftware.UI.Avalonia.Controls.Primitives.IOverflowingItemsControl.OverflowPanel
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				throw new NotSupportedException("Linked away");
-			}
-		}
+		Panel? QuaneniaSoftware.UI.Avalonia.Controls.Primitives.IOverflowingItemsControl.OverflowPanel => this.overflowPanel;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
+		/// <summary>
+		/// Measures the items host panel, which gives each item the size it supports in a toolbar and moves the items that do not fit to the overflow panel.
+		/// </summary>
 		Size IVariantSizeItemContainer.ApplyVariantSizing(Size availableSize)
 		{
-			throw new NotSupportedException("Linked away");
+			if (this.ItemsPanelRoot is not { } panel)
+				return default;
+			panel.Measure(availableSize);
+			return panel.DesiredSize;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void InvalidateItemsHostPanelLayout()
-		{
-			throw new NotSupportedException("Linked away");
-		}
+		internal void InvalidateItemsHostPanelLayout() => this.ItemsPanelRoot?.InvalidateMeasure();
 
 		static StandaloneToolBar()
 		{
@@ -121,15 +119,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// </value>
 		internal bool IsOverflowPopupOpen
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				throw new NotSupportedException("Linked away");
-			}
-			[MethodImpl(MethodImplOptions.NoInlining)]
+			get => this.overflowButton?.Flyout?.IsOpen == true;
 			set
 			{
-				throw new NotSupportedException("Linked away");
+				if (this.overflowButton is not { Flyout: { } flyout } button)
+					return;
+				if (value)
+					flyout.ShowAt(button);
+				else
+					flyout.Hide();
 			}
 		}
 
@@ -139,31 +137,101 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// <value>
 		/// A spacing value to use between each item.
 		/// </value>
-		public double ItemSpacing
+		public double ItemSpacing => this.GetValue(ItemSpacingProperty);
+
+		/// <summary>
+		/// Gets whether items are in the overflow panel.
+		/// </summary>
+		public bool IsOverflowed => this.GetValue(IsOverflowedProperty);
+
+		/// <summary>
+		/// Gets or sets the key tip text of the overflow button.
+		/// </summary>
+		public string OverflowButtonKeyTipText
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				throw new NotSupportedException("Linked away");
-			}
+			get => this.GetValue(OverflowButtonKeyTipTextProperty);
+			set => this.SetValue(OverflowButtonKeyTipTextProperty, value);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
+		/// <summary>
+		/// Gets or sets the tooltip of the overflow button.
+		/// </summary>
+		public object? OverflowButtonToolTip
+		{
+			get => this.GetValue(OverflowButtonToolTipProperty);
+			set => this.SetValue(OverflowButtonToolTipProperty, value);
+		}
+
+		/// <summary>
+		/// Marks the toolbar overflowed while items are in the overflow panel; the overflow popup closes once none are.
+		/// </summary>
 		private void OnOverflowedItemCountChanged(AvaloniaPropertyChangedEventArgs e)
 		{
-			throw new NotSupportedException("Linked away");
+			var isOverflowed = e.GetNewValue<int>() > 0;
+			this.SetValue(IsOverflowedProperty, isOverflowed);
+			if (!isOverflowed)
+				this.IsOverflowPopupOpen = false;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem)
+		bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => this.RaiseMenuOpening(menuItem);
+
+		bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.RaiseMenuOpening(popupButton);
+
+		private bool RaiseMenuOpening(Control source)
 		{
-			throw new NotSupportedException("Linked away");
+			// Raised on the element whose menu opens, so that handlers see it as the source; it bubbles up to the toolbar
+			var e = new BarMenuEventArgs(MenuOpeningEvent, source);
+			source.RaiseEvent(e);
+			return !e.Cancel;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton)
+		/// <summary>
+		/// Occurs when a menu of the toolbar is opening; a handler may cancel the opening.
+		/// </summary>
+		public event EventHandler<BarMenuEventArgs>? MenuOpening
 		{
-			throw new NotSupportedException("Linked away");
+			add => this.AddHandler(MenuOpeningEvent, value);
+			remove => this.RemoveHandler(MenuOpeningEvent, value);
+		}
+
+		/// <inheritdoc/>
+		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
+		{
+			base.OnApplyTemplate(e);
+			if (this.overflowButton is { } oldButton)
+				BarsHelper.ClearCommonParentElementPropertyBindings(oldButton);
+			this.overflowButton = e.NameScope.Find<StandaloneToolBarOverflowButton>("PART_OverflowButton");
+			if (this.overflowButton is { } newButton)
+				BarsHelper.BindToCommonPropertiesFromParentElement(newButton, this);
+			this.overflowPanel = e.NameScope.Find<StandaloneToolBarOverflowPanel>("PART_OverflowPanel");
+		}
+
+		/// <inheritdoc/>
+		protected override bool NeedsContainerOverride(object? item, int index, out object? recycleKey)
+		{
+			recycleKey = (item is Visual) ? null : DefaultRecycleKey;
+			return item is not Visual;
+		}
+
+		/// <inheritdoc/>
+		protected override Control CreateContainerForItemOverride(object? item, int index, object? recycleKey)
+		{
+			var templateSelector = BarControlService.GetItemContainerTemplateSelector(this);
+			return ((templateSelector is not null) ? BarsHelper.CreateItemsControlContainer(templateSelector, this, item!) : null) ?? base.CreateContainerForItemOverride(item, index, recycleKey);
+		}
+
+		/// <inheritdoc/>
+		protected override void PrepareContainerForItemOverride(Control container, object? item, int index)
+		{
+			BarsHelper.BindToCommonPropertiesFromParentElement(container, this);
+			base.PrepareContainerForItemOverride(container, item, index);
+		}
+
+		/// <inheritdoc/>
+		protected override void ClearContainerForItemOverride(Control container)
+		{
+			BarsHelper.ClearCommonParentElementPropertyBindings(container);
+			base.ClearContainerForItemOverride(container);
 		}
 
 		/// <summary>
@@ -173,24 +241,19 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// A <see cref="P:QuaneniaSoftware.UI.Avalonia.Controls.Bars.StandaloneToolBar.Orientation" /> enumeration value indicating
 		/// the orientation of the items.  The default value is <see cref="F:Avalonia.Layout.Orientation.Horizontal" />.
 		/// </value>
-		public Orientation Orientation
-		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
-			get
-			{
-				throw new NotSupportedException("Linked away");
-			}
-		}
+		public Orientation Orientation => this.GetValue(OrientationProperty);
 
 		/// <summary>
 		/// Opens the context menu for the specified UI element.
 		/// </summary>
 		/// <param name="sourceObj">The bar context menu source.</param>
 		/// <returns> A value indicating whether the <see cref="T:Avalonia.Controls.ContextMenu" /> should be opened. </returns>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool OpenContextMenuForElement(Control sourceObj)
 		{
-			throw new NotSupportedException("Linked away");
+			if (!BarControlService.GetAllowContextMenu(sourceObj) || (this.ContextMenu is not { } contextMenu))
+				return false;
+			contextMenu.Open(sourceObj);
+			return true;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Media;
@@ -9,12 +8,12 @@ using QuaneniaSoftware.UI.Avalonia.Input;
 namespace ExampleApp.Views;
 
 /// <summary>The example of the Bars (005): a main menu and a ribbon with tabs, groups of buttons, toggle, popup and split buttons, combo boxes,
-/// a text box, a gallery with live preview and a size picker; the status line shows what they did, the sample text wears the picked style.</summary>
+/// a text box, a gallery with live preview and a size picker, a quick access toolbar, a tab-row toolbar and the options menu, and a standalone
+/// toolbar under the ribbon; the status line shows what they did, the sample text wears the picked style.</summary>
 public partial class RibbonView : UserControl
 {
     private int pasteCount;
     private int undoableCount;
-    private readonly Dictionary<string, bool> toggleStates = new();
 
     public RibbonView()
     {
@@ -23,7 +22,7 @@ public partial class RibbonView : UserControl
         CopyCommand = new DelegateCommand<object?>(_ => Report("Copied."));
         UndoCommand = new DelegateCommand<object?>(_ => Report($"Undone ({--undoableCount} left)."), _ => undoableCount > 0);
         RunCommand = new DelegateCommand<object?>(p => Report($"{p} clicked."));
-        ToggleCommand = new DelegateCommand<object?>(p => Report($"{p} is {(toggleStates.TryGetValue($"{p}", out var isOn) && isOn ? "on" : "off")}."));
+        ToggleCommand = new DelegateCommand<object?>(p => Report(p is BarToggleButton toggle ? $"{BarControlService.GetLabel(toggle)} is {(toggle.IsChecked ? "on" : "off")}." : ""));
         LauncherCommand = new DelegateCommand<object?>(p => Report($"{p} options opened."));
         CheckCommand = new DelegateCommand<object?>(p => Report(p is BarMenuItem item ? $"{item.Label} is {(item.IsChecked ? "on" : "off")}." : ""));
         TableCommand = new DelegateCommand<object?>(p => Report(p is PixelSize size ? $"Inserted a {size.Width} x {size.Height} table." : ""));
@@ -34,12 +33,7 @@ public partial class RibbonView : UserControl
         ResetStyleCommand = new DelegateCommand<object?>(_ => ApplyStyle(null, commit: true));
         DataContext = this;
         InitializeComponent();
-        // A toggle button flips IsChecked before its command runs; the command reports the new state
-        MainRibbon.AddHandler(BarToggleButton.IsCheckedChangedEvent, (s, e) =>
-        {
-            if (e.Source is BarToggleButton toggle)
-                toggleStates[$"{toggle.CommandParameter}"] = toggle.IsChecked;
-        });
+        MainRibbon.QuickAccessToolBarItemAdded += (s, e) => Report($"{BarControlService.GetLabel(e.Item)} added to the Quick Access Toolbar.");
     }
 
     public DelegateCommand<object?> PasteCommand { get; }

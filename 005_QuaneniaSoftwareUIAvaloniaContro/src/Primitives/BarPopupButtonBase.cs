@@ -199,13 +199,9 @@ public class BarPopupButtonBase : ItemsControl {
 	}
 
 	/// <summary>
-	/// Toggles the popup when the control is clicked.
+	/// Called when the control was clicked, once the click opened or closed the popup.
 	/// </summary>
 	protected virtual void OnClick() {
-		if (this.IsOpen)
-			this.Close();
-		else
-			this.Open();
 	}
 
 	/// <summary>
@@ -297,6 +293,10 @@ public class BarPopupButtonBase : ItemsControl {
 			return;
 
 		this.SetFocusForPopupTogglePointerPressed();
+		if (this.IsOpen)
+			this.Close();
+		else
+			this.Open();
 		this.OnClick();
 		e.Handled = true;
 	}

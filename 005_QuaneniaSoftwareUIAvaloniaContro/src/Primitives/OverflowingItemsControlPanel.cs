@@ -133,10 +133,8 @@ public class OverflowingItemsControlPanel : OverflowingItemsControlPanelBase, IO
 					child.Measure(this.CreateSize(double.PositiveInfinity, this.GetSizeAscent(availableSize)));
 					var childExtent = this.GetSizeExtent(child.DesiredSize);
 
-					// If the current item can be visible and the previous item was a Separator, check if this item is a separator, too.
-					//   If it is, both separators must be moved to the overflow panel since two sequential separators
-					//   do not make sense.
-					if (canSeparatorsBeVisible && (child is Separator))
+					// A separator before any visible item, or after an overflowed one, goes to the overflow panel
+					if (!canSeparatorsBeVisible && (child is Separator))
 						isOverflowed = true;
 
 					// Check if we need to overflow this child yet
