@@ -36,13 +36,15 @@ public partial class Ribbon {
 		if ((this.QuickAccessToolBar is not { } toolBar) || (CreateQuickAccessToolBarItem(source) is not { } item))
 			return false;
 
+		// Raised on the source, so that handlers see it as the source, and bubbling up to the ribbon; on the ribbon for a source in a popup
+		var raiser = this.IsVisualAncestorOf(source) ? source : this;
 		var addingArgs = new RibbonQuickAccessToolBarItemAddingEventArgs(QuickAccessToolBarItemAddingEvent, source, item);
-		this.RaiseEvent(addingArgs);
+		raiser.RaiseEvent(addingArgs);
 		if (addingArgs.Cancel)
 			return false;
 
 		toolBar.Items.Add(addingArgs.Item);
-		this.RaiseEvent(new RibbonQuickAccessToolBarItemAddedEventArgs(QuickAccessToolBarItemAddedEvent, source, addingArgs.Item));
+		raiser.RaiseEvent(new RibbonQuickAccessToolBarItemAddedEventArgs(QuickAccessToolBarItemAddedEvent, source, addingArgs.Item));
 		return true;
 	}
 

@@ -3,6 +3,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
@@ -92,6 +93,37 @@ public class ToolBarTests
     }
 
     [AvaloniaFact]
+    public void AToggleCopyStaysCheckedWithItsSourceAndAnAddingHandlerMayReplaceTheCopyOrCancel()
+    {
+        var driver = new RibbonViewDriver();
+        var ribbon = driver.Named<Ribbon>("MainRibbon");
+        var qat = ribbon.QuickAccessToolBar!;
+        var bold = driver.Named<BarToggleButton>("BoldButton");
+        driver.Click(bold, button: MouseButton.Right);
+        driver.Click(ContextMenuItem(driver, "Add to Quick Access Toolbar"));
+        driver.Click(Assert.IsType<BarToggleButton>(qat.Items[^1]));
+        Assert.True(bold.IsChecked);
+        Assert.Equal("Ribbon: Bold is on.", driver.Status);
+
+        var cut = driver.Named<BarButton>("CutButton");
+        var replacement = new BarButton();
+        ribbon.QuickAccessToolBarItemAdding += (_, e) =>
+        {
+            if (e.Source == cut)
+                e.Item = replacement;
+            else
+                e.Cancel = true;
+        };
+        driver.Click(cut, button: MouseButton.Right);
+        driver.Click(ContextMenuItem(driver, "Add to Quick Access Toolbar"));
+        Assert.Same(replacement, qat.Items[^1]);
+        driver.Click(driver.Named<BarButton>("PasteButton"), button: MouseButton.Right);
+        driver.Click(ContextMenuItem(driver, "Add to Quick Access Toolbar"));
+        Assert.Same(replacement, qat.Items[^1]);
+        Assert.Equal(4, qat.ItemCount);
+    }
+
+    [AvaloniaFact]
     public void QuickAccessToolBarItemsThatDoNotFitGoToItsOverflowButton()
     {
         var driver = new RibbonViewDriver(width: 62);
@@ -120,6 +152,7 @@ public class ToolBarTests
         var zoom = driver.Named<BarButton>("ToolBarZoomButton");
         Assert.False(toolBar.IsOverflowed);
         Assert.True(zoom.IsEffectivelyVisible);
+        Assert.All(toolBar.GetLogicalChildren().OfType<BarSeparator>(), s => Assert.IsType<StandaloneToolBarPanel>(s.GetVisualParent()));
 
         driver.Window.Width = 450;
         driver.Settle();
