@@ -11,9 +11,9 @@ using Avalonia.Interactivity;
 using Avalonia.Styling;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using QuaneniaSoftware.Properties.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using QuaneniaSoftware.UI.Avalonia.Controls.Templates;
-using QuaneniaSoftware.Properties.Bars;
 using QuaneniaSoftware.UI.Avalonia.Input;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;

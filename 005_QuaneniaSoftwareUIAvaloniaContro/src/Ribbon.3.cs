@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
-using Avalonia.Interactivity;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.Properties.Bars;
 using QuaneniaSoftware.UI.Avalonia.Input;
