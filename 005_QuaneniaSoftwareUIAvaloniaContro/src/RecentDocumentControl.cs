@@ -50,6 +50,7 @@ public partial class RecentDocumentControl : ItemsControl {
 	/// Initializes static members of the <see cref="RecentDocumentControl"/> class.
 	/// </summary>
 	static RecentDocumentControl() {
+		ItemsSourceProperty.OverrideMetadata<RecentDocumentControl>(new StyledPropertyMetadata<System.Collections.IEnumerable?>(coerce: (o, v) => ((RecentDocumentControl)o).CoerceItemsSource(v)));
 		AllowGroupingProperty.Changed.AddClassHandler<RecentDocumentControl>((x, _) => x.OnAllowGroupingChanged());
 		KeyTipTextProperty.Changed.AddClassHandler<RecentDocumentControl>((x, _) => x.OnKeyTipTextChanged());
 		MaxDocumentCountProperty.Changed.AddClassHandler<RecentDocumentControl>((x, _) => x.OnMaxDocumentCountChanged());

@@ -1,5 +1,9 @@
 using System;
+using Avalonia;
 using Avalonia.Input;
+using Avalonia.Styling;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
@@ -17,11 +21,28 @@ public partial class RecentDocumentItem {
 	/// <summary>Gets or sets the key tip text.</summary>
 	public string KeyTipText { get => GetValue(KeyTipTextProperty); set => SetValue(KeyTipTextProperty, value); }
 
+	/// <summary>Gets or sets the large icon.</summary>
+	public object? LargeIcon { get => GetValue(LargeIconProperty); set => SetValue(LargeIconProperty, value); }
+
+	/// <summary>Gets or sets the control theme of the button that pins the document.</summary>
+	public ControlTheme PinButtonTheme { get => GetValue(PinButtonThemeProperty); set => SetValue(PinButtonThemeProperty, value); }
+
+	/// <summary>Gets or sets the small icon.</summary>
+	public object? SmallIcon { get => GetValue(SmallIconProperty); set => SetValue(SmallIconProperty, value); }
+
 	/// <summary>Gets or sets when the document was last opened.</summary>
 	public DateTime LastOpenedDateTime { get => GetValue(LastOpenedDateTimeProperty); set => SetValue(LastOpenedDateTimeProperty, value); }
 
 	/// <summary>Gets or sets the location of the document.</summary>
 	public Uri? Location { get => GetValue(LocationProperty); set => SetValue(LocationProperty, value); }
+
+	/// <inheritdoc/>
+	protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change) {
+		base.OnPropertyChanged(change);
+		// A pinned or unpinned document moves to its group once the pin button is done
+		if ((change.Property == IsPinnedProperty) && (this.FindAncestorOfType<RecentDocumentControl>() is { } control))
+			Dispatcher.UIThread.Post(control.RefreshGroups);
+	}
 
 	/// <summary>
 	/// Clicks the item when its key tip is invoked.

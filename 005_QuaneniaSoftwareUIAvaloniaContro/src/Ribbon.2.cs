@@ -43,6 +43,7 @@ public partial class Ribbon {
 		this.CoerceValue(QuickAccessToolBarContentProperty);
 		this.CoerceValue(ClearFooterCommandProperty);
 		this.AddHandler(ContextRequestedEvent, (_, e) => this.NotifyContextRequested(e));
+		this.ContextualTabGroups = new System.Collections.ObjectModel.ObservableCollection<object>();
 	}
 
 	#region Properties
@@ -176,6 +177,9 @@ public partial class Ribbon {
 
 	/// <summary>Gets or sets the control theme of the quick access toolbar.</summary>
 	public ControlTheme QuickAccessToolBarTheme { get => GetValue(QuickAccessToolBarThemeProperty); set => SetValue(QuickAccessToolBarThemeProperty, value); }
+
+	/// <summary>Gets the control of the template that shows the tab headers.</summary>
+	internal RibbonTabHeaderItemsControl? TabHeaderItemsControl => this.tabHeaderItemsControl;
 
 	/// <summary>Gets the toolbar of the tab row, when the <see cref="TabRowToolBarContent"/> is one.</summary>
 	internal RibbonTabRowToolBar? TabRowToolBar { get => GetValue(TabRowToolBarProperty); private set => SetValue(TabRowToolBarProperty, value); }
@@ -345,6 +349,7 @@ public partial class Ribbon {
 			BarsHelper.BindToCommonPropertiesFromParentElement(groupItemsControl, this, LayoutModeProperty);
 			groupItemsControl.ItemsSource = this.ContextualTabGroups;
 		}
+		this.RequestUpdateContextualTabGroups();
 
 		this.canMinimize = this.IsMinimizable && (this.primaryContentHost is not null);
 		this.CoerceValue(IsMinimizedProperty);
@@ -367,7 +372,18 @@ public partial class Ribbon {
 
 	private void OnBackstageContentPropertyValueChanged() => this.Backstage = this.BackstageContent as RibbonBackstage;
 
-	private void OnBackstagePropertyValueChanged(AvaloniaPropertyChangedEventArgs e) => this.RebindChild(e);
+	/// <summary>
+	/// Makes the backstage a logical child of the ribbon, which it shows over the window when open.
+	/// </summary>
+	private void OnBackstagePropertyValueChanged(AvaloniaPropertyChangedEventArgs e) {
+		if (e.OldValue is RibbonBackstage oldBackstage) {
+			oldBackstage.SetCurrentValue(RibbonBackstage.IsOpenProperty, false);
+			this.LogicalChildren.Remove(oldBackstage);
+		}
+		this.RebindChild(e);
+		if (e.NewValue is RibbonBackstage newBackstage)
+			this.LogicalChildren.Add(newBackstage);
+	}
 
 	private void OnContextualTabGroupsPropertyValueChanged(AvaloniaPropertyChangedEventArgs e) {
 		if (this.contextualTabGroupItemsControl is { } groupItemsControl)
@@ -509,6 +525,19 @@ public partial class Ribbon {
 		});
 		if (previous?.ContextualTabGroup is not null)
 			previous.SetValue(RibbonTabItem.IsLastTabInContextualTabGroupProperty, true);
+	}
+
+	/// <summary>
+	/// Selects the first visible tab when the selected tab is hidden, as when its contextual tab group disappears.
+	/// </summary>
+	/// <param name="tabItem">The tab whose visibility changed.</param>
+	internal void NotifyTabItemIsVisibleChanged(RibbonTabItem tabItem) {
+		if (tabItem.IsVisible || !ReferenceEquals(this.SelectedItem, tabItem))
+			return;
+		RibbonTabItem? firstVisible = null;
+		this.ExecuteOnItemsControlChildren<RibbonTabItem>(t => firstVisible ??= t.IsVisible ? t : null);
+		if (firstVisible is not null)
+			this.SelectedItem = firstVisible;
 	}
 
 	#endregion

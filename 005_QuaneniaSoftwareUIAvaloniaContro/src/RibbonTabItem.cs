@@ -79,6 +79,7 @@ public class RibbonTabItem : ItemsControl, IVariantSizeItemContainer, ISupportsC
 		IsVisibleProperty.OverrideMetadata<RibbonTabItem>(new StyledPropertyMetadata<bool>(true, BindingMode.Default, (obj, value) => ((RibbonTabItem)obj).ContextualTabGroup is { IsVisible: false } ? false : value));
 		IsSelectedProperty.Changed.AddClassHandler<RibbonTabItem>((x, e) => x.PseudoClasses.SetWorkaround(":selected", x.IsSelected));
 		ContextualTabGroupProperty.Changed.AddClassHandler<RibbonTabItem>((x, e) => x.CoerceValue(IsVisibleProperty));
+		IsVisibleProperty.Changed.AddClassHandler<RibbonTabItem>((x, e) => (BarControlService.GetRootBarControl(x) as Ribbon)?.NotifyTabItemIsVisibleChanged(x));
 		LayoutModeProperty.Changed.AddClassHandler<RibbonTabItem>((x, e) => x.InvalidateItemsHostPanelLayout());
 	}
 

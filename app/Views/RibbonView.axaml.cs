@@ -31,9 +31,32 @@ public partial class RibbonView : UserControl
         FindCommand = new DelegateCommand<object?>(p => Report($"Find \"{p}\"."));
         StyleCommand = new TextStyleCommand(this);
         ResetStyleCommand = new DelegateCommand<object?>(_ => ApplyStyle(null, commit: true));
+        OpenDocumentCommand = new DelegateCommand<object?>(p =>
+        {
+            MainRibbon.IsBackstageOpen = false;
+            Report(p is RecentDocumentItem document ? $"Opened {document.DocumentName}." : "");
+        });
+        ShowFooterCommand = new DelegateCommand<object?>(_ => MainRibbon.IsFooterVisible = true);
+        DeselectCommand = new DelegateCommand<object?>(_ => SelectSampleText(false));
+        var now = DateTime.Now;
+        RecentDocuments = new(new RecentDocumentItem[]
+        {
+            new() { Location = new Uri("file:///home/user/Documents/Report.docx"), IsPinned = true, LastOpenedDateTime = now.AddDays(-3) },
+            new() { Location = new Uri("file:///home/user/Documents/Budget 2026.xlsx"), LastOpenedDateTime = now.AddHours(-1) },
+            new() { Location = new Uri("file:///home/user/Projects/Notes.txt"), IsPinned = true, LastOpenedDateTime = now.AddMinutes(-20) },
+            new() { Location = new Uri("file:///home/user/Documents/Letter.docx"), LastOpenedDateTime = now.AddMinutes(-5) },
+            new() { Location = new Uri("file:///home/user/Archive/Minutes.docx"), LastOpenedDateTime = now.AddDays(-12) },
+        });
         DataContext = this;
         InitializeComponent();
         MainRibbon.QuickAccessToolBarItemAdded += (s, e) => Report($"{BarControlService.GetLabel(e.Item)} added to the Quick Access Toolbar.");
+        foreach (RecentDocumentItem document in RecentDocuments)
+            document.SmallIcon = Resources["DocumentIcon"];
+        SampleText.PointerPressed += (s, e) =>
+        {
+            if (e.GetCurrentPoint(SampleText).Properties.IsLeftButtonPressed)
+                SelectSampleText(!TextToolsGroup.IsVisible);
+        };
     }
 
     public DelegateCommand<object?> PasteCommand { get; }
@@ -50,6 +73,20 @@ public partial class RibbonView : UserControl
     public DelegateCommand<object?> FindCommand { get; }
     public DelegateCommand<object?> ResetStyleCommand { get; }
     public IPreviewableCommand StyleCommand { get; }
+    public DelegateCommand<object?> OpenDocumentCommand { get; }
+    public DelegateCommand<object?> ShowFooterCommand { get; }
+    public DelegateCommand<object?> DeselectCommand { get; }
+
+    /// <summary>The documents of the backstage's recent document list.</summary>
+    public RecentDocumentCollectionView RecentDocuments { get; }
+
+    /// <summary>Selects or deselects the sample text; while it is selected, the ribbon shows the Text Tools contextual tabs.</summary>
+    private void SelectSampleText(bool select)
+    {
+        TextToolsGroup.IsVisible = select;
+        SampleText.Background = select ? new SolidColorBrush(Color.FromRgb(0xCC, 0xE4, 0xF7)) : Brushes.Transparent;
+        Report(select ? "Sample text selected." : "Sample text deselected.");
+    }
 
     public string[] Fonts { get; } = { "Arial", "Calibri", "Cambria", "Courier New", "Georgia", "Times New Roman", "Verdana" };
     public string[] Sizes { get; } = { "8", "10", "12", "14", "18", "24" };

@@ -63,7 +63,7 @@ public class TipTests
         var ribbon = Named<Ribbon>(view, "MainRibbon");
 
         Press(window, Key.LeftAlt, PhysicalKey.AltLeft, RawInputModifiers.Alt);
-        Assert.Equal(new[] { "00", "1", "2", "C", "F", "H", "N", "O", "S", "V", "W", "ZR" }, KeyTips(window));
+        Assert.Equal(new[] { "00", "1", "2", "B", "C", "F", "H", "N", "O", "S", "V", "W", "ZR" }, KeyTips(window));
 
         // Key tips generated from the labels of the Insert tab's buttons
         Type(window, "n");
@@ -95,7 +95,7 @@ public class TipTests
         Assert.DoesNotContain("H", KeyTips(window));
 
         Press(window, Key.Escape, PhysicalKey.Escape);
-        Assert.Equal(new[] { "00", "1", "2", "C", "F", "H", "N", "O", "S", "V", "W", "ZR" }, KeyTips(window));
+        Assert.Equal(new[] { "00", "1", "2", "B", "C", "F", "H", "N", "O", "S", "V", "W", "ZR" }, KeyTips(window));
         Press(window, Key.Escape, PhysicalKey.Escape);
         Assert.Empty(KeyTips(window));
         Assert.Same(Named<RibbonTabItem>(view, "ViewTab"), ribbon.SelectedItem);

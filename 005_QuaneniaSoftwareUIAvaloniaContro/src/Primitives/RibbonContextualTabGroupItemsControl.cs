@@ -1,3 +1,4 @@
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
@@ -10,6 +11,39 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 /// </summary>
 public class RibbonContextualTabGroupItemsControl : ItemsControl {
 	private Ribbon? Ribbon => BarControlService.GetRootBarControl(this) as Ribbon;
+
+	/// <summary>
+	/// Places each group over the headers of its visible tabs once a layout pass has placed the headers; measures again when a group
+	/// was shown or hidden.
+	/// </summary>
+	private void OnLayoutUpdated(object? sender, System.EventArgs e) {
+		if (this.DesiredSize.Height != this.GetGroupsHeight())
+			this.InvalidateMeasure();
+
+		var headers = this.Ribbon?.TabHeaderItemsControl?.GetRealizedContainers().OfType<RibbonTabHeader>().Where(h => h.IsVisible).ToList();
+		foreach (var group in this.GetRealizedContainers().OfType<RibbonContextualTabGroup>()) {
+			Rect? span = null;
+			foreach (var header in headers?.Where(h => ReferenceEquals(h.ContextualTabGroup, group)) ?? [])
+				if (header.TranslatePoint(default, this) is { } position)
+					span = span?.Union(new Rect(position, header.Bounds.Size)) ?? new Rect(position, header.Bounds.Size);
+			if (Canvas.GetLeft(group) != (span?.X ?? 0))
+				Canvas.SetLeft(group, span?.X ?? 0);
+			if (group.Width != (span?.Width ?? 0))
+				group.Width = span?.Width ?? 0;
+		}
+	}
+
+	/// <summary>
+	/// Measures the groups; the control is as high as its highest visible group, and has no height while none is visible.
+	/// </summary>
+	/// <param name="availableSize">The available size.</param>
+	/// <returns>The desired size.</returns>
+	protected override Size MeasureOverride(Size availableSize) {
+		var size = base.MeasureOverride(availableSize);
+		return new Size(size.Width, this.GetGroupsHeight());
+	}
+
+	private double GetGroupsHeight() => this.GetRealizedContainers().Where(c => c.IsVisible).Select(c => c.DesiredSize.Height).DefaultIfEmpty().Max();
 
 	/// <summary>
 	/// Undoes the effects of the PrepareContainerForItemOverride method.
@@ -59,8 +93,15 @@ public class RibbonContextualTabGroupItemsControl : ItemsControl {
 	/// <param name="e">Contains information about the event and event data.</param>
 	protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e) {
 		base.OnAttachedToVisualTree(e);
+		this.LayoutUpdated += this.OnLayoutUpdated;
 
 		this.Ribbon?.RequestUpdateContextualTabGroups();
+	}
+
+	/// <inheritdoc/>
+	protected override void OnDetachedFromVisualTree(VisualTreeAttachmentEventArgs e) {
+		this.LayoutUpdated -= this.OnLayoutUpdated;
+		base.OnDetachedFromVisualTree(e);
 	}
 
 	/// <summary>

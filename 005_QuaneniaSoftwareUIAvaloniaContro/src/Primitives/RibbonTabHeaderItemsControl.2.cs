@@ -14,6 +14,12 @@ public partial class RibbonTabHeaderItemsControl {
 	public object? MinimizedPopupContent => this.GetValue(MinimizedPopupContentProperty);
 
 	/// <summary>
+	/// Tells the ribbon that the popup of the minimized ribbon closed, as when a click outside dismissed it.
+	/// </summary>
+	private void OnMinimizedPopupClosed(object? sender, System.EventArgs e)
+		=> (BarControlService.GetRootBarControl(this) as Ribbon)?.SetCurrentValue(Ribbon.IsMinimizedPopupOpenProperty, false);
+
+	/// <summary>
 	/// Places the selection element of the template under the selection element of the selected tab header, hiding it when no tab content is
 	/// shown; with <paramref name="animate"/>, it slides there from where it was.
 	/// </summary>

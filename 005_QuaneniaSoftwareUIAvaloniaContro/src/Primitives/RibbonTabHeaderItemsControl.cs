@@ -296,6 +296,12 @@ public partial class RibbonTabHeaderItemsControl : ItemsControl {
 	/// <value>The <see cref="Popup"/> for minimized tab contents.</value>
 	private Popup? MinimizedPopup {
 		get => this.minimizedPopup;
-		set => this.minimizedPopup = value;
+		set {
+			if (this.minimizedPopup is not null)
+				this.minimizedPopup.Closed -= this.OnMinimizedPopupClosed;
+			this.minimizedPopup = value;
+			if (this.minimizedPopup is not null)
+				this.minimizedPopup.Closed += this.OnMinimizedPopupClosed;
+		}
 	}
 }
