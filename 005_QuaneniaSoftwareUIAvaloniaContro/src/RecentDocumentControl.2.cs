@@ -39,9 +39,6 @@ public partial class RecentDocumentControl {
 	/// <summary>Gets or sets the control theme of the document items that the control makes for its items.</summary>
 	public ControlTheme RecentDocumentTheme { get => GetValue(RecentDocumentThemeProperty); set => SetValue(RecentDocumentThemeProperty, value); }
 
-	/// <summary>Gets or sets whether the documents show their large icons.</summary>
-	public bool UseLargeSize { get => GetValue(UseLargeSizeProperty); set => SetValue(UseLargeSizeProperty, value); }
-
 	/// <summary>
 	/// Shows each group of an <see cref="ICollectionView"/> items source followed by its items, while grouping is allowed.
 	/// </summary>

@@ -21,9 +21,6 @@ public partial class RecentDocumentItem {
 	/// <summary>Gets or sets the key tip text.</summary>
 	public string KeyTipText { get => GetValue(KeyTipTextProperty); set => SetValue(KeyTipTextProperty, value); }
 
-	/// <summary>Gets or sets the large icon.</summary>
-	public object? LargeIcon { get => GetValue(LargeIconProperty); set => SetValue(LargeIconProperty, value); }
-
 	/// <summary>Gets or sets the control theme of the button that pins the document.</summary>
 	public ControlTheme PinButtonTheme { get => GetValue(PinButtonThemeProperty); set => SetValue(PinButtonThemeProperty, value); }
 

@@ -5,9 +5,6 @@ public partial class RibbonBackstageHeaderButton
 	/// <summary>Gets or sets whether clicking the button closes the backstage.</summary>
 	public bool CanCloseBackstage { get => GetValue(CanCloseBackstageProperty); set => SetValue(CanCloseBackstageProperty, value); }
 
-	/// <summary>Gets or sets the key tip text.</summary>
-	public string KeyTipText { get => GetValue(KeyTipTextProperty); set => SetValue(KeyTipTextProperty, value); }
-
 	/// <summary>Gets or sets the label.</summary>
 	public string Label { get => GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
 

@@ -5,17 +5,8 @@ public partial class RibbonBackstageTabItem
 	/// <summary>Gets the icon that the header shows for its variant size.</summary>
 	public object? IconResolved => GetValue(IconResolvedProperty);
 
-	/// <summary>Gets or sets the key tip text.</summary>
-	public string? KeyTipText { get => GetValue(KeyTipTextProperty); set => SetValue(KeyTipTextProperty, value); }
-
 	/// <summary>Gets or sets the label of the header.</summary>
 	public string? Label { get => GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
-
-	/// <summary>Gets or sets the large icon.</summary>
-	public object? LargeIcon { get => GetValue(LargeIconProperty); set => SetValue(LargeIconProperty, value); }
-
-	/// <summary>Gets or sets the small icon.</summary>
-	public object? SmallIcon { get => GetValue(SmallIconProperty); set => SetValue(SmallIconProperty, value); }
 
 	/// <summary>Gets or sets the variant size of the header of the tab.</summary>
 	public VariantSize VariantSize { get => GetValue(VariantSizeProperty); set => SetValue(VariantSizeProperty, value); }
