@@ -1,11 +1,14 @@
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 
 using global::Avalonia.Controls;
+using global::Avalonia.LogicalTree;
 
 partial class BarMenuItem
 {
     /// <summary>
-    /// Gets a value indicating whether the item is explicitly toggled when clicked.
+    /// Gets a value indicating whether the item is explicitly toggled when clicked: a menu checks the items of its toggle type itself,
+    /// an item outside of a menu (such as in the popup of a bar popup button) toggles itself (a radio item only on).
     /// </summary>
-    protected virtual bool CanExplicitlyToggleOnClick => ToggleType == MenuItemToggleType.None;
+    protected virtual bool CanExplicitlyToggleOnClick => (ToggleType == MenuItemToggleType.None)
+        || ((this.FindLogicalAncestorOfType<MenuBase>() is null) && !((ToggleType == MenuItemToggleType.Radio) && IsChecked));
 }

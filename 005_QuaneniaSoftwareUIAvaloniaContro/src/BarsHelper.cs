@@ -3,6 +3,8 @@ using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Data;
+using Avalonia.Interactivity;
+using Avalonia.Media;
 using Avalonia.Metadata;
 using Avalonia.VisualTree;
 using System;
@@ -138,6 +140,48 @@ internal static class BarsHelper {
 	/// <param name="obj">The object.</param>
 	/// <returns>The variant size.</returns>
 	public static VariantSize GetVariantSize(this AvaloniaObject obj) => BarControlService.GetVariantSize(obj);
+
+	/// <summary>
+	/// Returns the largest variant size, up to that of its parent, that an item supports; a collapsed parent shows its content (in its popup)
+	/// at the large size.
+	/// </summary>
+	/// <param name="item">The item.</param>
+	/// <param name="parentVariantSize">The variant size of the parent.</param>
+	/// <returns>The variant size of the item.</returns>
+	public static VariantSize GetSupportedVariantSize(Control item, VariantSize parentVariantSize) {
+		var size = (parentVariantSize == VariantSize.Collapsed) ? VariantSize.Large : parentVariantSize;
+		if (item is IVariantSizeItem variantSizeItem) {
+			while ((size > VariantSize.Small) && !variantSizeItem.IsVariantSizeSupported(null, size))
+				size--;
+		}
+
+		return size;
+	}
+
+	/// <summary>
+	/// Raises the event that a menu of a root bar control is opening on the element whose menu opens, so that handlers see it as the source;
+	/// it bubbles up to the root bar control.
+	/// </summary>
+	/// <param name="source">The element whose menu opens.</param>
+	/// <param name="routedEvent">The menu opening event of the root bar control.</param>
+	/// <returns><see langword="true"/> if no handler cancelled the opening; otherwise, <see langword="false"/>.</returns>
+	public static bool RaiseMenuOpening(Control source, RoutedEvent<BarMenuEventArgs> routedEvent) {
+		var e = new BarMenuEventArgs(routedEvent, source);
+		source.RaiseEvent(e);
+		return !e.Cancel;
+	}
+
+	/// <summary>
+	/// Renders what the items panel of an items control draws over its children, such as separators, after the control itself.
+	/// </summary>
+	/// <param name="itemsControl">The items control.</param>
+	/// <param name="context">The drawing context of the items control.</param>
+	public static void RenderItemsPanel(this ItemsControl itemsControl, DrawingContext context) {
+		if ((itemsControl.ItemsPanelRoot is IRenderingControl renderingPanel) && (itemsControl.ItemsPanelRoot.TranslatePoint(default, itemsControl) is { } offset)) {
+			using (context.PushTransform(Matrix.CreateTranslation(offset.X, offset.Y)))
+				renderingPanel.Render(context);
+		}
+	}
 
 	/// <summary>
 	/// Returns the root <see cref="IRootBarControl"/> visual ancestor.

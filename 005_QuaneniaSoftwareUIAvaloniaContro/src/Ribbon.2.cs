@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Avalonia;
@@ -594,25 +595,27 @@ public partial class Ribbon {
 	}
 
 	/// <summary>
-	/// Prepares the menu of the overflow button of a group before it opens; the menu shows the items that the button holds.
+	/// Fills the menu of the overflow button of a group before it opens: the content of the group that holds the button, under its heading.
 	/// </summary>
 	/// <param name="button">The overflow button.</param>
-	/// <returns>The bindings to dispose when the menu closes; none.</returns>
-	internal System.Collections.Generic.List<IDisposable> InitializeRibbonGroupOverflowButtonMenu(RibbonGroupOverflowButton button) => new();
+	/// <returns>The bindings that tie the menu items to their controls, to dispose when the menu closes.</returns>
+	internal List<IDisposable> InitializeRibbonGroupOverflowButtonMenu(RibbonGroupOverflowButton button)
+		=> InitializeOverflowButtonMenu(button, (button.FindAncestorOfType<RibbonGroup>() is { } group) ? new[] { group } : Array.Empty<RibbonGroup>());
 
 	/// <summary>
 	/// Fills the menu of the overflow button of a tab before it opens: the groups that the simplified layout has no room for, each under a heading.
 	/// </summary>
 	/// <param name="button">The overflow button.</param>
 	/// <returns>The bindings that tie the menu items to their controls, to dispose when the menu closes.</returns>
-	internal System.Collections.Generic.List<IDisposable> InitializeRibbonTabItemOverflowButtonMenu(RibbonTabItemOverflowButton button) {
-		var bindings = new System.Collections.Generic.List<IDisposable>();
+	internal List<IDisposable> InitializeRibbonTabItemOverflowButtonMenu(RibbonTabItemOverflowButton button)
+		=> InitializeOverflowButtonMenu(button, (button.TemplatedParent as RibbonTabItem)?.Items.OfType<RibbonGroup>().Where(RibbonTabItem.IsOverflowed) ?? Enumerable.Empty<RibbonGroup>());
+
+	private static List<IDisposable> InitializeOverflowButtonMenu(BarPopupButtonBase button, IEnumerable<RibbonGroup> groups) {
+		var bindings = new List<IDisposable>();
 		button.Items.Clear();
-		if (button.TemplatedParent is RibbonTabItem tabItem) {
-			foreach (var group in tabItem.Items.OfType<RibbonGroup>().Where(RibbonTabItem.IsOverflowed)) {
-				button.Items.Add(CreateMenuHeading(group.Label));
-				AddMenuItemsForControls(button.Items, group.Items, bindings);
-			}
+		foreach (var group in groups) {
+			button.Items.Add(CreateMenuHeading(group.Label));
+			AddMenuItemsForControls(button.Items, group.Items, bindings);
 		}
 
 		return bindings;
@@ -627,9 +630,9 @@ public partial class Ribbon {
 			e.Handled = true;
 	}
 
-	bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => this.RaiseMenuOpening(menuItem);
+	bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => BarsHelper.RaiseMenuOpening(menuItem, MenuOpeningEvent);
 
-	bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.RaiseMenuOpening(popupButton);
+	bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => BarsHelper.RaiseMenuOpening(popupButton, MenuOpeningEvent);
 
 	/// <summary>
 	/// Opens the context menu of the ribbon for the specified element, if the element allows one: the <see cref="Control.ContextMenu"/> of the
@@ -643,7 +646,7 @@ public partial class Ribbon {
 
 		var contextMenu = this.ContextMenu;
 		if ((contextMenu is null) && (this.QuickAccessToolBar is { } toolBar) && (this.QuickAccessToolBarMode != RibbonQuickAccessToolBarMode.None)) {
-			var items = new System.Collections.Generic.List<Control>();
+			var items = new List<Control>();
 			if (this.GetQuickAccessToolBarMenuTarget(sourceObj) is { } target) {
 				if (toolBar.Items.Contains(target))
 					items.Add(CreateMenuItem(SR.GetString(SRName.UIQuickAccessToolBarRemoveItemText), () => toolBar.Items.Remove(target)));
@@ -661,13 +664,6 @@ public partial class Ribbon {
 			return false;
 		contextMenu.Open(sourceObj);
 		return true;
-	}
-
-	private bool RaiseMenuOpening(Control source) {
-		// Raised on the element whose menu opens, so that handlers see it as the source; it bubbles up to the ribbon
-		var e = new BarMenuEventArgs(MenuOpeningEvent, source);
-		source.RaiseEvent(e);
-		return !e.Cancel;
 	}
 
 	#endregion

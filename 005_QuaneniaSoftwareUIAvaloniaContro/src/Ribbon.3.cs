@@ -155,13 +155,9 @@ public partial class Ribbon {
 					var item = MenuHelper.CreateBarMenuItem(control, BarControlService.GetLabel(control) ?? string.Empty, command, commandParameter);
 					BarControlService.SetSmallIcon(item, BarControlService.GetSmallIcon(control));
 					if ((control is BarToggleButton) || (control is BarMenuItem { IsCheckable: true })) {
-						// The item shows whether its control is checked; a click toggles the control, then runs its command
+						// The item is checked along with its control; a click toggles both, then runs the command
 						item.ToggleType = (control as BarMenuItem)?.ToggleType ?? MenuItemToggleType.CheckBox;
-						bindings.Add(item.BindToProperty(MenuItem.IsCheckedProperty, control, BarControlService.IsCheckedProperty));
-						item.Command = new DelegateCommand<object?>(_ => {
-							control.SetCurrentValue(BarControlService.IsCheckedProperty, !control.GetValue(BarControlService.IsCheckedProperty));
-							CommandHelper.Invoke(command!, commandParameter!, CommandOperation.Execute);
-						}, _ => CommandHelper.CanExecute(command!, commandParameter!));
+						bindings.Add(item.BindToProperty(MenuItem.IsCheckedProperty, control, BarControlService.IsCheckedProperty, BindingMode.TwoWay));
 					}
 					if (control is BarPopupButton or BarMenuItem)
 						AddMenuItemsForControls(item.Items, ((ItemsControl)control).Items, bindings);

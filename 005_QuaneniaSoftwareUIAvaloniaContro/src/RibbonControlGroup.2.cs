@@ -90,17 +90,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
         /// <summary>
         /// Returns the variant size that an item takes: the largest size up to <see cref="ItemVariantSize"/> that it supports.
         /// </summary>
-        private VariantSize GetItemVariantSize(Control item)
-        {
-            var size = this.ItemVariantSize;
-            if (item is IVariantSizeItem variantSizeItem)
-            {
-                while ((size > VariantSize.Small) && !variantSizeItem.IsVariantSizeSupported(null, size))
-                    size--;
-            }
-
-            return size;
-        }
+        private VariantSize GetItemVariantSize(Control item) => BarsHelper.GetSupportedVariantSize(item, this.ItemVariantSize);
 
         /// <summary>
         /// Gives the items the <see cref="ItemVariantSize"/>.

@@ -105,15 +105,7 @@ public partial class RibbonGroup {
 	/// </summary>
 	/// <param name="child">The child.</param>
 	/// <returns>The variant size of the child.</returns>
-	internal VariantSize GetChildVariantSize(Control child) {
-		var size = (this.VariantSize == VariantSize.Collapsed) ? VariantSize.Large : this.VariantSize;
-		if (child is IVariantSizeItem variantSizeItem) {
-			while ((size > VariantSize.Small) && !variantSizeItem.IsVariantSizeSupported(null, size))
-				size--;
-		}
-
-		return size;
-	}
+	internal VariantSize GetChildVariantSize(Control child) => BarsHelper.GetSupportedVariantSize(child, this.VariantSize);
 
 	/// <inheritdoc/>
 	bool IVariantSizeItem.IsVariantSizeSupported(IVariantSizeItemContainer? container, VariantSize variantSize) {
@@ -285,10 +277,7 @@ public partial class RibbonGroup {
 	/// <param name="context">The drawing context.</param>
 	public override void Render(DrawingContext context) {
 		base.Render(context);
-		if ((this.ItemsPanelRoot is IRenderingControl renderingPanel) && (this.ItemsPanelRoot.TranslatePoint(default, this) is { } offset)) {
-			using (context.PushTransform(global::Avalonia.Matrix.CreateTranslation(offset.X, offset.Y)))
-				renderingPanel.Render(context);
-		}
+		this.RenderItemsPanel(context);
 	}
 
 	#endregion

@@ -65,15 +65,7 @@ public partial class RibbonMultiRowControlGroup {
 	/// <summary>
 	/// Returns the variant size that an item takes: the largest size up to that of the group that it supports.
 	/// </summary>
-	private VariantSize GetItemVariantSize(Control item) {
-		var size = (this.VariantSize == VariantSize.Collapsed) ? VariantSize.Large : this.VariantSize;
-		if (item is IVariantSizeItem variantSizeItem) {
-			while ((size > VariantSize.Small) && !variantSizeItem.IsVariantSizeSupported(null, size))
-				size--;
-		}
-
-		return size;
-	}
+	private VariantSize GetItemVariantSize(Control item) => BarsHelper.GetSupportedVariantSize(item, this.VariantSize);
 
 	/// <summary>
 	/// Gives the items their variant sizes and invalidates the layout of the panel.
@@ -112,10 +104,7 @@ public partial class RibbonMultiRowControlGroup {
 	/// <param name="context">The drawing context.</param>
 	public override void Render(DrawingContext context) {
 		base.Render(context);
-		if ((this.ItemsPanelRoot is IRenderingControl renderingPanel) && (this.ItemsPanelRoot.TranslatePoint(default, this) is { } offset)) {
-			using (context.PushTransform(global::Avalonia.Matrix.CreateTranslation(offset.X, offset.Y)))
-				renderingPanel.Render(context);
-		}
+		this.RenderItemsPanel(context);
 	}
 
 	#endregion

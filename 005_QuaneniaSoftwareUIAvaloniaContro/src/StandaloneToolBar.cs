@@ -173,17 +173,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 				this.IsOverflowPopupOpen = false;
 		}
 
-		bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => this.RaiseMenuOpening(menuItem);
+		bool IRootBarControl.NotifyMenuOpening(BarMenuItem menuItem) => BarsHelper.RaiseMenuOpening(menuItem, MenuOpeningEvent);
 
-		bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => this.RaiseMenuOpening(popupButton);
-
-		private bool RaiseMenuOpening(Control source)
-		{
-			// Raised on the element whose menu opens, so that handlers see it as the source; it bubbles up to the toolbar
-			var e = new BarMenuEventArgs(MenuOpeningEvent, source);
-			source.RaiseEvent(e);
-			return !e.Cancel;
-		}
+		bool IRootBarControl.NotifyMenuOpening(BarPopupButtonBase popupButton) => BarsHelper.RaiseMenuOpening(popupButton, MenuOpeningEvent);
 
 		/// <summary>
 		/// Occurs when a menu of the toolbar is opening; a handler may cancel the opening.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Media;
@@ -6,6 +7,9 @@ using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Input;
 
 namespace ExampleApp.Views;
+
+/// <summary>A text style of the example's style gallery.</summary>
+public sealed record TextStyle(string Name, string Category, double FontSize, FontWeight Weight, IBrush Foreground);
 
 /// <summary>The example of the Bars (005): a main menu and a ribbon with tabs, groups of buttons, toggle, popup and split buttons, combo boxes,
 /// a text box, a gallery with live preview and a size picker, a quick access toolbar, a tab-row toolbar and the options menu, and a standalone
@@ -39,6 +43,7 @@ public partial class RibbonView : UserControl
         ShowFooterCommand = new DelegateCommand<object?>(_ => MainRibbon.IsFooterVisible = true);
         DeselectCommand = new DelegateCommand<object?>(_ => SelectSampleText(false));
         var now = DateTime.Now;
+        // The pinned documents first, then by the day they were opened; the latest first
         RecentDocuments = new(new RecentDocumentItem[]
         {
             new() { Location = new Uri("file:///home/user/Documents/Report.docx"), IsPinned = true, LastOpenedDateTime = now.AddDays(-3) },
@@ -46,7 +51,7 @@ public partial class RibbonView : UserControl
             new() { Location = new Uri("file:///home/user/Projects/Notes.txt"), IsPinned = true, LastOpenedDateTime = now.AddMinutes(-20) },
             new() { Location = new Uri("file:///home/user/Documents/Letter.docx"), LastOpenedDateTime = now.AddMinutes(-5) },
             new() { Location = new Uri("file:///home/user/Archive/Minutes.docx"), LastOpenedDateTime = now.AddDays(-12) },
-        });
+        }.OrderByDescending(d => d.LastOpenedDateTime), d => d.IsPinned ? "Pinned" : d.LastOpenedDateTime.Date == DateTime.Today ? "Today" : "Older", "Pinned", "Today", "Older");
         DataContext = this;
         InitializeComponent();
         MainRibbon.QuickAccessToolBarItemAdded += (s, e) => Report($"{BarControlService.GetLabel(e.Item)} added to the Quick Access Toolbar.");
@@ -78,7 +83,7 @@ public partial class RibbonView : UserControl
     public DelegateCommand<object?> DeselectCommand { get; }
 
     /// <summary>The documents of the backstage's recent document list.</summary>
-    public RecentDocumentCollectionView RecentDocuments { get; }
+    public GroupedCollectionView<RecentDocumentItem> RecentDocuments { get; }
 
     /// <summary>Selects or deselects the sample text; while it is selected, the ribbon shows the Text Tools contextual tabs.</summary>
     private void SelectSampleText(bool select)
@@ -92,7 +97,7 @@ public partial class RibbonView : UserControl
     public string[] Sizes { get; } = { "8", "10", "12", "14", "18", "24" };
 
     /// <summary>The styles of the gallery, grouped by category; the gallery's menu filters them by category.</summary>
-    public TextStyleCollectionView Styles { get; } = new(new TextStyle[]
+    public GroupedCollectionView<TextStyle> Styles { get; } = new(new TextStyle[]
     {
         new("Title", "Headings", 18, FontWeight.Bold, Brushes.DarkSlateBlue),
         new("Heading 1", "Headings", 15, FontWeight.Bold, Brushes.SteelBlue),
@@ -106,7 +111,7 @@ public partial class RibbonView : UserControl
         new("Caption", "Notes", 10, FontWeight.Normal, Brushes.Gray),
         new("Footnote", "Notes", 9, FontWeight.Normal, Brushes.Gray),
         new("Warning", "Notes", 12, FontWeight.Bold, Brushes.OrangeRed),
-    });
+    }, s => s.Category);
 
     private TextStyle? committedStyle;
 

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars;
 using QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives;
 using Xunit;
@@ -17,121 +13,92 @@ namespace Tests.Bars;
 /// <summary>The ribbon jobs, run in the example's own ribbon view.</summary>
 public class RibbonTests
 {
-    private static (Window Window, RibbonView View) Show(double width = 1200)
-    {
-        var view = new RibbonView();
-        var window = new Window { Content = view, Width = width, Height = 400 };
-        window.Show();
-        Settle(window);
-        return (window, view);
-    }
-
-    private static T Named<T>(RibbonView view, string name) where T : Control => view.FindControl<T>(name)!;
-
-    private static void Settle(Window window)
-    {
-        Dispatcher.UIThread.RunJobs();
-        window.UpdateLayout();
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    private static void Click(Window window, Visual visual, double x = 0.5)
-    {
-        var point = visual.TranslatePoint(new Point(visual.Bounds.Width * x, visual.Bounds.Height / 2), window)!.Value;
-        window.MouseDown(point, MouseButton.Left);
-        window.MouseUp(point, MouseButton.Left);
-        Settle(window);
-    }
-
-    private static string Status(RibbonView view) => Named<TextBlock>(view, "StatusText").Text!;
-
-    private static RibbonTabHeader Header(RibbonView view, RibbonTabItem tab)
-        => Named<Ribbon>(view, "MainRibbon").GetVisualDescendants().OfType<RibbonTabHeader>().Single(h => h.DataContext == tab);
+    private static RibbonTabHeader Header(RibbonViewDriver driver, RibbonTabItem tab)
+        => driver.Named<Ribbon>("MainRibbon").GetVisualDescendants().OfType<RibbonTabHeader>().Single(h => h.DataContext == tab);
 
     [AvaloniaFact]
     public void TabsSwitchByClickAndByArrowKeys()
     {
-        var (window, view) = Show();
-        var ribbon = Named<Ribbon>(view, "MainRibbon");
-        var home = Named<RibbonTabItem>(view, "HomeTab");
-        var insert = Named<RibbonTabItem>(view, "InsertTab");
+        var driver = new RibbonViewDriver();
+        var ribbon = driver.Named<Ribbon>("MainRibbon");
+        var home = driver.Named<RibbonTabItem>("HomeTab");
+        var insert = driver.Named<RibbonTabItem>("InsertTab");
         Assert.Same(home, ribbon.SelectedItem);
-        Assert.True(Named<BarButton>(view, "PasteButton").IsEffectivelyVisible);
+        Assert.True(driver.Named<BarButton>("PasteButton").IsEffectivelyVisible);
 
-        Click(window, Header(view, insert), 0.1);
+        driver.Click(Header(driver, insert), 0.1);
         Assert.Same(insert, ribbon.SelectedItem);
-        Assert.False(Named<BarButton>(view, "PasteButton").IsEffectivelyVisible);
+        Assert.False(driver.Named<BarButton>("PasteButton").IsEffectivelyVisible);
 
-        Header(view, insert).Focus();
-        window.KeyPressQwerty(PhysicalKey.ArrowRight, RawInputModifiers.None);
-        Settle(window);
-        Assert.Same(Named<RibbonTabItem>(view, "ViewTab"), ribbon.SelectedItem);
-        window.KeyPressQwerty(PhysicalKey.ArrowLeft, RawInputModifiers.None);
-        window.KeyPressQwerty(PhysicalKey.ArrowLeft, RawInputModifiers.None);
-        Settle(window);
+        Header(driver, insert).Focus();
+        driver.Key(Key.Right);
+        Assert.Same(driver.Named<RibbonTabItem>("ViewTab"), ribbon.SelectedItem);
+        driver.Key(Key.Left);
+        driver.Key(Key.Left);
         Assert.Same(home, ribbon.SelectedItem);
     }
 
     [AvaloniaFact]
     public void ButtonRunsItsCommandAndADisabledCommandDisablesItsButton()
     {
-        var (window, view) = Show();
-        var undo = Named<BarButton>(view, "UndoButton");
+        var driver = new RibbonViewDriver();
+        var undo = driver.Named<BarButton>("UndoButton");
         Assert.False(undo.IsEffectivelyEnabled);
 
-        Click(window, Named<BarButton>(view, "PasteButton"));
-        Assert.Equal("Ribbon: Pasted (1).", Status(view));
+        driver.Click(driver.Named<BarButton>("PasteButton"));
+        Assert.Equal("Ribbon: Pasted (1).", driver.Status);
         Assert.True(undo.IsEffectivelyEnabled);
 
-        Click(window, undo);
-        Assert.Equal("Ribbon: Undone (0 left).", Status(view));
+        driver.Click(undo);
+        Assert.Equal("Ribbon: Undone (0 left).", driver.Status);
         Assert.False(undo.IsEffectivelyEnabled);
     }
 
     [AvaloniaFact]
     public void ToggleButtonFlipsIsCheckedAndRunsItsCommand()
     {
-        var (window, view) = Show();
-        var bold = Named<BarToggleButton>(view, "BoldButton");
+        var driver = new RibbonViewDriver();
+        var bold = driver.Named<BarToggleButton>("BoldButton");
 
-        Click(window, bold);
+        driver.Click(bold);
         Assert.True(bold.IsChecked);
         Assert.Contains(":checked", bold.Classes);
-        Assert.Equal("Ribbon: Bold is on.", Status(view));
+        Assert.Equal("Ribbon: Bold is on.", driver.Status);
 
-        Click(window, bold);
+        driver.Click(bold);
         Assert.False(bold.IsChecked);
-        Assert.Equal("Ribbon: Bold is off.", Status(view));
+        Assert.Equal("Ribbon: Bold is off.", driver.Status);
     }
 
     [AvaloniaFact]
     public void NarrowWindowCollapsesGroupsIntoButtonsThatOpenThemAndWideWindowRestoresThem()
     {
-        var (window, view) = Show();
-        var clipboard = Named<RibbonGroup>(view, "ClipboardGroup");
-        var paste = Named<BarButton>(view, "PasteButton");
+        var driver = new RibbonViewDriver();
+        var window = driver.Window;
+        var clipboard = driver.Named<RibbonGroup>("ClipboardGroup");
+        var paste = driver.Named<BarButton>("PasteButton");
         Assert.Equal(VariantSize.Large, clipboard.VariantSize);
         Assert.Equal(VariantSize.Large, paste.VariantSize);
 
         window.Width = 300;
-        Settle(window);
+        driver.Settle();
         Assert.Equal(VariantSize.Collapsed, clipboard.VariantSize);
         var collapsedButton = clipboard.GetVisualDescendants().OfType<RibbonGroupCollapsedButton>().Single();
         Assert.True(collapsedButton.IsEffectivelyVisible);
         Assert.Null(paste.GetVisualRoot());
 
         // The button opens the group, at its large size, in a popup; a click there runs the command and closes it
-        Click(window, collapsedButton);
+        driver.Click(collapsedButton);
         Assert.True(clipboard.IsPopupOpen);
         Assert.NotNull(paste.FindAncestorOfType<FlyoutPresenter>());
         Assert.True(paste.IsEffectivelyVisible);
         Assert.Equal(VariantSize.Large, paste.VariantSize);
-        Click(window, Named<RibbonGroupLauncherButton>(view, "ClipboardLauncher"));
-        Assert.Equal("Ribbon: Clipboard options opened.", Status(view));
+        driver.Click(driver.Named<RibbonGroupLauncherButton>("ClipboardLauncher"));
+        Assert.Equal("Ribbon: Clipboard options opened.", driver.Status);
         Assert.False(clipboard.IsPopupOpen);
 
         window.Width = 1200;
-        Settle(window);
+        driver.Settle();
         Assert.Equal(VariantSize.Large, clipboard.VariantSize);
         Assert.Same(window, paste.GetVisualRoot());
         Assert.Equal(VariantSize.Large, paste.VariantSize);
@@ -140,15 +107,15 @@ public class RibbonTests
     [AvaloniaFact]
     public void GroupsStepDownOneSizeAtATimeLargestAndRightMostFirstAndStepBackInReverse()
     {
-        var (window, view) = Show(1600);
-        var groups = Named<RibbonTabItem>(view, "HomeTab").Items.OfType<RibbonGroup>().ToList();
+        var driver = new RibbonViewDriver(1600);
+        var groups = driver.Named<RibbonTabItem>("HomeTab").Items.OfType<RibbonGroup>().ToList();
         string State() => string.Join(",", groups.Select(g => g.VariantSize.ToString()[0]));
 
         var narrowing = new List<string> { State() };
         for (var width = 1600; width >= 200; width -= 10)
         {
-            window.Width = width;
-            Settle(window);
+            driver.Window.Width = width;
+            driver.Settle();
             if (State() != narrowing[^1])
                 narrowing.Add(State());
         }
@@ -156,8 +123,8 @@ public class RibbonTests
         var widening = new List<string> { State() };
         for (var width = 200; width <= 1600; width += 10)
         {
-            window.Width = width;
-            Settle(window);
+            driver.Window.Width = width;
+            driver.Settle();
             if (State() != widening[^1])
                 widening.Add(State());
         }

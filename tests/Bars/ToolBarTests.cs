@@ -24,25 +24,6 @@ public class ToolBarTests
     private static double Top(RibbonViewDriver driver, Visual visual) => visual.TranslatePoint(default, driver.Window)!.Value.Y;
 
     [AvaloniaFact]
-    public void QuickAccessToolBarShowsAboveOrBelowTheRibbon()
-    {
-        var driver = new RibbonViewDriver();
-        var ribbon = driver.Named<Ribbon>("MainRibbon");
-        var undo = driver.Named<BarButton>("QatUndoButton");
-        var home = driver.Named<RibbonTabItem>("HomeTab");
-        Assert.True(Top(driver, undo) < Top(driver, home));
-
-        ribbon.QuickAccessToolBarLocation = RibbonQuickAccessToolBarLocation.Below;
-        driver.Settle();
-        Assert.True(Top(driver, undo) > Top(driver, driver.Named<BarButton>("PasteButton")) + 40);
-        Assert.True(undo.IsEffectivelyVisible);
-
-        ribbon.QuickAccessToolBarLocation = RibbonQuickAccessToolBarLocation.Above;
-        driver.Settle();
-        Assert.True(Top(driver, undo) < Top(driver, home));
-    }
-
-    [AvaloniaFact]
     public void CustomizeMenuHidesAndShowsItemsAndMovesTheToolBar()
     {
         var driver = new RibbonViewDriver();
