@@ -240,7 +240,6 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 		base.OnKeyDown(e);
 	}
 
-
 	/// <summary>
 	/// Gets or sets the text shown while the text box is empty.
 	/// </summary>
@@ -250,10 +249,7 @@ public class BarTextBox : TextBox, ICommandSource, IVariantSizeItem, ISupportsCo
 	}
 
 	/// <summary>
-	/// Gets or sets the width that the text box asks for.
+	/// Gets the width that the text box asks for.
 	/// </summary>
-	public double RequestedWidth {
-		get => this.GetValue(RequestedWidthProperty);
-		set => this.SetValue(RequestedWidthProperty, value);
-	}
+	public double RequestedWidth => this.GetValue(RequestedWidthProperty);
 }

@@ -214,8 +214,5 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 
 		/// <summary>Sets the footer of the screen tip of the specified object.</summary>
 		public static void SetScreenTipFooter(AvaloniaObject obj, object? value) => obj.SetValue(ScreenTipFooterProperty, value);
-
-		/// <summary>Sets the header of the screen tip of the specified object.</summary>
-		public static void SetScreenTipHeader(AvaloniaObject obj, object? value) => obj.SetValue(ScreenTipHeaderProperty, value);
 	}
 }
