@@ -530,8 +530,11 @@ public partial class BarMenuItem : MenuItem, ISupportsCoerceKeyTipText, ISupport
 				// Set the restore focus flag
 				e.CanRestoreFocus = true;
 
-				// Execute click instead (note there is no child walk since the logical child elements of the MenuItem will also receive the RoutedEvent)
+				// Execute click instead (note there is no child walk since the logical child elements of the MenuItem will also receive the RoutedEvent);
+				// a menu checks its items only when they are clicked, so the item checks itself
+				this.isInvokedByKeyTip = true;
 				OnClick(new RoutedEventArgs(ClickEvent, this));
+				this.isInvokedByKeyTip = false;
 			}
 		}
 	}

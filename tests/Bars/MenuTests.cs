@@ -132,6 +132,12 @@ public class MenuTests
         Assert.True(ruler.IsChecked);
         Assert.Contains(":checked", ruler.Classes);
         Assert.Equal("Ribbon: Ruler is on.", driver.Status);
+
+        // Its key tip (Alt, V, R) toggles it too
+        driver.Key(Key.LeftAlt, RawInputModifiers.Alt);
+        driver.Type("vr");
+        Assert.False(ruler.IsChecked);
+        Assert.Equal("Ribbon: Ruler is off.", driver.Status);
     }
 
     [AvaloniaFact]
