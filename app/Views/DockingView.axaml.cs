@@ -30,7 +30,7 @@ public partial class DockingView : UserControl
     {
         documentCount++;
         var document = new DocumentWindow(Site) { Title = $"Document{documentCount}.txt", Content = new TextBox { AcceptsReturn = true, Text = $"Document {documentCount}" } };
-        document.Activate();
+        document.Activate(true);
         return document;
     }
 
@@ -61,7 +61,7 @@ public partial class DockingView : UserControl
     {
         var notes = Site.DocumentWindows.FirstOrDefault(x => x.UniqueId == NotesId)
             ?? new DocumentWindow(Site) { UniqueId = NotesId, Title = "Notes.txt", Content = new TextBox { AcceptsReturn = true, Text = "Notes" } };
-        notes.Activate();
+        notes.Activate(true);
         return notes;
     }
 
@@ -78,10 +78,10 @@ public partial class DockingView : UserControl
         if (Explorer.IsOpen)
             Explorer.Close();
         else
-            Explorer.Activate();
+            Explorer.Activate(true);
     }
 
-    private void OnActivateOutput(object? sender, RoutedEventArgs e) => Output.Activate();
+    private void OnActivateOutput(object? sender, RoutedEventArgs e) => Output.Activate(true);
 
     private void OnPropertiesToLeft(object? sender, RoutedEventArgs e) => Properties.DockTo(Site.PrimaryDockHost, Dock.Left);
 

@@ -8,30 +8,17 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 using Xunit;
+using static Tests.Docking.DockingViewHarness;
 
 namespace Tests.Docking;
 
 /// <summary>Auto-hide, standard MDI and the switcher, run in the example's docking view.</summary>
 public class AutoHideMdiSwitcherTests
 {
-    private static (Window Window, DockingView View, DockSite Site) Show()
-    {
-        var view = new DockingView();
-        var window = new Window { Content = view, Width = 1200, Height = 800 };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
-        return (window, view, view.FindControl<DockSite>("Site")!);
-    }
-
-    private static T Named<T>(DockingView view, string name) where T : Control => view.FindControl<T>(name)!;
-
     private static T Part<T>(Visual visual, string name) where T : Control => visual.GetVisualDescendants().OfType<T>().First(x => x.Name == name);
-
-    private static Point Center(Visual visual, Window window) => visual.TranslatePoint(new Point(visual.Bounds.Width / 2, visual.Bounds.Height / 2), window)!.Value;
 
     /// <summary>Runs the dispatcher, timers included, for the time given; then lets the slide-out animation finish.</summary>
     private static void Run(Window window, int milliseconds)
@@ -94,7 +81,7 @@ public class AutoHideMdiSwitcherTests
         Assert.False(host.IsAutoHidePopupOpen);
         Assert.Null(properties.ParentContainer!.GetVisualParent());
 
-        properties.Activate();
+        properties.Activate(true);
         Run(window, 250);
         var splitter = host.AutoHidePopupHost!.GetVisualChildren().OfType<SplitContainerSplitter>().Single();
         var width = host.AutoHidePopupHost.Bounds.Width;
@@ -172,7 +159,7 @@ public class AutoHideMdiSwitcherTests
         Click(window, Part<Control>(frame2, "PART_TitleBar").TranslatePoint(new Point(30, 8), window)!.Value);
         Assert.Same(document2, site.ActiveWindow);
         Assert.True(frame2.ZIndex > frame1.ZIndex);
-        document1.Activate();
+        document1.Activate(true);
         window.UpdateLayout();
         Assert.Equal(WindowState.Normal, document1.StandardMdiWindowState);
         Assert.True(frame1.ZIndex > frame2.ZIndex);
@@ -204,17 +191,17 @@ public class AutoHideMdiSwitcherTests
     public void CtrlTabOpensTheSwitcherTabAndArrowsMoveTheSelectionAndReleasingCtrlActivatesIt()
     {
         var (window, view, site) = Show();
-        Named<ToolWindow>(view, "Output").Activate();
-        Named<DocumentWindow>(view, "Document2").Activate();
-        Named<DocumentWindow>(view, "Document1").Activate();
+        Named<ToolWindow>(view, "Output").Activate(true);
+        Named<DocumentWindow>(view, "Document2").Activate(true);
+        Named<DocumentWindow>(view, "Document1").Activate(true);
         Dispatcher.UIThread.RunJobs();
 
         window.KeyPressQwerty(PhysicalKey.Tab, RawInputModifiers.Control);
         window.UpdateLayout();
         var switcher = site.GetVisualDescendants().OfType<StandardSwitcher>().Single();
         Assert.True(switcher.IsOpen && switcher.IsEffectivelyVisible);
-        string Selected() => ((DockingWindow)switcher.SelectedItem!.DataContext!).Title;
         var items = switcher.GetStackPanel()!.Children.OfType<StandardSwitcherItem>().ToArray();
+        string Selected() => ((DockingWindow)items.Single(x => x.IsSelected).DataContext!).Title;
         Assert.Equal(new[] { "Output", "Explorer", "Class View", "Properties" }, items.Where(x => Grid.GetColumn(x) == 0).Select(x => ((DockingWindow)x.DataContext!).Title));
         Assert.Equal(new[] { "Document1.txt", "Document2.txt" }, items.Where(x => Grid.GetColumn(x) == 1).Select(x => ((DockingWindow)x.DataContext!).Title));
         Assert.Equal("Document2.txt", Selected());

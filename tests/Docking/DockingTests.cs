@@ -6,37 +6,17 @@ using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Layout;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 using Xunit;
+using static Tests.Docking.DockingViewHarness;
 
 namespace Tests.Docking;
 
 /// <summary>The docking jobs, run in the example's own docking view.</summary>
 public class DockingTests
 {
-    private static (Window Window, DockingView View, DockSite Site) Show()
-    {
-        var view = new DockingView();
-        var window = new Window { Content = view, Width = 1200, Height = 800 };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
-        return (window, view, view.FindControl<DockSite>("Site")!);
-    }
-
-    private static T Named<T>(DockingView view, string name) where T : Control => view.FindControl<T>(name)!;
-
-    private static void Settle(Window window)
-    {
-        Dispatcher.UIThread.RunJobs();
-        window.UpdateLayout();
-    }
-
-    private static Point Center(Visual visual, Window window) => visual.TranslatePoint(new Point(visual.Bounds.Width / 2, visual.Bounds.Height / 2), window)!.Value;
-
     [AvaloniaFact]
     public void SplitterDragResizesTheDockedToolWindows()
     {
@@ -101,7 +81,7 @@ public class DockingTests
 
         Assert.True(output.Close());
         Assert.False(output.IsOpen);
-        output.Activate();
+        output.Activate(true);
         Settle(window);
         Assert.True(output.IsOpen);
         Assert.True(output.IsActive);
@@ -124,7 +104,7 @@ public class DockingTests
         Assert.Equal("Properties", title.Text);
         Assert.True(container.GetVisualDescendants().OfType<Control>().Single(x => x.Name == "PART_TitleBar").IsVisible);
 
-        properties.Activate();
+        properties.Activate(true);
         Settle(window);
         Assert.True(container.IsActive);
         Assert.Contains(":active", container.Classes);
@@ -240,7 +220,7 @@ public class DockingTests
         Settle(window);
         Assert.Equal(new DockingWindow[] { Named<ToolWindow>(view, "ClassView") }, container.Windows);
 
-        explorer.Activate();
+        explorer.Activate(true);
         Settle(window);
         Assert.Same(container, explorer.ParentContainer);
         Assert.Equal(0, explorer.GetIndexInContainer());

@@ -4,34 +4,17 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
 using Xunit;
+using static Tests.Docking.DockingViewHarness;
 
 namespace Tests.Docking;
 
 /// <summary>Floating tool windows and docking them back by dragging onto dock guides, in the example's docking view.</summary>
 public class FloatingTests
 {
-    private static (Window Window, DockingView View, DockSite Site) Show()
-    {
-        var view = new DockingView();
-        var window = new Window { Content = view, Width = 1200, Height = 800 };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
-        return (window, view, view.FindControl<DockSite>("Site")!);
-    }
-
-    private static void Settle(params Window[] windows)
-    {
-        Dispatcher.UIThread.RunJobs();
-        foreach (var window in windows)
-            window.UpdateLayout();
-    }
-
     private static Window FloatingWindow(Control control) => (Window)TopLevel.GetTopLevel(control)!;
 
     private static Control TitleBar(DockingWindow window) => window.ParentContainer!.GetVisualDescendants().OfType<Control>().Single(x => x.Name == "PART_TitleBar");

@@ -4,32 +4,16 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
-using ExampleApp.Views;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using Xunit;
+using static Tests.Docking.DockingViewHarness;
 
 namespace Tests.Docking;
 
 /// <summary>Saving and restoring the docking layout, in the example's docking view.</summary>
 public class LayoutSerializationTests
 {
-    private static (Window Window, DockingView View, DockSite Site) Show()
-    {
-        var view = new DockingView();
-        var window = new Window { Content = view, Width = 1200, Height = 800 };
-        window.Show();
-        Dispatcher.UIThread.RunJobs();
-        return (window, view, view.FindControl<DockSite>("Site")!);
-    }
-
-    private static void Settle(Window window)
-    {
-        Dispatcher.UIThread.RunJobs();
-        window.UpdateLayout();
-    }
-
     private static double Left(Control control) => control.TranslatePoint(default, TopLevel.GetTopLevel(control)!)!.Value.X;
 
     private static void Run(DockSite site, ToolWindow toolWindow, string menuItemName)
@@ -51,7 +35,7 @@ public class LayoutSerializationTests
 
         Run(site, properties, "UICommandMakeDockedWindowText");
         Run(site, output, "UICommandMakeDockedWindowText");
-        explorer.Activate();
+        explorer.Activate(true);
         classView.DockTo(site.PrimaryDockHost, Dock.Right);
         Settle(window);
         Assert.False(properties.IsFloating);
@@ -68,7 +52,7 @@ public class LayoutSerializationTests
         Assert.Equal(saved, view.SaveLayout());
 
         // The closed window's breadcrumb came back with the layout: it reopens beside Class View, where it was
-        explorer.Activate();
+        explorer.Activate(true);
         Settle(window);
         Assert.Equal(new DockingWindow[] { explorer, classView }, classView.ParentContainer!.Windows);
     }

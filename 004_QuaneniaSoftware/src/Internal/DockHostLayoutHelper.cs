@@ -119,10 +119,10 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>Gives the window the size and position that the host holds, centred over the site when it holds none.</summary>
 		protected void CorrectInitialWindowState()
 		{
-			var size = DockHost.wuB();
+			var size = DockHost.GetFloatingWindowSize();
 			chromedWindow.Width = Math.Max(100, size.Width);
 			chromedWindow.Height = Math.Max(60, size.Height);
-			var location = DockHost.Iu8();
+			var location = DockHost.GetFloatingWindowLocation();
 			var dockSite = DockSite;
 			if (dockSite != null && TopLevel.GetTopLevel(dockSite) is { } topLevel)
 			{

@@ -38,13 +38,13 @@ internal class DockManager
 			{
 				if (targetWindow.drO is TabbedMdiContainer container)
 				{
-					dockingWindow.ContainerDockedSize = container.Ep0();
+					dockingWindow.ContainerDockedSize = container.DockedSize;
 					if ((index == 0) && (!this.dockSite.AreNewTabsInsertedBeforeExistingTabs)) index = container.Windows.Count;
 					index = Math.Max(0, Math.Min(container.Windows.Count, index));
 					container.Windows.Insert(index, dockingWindow);
 
 					var dockHost = container.DockHost;
-					this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.B5f(), dockHost);
+					this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.StateCore, dockHost);
 					if (dockHost != null) this.InvalidateDockHost(dockHost);
 					return true;
 				}
@@ -56,15 +56,15 @@ internal class DockManager
 				var targetToolWindow = target as ToolWindow ?? (target as ToolWindowContainer)?.Windows?.FirstOrDefault() as ToolWindow;
 				if (targetToolWindow?.IsCurrentlyOpen == true)
 				{
-					if (targetToolWindow.Jei is ToolWindowContainer container)
+					if (targetToolWindow.ParentContainer is ToolWindowContainer container)
 					{
-						dockingWindow.ContainerDockedSize = container.Ep0();
+						dockingWindow.ContainerDockedSize = container.DockedSize;
 						if ((index == 0) && (!this.dockSite.AreNewTabsInsertedBeforeExistingTabs)) index = container.Windows.Count;
 						index = Math.Max(0, Math.Min(container.Windows.Count, index));
 						container.Windows.Insert(index, toolWindow);
 
 						var dockHost = container.DockHost;
-						this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.B5f(), dockHost);
+						this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.StateCore, dockHost);
 						if (dockHost != null) this.InvalidateDockHost(dockHost);
 						return true;
 					}
@@ -87,7 +87,7 @@ internal class DockManager
 				var toolWindow = window as ToolWindow;
 				if (toolWindow != null)
 				{
-					var container = toolWindow.Jei;
+					var container = toolWindow.ParentContainer;
 					if (container != null)
 					{
 						var dockHost = container.DockHost;
@@ -191,14 +191,14 @@ internal class DockManager
 			if (dockPane != null)
 			{
 				var allWindowsToIgnore = (windowsToIgnore != null) ? windowsToIgnore.ToArray() : [];
-				var candidates = TreeSearch.FindDescendants<DockingWindow>(dockPane, x => (x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide))
+				var candidates = TreeSearch.FindDescendants<DockingWindow>(dockPane, x => (x != window) && !allWindowsToIgnore.Contains(x) && (x.StateCore != DockingWindowState.AutoHide))
 					.Select(x => x.GetNode())
 					.OrderByDescending(x => x.LastActiveDateTime);
 				var newActiveWindow = candidates.FirstOrDefault();
 
 				if (newActiveWindow == null)
 				{
-					candidates = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => ((x != window) && !allWindowsToIgnore.Contains(x) && (x.B5f() != DockingWindowState.AutoHide)))
+					candidates = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => ((x != window) && !allWindowsToIgnore.Contains(x) && (x.StateCore != DockingWindowState.AutoHide)))
 						.Select(x => x.GetNode())
 						.OrderByDescending(x => x.LastActiveDateTime);
 					newActiveWindow = candidates.FirstOrDefault();
@@ -301,7 +301,7 @@ internal class DockManager
 							// Match any given child size if open
 							var dockedSize = (unhostedContainer is IDockedContainer containerBase)
 								? containerBase.DockedSize
-								: windowTabGroup.Ep0();
+								: windowTabGroup.DockedSize;
 
 							// Move any open windows to the new group
 							foreach (var openWindow in TreeSearch.FindDescendants<DockingWindow>(unhostedContainer, null).Select(x => x.GetNode()).ToArray())
@@ -546,7 +546,7 @@ internal class DockManager
 				{
 					floatingSize = (targetWindow.ParentContainer is DockingWindowContainerBase parentContainer && parentContainer.Bounds.Width > 0 && parentContainer.Bounds.Height > 0 
 						? new Size( Math.Max(Math.Min(100, targetWindow.ContainerMaxSizeResolved.Width), parentContainer.Bounds.Width),  Math.Max(Math.Min(100, targetWindow.ContainerMaxSizeResolved.Height), parentContainer.Bounds.Height))
-						: targetWindow.f5y());
+						: targetWindow.ContainerDockedSize);
 
 					if (isToolWindows)
 					{
@@ -574,7 +574,7 @@ internal class DockManager
 					{
 						this.RemoveFromContainer(window);
 						toolWindowContainer.Windows.Add(window);
-						this.RemoveBreadcrumb(window.UniqueId, window.B5f(), floatingDockHost);
+						this.RemoveBreadcrumb(window.UniqueId, window.StateCore, floatingDockHost);
 					}
 				}
 				else
@@ -598,7 +598,7 @@ internal class DockManager
 								{
 									this.RemoveFromContainer(window);
 									documentTabContainer.Windows.Add(window);
-									this.RemoveBreadcrumb(window.UniqueId, window.B5f(), floatingDockHost);
+									this.RemoveBreadcrumb(window.UniqueId, window.StateCore, floatingDockHost);
 								}
 							}
 							else
@@ -640,10 +640,10 @@ internal class DockManager
 		if (dockHost != null)
 		{
 			var pane = dockHost.Child as SplitContainer;
-			if (pane?.Wsv() == true)
+			if (pane?.ContainsWorkspace == true)
 			{
 				var orientation = (side == Dock.Left) || (side == Dock.Right) ? Orientation.Horizontal : Orientation.Vertical;
-				if (pane.Orientation != orientation) pane = pane.Children.OfType<SplitContainer>().FirstOrDefault(x => x.Orientation == orientation && x.Wsv());
+				if (pane.Orientation != orientation) pane = pane.Children.OfType<SplitContainer>().FirstOrDefault(x => x.Orientation == orientation && x.ContainsWorkspace);
 			}
          
 			if (pane != null)
@@ -737,11 +737,11 @@ internal class DockManager
 	{
 		if (window != null)
 		{
-			var newState = state ?? window.B5f();
+			var newState = state ?? window.StateCore;
 			var newTarget = target as DockHost;
 			if (window.IsCurrentlyOpen)
 			{
-				if ((newTarget == null) && (window.B5f() != newState))
+				if ((newTarget == null) && (window.StateCore != newState))
 				{
 					var originalDockHost = window.DockHost;
 					if (originalDockHost != null)
@@ -1015,7 +1015,7 @@ internal class DockManager
 
 	private void NotifyStateChanges()
 	{
-		var windows = this.originalWindowStates.Where(x => x.Key.B5f() != x.Value.State)
+		var windows = this.originalWindowStates.Where(x => x.Key.StateCore != x.Value.State)
 			.Select(x => x.Key)
 			.ToArray();
 
@@ -1080,19 +1080,19 @@ internal class DockManager
 			var dockPane = window.DockHost;
 			this.InvalidateDockHost(dockPane);
 
-			switch (window.B5f())
+			switch (window.StateCore)
 			{
 				case DockingWindowState.Docked:
 				case DockingWindowState.AutoHide:
 					if (window is ToolWindow toolWindow)
 					{
-						this.RemoveBreadcrumb(window.UniqueId, window.B5f(), dockPane);
-						if ((window.B5f() == DockingWindowState.AutoHide) && (this.dockSite.AutoHidePopupToolWindow == window))
+						this.RemoveBreadcrumb(window.UniqueId, window.StateCore, dockPane);
+						if ((window.StateCore == DockingWindowState.AutoHide) && (this.dockSite.AutoHidePopupToolWindow == window))
 						{
 							this.dockSite.fVU(true);
 						}
 						
-						var container = toolWindow.Jei;
+						var container = toolWindow.ParentContainer;
 						if (container != null)
 						{
 							container.Qpq(toolWindow);
@@ -1106,7 +1106,7 @@ internal class DockManager
 						var mdiHost = mdiContainer.MdiHost;
 						if (mdiHost != null)
 						{
-							this.RemoveBreadcrumb(window.UniqueId, window.B5f(), dockPane);
+							this.RemoveBreadcrumb(window.UniqueId, window.StateCore, dockPane);
 							mdiHost.Remove(window, true);
 							if (mdiHost is Layoutable layoutable) layoutable.UpdateLayout();
 						}
@@ -1146,7 +1146,7 @@ internal class DockManager
 		if (!string.IsNullOrEmpty(windowGroupName))
 		{
 			// Find most recent window in group to determine default location based on
-			eventArgs.Target = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => (x != window) && x.IsCurrentlyOpen && (x.B5f() == state) && (x.WindowGroupName == windowGroupName))
+			eventArgs.Target = TreeSearch.FindDescendants<DockingWindow>(this.dockSite, x => (x != window) && x.IsCurrentlyOpen && (x.StateCore == state) && (x.WindowGroupName == windowGroupName))
 				.OrderByDescending(x => x.GetNode().LastActiveDateTime)
 				.Select(x => x.GetNode())
 				.FirstOrDefault();
@@ -1349,7 +1349,7 @@ internal class DockManager
 	private void UpdatePrimaryDocument()
 	{
 		var activeWindow = this.dockSite.ActiveWindow;
-		if ((activeWindow != null) && (this.dockSite.PrimaryDocument != activeWindow) && activeWindow.IsCurrentlyOpen && (activeWindow.B5f() == DockingWindowState.Document)) this.dockSite.PrimaryDocument = activeWindow;
+		if ((activeWindow != null) && (this.dockSite.PrimaryDocument != activeWindow) && activeWindow.IsCurrentlyOpen && (activeWindow.StateCore == DockingWindowState.Document)) this.dockSite.PrimaryDocument = activeWindow;
 	}
 
 	public void Qco(DockingWindow window, bool setActive)
@@ -1402,7 +1402,7 @@ internal class DockManager
 					foreach (var window in windowsArray)
 					{
 						// No updating required if the tool window is already auto-hidden on that side
-						var oldContainer = window.Jei;
+						var oldContainer = window.ParentContainer;
 						var oldSide = oldContainer?.AutoHideSide;
 						if (oldSide != eventSide) 
 						{
@@ -1439,7 +1439,7 @@ internal class DockManager
 			if (args.Cancel == false)
 			{
 				// Nothing to do if already auto-hidden on the desired side
-				var restoredContainer = window.Jei;
+				var restoredContainer = window.ParentContainer;
 				if (restoredContainer != null)
 				{
 					var restoredSide = restoredContainer.AutoHideSide;
@@ -1561,7 +1561,7 @@ internal class DockManager
 		return success;
 	}
 
-	public bool IsDocumentWindow(DockingWindow window) => window?.B5f() == DockingWindowState.Document;
+	public bool IsDocumentWindow(DockingWindow window) => window?.StateCore == DockingWindowState.Document;
 
 	public void BcF(DockingWindow window)
 	{
@@ -1631,7 +1631,7 @@ internal class DockManager
 						if ((activeWindow != null) && oldWindows.Any(x => x == activeWindow))
 						{
 							reactivate = true;
-							FocusHelper.jfk(targetOldPane);
+							FocusHelper.SetFocus(targetOldPane);
 						}
 
 						var desiredState = newDockPane.GetState(side);
@@ -1750,7 +1750,7 @@ internal class DockManager
 
 				foreach (var window in windowsArray)
 				{
-					if (window.IsCurrentlyOpen && (window.B5f() == state))
+					if (window.IsCurrentlyOpen && (window.StateCore == state))
 					{
 						var currentOldTarget = window.DockHost;
 						if (((currentOldTarget == null) || currentOldTarget.Kdk()) && ((target == null) || ((object)window.drO == target))) continue;
@@ -1793,7 +1793,7 @@ internal class DockManager
 				var shouldReactivate = (active == window);
 				if (active == window)
 				{
-					FocusHelper.jfk(targetHost);
+					FocusHelper.SetFocus(targetHost);
 				}
 
 				this.RemoveBreadcrumb(window.UniqueId, target.GetState(dock), targetHost);
@@ -1822,7 +1822,7 @@ internal class DockManager
 		{
 			// Already open in the requested state
 			var wasOpen = toolWindow.IsCurrentlyOpen;
-			if (wasOpen && toolWindow.B5f() == state && target == null)
+			if (wasOpen && toolWindow.StateCore == state && target == null)
 			{
 				var targetPane = toolWindow.DockHost;
 				if (targetPane == null || targetPane.Kdk()) return;
@@ -1897,7 +1897,7 @@ internal class DockManager
 			{
 				if (position == null && size == null)
 				{
-					if (!targetWindow.IsCurrentlyOpen && (targetWindow.B5f() == DockingWindowState.Docked) && (windows.Count() == 1))
+					if (!targetWindow.IsCurrentlyOpen && (targetWindow.StateCore == DockingWindowState.Docked) && (windows.Count() == 1))
 					{
 						var id = targetWindow.UniqueId;
 						foreach (var item in TreeSearch.FindDescendants<DockingWindowLayout>(this.dockSite, x => x.UniqueId == id))
@@ -1965,10 +1965,10 @@ internal class DockManager
 						this.TrackWindow(window);
 						processor.RemoveFromContainer(window);
 
-						if (onlyRemove & allowTabbed) window.ContainerDockedSize = newDockPane.wuB();
+						if (onlyRemove & allowTabbed) window.ContainerDockedSize = newDockPane.GetFloatingWindowSize();
 						unhostedContainer.Windows.Add(window);
 
-						if (!onlyRemove) this.RemoveBreadcrumb(window.UniqueId, window.B5f(), targetDockHost);
+						if (!onlyRemove) this.RemoveBreadcrumb(window.UniqueId, window.StateCore, targetDockHost);
 						window.p5O();
 					}
 					else if (windowGroup is DockingWindowLayout group)
@@ -1994,7 +1994,7 @@ internal class DockManager
 			}
 
 			this.U2D();
-			newDockPane.Ouu(Vector.Zero, e, dragOffset);
+			newDockPane.BeginFloatingWindowDrag(Vector.Zero, e, dragOffset);
 		}
 	}
 
@@ -2029,7 +2029,7 @@ internal class DockManager
 			// Create the new floating dock host that remembers the original one
 			var newDockPane = this.dockSite.GVt();
 			newDockPane.hdP(originalDockPane);
-			newDockPane.ndF(dockingWindow.B5f());
+			newDockPane.ndF(dockingWindow.StateCore);
 			this.InvalidateDockHost(newDockPane);
 			this.dockSite.rV9(newDockPane, originalControl, startPoint, allowTabbed);
 
@@ -2053,7 +2053,7 @@ internal class DockManager
 						var targetContainer = this.dockSite.eVa(targetDockHost);
 						targetDockHost.Child = targetContainer;
 						targetContainer.Windows.Add(toolWindow);
-						this.RemoveBreadcrumb(toolWindow.UniqueId, toolWindow.B5f(), targetDockHost);
+						this.RemoveBreadcrumb(toolWindow.UniqueId, toolWindow.StateCore, targetDockHost);
 						dockingWindow.p5O();
 
 						if (!wasOpen) this.dockSite.fVM([dockingWindow]);
@@ -2061,7 +2061,7 @@ internal class DockManager
 					else if (allowTabbed) 
 					{
 						// Keep the size of the new host
-						dockingWindow.ContainerDockedSize = newDockPane.wuB();
+						dockingWindow.ContainerDockedSize = newDockPane.GetFloatingWindowSize();
 					}
 
 					return dockingWindow;
@@ -2095,7 +2095,7 @@ internal class DockManager
 								floatingTabbedMdiHost.Child = documentTabContainer;
 								documentTabContainer.Windows.Add(dockingWindow);
 
-								this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.B5f(), targetDockHost);
+								this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.StateCore, targetDockHost);
 								dockingWindow.p5O();
 								if (!wasOpen) this.dockSite.fVM([dockingWindow]);
 							}
@@ -2104,7 +2104,7 @@ internal class DockManager
 					else if (allowTabbed) 
 					{
 						// Keep the size of the new host
-						dockingWindow.ContainerDockedSize = newDockPane.wuB();
+						dockingWindow.ContainerDockedSize = newDockPane.GetFloatingWindowSize();
 					}
 
 					return dockingWindow;
@@ -2124,7 +2124,7 @@ internal class DockManager
 			}
 
 			this.U2D();
-			newDockPane.Ouu(Vector.Zero, e, dragOffset);
+			newDockPane.BeginFloatingWindowDrag(Vector.Zero, e, dragOffset);
 		}
 	}
 
@@ -2140,8 +2140,8 @@ internal class DockManager
 				this.InvalidateDockHost(pane);
 
 				var floatingDockHost = this.dockSite.GVt();
-				floatingDockHost.qui(pane.Iu8());
-				floatingDockHost.Uut(pane.wuB());
+				floatingDockHost.qui(pane.GetFloatingWindowLocation());
+				floatingDockHost.Uut(pane.GetFloatingWindowSize());
 
 				this.InvalidateDockHost(floatingDockHost);
 
@@ -2176,7 +2176,7 @@ internal class DockManager
 			var wasOpen = window.IsCurrentlyOpen;
 
 			// Nothing to do if already open as a document in the requested host
-			if (wasOpen && window.B5f() == DockingWindowState.Document)
+			if (wasOpen && window.StateCore == DockingWindowState.Document)
 			{
 				if ((target == null) || ((target == desiredDockHost) && (window.DockHost == desiredDockHost))) return false;
 			}
@@ -2296,7 +2296,7 @@ internal class DockManager
 			if (window == null) throw new ArgumentNullException(nameof(window));
 
 			this.DockHost = window.DockHost;
-			this.State = window.B5f();
+			this.State = window.StateCore;
 		}
 
 		// Public Properties

@@ -324,15 +324,6 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Gives focus to the dock host itself, so that focus stays in the host while its focused window moves.
-		/// </summary>
-		/// <param name="dockHost">The <see cref="DockHost"/> to focus.</param>
-		public static void jfk(DockHost dockHost)
-		{
-			dockHost?.Focus();
-		}
-
-		/// <summary>
 		/// Updates the dock site to identify the last active docking site.
 		/// </summary>
 		/// <param name="container">The <see cref="IDockingWindowContainer"/> which just became the active container.</param>

@@ -51,7 +51,7 @@ internal class ToolWindowContainerResizer : h4O
 
 	public override Control vHJ()
 	{
-		return dockHost.Tuc() ?? dockHost;
+		return dockHost.Child ?? dockHost;
 	}
 
 	public ToolWindowContainerResizer(DockHost dockHost, IDockGuideElement splitter, Dock dock, bool resizeImmediately, bool useHostedPopups)
@@ -72,8 +72,8 @@ internal class ToolWindowContainerResizer : h4O
 		Size hostSize = vHJ().Bounds.Size;
 		Rect bounds = T4h.GetBounds();
 		DockingWindow selectedWindow = toolWindowContainer.SelectedWindow;
-		Size minSize = selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.Ppa();
-		Size maxSize = selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.Xpx();
+		Size minSize = selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.MinSize;
+		Size maxSize = selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.MaxSize;
 		double minExtent = System.Math.Max(0.0, System.Math.Min(T4h.GetSizeExtent(hostSize) - 15.0 - T4h.GetSizeExtent(bounds), T4h.GetSizeExtent(minSize)));
 		double maxExtent = System.Math.Max(0.0, System.Math.Min(T4h.GetSizeExtent(hostSize) - 15.0 - T4h.GetSizeExtent(bounds), T4h.GetSizeExtent(maxSize)));
 		switch (dock)

@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Internal
 		private readonly DockPreview preview = new DockPreview { IsVisible = false };
 		private readonly Canvas guidePanel = new Canvas();
 		private readonly FloatPreview floatPreview = new FloatPreview();
-		private Window floatPopup;
+		private DockingOverlayPopup floatPopup;
 		private KeyModifiers keyModifiers;
 		private PixelPoint? pointerScreenPosition;
 		private DockingOverlayPopup popup;
@@ -111,7 +111,7 @@ namespace QuaneniaSoftware.Internal
 				if (hit != null && SelectedTarget == null)
 				{
 					SelectedTarget = hit;
-					preview.Geometry = new RectangleGeometry(GetPreviewBounds(guide.IsInner ? containerBounds : hostBounds, hit.Side, dragged.wuB()));
+					preview.Geometry = new RectangleGeometry(GetPreviewBounds(guide.IsInner ? containerBounds : hostBounds, hit.Side, dragged.GetFloatingWindowSize()));
 					preview.IsVisible = true;
 				}
 			}
@@ -150,22 +150,17 @@ namespace QuaneniaSoftware.Internal
 				floatPopup = null;
 				return;
 			}
+			// An overlay of the site whose padding (negative inside the site) gives it the place and size of the floating window
 			var dragged = layoutHelper.DockHost;
-			var size = dragged.wuB();
-			var position = dockSite.PointToScreen(dragged.Iu8() ?? default);
+			var bounds = new Rect(dragged.GetFloatingWindowLocation() ?? default, dragged.GetFloatingWindowSize());
+			var padding = new Thickness(-bounds.X, -bounds.Y, bounds.Right - dockSite.Bounds.Width, bounds.Bottom - dockSite.Bounds.Height);
 			if (floatPopup == null)
 			{
-				floatPopup = new Window
-				{
-					Background = Brushes.Transparent, CanResize = false, Content = floatPreview, Focusable = false, IsHitTestVisible = false, ShowActivated = false,
-					ShowInTaskbar = false, SystemDecorations = SystemDecorations.None, Topmost = true, TransparencyLevelHint = new[] { WindowTransparencyLevel.Transparent },
-					WindowStartupLocation = WindowStartupLocation.Manual, Position = position, Width = size.Width, Height = size.Height,
-				};
-				floatPopup.Show();
+				floatPopup = new DockingOverlayPopup(dockSite, floatPreview, false, true, true) { PopupPadding = padding };
+				floatPopup.ShowDrag();
 			}
-			floatPopup.Position = position;
-			floatPopup.Width = size.Width;
-			floatPopup.Height = size.Height;
+			floatPopup.PopupPadding = padding;
+			floatPopup.UpdateDragPosition();
 		}
 
 		/// <summary>Places the outer guides at the sides of the bounds, or the inner guides as a cross at their center.</summary>

@@ -66,9 +66,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets whether the tab item sets its own header, so that it keeps its own values when it is its own item.</summary>
 		internal bool MIX() => IsSet(HeaderProperty);
 
-		/// <summary>Raises the <see cref="CloseRequested"/> event.</summary>
-		public void RequestClose() => RaiseEvent(new RoutedEventArgs(CloseRequestedEvent, this));
-
 		/// <inheritdoc/>
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
 		{
@@ -83,7 +80,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		private void OnCloseButtonClick(object sender, RoutedEventArgs e)
 		{
 			e.Handled = true;
-			RequestClose();
+			RaiseEvent(new RoutedEventArgs(CloseRequestedEvent, this));
 		}
 	}
 }

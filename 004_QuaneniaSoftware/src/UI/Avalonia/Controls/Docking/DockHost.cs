@@ -217,7 +217,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		#region Methods
 
 		/// <summary>Starts dragging the floating window of the host.</summary>
-		public void BeginFloatingWindowDrag(Vector offset, PointerPressedEventArgs e, PixelPoint? launchWindowPosition) => Ouu(offset, e, launchWindowPosition);
+		public void BeginFloatingWindowDrag(Vector offset, PointerPressedEventArgs e, PixelPoint? launchWindowPosition) => LayoutHelper?.BeginDrag(e, launchWindowPosition);
 
 		/// <summary>Closes the auto-hide popup.</summary>
 		public void CloseAutoHidePopup(bool immediate, bool restoreFocus)
@@ -351,7 +351,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Opens the auto-hide popup of the tool window: its container slides out from the side of its tab.</summary>
 		internal void KTa(ToolWindow toolWindow)
 		{
-			var container = toolWindow?.Jei;
+			var container = toolWindow?.ParentContainer;
 			if (GetDockSideForAutoHide(container) is not { } side || dockSite?.IsAutoHidePopupAllowed() == false)
 				return;
 			RemoveAutoHidePopupContainer();
@@ -419,9 +419,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Sets the host from which a floating drag host came.</summary>
 		internal void hdP(DockHost dockHost) => originDockHost = dockHost;
 
-		/// <summary>Gets the location of the floating window.</summary>
-		internal Point? Iu8() => floatingLocation;
-
 		/// <summary>Gets whether the floating window of the host waits to be shown.</summary>
 		internal bool idn() => isFloating && deferredContent == null && !IsEmpty && LayoutHelper != null && FloatingWindow?.IsVisible != true;
 
@@ -450,9 +447,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Updates the floating window of the host.</summary>
 		internal void NuT() => LayoutHelper?.Refresh();
 
-		/// <summary>Starts a drag of the floating window.</summary>
-		internal void Ouu(Vector offset, PointerPressedEventArgs e, PixelPoint? launchWindowPosition) => LayoutHelper?.BeginDrag(e, launchWindowPosition);
-
 		/// <summary>Shows the floating window.</summary>
 		internal void quF(bool activate) => LayoutHelper?.ShowChromedWindow(false, activate, false);
 
@@ -466,9 +460,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			InvalidateMeasure();
 		}
 
-		/// <summary>Gets the element whose size bounds an auto-hide resize.</summary>
-		internal Control Tuc() => child;
-
 		/// <summary>Suspends or resumes layout change notifications while the child is replaced.</summary>
 		internal void uum(bool suspend) => suspendCount += suspend ? 1 : -1;
 
@@ -477,9 +468,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 
 		/// <summary>Gets whether the host holds deferred drag content.</summary>
 		internal bool WdN() => deferredContent != null;
-
-		/// <summary>Gets the size of the floating window.</summary>
-		internal Size wuB() => floatingSize;
 
 		/// <summary>Marks the host as the primary host of the site.</summary>
 		internal void MakePrimary(DockSite site)

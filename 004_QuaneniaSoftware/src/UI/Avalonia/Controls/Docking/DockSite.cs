@@ -124,7 +124,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 					value.SetIsActive(true);
 					if (value.ParentContainer is { } newContainer)
 						newContainer.IsActive = true;
-					if (value.IsCurrentlyOpen && value.B5f() == DockingWindowState.Document)
+					if (value.IsCurrentlyOpen && value.StateCore == DockingWindowState.Document)
 						PrimaryDocument = value;
 					RaiseEvent(new DockingWindowEventArgs { RoutedEvent = WindowActivatedEvent, Window = value });
 				}
@@ -297,7 +297,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		{
 			if (toolWindow == null)
 				return null;
-			var state = toolWindow.B5f();
+			var state = toolWindow.StateCore;
 			var items = new[]
 			{
 				CreateMenuItem(SRName.UICommandMakeDockedWindowText, toolWindow.DockCommand, toolWindow.CanDockResolved && (state != DockingWindowState.Docked || toolWindow.IsFloating)),
@@ -400,13 +400,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal DockHostLayoutHelper rV9(DockHost dockHost, Control origin, Vector offset, bool isDeferred)
 		{
 			var layoutHelper = dockHost.LayoutHelper ??= new DockHostLayoutHelper10(dockHost);
-			if (origin != null && dockHost.Iu8() == null && TopLevel.GetTopLevel(origin) != null)
+			if (origin != null && dockHost.GetFloatingWindowLocation() == null && TopLevel.GetTopLevel(origin) != null)
 			{
 				dockHost.qui(this.PointToClient(origin.PointToScreen(default)) + offset);
 				dockHost.Uut(origin.Bounds.Size);
 				layoutHelper.DragOffset = offset;
 			}
-			else if (origin == null && offset != default && dockHost.Iu8() == null)
+			else if (origin == null && offset != default && dockHost.GetFloatingWindowLocation() == null)
 				dockHost.qui((Point)offset);
 			return layoutHelper;
 		}
@@ -466,7 +466,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the open documents.</summary>
-		internal IEnumerable<DockingWindow> vL4() => OL6().Where(x => x.B5f() == DockingWindowState.Document);
+		internal IEnumerable<DockingWindow> vL4() => OL6().Where(x => x.StateCore == DockingWindowState.Document);
 
 		/// <summary>Gets the open windows.</summary>
 		internal IEnumerable<DockingWindow> OL6() => toolWindows.Cast<DockingWindow>().Concat(documentWindows).Where(x => x.IsCurrentlyOpen).ToArray();

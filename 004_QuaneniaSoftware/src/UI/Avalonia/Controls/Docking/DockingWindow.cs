@@ -305,21 +305,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			DockSite?.DockingManager.lcq(this, target, side);
 		}
 
-		/// <summary>Activates the window and gives it focus.</summary>
-		public void Activate() => Activate(true);
-
 		/// <summary>Closes the window.</summary>
 		/// <returns><c>true</c> if the window was closed; <c>false</c> if the close was cancelled.</returns>
 		public bool Close()
 		{
 			var dockSite = DockSite;
 			return dockSite != null && dockSite.DockingManager.Close(this, UY2.Undefined, false, true);
-		}
-
-		/// <summary>Opens the window at its last or default location without activating it.</summary>
-		public void Open()
-		{
-			DockSite?.DockingManager.pcW(this);
 		}
 
 		/// <summary>Gets the size that the container of the window has, or last had, when docked.</summary>
@@ -329,7 +320,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public int GetIndexInContainer() => container?.Windows.ToList().IndexOf(this) ?? -1;
 
 		/// <inheritdoc/>
-		public DockingWindowState GetState(Dock? side) => side == null ? B5f() : (this is ToolWindow ? DockingWindowState.Docked : DockingWindowState.Document);
+		public DockingWindowState GetState(Dock? side) => side == null ? StateCore : (this is ToolWindow ? DockingWindowState.Docked : DockingWindowState.Document);
 
 		/// <summary>Recomputes <see cref="CanAttachResolved"/>.</summary>
 		public void UpdateCanAttachResolved() => CanAttachResolved = CanAttach ?? true;
@@ -343,9 +334,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Recomputes <see cref="CanDragTabResolved"/>.</summary>
 		public void UpdateCanDragTabResolved() => CanDragTabResolved = CanDragTab ?? true;
 
-		/// <summary>Gets the state of the window, or the state it had when last open.</summary>
-		internal DockingWindowState B5f() => StateCore;
-
 		/// <summary>Sets the container in which the window is open, or <c>null</c> when it is removed.</summary>
 		internal void SetContainer(IDockingWindowContainer newContainer)
 		{
@@ -353,9 +341,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (newContainer is DockingWindowContainerBase containerBase)
 				StateCore = containerBase.State;
 		}
-
-		/// <summary>Gets the default size of the window when it floats.</summary>
-		internal Size f5y() => ContainerDockedSize;
 
 		/// <summary>Refreshes the state of the window after it was moved.</summary>
 		internal void p5O()

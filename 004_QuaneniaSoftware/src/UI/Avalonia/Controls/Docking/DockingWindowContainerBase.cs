@@ -338,9 +338,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			return true;
 		}
 
-		/// <summary>Gets the size of the container when docked.</summary>
-		internal Size Ep0() => DockedSize;
-
 		/// <summary>Gets whether the container must be kept: it holds windows or breadcrumbs.</summary>
 		internal bool jpN() => nodes.Count > 0;
 
@@ -356,12 +353,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (selectedWindow == null && windows.Count > 0)
 				SelectedWindow = windows[0];
 		}
-
-		/// <summary>Gets the smallest size of the container.</summary>
-		internal Size Ppa() => MinSize;
-
-		/// <summary>Gets the largest size of the container.</summary>
-		internal Size Xpx() => MaxSize;
 
 		/// <inheritdoc/>
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)

@@ -2,20 +2,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using global::Avalonia.Controls;
-using global::Avalonia.Input;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 {
 	/// <summary>
-	/// Creates the menus and menu items that docking controls show; replace <see cref="Current"/> to change them.
+	/// Creates the menus and menu items that docking controls show.
 	/// </summary>
 	public class MenuFactory
 	{
-		/// <summary>Gets or sets the factory in use.</summary>
-		public static MenuFactory Current { get; set; } = new MenuFactory();
+		/// <summary>Gets the factory in use.</summary>
+		public static MenuFactory Current { get; } = new MenuFactory();
 
 		/// <summary>Creates a menu flyout holding the items of the options.</summary>
-		public virtual MenuFlyout CreateMenuFlyout(MenuFactoryCreateMenuFlyoutOptions options)
+		public MenuFlyout CreateMenuFlyout(MenuFactoryCreateMenuFlyoutOptions options)
 		{
 			var flyout = new MenuFlyout();
 			foreach (var item in options?.MenuItems ?? Enumerable.Empty<Control>())
@@ -24,8 +23,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Creates a menu item from the options.</summary>
-		public virtual MenuItem CreateMenuItem(MenuFactoryCreateMenuItemOptions options)
-			=> new MenuItem { Name = options?.Name, Header = options?.Label, Command = options?.Command, CommandParameter = options?.CommandParameter, InputGesture = options?.InputGesture };
+		public MenuItem CreateMenuItem(MenuFactoryCreateMenuItemOptions options)
+			=> new MenuItem { Name = options?.Name, Header = options?.Label, Command = options?.Command };
 	}
 
 	/// <summary>
@@ -44,12 +43,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	{
 		/// <summary>Gets or sets the command.</summary>
 		public ICommand Command { get; set; }
-
-		/// <summary>Gets or sets the command parameter.</summary>
-		public object CommandParameter { get; set; }
-
-		/// <summary>Gets or sets the key gesture shown beside the label.</summary>
-		public KeyGesture InputGesture { get; set; }
 
 		/// <summary>Gets or sets the label; an underscore marks the access key.</summary>
 		public string Label { get; set; }

@@ -65,7 +65,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 
 		bool IDockedContainer.ContainsWorkspace => ContainsWorkspace;
 
-		private bool ContainsWorkspace => children.OfType<IDockedContainer>().Any(x => x.ContainsWorkspace);
+		/// <summary>Gets whether the container holds the workspace, directly or nested.</summary>
+		internal bool ContainsWorkspace => children.OfType<IDockedContainer>().Any(x => x.ContainsWorkspace);
 
 		Size IDockedContainer.DockedSize { get => dockedSize; set => dockedSize = value; }
 
@@ -108,9 +109,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			}
 			children.Insert(index, splitContainer);
 		}
-
-		/// <summary>Gets whether the container holds the workspace, directly or nested.</summary>
-		internal bool Wsv() => ContainsWorkspace;
 
 		/// <summary>Gets the split container that directly holds the control, and the control's slot in it.</summary>
 		internal static Tuple<SplitContainer, Control> wsg(Control control)

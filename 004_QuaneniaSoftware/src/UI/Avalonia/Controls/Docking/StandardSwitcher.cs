@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// </summary>
 	/// <remarks>
 	/// The site opens it on Ctrl+Tab. Tab and Shift+Tab move through the windows in the order they were last active, the arrow keys move
-	/// within and between the two columns, releasing Ctrl activates the selected window and Esc closes the switcher without a change.
+	/// within and between the two columns, releasing Ctrl activates the selected window; the switcher also closes when it loses focus.
 	/// </remarks>
 	[global::Avalonia.Controls.Metadata.TemplatePart("PART_Items", typeof(Grid))]
 	public class StandardSwitcher : TemplatedControl
@@ -43,8 +43,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <summary>Gets or sets whether the switcher is open.</summary>
 		public bool IsOpen { get => GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
 
-		/// <summary>Gets the selected item.</summary>
-		public StandardSwitcherItem SelectedItem { get; private set; }
+		private StandardSwitcherItem SelectedItem { get; set; }
 
 		/// <summary>Closes the switcher and activates the window of the selected item.</summary>
 		public void Close()
@@ -85,8 +84,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var windows = ((TemplatedParent as DockSite)?.OL6() ?? Enumerable.Empty<DockingWindow>()).OrderByDescending(x => x.LastActiveDateTime).ToArray();
 			var columns = new[]
 			{
-				(Header: SRName.UIStandardSwitcherToolWindowsText, Windows: windows.Where(x => x.B5f() != DockingWindowState.Document).ToArray()),
-				(Header: SRName.UIStandardSwitcherDocumentsText, Windows: windows.Where(x => x.B5f() == DockingWindowState.Document).ToArray()),
+				(Header: SRName.UIStandardSwitcherToolWindowsText, Windows: windows.Where(x => x.StateCore != DockingWindowState.Document).ToArray()),
+				(Header: SRName.UIStandardSwitcherDocumentsText, Windows: windows.Where(x => x.StateCore == DockingWindowState.Document).ToArray()),
 			};
 			for (var row = 0; row <= columns.Max(x => x.Windows.Length); row++)
 				itemsGrid.RowDefinitions.Add(new RowDefinition(GridLength.Auto));

@@ -56,7 +56,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the command that auto-hides the window.</summary>
-		public ICommand AutoHideCommand => autoHideCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.Gcl(this, null), _ => CanAutoHideResolved && B5f() != DockingWindowState.AutoHide);
+		public ICommand AutoHideCommand => autoHideCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.Gcl(this, null), _ => CanAutoHideResolved && StateCore != DockingWindowState.AutoHide);
 
 		/// <summary>Gets or sets whether the window may auto-hide; <c>null</c> uses the default.</summary>
 		public bool? CanAutoHide { get => GetValue(CanAutoHideProperty); set => SetValue(CanAutoHideProperty, value); }
@@ -90,9 +90,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 
 		/// <summary>Gets or sets the template of the context content of the tab.</summary>
 		public IDataTemplate ToolWindowContainerTabContextContentTemplate { get => GetValue(ToolWindowContainerTabContextContentTemplateProperty); set => SetValue(ToolWindowContainerTabContextContentTemplateProperty, value); }
-
-		/// <summary>Gets the tool window container in which the window is open.</summary>
-		internal ToolWindowContainer Jei => ParentContainer;
 
 		#endregion
 

@@ -450,7 +450,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 				for (int index = 0; index < splitters.Count; index++) {
 					if (index < actuallyVisibleDockedElements.Length - 1) {
 						runningDistance += GetSlotLength(actuallyVisibleDockedElements[index]);
-						splitters[index].xRd(runningDistance);
+						splitters[index].SplitOffset = runningDistance;
 						splitters[index].ElementBefore = actuallyVisibleDockedElements[index];
 						splitters[index].ElementAfter = actuallyVisibleDockedElements[index + 1];
 						splitters[index].IsHitTestVisible = true;
@@ -500,9 +500,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 			foreach (var splitter in this.splitters) {
 				if (splitter.IsHitTestVisible) {
 					if (orientation == global::Avalonia.Layout.Orientation.Horizontal)
-						splitter.Arrange(new global::Avalonia.Rect(splitter.hRu(), 0, splitterThickness, finalAscent));
+						splitter.Arrange(new global::Avalonia.Rect(splitter.SplitOffset, 0, splitterThickness, finalAscent));
 					else
-						splitter.Arrange(new global::Avalonia.Rect(0, splitter.hRu(), finalAscent, splitterThickness));
+						splitter.Arrange(new global::Avalonia.Rect(0, splitter.SplitOffset, finalAscent, splitterThickness));
 				}
 				else
 					splitter.Arrange(new global::Avalonia.Rect());

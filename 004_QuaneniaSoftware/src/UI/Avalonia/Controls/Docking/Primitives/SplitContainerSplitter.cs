@@ -26,12 +26,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 
 		Rect IDockGuideElement.GetBounds() => GetActualRect();
 
-		/// <summary>Sets the offset of the splitter along the panel.</summary>
-		internal void xRd(double offset) => SplitOffset = offset;
-
-		/// <summary>Gets the offset of the splitter along the panel.</summary>
-		internal double hRu() => SplitOffset;
-
 		/// <inheritdoc/>
 		internal override E2N CreateSplitDragProcessor()
 			=> ElementBefore is IDockedContainer && ElementAfter is IDockedContainer && Parent is SplitContainerPanel panel ? new SlotResizer(this, panel)

@@ -163,7 +163,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				var lazyPlace = dockHost.IsEmpty ? TreeSearch.FindDescendants<DockingWindowLayout>(dockHost, x => dockSite.LazyLoadWindows.ContainsKey(x.UniqueId)).FirstOrDefault()?.GetNode() : null;
 				if (lazyPlace != null)
 				{
-					if (dockHost.wuB() == default)
+					if (dockHost.GetFloatingWindowSize() == default)
 						dockHost.Uut(lazyPlace.ContainerDockedSize);
 					dockSite.rV9(dockHost, null, default, false);
 				}
@@ -174,8 +174,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			foreach (var dockHost in floatingDockHosts)
 			{
 				// A host whose size the layout does not hold takes the default floating size of its window, centred over the site
-				if (dockHost.wuB() == default && dockHost.GetWindows().FirstOrDefault() is { } window)
-					dockHost.Uut(window.f5y());
+				if (dockHost.GetFloatingWindowSize() == default && dockHost.GetWindows().FirstOrDefault() is { } window)
+					dockHost.Uut(window.ContainerDockedSize);
 				var layoutHelper = dockSite.rV9(dockHost, null, default, false);
 				dockHost.NuT();
 				layoutHelper.ShowChromedWindow(true, false, false);

@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			if (obj is not DockingWindow window)
 				throw new ArgumentException("Object must be of type DockingWindow");
 			base.Serialize(obj);
-			State = window.B5f();
+			State = window.StateCore;
 			Title = window.Title;
 			UniqueId = window.UniqueId;
 		}
