@@ -44,6 +44,8 @@ public class FloatingTests
         Settle(window);
 
         Assert.True(properties.IsFloating);
+        Assert.True(properties.ParentContainer!.IsActive);
+        Assert.False(container.IsActive);
         var floatingHost = Assert.Single(site.FloatingDockHosts);
         Assert.Same(floatingHost, properties.DockHost);
         Assert.True(floatingHost.IsFloatingWindowShown);

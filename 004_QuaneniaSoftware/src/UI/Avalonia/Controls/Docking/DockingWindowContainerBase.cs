@@ -372,6 +372,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			UpdatePseudoClasses();
 		}
 
+		/// <inheritdoc/>
+		protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
+		{
+			base.OnPropertyChanged(change);
+			if (change.Property == IsKeyboardFocusWithinProperty)
+				FocusHelper.UpdateLastActiveDockingSite(this);
+		}
+
 		private void OnTabContainerPrepared(object sender, ContainerPreparedEventArgs e)
 		{
 			if (e.Container is AdvancedTabItem tabItem && tabItem.Content is DockingWindow window)
