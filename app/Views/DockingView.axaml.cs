@@ -29,7 +29,7 @@ public partial class DockingView : UserControl
     public DocumentWindow NewDocument()
     {
         documentCount++;
-        var document = new DocumentWindow(Site) { Title = $"Document{documentCount}.txt", Content = new TextBox { AcceptsReturn = true, Text = $"Document {documentCount}" } };
+        var document = new DocumentWindow { Title = $"Document{documentCount}.txt", Content = new TextBox { AcceptsReturn = true, Text = $"Document {documentCount}" }, DockSite = Site };
         document.Activate(true);
         return document;
     }
@@ -60,7 +60,7 @@ public partial class DockingView : UserControl
     public DocumentWindow OpenNotes()
     {
         var notes = Site.DocumentWindows.FirstOrDefault(x => x.UniqueId == NotesId)
-            ?? new DocumentWindow(Site) { UniqueId = NotesId, Title = "Notes.txt", Content = new TextBox { AcceptsReturn = true, Text = "Notes" } };
+            ?? new DocumentWindow { UniqueId = NotesId, Title = "Notes.txt", Content = new TextBox { AcceptsReturn = true, Text = "Notes" }, DockSite = Site };
         notes.Activate(true);
         return notes;
     }

@@ -118,18 +118,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			IsSelectedProperty.Changed.AddClassHandler<DockingWindow>((x, _) => x.PseudoClasses.Set(":selected", x.IsSelected));
 		}
 
-		/// <summary>Initializes a new instance of the <see cref="DockingWindow"/> class.</summary>
-		protected DockingWindow()
-		{
-		}
-
-		/// <summary>Initializes a new instance of the <see cref="DockingWindow"/> class that belongs to the specified <see cref="DockSite"/>.</summary>
-		/// <param name="dockSite">The dock site.</param>
-		protected DockingWindow(DockSite dockSite)
-		{
-			this.DockSite = dockSite;
-		}
-
 		/// <summary>Gets or sets whether the window may attach to other containers as a tab; <c>null</c> uses the default.</summary>
 		public bool? CanAttach { get => GetValue(CanAttachProperty); set => SetValue(CanAttachProperty, value); }
 

@@ -21,12 +21,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			StateCore = DockingWindowState.Document;
 		}
 
-		/// <summary>Initializes a new instance of the <see cref="DocumentWindow"/> class that belongs to the specified <see cref="DockSite"/>.</summary>
-		public DocumentWindow(DockSite dockSite) : this()
-		{
-			DockSite = dockSite;
-		}
-
 		/// <summary>Gets or sets the name of the file that the document shows.</summary>
 		public string FileName { get => GetValue(FileNameProperty); set => SetValue(FileNameProperty, value); }
 

@@ -49,12 +49,6 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			StateCore = DockingWindowState.Docked;
 		}
 
-		/// <summary>Initializes a new instance of the <see cref="ToolWindow"/> class that belongs to the specified <see cref="DockSite"/>.</summary>
-		public ToolWindow(DockSite dockSite) : this()
-		{
-			DockSite = dockSite;
-		}
-
 		/// <summary>Gets the command that auto-hides the window.</summary>
 		public ICommand AutoHideCommand => autoHideCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.Gcl(this, null), _ => CanAutoHideResolved && StateCore != DockingWindowState.AutoHide);
 

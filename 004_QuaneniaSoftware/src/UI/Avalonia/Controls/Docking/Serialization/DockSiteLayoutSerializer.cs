@@ -122,8 +122,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 					dockSite.LazyLoadWindows[xmlWindow.UniqueId] = xmlWindow;
 				else if (window == null && behavior == DockingWindowDeserializationBehavior.AutoCreate)
 				{
-					window = xmlWindow is XmlToolWindow ? new ToolWindow(dockSite) : new DocumentWindow(dockSite);
+					window = xmlWindow is XmlToolWindow ? new ToolWindow() : new DocumentWindow();
 					window.Title = xmlWindow.Title;
+					window.DockSite = dockSite;
 				}
 				if (window == null)
 					continue;
