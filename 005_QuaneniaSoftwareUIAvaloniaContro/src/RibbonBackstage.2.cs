@@ -46,8 +46,8 @@ public partial class RibbonBackstage
 	/// <summary>Gets the ribbon that owns the backstage.</summary>
 	public Ribbon? Ribbon { get => this.ribbon; private set => this.SetAndRaise(RibbonProperty, ref this.ribbon, value); }
 
-	/// <summary>Gets whether the quick access toolbar of the ribbon is hidden while the backstage is open.</summary>
-	internal bool ShouldHideQuickAccessToolBarWhenOpen => true;
+	/// <summary>Gets whether the quick access toolbar of the ribbon is hidden while the backstage is open: it is when the backstage covers the window from its overlay layer.</summary>
+	internal bool ShouldHideQuickAccessToolBarWhenOpen => this.GetVisualParent() is OverlayLayer;
 
 	#endregion
 
