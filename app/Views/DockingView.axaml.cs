@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
@@ -41,7 +42,8 @@ public partial class DockingView : UserControl
     public string SaveLayout()
     {
         var layout = layoutSerializer.SaveToString(Site);
-        File.WriteAllText(LayoutPath, layout);
+        // The serializer's XML declares UTF-16 (it is written to a string), so the file is encoded to match.
+        File.WriteAllText(LayoutPath, layout, Encoding.Unicode);
         DockingStatus.Text = $"Layout saved to {LayoutPath}";
         return layout;
     }

@@ -64,5 +64,9 @@ public partial class FundamentalsControlsView : UserControl
         => Report($"Segmented bar: {((SegmentedBar)sender!).SelectedItem} is selected.");
 
     private void OnSettingsCardClick(object? sender, RoutedEventArgs e)
-        => Report($"Settings card: {((SettingsCard)sender!).Header} was clicked.");
+    {
+        // The Click of a button inside the card (its switch) bubbles up to the card as well.
+        if (e.Source == sender)
+            Report($"Settings card: {((SettingsCard)sender!).Header} was clicked.");
+    }
 }

@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking;
 using QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives;
@@ -54,6 +55,8 @@ public class FloatingTests
         Assert.Equal(size.Width + 2, floatingWindow.Width, 0);
 
         point = TitleBar(properties).TranslatePoint(new Point(20, 8), floatingWindow)!.Value;
+        IPointer? pointer = null;
+        floatingWindow.AddHandler(InputElement.PointerPressedEvent, (_, e) => pointer = e.Pointer, RoutingStrategies.Tunnel, true);
         floatingWindow.MouseDown(point, MouseButton.Left);
         floatingWindow.MouseUp(point, MouseButton.Left);
         floatingWindow.MouseDown(point, MouseButton.Left);
@@ -63,6 +66,8 @@ public class FloatingTests
         Assert.Same(container, properties.ParentContainer);
         Assert.Empty(site.FloatingDockHosts);
         Assert.False(floatingWindow.IsVisible);
+        // Its window hid with the button down: the press frees the pointer, or the next press (where windows share it) goes to the hidden window
+        Assert.Null(pointer!.Captured);
     }
 
     [AvaloniaFact]

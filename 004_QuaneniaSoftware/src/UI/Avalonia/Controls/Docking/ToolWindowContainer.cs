@@ -661,8 +661,11 @@ public class ToolWindowContainer : DockingWindowContainerBase,
                                     break;
 
                                 case FloatingWindowTitleBarDoubleClickMode.Dock:
-                                    if (DockCommand.CanExecute(null))
+                                    if (DockCommand.CanExecute(null)) {
                                         DockCommand.Execute(null);
+                                        // The floating window hides with the button down, so no release frees the capture of this press
+                                        e.Pointer.Capture(null);
+                                    }
                                     break;
                             }
                         }
