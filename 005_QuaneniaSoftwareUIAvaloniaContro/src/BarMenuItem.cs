@@ -30,6 +30,12 @@ public partial class BarMenuItem : MenuItem, ISupportsCoerceKeyTipText, ISupport
 {
 	private bool isCheckable;
 
+	/// <summary>The screen point at which the pointer last moved over a menu item.</summary>
+	private static PixelPoint? lastPointerMovePoint;
+
+	/// <summary>Whether the pointer entered this item without moving, as when its menu opened under the resting pointer.</summary>
+	private bool isPointerEnteredAtRest;
+
 	/// <summary>
 	/// Identifies the CanCloneToRibbonQuickAccessToolBar dependency property.
 	/// </summary>
@@ -467,6 +473,34 @@ public partial class BarMenuItem : MenuItem, ISupportsCoerceKeyTipText, ISupport
 	{
 		var e = new RoutedEventArgs(IsCheckedChangedEvent, this);
 		RaiseEvent(e);
+	}
+
+	/// <summary>
+	/// Called when the pointer enters the item; a submenu that opens under the resting pointer (by the keyboard, where an item was last clicked)
+	/// keeps the item that the keyboard chose until the pointer moves.
+	/// </summary>
+	/// <param name="e">The event data.</param>
+	protected override void OnPointerEntered(PointerEventArgs e)
+	{
+		isPointerEnteredAtRest = this.PointToScreen(e.GetPosition(this)) == lastPointerMovePoint;
+		if (!isPointerEnteredAtRest)
+			base.OnPointerEntered(e);
+	}
+
+	/// <summary>
+	/// Called when the pointer moves over the item; the first move over an item entered at rest selects it, as an entry does.
+	/// </summary>
+	/// <param name="e">The event data.</param>
+	protected override void OnPointerMoved(PointerEventArgs e)
+	{
+		var point = this.PointToScreen(e.GetPosition(this));
+		if (isPointerEnteredAtRest && (point != lastPointerMovePoint))
+		{
+			isPointerEnteredAtRest = false;
+			base.OnPointerEntered(e);
+		}
+		lastPointerMovePoint = point;
+		base.OnPointerMoved(e);
 	}
 
 	/// <summary>

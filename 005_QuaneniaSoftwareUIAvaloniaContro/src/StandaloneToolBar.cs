@@ -13,6 +13,7 @@ using Avalonia.Data;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
+using Avalonia.Threading;
 
 namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 {
@@ -195,7 +196,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 			this.overflowButton = e.NameScope.Find<StandaloneToolBarOverflowButton>("PART_OverflowButton");
 			if (this.overflowButton is { } newButton)
 				BarsHelper.BindToCommonPropertiesFromParentElement(newButton, this);
+			this.overflowPanel?.RemoveHandler(Button.ClickEvent, this.OnOverflowPanelClick);
 			this.overflowPanel = e.NameScope.Find<StandaloneToolBarOverflowPanel>("PART_OverflowPanel");
+			this.overflowPanel?.AddHandler(Button.ClickEvent, this.OnOverflowPanelClick, RoutingStrategies.Bubble, handledEventsToo: true);
+		}
+
+		private void OnOverflowPanelClick(object? sender, RoutedEventArgs e)
+		{
+			// A click on an item within the overflow popup closes the popup, once the item has run its command
+			Dispatcher.UIThread.Post(() => this.IsOverflowPopupOpen = false);
 		}
 
 		/// <inheritdoc/>

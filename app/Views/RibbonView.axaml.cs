@@ -123,7 +123,7 @@ public partial class RibbonView : UserControl
         SampleText.FontSize = style?.FontSize ?? 12;
         SampleText.FontWeight = style?.Weight ?? FontWeight.Normal;
         SampleText.Foreground = style?.Foreground ?? Brushes.Black;
-        Report(commit ? $"Style: {style?.Name ?? "none"}." : style is null ? $"Style: {committedStyle?.Name ?? "none"}." : $"Previewing {style.Name}.");
+        Report(commit ? $"Style: {style?.Name ?? "none"}." : $"Previewing {style?.Name}.");
     }
 
     /// <summary>The gallery's command: previews a style while an item is hovered, restores the committed one on leave, commits on click.</summary>
@@ -133,7 +133,7 @@ public partial class RibbonView : UserControl
         public bool CanExecute(object? parameter) => true;
         public void Execute(object? parameter) => view.ApplyStyle(parameter as TextStyle, commit: true);
         public void Preview(object? parameter) => view.ApplyStyle(parameter as TextStyle, commit: false);
-        public void CancelPreview(object? parameter) => view.ApplyStyle(view.committedStyle, commit: false);
+        public void CancelPreview(object? parameter) => view.ApplyStyle(view.committedStyle, commit: true);
     }
 
     private void Report(string text, bool undoable = false)

@@ -146,8 +146,17 @@ public class BackstageTests
         Assert.True(paste.IsEffectivelyVisible);
         driver.Click(paste);
         Assert.Equal("Ribbon: Pasted (1).", driver.Status);
+        Assert.False(ribbon.IsMinimizedPopupOpen);
 
-        // A click on the tab of the open popup closes it; a double click restores the ribbon
+        // Esc or a click on the tab of the open popup closes it; a double click restores the ribbon
+        driver.Wait(600);
+        driver.Click(Header("HomeTab"), 0.1);
+        Assert.True(ribbon.IsMinimizedPopupOpen);
+        driver.Key(Key.Escape);
+        Assert.False(ribbon.IsMinimizedPopupOpen);
+        driver.Wait(600);
+        driver.Click(Header("HomeTab"), 0.1);
+        Assert.True(ribbon.IsMinimizedPopupOpen);
         driver.Wait(600);
         driver.Click(Header("HomeTab"), 0.1);
         Assert.False(ribbon.IsMinimizedPopupOpen);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -104,11 +105,12 @@ public class MenuTests
         Assert.True(file.IsSubMenuOpen);
         driver.Click(recent);
         Assert.True(recent.IsSubMenuOpen);
-        driver.Click(driver.Named<BarMenuItem>("RecentReport"));
-        Assert.Equal("Ribbon: Report.txt clicked.", driver.Status);
+        driver.Click(recent.Items.OfType<BarMenuItem>().Last());
+        Assert.Equal("Ribbon: Notes.txt clicked.", driver.Status);
         Assert.False(file.IsSubMenuOpen);
 
-        // Keyboard: Alt shows the key tips, F opens the File menu on its first item, Right opens the submenu on its first item
+        // Keyboard: Alt shows the key tips, F opens the File menu on its first item, Right opens the submenu on its first item, also under the
+        // pointer that rests where Notes.txt was clicked
         driver.Named<BarButton>("PasteButton").Focus();
         driver.Key(Key.LeftAlt, RawInputModifiers.Alt);
         driver.Type("f");

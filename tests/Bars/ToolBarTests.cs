@@ -140,10 +140,12 @@ public class ToolBarTests
         Assert.True(toolBar.IsOverflowed);
         Assert.IsType<StandaloneToolBarPanel>(driver.Named<BarButton>("ToolBarSelectButton").GetVisualParent());
         Assert.IsType<StandaloneToolBarOverflowPanel>(zoom.GetVisualParent());
-        driver.Click(Part<StandaloneToolBarOverflowButton>(toolBar));
+        var overflowButton = Part<StandaloneToolBarOverflowButton>(toolBar);
+        driver.Click(overflowButton);
         Assert.True(zoom.IsEffectivelyVisible);
         driver.Click(zoom);
         Assert.Equal("Ribbon: Toolbar Zoom clicked.", driver.Status);
+        Assert.False(overflowButton.Flyout!.IsOpen);
 
         driver.Window.Width = 1200;
         driver.Settle();

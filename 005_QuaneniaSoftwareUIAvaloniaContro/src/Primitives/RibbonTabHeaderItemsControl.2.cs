@@ -1,6 +1,9 @@
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Animation;
 
@@ -18,6 +21,25 @@ public partial class RibbonTabHeaderItemsControl {
 	/// </summary>
 	private void OnMinimizedPopupClosed(object? sender, System.EventArgs e)
 		=> (BarControlService.GetRootBarControl(this) as Ribbon)?.SetCurrentValue(Ribbon.IsMinimizedPopupOpenProperty, false);
+
+	/// <summary>
+	/// Closes the popup of the minimized ribbon once a control within it has run its command; the button of a collapsed group opens that group's popup
+	/// within it instead.
+	/// </summary>
+	private void OnMinimizedPopupContentClick(object? sender, RoutedEventArgs e) {
+		if (e.Source is not RibbonGroupCollapsedButton)
+			Dispatcher.UIThread.Post(() => this.MinimizedPopup?.Close());
+	}
+
+	/// <summary>
+	/// Closes the popup of the minimized ribbon on Esc.
+	/// </summary>
+	private void OnMinimizedPopupKeyDown(object? sender, KeyEventArgs e) {
+		if ((e.Key == Key.Escape) && (e.KeyModifiers == KeyModifiers.None)) {
+			this.MinimizedPopup?.Close();
+			e.Handled = true;
+		}
+	}
 
 	/// <summary>
 	/// Places the selection element of the template under the selection element of the selected tab header, hiding it when no tab content is

@@ -297,11 +297,17 @@ public partial class RibbonTabHeaderItemsControl : ItemsControl {
 	private Popup? MinimizedPopup {
 		get => this.minimizedPopup;
 		set {
-			if (this.minimizedPopup is not null)
+			if (this.minimizedPopup is not null) {
 				this.minimizedPopup.Closed -= this.OnMinimizedPopupClosed;
+				this.minimizedPopup.Child?.RemoveHandler(Button.ClickEvent, this.OnMinimizedPopupContentClick);
+				this.minimizedPopup.Child?.RemoveHandler(KeyDownEvent, this.OnMinimizedPopupKeyDown);
+			}
 			this.minimizedPopup = value;
-			if (this.minimizedPopup is not null)
+			if (this.minimizedPopup is not null) {
 				this.minimizedPopup.Closed += this.OnMinimizedPopupClosed;
+				this.minimizedPopup.Child?.AddHandler(Button.ClickEvent, this.OnMinimizedPopupContentClick, RoutingStrategies.Bubble, handledEventsToo: true);
+				this.minimizedPopup.Child?.AddHandler(KeyDownEvent, this.OnMinimizedPopupKeyDown);
+			}
 		}
 	}
 }
