@@ -42,6 +42,7 @@ namespace CompiledAvaloniaXaml
                 contentPresenter.Name = "PART_ContentPresenter";
                 context.AvaloniaNameScope.Register("PART_ContentPresenter", contentPresenter);
                 BindToTemplatedParent(contentPresenter, StyledElement.DataContextProperty, StyledElement.DataContextProperty);
+                BindToTemplatedParent(contentPresenter, ContentPresenter.ContentProperty, ContentControl.ContentProperty);
                 BindToTemplatedParent(contentPresenter, ContentPresenter.ContentTemplateProperty, ContentControl.ContentTemplateProperty);
                 // The parent's Padding becomes the presenter's Margin, which places the padding
                 // inside the border.
