@@ -666,6 +666,10 @@ internal class DockHostLayoutHelper10 : DockHostLayoutHelper
                     }
                 }
             }
+            else if (windowState == WindowState.Minimized && e.OldValue is WindowState.Maximized)
+            {
+                wasMinimized = true;
+            }
         }
 
         /// <summary>Cleans up the target.</summary>
@@ -780,6 +784,11 @@ internal class DockHostLayoutHelper10 : DockHostLayoutHelper
             }
             else
             {
+                if (msg == 0x232)
+                {
+                    // The resize has ended, so the targets are gathered again for the next one
+                    ResetMagnetismTarget();
+                }
                 result = base.WndProc(hWnd, msg, wParam, lParam, ref handled);
             }
 
