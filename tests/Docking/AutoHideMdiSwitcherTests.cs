@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Avalonia;
@@ -57,6 +58,8 @@ public class AutoHideMdiSwitcherTests
         var properties = Named<ToolWindow>(view, "Properties");
         var docked = properties.ParentContainer!;
         var dockedBounds = docked.Bounds;
+        var stateChanges = new List<string>();
+        site.WindowsStateChanged += (_, e) => stateChanges.AddRange(e.Windows.Select(x => x.Title + " " + x.State));
 
         Click(window, Center(Part<Button>(docked, "PART_ToggleAutoHideButton"), window));
         Assert.Equal(DockingWindowState.AutoHide, properties.State);
@@ -100,6 +103,8 @@ public class AutoHideMdiSwitcherTests
         window.UpdateLayout();
         Assert.Equal(Dock.Bottom, output.GetCurrentSide());
         Assert.True(host.BottomTabStrip.IsVisible);
+        // Each move reports only the windows it changed, a return to an earlier state included
+        Assert.Equal(new[] { "Properties AutoHide", "Properties Docked", "Output AutoHide" }, stateChanges);
     }
 
     [AvaloniaFact]

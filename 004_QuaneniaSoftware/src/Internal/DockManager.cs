@@ -460,6 +460,7 @@ internal class DockManager
 		this.EnsureActiveWindowInDockSite();
 		this.UpdatePrimaryDocument();
 		this.NotifyDockHostChanges();
+		this.originalWindowStates.Clear();
 	}
 
 	private void EnsureActiveWindowInDockSite() 
