@@ -69,6 +69,7 @@ public abstract class DockGuideBase : ContentControl
 	/// </returns>
 	public bool IsSelected
 	{
+		get => this.GetValue(IsSelectedProperty);
 		set => this.SetValue(IsSelectedProperty, value);
 	}
 
