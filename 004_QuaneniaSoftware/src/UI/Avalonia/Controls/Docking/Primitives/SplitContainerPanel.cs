@@ -155,6 +155,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 			if (e.Action == global::System.Collections.Specialized.NotifyCollectionChangedAction.Reset) {
 				// Reset remove all and add back
 				this.Children.Clear();
+				this.splitters.Clear();
 				foreach (var child in this.SlotElements) {
 					if (child != null) {
 						this.Children.Add(child);
@@ -374,7 +375,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 										// to weight, at least 1 and never past the slot's minimum.
 										// With weights 0.5, 0.3 and 0.2, a remainder of 30 gives
 										// 15, 9 and 6.
-										double delta = global::System.Math.Min(global::System.Math.Max(0, availableSlot.GetLength() - availableSlot.GetMinLength()), global::System.Math.Max(1, global::System.Math.Round((availableSlot.GetWeight() / totalPercent) * remainingExtent)));
+										double delta = global::System.Math.Min(global::System.Math.Max(0, availableSlot.GetLength() - availableSlot.GetMinLength()), global::System.Math.Min(remainingExtent - totalSubtractedExtent, global::System.Math.Max(1, global::System.Math.Round((availableSlot.GetWeight() / totalPercent) * remainingExtent))));
 										availableSlot.SetLength(availableSlot.GetLength() - delta);
 										totalSubtractedExtent += delta;
 										lastSlot = availableSlot;
