@@ -194,7 +194,8 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 				this.capturingPointer.Capture(this);
 
 				this.splitDragProcessor = splitDragProcessor;
-				this.splitDragProcessor.JHp(e.GetPosition(this.splitDragProcessor.vHJ()));
+				this.lastMousePoint = e.GetPosition(this.splitDragProcessor.vHJ());
+				this.splitDragProcessor.JHp(this.lastMousePoint);
 			}
 		}
 		
