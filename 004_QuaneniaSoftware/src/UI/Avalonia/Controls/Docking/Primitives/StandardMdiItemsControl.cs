@@ -101,10 +101,16 @@ public class StandardMdiItemsControl : ItemsControl {
 					dw,
 					DockingWindow.CanStandardMdiMinimizeResolvedProperty
 				);
-				sdCH.BindToProperty(
+				sdCH.Bind(
 					WindowControl.IsRestoreButtonAllowedProperty,
-					dw,
-					DockingWindow.CanStandardMdiMaximizeResolvedProperty
+					new MultiBinding {
+						Mode = BindingMode.OneWay,
+						Converter = BoolConverters.Or,
+						Bindings = {
+							new Binding { Source = dw, Path = DockingWindow.CanStandardMdiMaximizeResolvedProperty.Name },
+							new Binding { Source = dw, Path = DockingWindow.CanStandardMdiMinimizeResolvedProperty.Name },
+						},
+					}
 				);
 				sdCH.BindToProperty(
 					WindowControl.RestoredBoundsProperty,
