@@ -19,6 +19,10 @@ public class StandardMdiPanel : Panel {
 		var maxHeight = finalSize.Height;
 		
 		foreach (var container in Children.OfType<StandardMdiWindowControl>()) {
+			if (container.WindowState == WindowState.Maximized) {
+				container.Arrange(new Rect(finalSize));
+				continue;
+			}
 			container.Arrange(new Rect(new Point(container.Left, container.Top), container.DesiredSize));
 			
 			maxWidth = Math.Max(maxWidth, container.Left + container.DesiredSize.Width);
