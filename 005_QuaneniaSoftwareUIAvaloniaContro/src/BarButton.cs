@@ -266,6 +266,7 @@ public class BarButton : UiControls.Button, IVariantSizeItem, ISupportsCoerceKey
 		base.OnFlyoutClosed();
 
 		// Flag as being closed
+		var wasOpenedWithKeyboard = WasPopupOpenedWithKeyboard;
 		WasPopupOpenedWithKeyboard = false;
 
 		// Unregister the popup control as the KeyTip control and restore Alt-key detection
@@ -276,7 +277,7 @@ public class BarButton : UiControls.Button, IVariantSizeItem, ISupportsCoerceKey
 		}
 
 		// Return focus if closed with click
-		if (!BarsFocusManager.IsInMainFocusScope(this) && !WasPopupOpenedWithKeyboard && IsKeyboardFocusWithin)
+		if (!BarsFocusManager.IsInMainFocusScope(this) && !wasOpenedWithKeyboard && IsKeyboardFocusWithin)
 			this.RestoreFocusAfterInvocation();
 	}
 
