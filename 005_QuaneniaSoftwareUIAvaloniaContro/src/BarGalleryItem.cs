@@ -423,7 +423,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars {
 		/// </summary>
 		/// <param name="e">The event data.</param>
 		protected override void OnPointerPressed(PointerPressedEventArgs e) {
-			if (e.Handled == false && this.Gallery != null) {
+			if (e.Handled == false && this.Gallery != null && e.GetCurrentPoint(this).Properties.IsLeftButtonPressed) {
 				this.IsPressed = true;
 				e.Handled = true;
 			}

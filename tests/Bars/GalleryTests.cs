@@ -2,6 +2,7 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Media;
 using Avalonia.VisualTree;
 using QuaneniaSoftware.UI.Avalonia.Controls;
@@ -71,6 +72,11 @@ public class GalleryTests
         driver.Hover(driver.Named<TextBlock>("StatusText"));
         Assert.Equal("Ribbon: Style: none.", driver.Status);
         Assert.Equal(FontWeight.Normal, sample.FontWeight);
+
+        // Only the left button commits an item
+        driver.Click(Item(gallery, "Heading 1"), button: MouseButton.Middle);
+        Assert.Equal("Ribbon: Style: none.", driver.Status);
+        Assert.Null(gallery.SelectedItem);
 
         driver.Click(Item(gallery, "Heading 1"));
         Assert.Equal("Ribbon: Style: Heading 1.", driver.Status);
