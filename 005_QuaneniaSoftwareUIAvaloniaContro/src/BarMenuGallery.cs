@@ -206,6 +206,11 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
                 b = new GroupItemUnionEnumerable(iCollectionView);
             }
         }
+        else if (b is ICollectionView plainView && Equals(plainView.Filter, new Predicate<object>(this.FilterItem)))
+        {
+            // Remove the category filter applied while categorizing
+            plainView.Filter = null;
+        }
 
         // Refresh the filter to reflect latest grouping
         this.UpdateIsFilterButtonVisible();
