@@ -716,7 +716,7 @@ public partial class BarMenuItem : MenuItem, ISupportsCoerceKeyTipText, ISupport
 			CanEffectivelyExecute = false;
 
 			// Popup may be opened if there is a SubMenu, a command to potentially execute, and whether the command can open the popup if applicable
-			CanEffectivelyOpenPopup = !IsCheckable && (popupOpeningCommand == null || CommandHelper.CanExecute(popupOpeningCommand, this.CommandParameter)) && HasSubMenu;
+			CanEffectivelyOpenPopup = (popupOpeningCommand == null || CommandHelper.CanExecute(popupOpeningCommand, this.CommandParameter)) && HasSubMenu;
 		}
 		else
 		{
