@@ -1256,7 +1256,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
             using var scope = Logger?.BeginScope();
 
             var state = GetCurrentState();
-            var currentKeyTipScope = keyTipScopeStack.LastOrDefault();
+            var currentKeyTipScope = keyTipScopeStack.FirstOrDefault();
 
             // Stop watching the window that hosts the key tips
             SetKeyTipScopeWindow(null);
