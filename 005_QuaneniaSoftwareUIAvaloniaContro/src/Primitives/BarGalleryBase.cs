@@ -166,7 +166,7 @@ public abstract class BarGalleryBase : SelectingItemsControl, ICommandSource, IS
     /// Identifies the <see cref="UseAccentedItemBorder"/> property.
     /// </summary>
     public static readonly StyledProperty<bool> UseAccentedItemBorderProperty = 
-    	AvaloniaProperty.Register<BarGalleryItem, bool>(nameof(UseAccentedItemBorder));
+    	AvaloniaProperty.Register<BarGalleryBase, bool>(nameof(UseAccentedItemBorder));
 
     private bool parentIsControlEnabled = true;
 
