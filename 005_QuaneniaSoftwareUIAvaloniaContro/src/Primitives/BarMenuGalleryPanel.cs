@@ -193,7 +193,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars.Primitives
 			}
 			if (!double.IsPositiveInfinity(childConstraint.Width))
 			{
-				result = Math.Min(result, (int)((childConstraint.Width + columnSpacing) / (maxItemWidth + columnSpacing)));
+				var margin = this.GetBoundsMargin(columnSpacing);
+				result = Math.Min(result, (int)((Math.Max(0, childConstraint.Width - margin.Left - margin.Right) + columnSpacing) / (maxItemWidth + columnSpacing)));
 			}
 			result = Math.Max(this.MinColumnCount, Math.Min(result, this.MaxColumnCount));
 			return result;
