@@ -114,7 +114,7 @@ public class BarMenuPanel : Panel, ICustomKeyboardNavigation, INavigableContaine
 				firstGallery = gallery;
 				includeTrailingSeparator = gallery.AreSurroundingSeparatorsAllowed;
 			}
-			else
+			else if (child is not BarMenuSeparator)
 				includeTrailingSeparator = false;
 		}
 
