@@ -389,6 +389,7 @@ public class RibbonControlGroupPanel : AnimatedPanelBase, IOrientedElement
 		{
 			lastStarSizedControlSizer.Measure(new Size(Math.Max(0d, availableSize.Width - width), availableSize.Height));
 			width += lastStarSizedControlSizer.DesiredSize.Width;
+			height = Math.Max(height, lastStarSizedControlSizer.DesiredSize.Height);
 		}
 
 		if (ribbonControlGroup != null)
@@ -464,7 +465,7 @@ public class RibbonControlGroupPanel : AnimatedPanelBase, IOrientedElement
 		}
 
 		// Vertical layout makes no spacing suggestion to the owner
-		this.ClearValue(BarControlService.PanelSpacingSuggestionProperty);
+		this.Owner?.ClearValue(BarControlService.PanelSpacingSuggestionProperty);
 
 		return new Size(totalWidth, maxColumnHeight);
 	}
