@@ -71,7 +71,7 @@ public class RibbonGroupPanel : AnimatedPanelBase, IRenderingControl
 
 			// Insert spaces / separators between children
 			Rect childRect;
-			if (visualIndex++ > 0)
+			if (child.DesiredSize.Width > 0 && visualIndex++ > 0)
 			{
 				if (child.DesiredSize.Width > 0)
 				{
@@ -98,7 +98,8 @@ public class RibbonGroupPanel : AnimatedPanelBase, IRenderingControl
 			totalWidth += child.DesiredSize.Width;
 
 			// Perform post processing
-			prevBack = spacerExtentAroundChildEnd;
+			if (child.DesiredSize.Width > 0)
+				prevBack = spacerExtentAroundChildEnd;
 		}
 
 		totalWidth = Math.Ceiling(totalWidth);
