@@ -61,7 +61,7 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 			// Calculate spacer extents surrounding the child
 			BarsHelper.GetSpacerExtentAroundChild(child, out var before, out var after);
 
-			if (visibleCount++ > 0) {
+			if (child.DesiredSize.Width > 0 && visibleCount++ > 0) {
 				// Account for item spacing
 				if (child.DesiredSize.Width > 0) {
 					if (stackingMode && RibbonMultiRowControlGroupPanel.GetSeparatorMode(visibleChildren, i) == GroupSeparatorMode.WithLargeGap) {
@@ -85,7 +85,8 @@ public class RibbonMultiRowControlGroupPanel : AnimatedPanelBase, IRenderingCont
 
 			// Advance x coordinate
 			x += child.DesiredSize.Width;
-			prevSeparatorExtent = after;
+			if (child.DesiredSize.Width > 0)
+				prevSeparatorExtent = after;
 		}
 
 		x = Math.Ceiling(x);
