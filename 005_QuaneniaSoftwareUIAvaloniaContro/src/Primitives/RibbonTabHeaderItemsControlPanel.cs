@@ -91,15 +91,17 @@ public class RibbonTabHeaderItemsControlPanel : Panel, IOrientedElement {
 							// Sort with largest trimmed tab widths first
 							this.Sort(comparer);
 
-							// Stop if the largest tab is already fully truncated
-							if (this[0].TrimmedWidth == this[0].TruncatedWidth) {
+							// Stop if every tab is already fully truncated
+							var index = this.FindIndex(t => t.TrimmedWidth > t.TruncatedWidth);
+							if (index < 0) {
 								break;
 							}
+							var truncatableTabWidth = this[index].TrimmedWidth - this[index].TruncatedWidth;
 
 							// Reduce the largest tab at least fractionally
-							var trimmableTabWidth = this[0].TrimmedWidth - this[1].TrimmedWidth;
-							var tabWidthChange = Math.Min(availableWidthDeficit, Math.Max(1, trimmableTabWidth));
-							this[0].TrimmedWidth -= tabWidthChange;
+							var trimmableTabWidth = (index + 1 < this.Count) ? this[index].TrimmedWidth - this[index + 1].TrimmedWidth : truncatableTabWidth;
+							var tabWidthChange = Math.Min(availableWidthDeficit, Math.Min(truncatableTabWidth, Math.Max(1, trimmableTabWidth)));
+							this[index].TrimmedWidth = Math.Max(this[index].TruncatedWidth, this[index].TrimmedWidth - tabWidthChange);
 							availableWidthDeficit -= tabWidthChange;
 						}
 
