@@ -69,7 +69,7 @@ public partial class RecentDocumentItem : Button {
 	/// <returns>The coerced value.</returns>
 	private static string? OnCoerceDocumentName(AvaloniaObject obj, string? value) {
 		var item = obj as RecentDocumentItem;
-		if (item != null && item.DocumentName == null) {
+		if (item != null && value == null) {
 			try {
 				var location = item.Location;
 				if (location != null) {

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
@@ -59,6 +60,11 @@ public class BackstageTests
         driver.Click(Document("Minutes.docx"));
         Assert.Equal("Ribbon: Opened Minutes.docx.", driver.Status);
         Assert.False(driver.Named<RibbonBackstage>("Backstage").IsOpen);
+
+        // A document whose location changes takes the name of the new location
+        var minutes = Document("Minutes.docx");
+        minutes.Location = new Uri("file:///home/user/Archive/Agenda.docx");
+        Assert.Equal("Agenda.docx", minutes.DocumentName);
     }
 
     [AvaloniaFact]
