@@ -48,9 +48,9 @@ public partial class TaskTabItem : TabItem
         // If the value is empty, check for a string shortcut value
         if (string.IsNullOrEmpty(value))
         {
-            var header = (obj as TaskTabItem)?.Header?.ToString(); // string shortcut
+            var header = (obj as TaskTabItem)?.Header as string; // string shortcut
             
-            // Use the default label if no header is set
+            // Use the default label if no string header is set
             if (header is null)
                 header = BarControlService.CoerceLabelPropertyValue(obj, value);
 
