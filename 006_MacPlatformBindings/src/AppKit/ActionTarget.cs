@@ -68,7 +68,14 @@ internal class ActionTarget : NSObject
         // Find the ActionTarget instance by the self pointer
         if (_targets.TryGetValue(self, out var target))
         {
-            target._callback();
+            try
+            {
+                target._callback();
+            }
+            catch (Exception ex)
+            {
+                NSObject.UnhandledCallbackException?.Invoke(ex, "ActionTarget.doAction");
+            }
         }
     }
 
