@@ -73,7 +73,7 @@ internal static class ManagedNSStatusBarButton
             .ContinueWith(t =>
             {
                 if (!t.IsCanceled) h.OnSingle();
-            }, TaskScheduler.Default);
+            }, SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default);
     }
 
     private class ButtonHandlers
