@@ -270,7 +270,11 @@ public partial class NSButton : NSView
             _buttonInstances.Remove(this.Handle);
             _gcHandle?.Free();
             _gcHandle = null;
+            if (_actionTarget != null)
+                ObjCRuntime.objc_msgSend_void(this.Handle, _setTarget, IntPtr.Zero);
         }
+        _actionTarget?.Dispose();
+        _actionTarget = null;
         base.Dispose(disposing);
     }
 
