@@ -22,7 +22,7 @@ public class NSButtonCell : NSObject
         {
             if (Handle == nint.Zero) return null;
             var result = ObjCRuntime.objc_msgSend_IntPtr(Handle, (nint)_backgroundColor);
-            return result != nint.Zero ? new NSColor(result, ownsHandle: true) : null;
+            return result != nint.Zero ? new NSColor(result, ownsHandle: false) : null;
         }
         set
         {
