@@ -171,7 +171,11 @@ public class NSMenuDelegate : NSObject
     protected override void Dispose(bool disposing)
     {
         if (_handle.IsAllocated)
+        {
+            if (Handle != IntPtr.Zero)
+                ObjCRuntime.object_setInstanceVariable(Handle, IvarName, IntPtr.Zero);
             _handle.Free();
+        }
         base.Dispose(disposing);
     }
 }
