@@ -286,7 +286,7 @@ public class NSMenuItem : NSObject
             ViewHandle = value?.Handle ?? IntPtr.Zero;
             if (value != null)
             {
-                GC.SuppressFinalize(value);
+                GC.KeepAlive(value);
             }
         }
     }
@@ -372,6 +372,7 @@ public class NSMenuItem : NSObject
             {
                 NSMenuItemActionTarget.UnregisterHandler(Handle);
                 _activated = null;
+                TargetHandle = IntPtr.Zero;
             }
             
             ActionSelector = value?.Handle ?? IntPtr.Zero;
