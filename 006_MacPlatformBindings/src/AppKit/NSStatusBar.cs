@@ -14,6 +14,8 @@ public class NSStatusBar : NSObject
     private static readonly Selector _statusItemWithLength = new Selector("statusItemWithLength:");
     // Selector for removing a status item
     private static readonly Selector _removeStatusItem = new Selector("removeStatusItem:");
+    // Selector for taking a reference on the created status item
+    private static readonly Selector _retain = new Selector("retain");
 
     // Constructor initializes the NSStatusBar using the given handle
     protected NSStatusBar(IntPtr handle, bool ownsHandle = false) : base(handle, ownsHandle)
@@ -40,11 +42,17 @@ public class NSStatusBar : NSObject
     public NSStatusItem CreateStatusItem(float length)
     {
         // Send the message to create a status item
+        var itemHandle = ObjCRuntime.objc_msgSend_IntPtr_nfloat(
+            this.Handle,
+            _statusItemWithLength,
+            length
+        );
+
+        // The wrapper releases its handle, so it holds its own reference
         return new NSStatusItem(
-            ObjCRuntime.objc_msgSend_IntPtr_nfloat(
-                this.Handle,
-                _statusItemWithLength,
-                length
+            ObjCRuntime.objc_msgSend_IntPtr(
+                itemHandle,
+                _retain
             )
         );
     }
