@@ -39,7 +39,7 @@ public class NSTextField : NSView
     private static readonly Selector _frame = new Selector("frame");
     private static readonly Selector _setFrame = new Selector("setFrame:");
     
-    public NSTextField() : base(IntPtr.Zero, false)
+    public NSTextField() : base(IntPtr.Zero, true)
     {
         var alloc = ObjCRuntime.objc_msgSend_IntPtr(Classes.NSTextField, Selectors.Alloc);
         Handle = ObjCRuntime.objc_msgSend_IntPtr(alloc, Selectors.Init);
