@@ -22,6 +22,12 @@ public static partial class LibPThread
     [LibraryImport(LibPThreadLibrary, StringMarshalling = StringMarshalling.Utf8)]
     public static partial int pthread_getname_np(int pthread, IntPtr name, nint len);
 
+    [LibraryImport(LibSystem, EntryPoint = "pthread_from_mach_thread_np")]
+    private static partial nint pthread_from_mach_thread_np_ptr(int machThread);
+
+    [LibraryImport(LibPThreadLibrary, EntryPoint = "pthread_getname_np")]
+    private static partial int pthread_getname_np_ptr(nint pthread, IntPtr name, nint len);
+
     [LibraryImport(LibPThreadLibrary)]
     public static partial nint pthread_self();
 
@@ -54,9 +60,26 @@ public static partial class LibPThread
 
     public static string? GetThreadNameFromMachThread(int machThread)
     {
-        int pthread = pthread_from_mach_thread_np(machThread);
+        nint pthread = pthread_from_mach_thread_np_ptr(machThread);
         if (pthread == 0) return null;
-        return GetThreadName(pthread);
+        return GetThreadNamePtr(pthread);
+    }
+
+    private static string? GetThreadNamePtr(nint pthread)
+    {
+        IntPtr ptr = Marshal.AllocHGlobal(256);
+        try
+        {
+            if (pthread_getname_np_ptr(pthread, ptr, 256) == 0)
+            {
+                return Marshal.PtrToStringAnsi(ptr);
+            }
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(ptr);
+        }
+        return null;
     }
 
     [LibraryImport(LibPThreadLibrary)]
