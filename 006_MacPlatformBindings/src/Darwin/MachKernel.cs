@@ -42,6 +42,9 @@ public static partial class MachKernel
     public static partial int mach_host_self();
 
     [LibraryImport(LibSystem)]
+    private static partial int mach_port_deallocate(int task, int name);
+
+    [LibraryImport(LibSystem)]
     public static partial int task_info(int targetTask, uint flavor, ref MachTaskBasicInfo taskInfo, ref uint count);
 
     [LibraryImport(LibSystem)]
@@ -73,13 +76,20 @@ public static partial class MachKernel
     public static long GetFreeMemory()
     {
         int host = mach_host_self();
-        host_page_size(host, out uint pageSize);
-        VmStatistics64 stats = new();
-        uint count = (uint)(Marshal.SizeOf<VmStatistics64>() / 4);
-        if (host_statistics64(host, HOST_VM_INFO64, ref stats, ref count) == KERN_SUCCESS)
+        try
         {
-            return (long)(stats.free_count + stats.inactive_count + stats.purgeable_count + stats.speculative_count + stats.external_page_count) * (long)pageSize;
+            host_page_size(host, out uint pageSize);
+            VmStatistics64 stats = new();
+            uint count = (uint)(Marshal.SizeOf<VmStatistics64>() / 4);
+            if (host_statistics64(host, HOST_VM_INFO64, ref stats, ref count) == KERN_SUCCESS)
+            {
+                return (long)(stats.free_count + stats.inactive_count + stats.purgeable_count + stats.speculative_count + stats.external_page_count) * (long)pageSize;
+            }
+            return 0;
         }
-        return 0;
+        finally
+        {
+            mach_port_deallocate(mach_task_self(), host);
+        }
     }
 }
