@@ -51,12 +51,15 @@ public static class CFNotificationCenter
         [MarshalAs(UnmanagedType.LPUTF8Str)] string cStr,
         uint encoding);
 
+    [DllImport(CoreFoundationLib)]
+    private static extern void CFRelease(IntPtr cf);
+
     // ------------------------------------------------------------------
     // CFNotificationSuspensionBehavior values
     // ------------------------------------------------------------------
 
     private const int CFNotificationSuspensionBehaviorDeliverImmediately = 4;
-    private const int CFNotificationSuspensionBehaviorCoalesce = 1;
+    private const int CFNotificationSuspensionBehaviorCoalesce = 2;
 
     // ------------------------------------------------------------------
     // CFNotificationCallback delegate
@@ -93,6 +96,8 @@ public static class CFNotificationCenter
             name,
             IntPtr.Zero,          // obj (null = any)
             CFNotificationSuspensionBehaviorCoalesce);
+
+        if (name != IntPtr.Zero) CFRelease(name);
     }
 
     /// <summary>
@@ -114,5 +119,7 @@ public static class CFNotificationCenter
             name,
             IntPtr.Zero,
             CFNotificationSuspensionBehaviorDeliverImmediately);
+
+        if (name != IntPtr.Zero) CFRelease(name);
     }
 }
