@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using MacPlatformBindings.ObjectiveC;
 
 namespace MacPlatformBindings.Foundation;
@@ -105,7 +106,8 @@ public class NSDateFormatter : NSObject
     public static string GetUserLongDatePattern()
     {
         using var formatter = Create(NSDateFormatterStyle.Long, NSDateFormatterStyle.None);
-        return ConvertIcuToNetFormat(formatter.DateFormat ?? "MMMM d, yyyy");
+        // ICU "y" is the full year, while .NET reads a lone "y" as a two-digit year.
+        return Regex.Replace(ConvertIcuToNetFormat(formatter.DateFormat ?? "MMMM d, yyyy"), "(?<!y)y(?!y)", "yyyy");
     }
 
     /// <summary>
