@@ -26,7 +26,7 @@ public class NSNotificationCenter : NSObject
     public NSNotificationObserver AddObserver(string notificationName, Action handler)
     {
         var observer = new NSNotificationObserver(handler);
-        var nameStr = new NSString(notificationName);
+        using var nameStr = new NSString(notificationName);
         ObjCRuntime.objc_msgSend_void(Handle, _addObserver,
             observer.Handle,
             NSNotificationObserver.NotificationSelector.Handle,
@@ -65,7 +65,7 @@ public class NSDistributedNotificationCenter : NSObject
     public NSNotificationObserver AddObserver(string notificationName, Action handler)
     {
         var observer = new NSNotificationObserver(handler);
-        var nameStr = new NSString(notificationName);
+        using var nameStr = new NSString(notificationName);
         ObjCRuntime.objc_msgSend_void(Handle, _addObserver,
             observer.Handle,
             NSNotificationObserver.NotificationSelector.Handle,
