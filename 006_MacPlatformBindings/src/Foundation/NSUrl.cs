@@ -151,6 +151,9 @@ public class NSUrl : NSURL
     public static new NSUrl? FromFilename(string path)
     {
         // Builds the URL through NSURL.FromFilename and wraps its handle as an NSUrl.
-        return new NSUrl(NSURL.FromFilename(path)!.Handle);
+        // The extra retain gives the NSUrl wrapper its own reference to release.
+        var url = NSURL.FromFilename(path)!;
+        _ = ObjCRuntime.objc_msgSend_IntPtr(url.Handle, Selectors.Retain);
+        return new NSUrl(url.Handle);
     }
 }
