@@ -284,13 +284,16 @@ public sealed class Authorization : IDisposable
     /// <summary>
     /// Blocks in wait() until a child of this process ends. If the child exited normally (low 7
     /// bits of the status zero), returns the exit code from bits 8–15; status 0x0100 gives 1.
-    /// Returns -1 when a signal ended the child or the call threw.
+    /// Returns -1 when wait fails, a signal ended the child or the call threw.
     /// </summary>
     public int WaitForCompletion()
     {
         try
         {
-            wait(out int status);
+            if (wait(out int status) == -1)
+            {
+                return -1;
+            }
             if ((status & 0x7F) == 0)
             {
                 return (status >> 8) & 0xFF;
@@ -347,18 +350,21 @@ public sealed class Authorization : IDisposable
             }
 
             // ReadPipeOutput also closes the stream.
-            string outputPipeOutput = ReadPipeOutput(outputPipe);
+            Task<string> outputTask = Task.Run(() => ReadPipeOutput(outputPipe));
 
             string errorPipeOutput = "";
             if (pipeRead >= 0)
             {
                 // The SafeFileHandle takes over the read end, so pipeRead is cleared to keep the
                 // finally block from closing it a second time.
-                using var readStream = new FileStream(new Microsoft.Win32.SafeHandles.SafeFileHandle(pipeRead, ownsHandle: true), FileAccess.Read);
+                int readFd = pipeRead;
+                pipeRead = -1;
+                using var readStream = new FileStream(new Microsoft.Win32.SafeHandles.SafeFileHandle(readFd, ownsHandle: true), FileAccess.Read);
                 using var reader = new StreamReader(readStream, Encoding.UTF8);
                 errorPipeOutput = reader.ReadToEnd();
-                pipeRead = -1;
             }
+
+            string outputPipeOutput = outputTask.GetAwaiter().GetResult();
 
             // Waits only after both pipes have been read to the end.
             int exitCode = WaitForCompletion();
