@@ -65,7 +65,6 @@ public class UNUserNotificationCenter : NSObject
     private delegate void AuthorizationBlockInvoke(nint block, byte granted, nint error);
 
     private static AuthorizationBlockInvoke? _authBlockCallback;
-    private static GCHandle _authBlockHandle;
 
     /// <summary>
     /// Mirrors the leading fields of an Objective-C block on 64-bit: isa at 0, flags at 8, reserved
@@ -88,8 +87,12 @@ public class UNUserNotificationCenter : NSObject
         
         // Kept in a static field and held by a GCHandle so the function pointer stays valid until
         // the framework calls back, possibly on another thread.
+        GCHandle authBlockHandle = default;
         _authBlockCallback = (block, granted, error) =>
         {
+            // The framework calls the block once, so the handle of this request is freed then
+            authBlockHandle.Free();
+
             string? localizedError = null;
             if (error != IntPtr.Zero)
             {
@@ -101,7 +104,7 @@ public class UNUserNotificationCenter : NSObject
             completionHandler?.Invoke(granted != 0, localizedError);
         };
         
-        _authBlockHandle = GCHandle.Alloc(_authBlockCallback);
+        authBlockHandle = GCHandle.Alloc(_authBlockCallback);
         
         nint blockIsa = GetNSConcreteGlobalBlock();
         
