@@ -450,7 +450,7 @@ internal class DockManager
 		}
 	}
 
-	private void U2D()
+	private void CompleteChanges()
 	{
 		this.RemoveEmptyContainers();
 		this.UpdateTrackedWindows();
@@ -1353,7 +1353,7 @@ internal class DockManager
 		if ((activeWindow != null) && (this.dockSite.PrimaryDocument != activeWindow) && activeWindow.IsCurrentlyOpen && (activeWindow.StateCore == DockingWindowState.Document)) this.dockSite.PrimaryDocument = activeWindow;
 	}
 
-	public void Qco(DockingWindow window, bool setActive)
+	public void ShowWindow(DockingWindow window, bool setActive)
 	{
 		if (window != null)
 		{
@@ -1374,7 +1374,7 @@ internal class DockManager
 			if (setActive) this.dockSite.ActiveWindow = window;
 			BringWindowIntoView(window, setActive);
 
-			if (!wasOpen) this.U2D();
+			if (!wasOpen) this.CompleteChanges();
 		}
 	}
 
@@ -1424,13 +1424,13 @@ internal class DockManager
 					}
 
 					if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
-					this.U2D();
+					this.CompleteChanges();
 				}
 			}
 		}
 	}
 
-	public void Gcl(ToolWindow window, Dock? side)
+	public void AutoHideWindow(ToolWindow window, Dock? side)
 	{
 		if (window != null)
 		{
@@ -1456,17 +1456,17 @@ internal class DockManager
 
 				var wasOpen = window.IsCurrentlyOpen;
 				if (!wasOpen) this.PrepareOpening([window]);
-				if (window.IsActive) this.BcF(window);
+				if (window.IsActive) this.ActivateNextWindow(window);
 
 				this.MoveWindow(window, null, DockingWindowState.AutoHide, eventSide, 0);
 
 				if (!wasOpen) this.dockSite.fVM([window]);
-				this.U2D();
+				this.CompleteChanges();
 			}
 		}
 	}
 
-	public void jcs(DockHost dockHost, IMdiHost oldMdiHost, IMdiHost newMdiHost)
+	public void ChangeMdiHost(DockHost dockHost, IMdiHost oldMdiHost, IMdiHost newMdiHost)
 	{
 		if (newMdiHost != null)
 		{
@@ -1503,11 +1503,11 @@ internal class DockManager
 			}
 
 			oldMdiHost.DockHost = null;
-			this.U2D();
+			this.CompleteChanges();
 		}
 	}
 
-	public void ScG(bool includeDocumentWindows, bool allowDocumentDestroy)
+	public void CloseAll(bool includeDocumentWindows, bool allowDocumentDestroy)
 	{
 		var collection = new List<DockingWindow>(this.dockSite.ToolWindows);
 		if (includeDocumentWindows) collection.AddRange(this.dockSite.DocumentWindows);
@@ -1518,7 +1518,7 @@ internal class DockManager
 		this.Close(collection, UY2.Undefined, true, allowDocumentDestroy);
 
 		this.RemoveAllBreadcrumbs(includeDocumentWindows);
-		this.U2D();
+		this.CompleteChanges();
 	}
 
 	public bool Close(IEnumerable<DockingWindow> windows, UY2 closeReason, bool force, bool allowDocumentDestroy)
@@ -1541,7 +1541,7 @@ internal class DockManager
 				}
 			}
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 
 		return success;
@@ -1556,7 +1556,7 @@ internal class DockManager
 			this.TrackWindow(window);
 			success = this.CloseCore([window], closeReason, force, allowDocumentDestroy);
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 
 		return success;
@@ -1564,12 +1564,12 @@ internal class DockManager
 
 	public bool IsDocumentWindow(DockingWindow window) => window?.StateCore == DockingWindowState.Document;
 
-	public void BcF(DockingWindow window)
+	public void ActivateNextWindow(DockingWindow window)
 	{
 		if (window != null) this.ActivateNextWindow(window, null);
 	}
 
-	public void uce(DockingWindow window)
+	public void DestroyWindow(DockingWindow window)
 	{
 		if (window != null)
 		{
@@ -1577,12 +1577,12 @@ internal class DockManager
 			this.CloseCore([window], UY2.Destroy, true, false);
 			this.DetachFromDockSite(window);
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 	}
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-	public bool RcU(DockHost oldDockPane, IDockTarget newDockPane, Dock? side)
+	public bool MoveDockHostContent(DockHost oldDockPane, IDockTarget newDockPane, Dock? side)
 	{
 		if ((oldDockPane != null) && (newDockPane != null))
 		{
@@ -1702,7 +1702,7 @@ internal class DockManager
 						// Reactivate the previously active window
 						if (reactivate) BringWindowIntoView(activeWindow, true);
 
-						this.U2D();
+						this.CompleteChanges();
 						return true;
 					}
 				}
@@ -1773,12 +1773,12 @@ internal class DockManager
 				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
 
 				if (ignoreWindow != null) BringWindowIntoView(ignoreWindow, ignoreBecauseActive);
-				this.U2D();
+				this.CompleteChanges();
 			}
 		}
 	}
 
-	public bool lcq(DockingWindow window, IDockTarget target, Dock dock)
+	public bool DockWindow(DockingWindow window, IDockTarget target, Dock dock)
 	{
 		if (window != null)
 		{
@@ -1809,7 +1809,7 @@ internal class DockManager
 				if (!wasOpen) this.dockSite.fVM([window]);
 				if (shouldReactivate) BringWindowIntoView(active, true);
 
-				this.U2D();
+				this.CompleteChanges();
 				return true;
 			}
 		}
@@ -1817,7 +1817,7 @@ internal class DockManager
 		return false;
 	}
 
-	public void FcZ(ToolWindow toolWindow, DockingWindowState state, IDockTarget target)
+	public void SetToolWindowState(ToolWindow toolWindow, DockingWindowState state, IDockTarget target)
 	{
 		if (toolWindow != null)
 		{
@@ -1846,17 +1846,17 @@ internal class DockManager
 			var toolWindowSelected = toolWindow.IsSelected;
 			var toolWindowActive = toolWindow.IsActive;
 
-			if (toolWindowActive) this.BcF(toolWindow);
+			if (toolWindowActive) this.ActivateNextWindow(toolWindow);
 			this.MoveWindow(toolWindow, target, state, toolWindow.Me2(), 0);
 
 			if (!wasOpen) this.dockSite.fVM([toolWindow]);
 			if (toolWindowSelected) BringWindowIntoView(toolWindow, toolWindowActive);
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 	}
 
-	public void ic3()
+	public void CleanUpLayout()
 	{
 		this.RemoveEmptyContainers();
 
@@ -1870,26 +1870,26 @@ internal class DockManager
 		}
 	}
 
-	public void jcw(DocumentWindow v3, Point? position, Size? size) 
+	public void MakeFloatingDocument(DocumentWindow window, Point? position, Size? size) 
 	{
 		var activeMdiHost = this.dockSite.VL1;
-		if ((v3 != null) && (activeMdiHost is TabbedMdiHost))
+		if ((window != null) && (activeMdiHost is TabbedMdiHost))
 		{
-			this.TrackWindow(v3);
-			var wasOpen = v3.IsCurrentlyOpen;
-			if (!wasOpen) this.PrepareOpening([v3]);
+			this.TrackWindow(window);
+			var wasOpen = window.IsCurrentlyOpen;
+			if (!wasOpen) this.PrepareOpening([window]);
 
-			this.FloatWindows([v3], position, size, false);
+			this.FloatWindows([window], position, size, false);
 
-			if (!wasOpen) this.dockSite.fVM([v3]);
-			BringWindowIntoView(v3, true);
+			if (!wasOpen) this.dockSite.fVM([window]);
+			BringWindowIntoView(window, true);
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 	}
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-	public void Rcv(IEnumerable<DockingWindow> windows, Point? position, Size? size)
+	public void MakeFloating(IEnumerable<DockingWindow> windows, Point? position, Size? size)
 	{
 		if (windows != null)
 		{
@@ -1909,7 +1909,7 @@ internal class DockManager
 								{
 									if (dockingWindowGroup.DockHost?.fdv() ?? false)
 									{
-										this.pcW(targetWindow);
+										this.OpenWindow(targetWindow);
 										return;
 									}
 								}
@@ -1932,7 +1932,7 @@ internal class DockManager
 
 				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
 				BringWindowIntoView(targetWindow, true);
-				this.U2D();
+				this.CompleteChanges();
 			}
 		}
 	}
@@ -1994,12 +1994,12 @@ internal class DockManager
 				defaultSetupProc(this, newDockPane, false);
 			}
 
-			this.U2D();
+			this.CompleteChanges();
 			newDockPane.BeginFloatingWindowDrag(Vector.Zero, e, dragOffset);
 		}
 	}
 
-	public void Gcn(DockingWindow dockingWindow, Vector startPoint, PointerPressedEventArgs e, PixelPoint? dragOffset)
+	public void BeginWindowDrag(DockingWindow dockingWindow, Vector startPoint, PointerPressedEventArgs e, PixelPoint? dragOffset)
 	{
 		if (dockingWindow != null)
 		{
@@ -2025,7 +2025,7 @@ internal class DockManager
 				startPoint = (Vector)e.GetPosition(this.dockSite);
 			}
 
-			if (!allowTabbed) this.BcF(dockingWindow);
+			if (!allowTabbed) this.ActivateNextWindow(dockingWindow);
 
 			// Create the new floating dock host that remembers the original one
 			var newDockPane = this.dockSite.GVt();
@@ -2124,12 +2124,12 @@ internal class DockManager
 				FocusHelper.SetFocusTo(dockingWindow);
 			}
 
-			this.U2D();
+			this.CompleteChanges();
 			newDockPane.BeginFloatingWindowDrag(Vector.Zero, e, dragOffset);
 		}
 	}
 
-	public bool ncK(DockHost pane)
+	public bool FloatDockHostContent(DockHost pane)
 	{
 		if (pane != null)
 		{
@@ -2160,7 +2160,7 @@ internal class DockManager
 				floatingDockHostWindow.ShowChromedWindow(false, true, false);
 
 				FocusHelper.SetFocusTo(floatingDockHost);
-				this.U2D();
+				this.CompleteChanges();
 
 				return true;
 			}
@@ -2169,7 +2169,7 @@ internal class DockManager
 		return false;
 	}
 
-	public bool Wcp(DockingWindow window, IDockTarget target)
+	public bool MakeDocument(DockingWindow window, IDockTarget target)
 	{
 		if (window != null)
 		{
@@ -2188,20 +2188,20 @@ internal class DockManager
 			var previouslySelected = window.IsSelected;
 			var previouslyActive = window.IsActive;
 
-			if (previouslyActive) this.BcF(window);
+			if (previouslyActive) this.ActivateNextWindow(window);
 			this.MoveWindow(window, target, DockingWindowState.Document, null, 0);
 
 			if (!wasOpen) this.dockSite.fVM([window]);
 			if (previouslySelected) BringWindowIntoView(window, previouslyActive);
 
-			this.U2D();
+			this.CompleteChanges();
 			return true;
 		}
 
 		return false;
 	}
 
-	public void pcW(DockingWindow window)
+	public void OpenWindow(DockingWindow window)
 	{
 		if (window != null)
 		{
@@ -2214,7 +2214,7 @@ internal class DockManager
 				this.dockSite.fVM([window]);
 			}
 
-			this.U2D();
+			this.CompleteChanges();
 		}
 	}
 
@@ -2261,7 +2261,7 @@ internal class DockManager
 
 				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
 				if (ignoreWindow != null) BringWindowIntoView(ignoreWindow, ignoreBecauseActive);
-				this.U2D();
+				this.CompleteChanges();
 			}
 		}
 	}

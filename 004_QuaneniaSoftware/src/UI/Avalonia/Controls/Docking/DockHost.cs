@@ -229,7 +229,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			AutoHidePopupToolWindow = null;
 			RemoveAutoHidePopupContainer();
 			if (restoreFocus && hadFocus)
-				dockSite?.DockingManager.BcF(toolWindow);
+				dockSite?.DockingManager.ActivateNextWindow(toolWindow);
 			qh5?.Invoke(this, new kYE());
 		}
 

@@ -290,7 +290,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		#region Methods
 
 		/// <summary>Closes every tool window and, optionally, every document.</summary>
-		public void CloseAll(bool includeDocumentWindows) => DockingManager.ScG(includeDocumentWindows, true);
+		public void CloseAll(bool includeDocumentWindows) => DockingManager.CloseAll(includeDocumentWindows, true);
 
 		/// <summary>Creates the default menu of a tool window: Dock, Float, Auto Hide, Document Window and Close.</summary>
 		public MenuFlyout CreateToolWindowTabDefaultMenu(ToolWindow toolWindow)
@@ -301,9 +301,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var items = new[]
 			{
 				CreateMenuItem(SRName.UICommandMakeDockedWindowText, toolWindow.DockCommand, toolWindow.CanDockResolved && (state != DockingWindowState.Docked || toolWindow.IsFloating)),
-				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Rcv(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating),
+				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeFloating(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandToggleWindowAutoHideStateText, toolWindow.AutoHideCommand, toolWindow.CanAutoHideResolved && state == DockingWindowState.Docked && !toolWindow.IsFloating),
-				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Wcp(toolWindow, null)), VL1 != null && state != DockingWindowState.Document),
+				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeDocument(toolWindow, null)), VL1 != null && state != DockingWindowState.Document),
 				CreateMenuItem(SRName.UICommandCloseWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Close(toolWindow, UY2.Undefined, false, true)), toolWindow.CanCloseResolved),
 			};
 			return MenuFactory.Current.CreateMenuFlyout(new MenuFactoryCreateMenuFlyoutOptions { MenuItems = items });
@@ -352,9 +352,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var dockHost = layoutHelper?.DockHost;
 			if (dockHost == null)
 				return;
-			if (!isCanceled && target != null && DockingManager.RcU(dockHost, target.Target, target.Side))
+			if (!isCanceled && target != null && DockingManager.MoveDockHostContent(dockHost, target.Target, target.Side))
 				return;
-			if (dockHost.WdN() && (isCanceled || !DockingManager.ncK(dockHost)))
+			if (dockHost.WdN() && (isCanceled || !DockingManager.FloatDockHostContent(dockHost)))
 			{
 				dockHost.nd0(null);
 				dockHost.Idb = null;
@@ -542,7 +542,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			primaryDockHost = dockHost;
 			dockHost.MakePrimary(this);
 			dockHost.Child = Child;
-			DockingManager.ic3();
+			DockingManager.CleanUpLayout();
 			foreach (var window in OL6())
 				window.p5O();
 		}

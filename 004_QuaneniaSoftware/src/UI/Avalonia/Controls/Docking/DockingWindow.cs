@@ -274,7 +274,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <param name="focus">Whether the window becomes the active window and gets focus.</param>
 		public void Activate(bool focus)
 		{
-			DockSite?.DockingManager.Qco(this, focus);
+			DockSite?.DockingManager.ShowWindow(this, focus);
 		}
 
 		/// <summary>Opens the window in the target, as a tab beside the target's windows.</summary>
@@ -290,7 +290,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <param name="side">The side of the target.</param>
 		public void DockTo(IDockTarget target, Dock side)
 		{
-			DockSite?.DockingManager.lcq(this, target, side);
+			DockSite?.DockingManager.DockWindow(this, target, side);
 		}
 
 		/// <summary>Closes the window.</summary>

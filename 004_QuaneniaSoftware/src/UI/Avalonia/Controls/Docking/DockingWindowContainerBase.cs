@@ -244,7 +244,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		{
 			var manager = DockingManager;
 			if (manager != null && SelectedWindow is { CanFloatResolved: true } window)
-				manager.Rcv(dockSite.ClosePerContainer ? windows.Where(x => x.CanFloatResolved).ToArray() : new[] { window }, null, null);
+				manager.MakeFloating(dockSite.ClosePerContainer ? windows.Where(x => x.CanFloatResolved).ToArray() : new[] { window }, null, null);
 		}
 
 		/// <summary>Called when the dock site of the container changes.</summary>
@@ -439,7 +439,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				if (DockHost is { IsFloatingWindowShown: true, HasSingleWindow: true } dockHost)
 					dockHost.BeginFloatingWindowDrag(Vector.Zero, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
 				else
-					DockingManager?.Gcn(window, start, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
+					DockingManager?.BeginWindowDrag(window, start, pressArgs, topLevel.PointToScreen(e.GetPosition(topLevel)));
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the command that auto-hides the window.</summary>
-		public ICommand AutoHideCommand => autoHideCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.Gcl(this, null), _ => CanAutoHideResolved && StateCore != DockingWindowState.AutoHide);
+		public ICommand AutoHideCommand => autoHideCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.AutoHideWindow(this, null), _ => CanAutoHideResolved && StateCore != DockingWindowState.AutoHide);
 
 		/// <summary>Gets or sets whether the window may auto-hide; <c>null</c> uses the default.</summary>
 		public bool? CanAutoHide { get => GetValue(CanAutoHideProperty); set => SetValue(CanAutoHideProperty, value); }
@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public Dock DefaultDockSide { get => GetValue(DefaultDockSideProperty); set => SetValue(DefaultDockSideProperty, value); }
 
 		/// <summary>Gets the command that docks the window.</summary>
-		public ICommand DockCommand => dockCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.FcZ(this, DockingWindowState.Docked, null), _ => CanDockResolved);
+		public ICommand DockCommand => dockCommand ??= new DelegateCommand<object>(_ => DockSite?.DockingManager.SetToolWindowState(this, DockingWindowState.Docked, null), _ => CanDockResolved);
 
 		/// <summary>Gets or sets whether the title bar shows an options button; <c>null</c> uses the default.</summary>
 		public bool? HasOptionsButton { get => GetValue(HasOptionsButtonProperty); set => SetValue(HasOptionsButtonProperty, value); }

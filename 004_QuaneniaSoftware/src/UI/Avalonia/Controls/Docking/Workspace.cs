@@ -50,7 +50,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (change.Property != ContentProperty)
 				return;
 			if (dockHost?.DockSite is { } dockSite)
-				dockSite.DockingManager.jcs(dockHost, change.OldValue as IMdiHost, change.NewValue as IMdiHost);
+				dockSite.DockingManager.ChangeMdiHost(dockHost, change.OldValue as IMdiHost, change.NewValue as IMdiHost);
 			else if (change.NewValue is IMdiHost mdiHost && dockHost != null)
 				mdiHost.DockHost = dockHost;
 		}

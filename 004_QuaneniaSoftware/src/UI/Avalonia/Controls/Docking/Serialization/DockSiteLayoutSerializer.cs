@@ -171,7 +171,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				else if (!dockHost.Fus())
 					floatingDockHosts.Add(dockHost);
 			}
-			dockSite.DockingManager.ic3();
+			dockSite.DockingManager.CleanUpLayout();
 			foreach (var dockHost in floatingDockHosts)
 			{
 				// A host whose size the layout does not hold takes the default floating size of its window, centred over the site
