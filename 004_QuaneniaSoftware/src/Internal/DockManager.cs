@@ -137,7 +137,7 @@ internal class DockManager
 			var openWindows = windows.Where(x => this.IsClosable(x)).ToArray();
 			if (openWindows.Length > 0)
 			{
-				if (!this.dockSite.zVQ(openWindows) | force)
+				if (!this.dockSite.RaiseWindowsClosing(openWindows) | force)
 				{
 					allowDocumentDestroy &= this.dockSite.AreDocumentWindowsDestroyedOnClose;
 
@@ -150,7 +150,7 @@ internal class DockManager
 
 						if (this.dockSite.PrimaryDocument == openWindow)
 						{
-							var newPrimaryDocument = this.dockSite.vL4()
+							var newPrimaryDocument = this.dockSite.GetOpenDocuments()
 								.Where(x => !openWindows.Contains(x))
 								.OrderByDescending(x => x.LastActiveDateTime)
 								.FirstOrDefault();
@@ -161,7 +161,7 @@ internal class DockManager
 						if (this.dockSite.ActiveWindow == openWindow) this.dockSite.ActiveWindow = null;
 					}
 
-					this.dockSite.YV6(openWindows);
+					this.dockSite.RaiseWindowsClosed(openWindows);
 
 					if (allowDocumentDestroy)
 					{
@@ -256,13 +256,13 @@ internal class DockManager
 			{
 				if ((window is ToolWindow toolWindow) && !(target is TabbedMdiContainer))
 				{
-					var toolWindowContainer = this.dockSite.eVa(dockHost);
+					var toolWindowContainer = this.dockSite.CreateToolWindowContainer(dockHost);
 					toolWindowContainer.Windows.Add(toolWindow);
 					this.InsertContainer(toolWindowContainer, target, side);
 				}
 				else
 				{
-					var documentTabContainer = this.dockSite.tVb(dockHost);
+					var documentTabContainer = this.dockSite.CreateTabbedMdiContainer(dockHost);
 					documentTabContainer.Windows.Add(window);
 					this.InsertContainer(documentTabContainer, target, side);
 				}
@@ -296,7 +296,7 @@ internal class DockManager
 						var isTabbedMdiWindowBase = windowGroupBase is TabbedMdiContainer;
 						if (isTabbedMdiWindowBase)
 						{
-							var windowTabGroup = this.dockSite.tVb(host);
+							var windowTabGroup = this.dockSite.CreateTabbedMdiContainer(host);
 
 							// Match any given child size if open
 							var dockedSize = (unhostedContainer is IDockedContainer containerBase)
@@ -337,7 +337,7 @@ internal class DockManager
 									if (((parentSplitContainer.Orientation == Orientation.Horizontal) && ((side == Dock.Top) || (side == Dock.Bottom))) ||
 										((parentSplitContainer.Orientation == Orientation.Vertical) && ((side == Dock.Left) || (side == Dock.Right))))
 									{
-										var newSplitContainer = DockSite.PVx(host, (side == Dock.Left) || (side == Dock.Right) ? Orientation.Horizontal : Orientation.Vertical);
+										var newSplitContainer = DockSite.CreateSplitContainer(host, (side == Dock.Left) || (side == Dock.Right) ? Orientation.Horizontal : Orientation.Vertical);
 										parentSplitContainer.asL(index, newSplitContainer);
 										newSplitContainer.Children.Add(currentSplitChild);
 										newSplitContainer.ApplyTemplate();
@@ -369,7 +369,7 @@ internal class DockManager
 									if (originalContent != null)
 									{
 										// Create new dock side
-										var newSplitPane = DockSite.PVx(host, ((side == Dock.Left) || (side == Dock.Right)) ? Orientation.Horizontal : Orientation.Vertical);
+										var newSplitPane = DockSite.CreateSplitContainer(host, ((side == Dock.Left) || (side == Dock.Right)) ? Orientation.Horizontal : Orientation.Vertical);
 										try
 										{
 											tabbedMdiHost.OeY(true);
@@ -422,7 +422,7 @@ internal class DockManager
 					((splitPaneContainer.Orientation == Orientation.Vertical) && ((side == Dock.Left) || (side == Dock.Right))))
 				{
 					// Create a new outer dock side
-					var newSplitPane = DockSite.PVx(host, ((side == Dock.Left) || (side == Dock.Right)) ? Orientation.Horizontal : Orientation.Vertical);
+					var newSplitPane = DockSite.CreateSplitContainer(host, ((side == Dock.Left) || (side == Dock.Right)) ? Orientation.Horizontal : Orientation.Vertical);
 
 					try
 					{
@@ -456,7 +456,7 @@ internal class DockManager
 		this.UpdateTrackedWindows();
 		this.NotifyStateChanges();
 		this.UpdateInvalidatedDockHosts();
-		this.dockSite.to6();
+		this.dockSite.OnManagerLayoutUpdated();
 		this.EnsureActiveWindowInDockSite();
 		this.UpdatePrimaryDocument();
 		this.NotifyDockHostChanges();
@@ -473,14 +473,14 @@ internal class DockManager
 			// In the event the old primary document no longer exists within the site, pick a new one and pass it through the active window logic
 			if (activeWindow == this.dockSite.PrimaryDocument)
 			{
-				newActiveTargetWindow = this.dockSite.vL4()
+				newActiveTargetWindow = this.dockSite.GetOpenDocuments()
 					.OrderByDescending(x => x.LastActiveDateTime)
 					.FirstOrDefault();
  
 				this.dockSite.PrimaryDocument = newActiveTargetWindow;
 			}
  
-			newActiveTargetWindow ??= this.dockSite.OL6()
+			newActiveTargetWindow ??= this.dockSite.GetOpenWindows()
 				.OrderByDescending(x => x.LastActiveDateTime)
 				.FirstOrDefault();
  
@@ -558,17 +558,17 @@ internal class DockManager
 				}
 
 				// Create a floating host
-				var floatingDockHost = this.dockSite.GVt();
+				var floatingDockHost = this.dockSite.CreateFloatingDockHost();
 				floatingDockHost.Uut(floatingSize.Value);
 				if (position != null) floatingDockHost.qui(position);
 
 				this.InvalidateDockHost(floatingDockHost);
 
 				// Hide the window since we're going to reposition and then show it again
-				var floatingDockHostWindow = this.dockSite.rV9(floatingDockHost, null, default, false);
+				var floatingDockHostWindow = this.dockSite.CreateFloatingLayoutHelper(floatingDockHost, null, default, false);
 				if (isToolWindows)
 				{
-					var toolWindowContainer = this.dockSite.eVa(floatingDockHost);
+					var toolWindowContainer = this.dockSite.CreateToolWindowContainer(floatingDockHost);
 					floatingDockHost.Child = toolWindowContainer;
 
 					foreach (var window in windowsArray)
@@ -580,7 +580,7 @@ internal class DockManager
 				}
 				else
 				{
-					var tabbedMdiHost = this.dockSite.VL1;
+					var tabbedMdiHost = this.dockSite.PrimaryMdiHost;
 					if (tabbedMdiHost != null)
 					{
 						var workspace = this.dockSite.CreateWorkspace();
@@ -592,7 +592,7 @@ internal class DockManager
 								workspace.Content = floatingMdiHost;
 								floatingDockHost.Child = workspace;
 
-								var documentTabContainer = this.dockSite.tVb(floatingDockHost);
+								var documentTabContainer = this.dockSite.CreateTabbedMdiContainer(floatingDockHost);
 								floatingMdiHost.Child = documentTabContainer;
 
 								foreach (var window in windowsArray)
@@ -769,7 +769,7 @@ internal class DockManager
 
 	private void RemoveEmptyContainers()
 	{
-		foreach (var dockPane in this.dockSite.BL2())
+		foreach (var dockPane in this.dockSite.GetDockHosts())
 		{
 			if (dockPane != null) this.CleanupDockHost(dockPane);
 		}
@@ -1000,9 +1000,9 @@ internal class DockManager
 	{
 		if (windows != null)
 		{
-			foreach (var window in windows) if (window != null) this.dockSite.zo3(window);
+			foreach (var window in windows) if (window != null) this.dockSite.PrepareWindowToOpen(window);
 		}
-		this.dockSite.CVC(windows);
+		this.dockSite.RaiseWindowsOpening(windows);
 	}
 
 	private void NotifyDockHostChanges()
@@ -1011,7 +1011,7 @@ internal class DockManager
 			.Select(x => x.Key)
 			.ToArray();
 
-		if (windows.Length > 0) this.dockSite.VV8(windows);
+		if (windows.Length > 0) this.dockSite.RaiseWindowsDockHostChanged(windows);
 	}
 
 	private void NotifyStateChanges()
@@ -1020,7 +1020,7 @@ internal class DockManager
 			.Select(x => x.Key)
 			.ToArray();
 
-		if (windows.Length > 0) this.dockSite.UVH(windows);
+		if (windows.Length > 0) this.dockSite.RaiseWindowsStateChanged(windows);
 	}
 
 	private void RemoveAllBreadcrumbs(bool includeDocumentWindows)
@@ -1030,8 +1030,8 @@ internal class DockManager
 			var breadcrumb = entry.GetNode();
 			if (breadcrumb != null)
 			{
-				var window = this.dockSite.foR(breadcrumb.UniqueId);
-				if (includeDocumentWindows || (window != null ? window is ToolWindow : this.dockSite.Joc(breadcrumb.UniqueId, DockingWindowItemKind.Tool)))
+				var window = this.dockSite.FindWindow(breadcrumb.UniqueId);
+				if (includeDocumentWindows || (window != null ? window is ToolWindow : this.dockSite.IsRegisteredForLazyLoad(breadcrumb.UniqueId, DockingWindowItemKind.Tool)))
 				{
 					if (entry.GetParentNode() is IBreadcrumbHost dockingWindowGroup)
 					{
@@ -1090,7 +1090,7 @@ internal class DockManager
 						this.RemoveBreadcrumb(window.UniqueId, window.StateCore, dockPane);
 						if ((window.StateCore == DockingWindowState.AutoHide) && (this.dockSite.AutoHidePopupToolWindow == window))
 						{
-							this.dockSite.fVU(true);
+							this.dockSite.CloseAutoHidePopups(true);
 						}
 						
 						var container = toolWindow.ParentContainer;
@@ -1128,7 +1128,7 @@ internal class DockManager
 		if (targetDockHost == null)
 		{
 			targetDockHost = 
-				(state == DockingWindowState.Document ? this.dockSite.jLH : null) ?? 
+				(state == DockingWindowState.Document ? this.dockSite.DocumentDockHost : null) ?? 
 				this.dockSite.PrimaryDockHost;
 		}
 		if (targetDockHost == null)
@@ -1136,7 +1136,7 @@ internal class DockManager
 			// Apply existing template to ensure it has opportunity to load and initialize
 			this.dockSite.ApplyTemplate();
 			targetDockHost = 
-				(state == DockingWindowState.Document ? this.dockSite.jLH : null) ?? 
+				(state == DockingWindowState.Document ? this.dockSite.DocumentDockHost : null) ?? 
 				this.dockSite.PrimaryDockHost;
 		}
 		
@@ -1161,7 +1161,7 @@ internal class DockManager
 
 		// Hook on the dock site in case the user wants to customize globally 
 		eventArgs = new DockingWindowDefaultLocationEventArgs(eventArgs.Window ?? window, eventArgs.State) { ShouldFloat = eventArgs.ShouldFloat, Side = eventArgs.Side, Target = eventArgs.Target };
-		this.dockSite.wVf(eventArgs);
+		this.dockSite.RaiseWindowDefaultLocationRequested(eventArgs);
 
 		// Handle floating
 		if (eventArgs.ShouldFloat)
@@ -1169,7 +1169,7 @@ internal class DockManager
 			if (window is ToolWindow &&
 				((eventArgs.State == DockingWindowState.Docked) || (eventArgs.State == DockingWindowState.AutoHide)) &&
 				this.FloatWindows([window], eventArgs.FloatingLocation, null, true)) return;
-			else if ((this.dockSite.VL1 is TabbedMdiHost) &&
+			else if ((this.dockSite.PrimaryMdiHost is TabbedMdiHost) &&
 				this.FloatWindows([window], eventArgs.FloatingLocation, null, false)) return;
 		}
 
@@ -1215,7 +1215,7 @@ internal class DockManager
 				var autoHideWindowGroups = targetDockHost.ET8(dock);
 				if (autoHideWindowGroups != null)
 				{
-					var toolWindowGroup = this.dockSite.eVa(targetDockHost);
+					var toolWindowGroup = this.dockSite.CreateToolWindowContainer(targetDockHost);
 					toolWindowGroup.State = DockingWindowState.AutoHide;
 					toolWindowGroup.Windows.Add(toolWindow);
 					autoHideWindowGroups.Add(toolWindowGroup);
@@ -1368,7 +1368,7 @@ internal class DockManager
 			{
 				this.PrepareOpening(new[] { window });
 				this.MoveWindow(window, null, null, null, 0);
-				this.dockSite.fVM([window]);
+				this.dockSite.RaiseWindowsOpened([window]);
 			}
 
 			if (setActive) this.dockSite.ActiveWindow = window;
@@ -1387,7 +1387,7 @@ internal class DockManager
 			if (firstWindow != null)
 			{
 				var args = new DockingWindowsAutoHidingEventArgs(windowsArray) { Side = side ?? GetAutoHideSide(firstWindow) };
-				this.dockSite.vVc(args);
+				this.dockSite.RaiseWindowsAutoHiding(args);
 
 				var eventSide = args.Side;
 				if (args.Cancel == false)
@@ -1423,7 +1423,7 @@ internal class DockManager
 						}
 					}
 
-					if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
+					if (closedWindows.Length > 0) this.dockSite.RaiseWindowsOpened(closedWindows);
 					this.CompleteChanges();
 				}
 			}
@@ -1435,7 +1435,7 @@ internal class DockManager
 		if (window != null)
 		{
 			var args = new DockingWindowsAutoHidingEventArgs([window]) { Side = side ?? GetAutoHideSide(window) };
-			this.dockSite.vVc(args);
+			this.dockSite.RaiseWindowsAutoHiding(args);
 			var eventSide = args.Side;
 			if (args.Cancel == false)
 			{
@@ -1460,7 +1460,7 @@ internal class DockManager
 
 				this.MoveWindow(window, null, DockingWindowState.AutoHide, eventSide, 0);
 
-				if (!wasOpen) this.dockSite.fVM([window]);
+				if (!wasOpen) this.dockSite.RaiseWindowsOpened([window]);
 				this.CompleteChanges();
 			}
 		}
@@ -1641,7 +1641,7 @@ internal class DockManager
 
 						if ((originalChild is ToolWindowContainer toolWindowContainer) && !oldDockPane.WdN())
 						{
-							var newContainer = this.dockSite.eVa(targetOldPane);
+							var newContainer = this.dockSite.CreateToolWindowContainer(targetOldPane);
 
 							// Move the children to a new container
 							foreach (var windowGroup in ((ITreeNode)toolWindowContainer).ChildNodes.ToArray())
@@ -1697,7 +1697,7 @@ internal class DockManager
 							this.InsertContainer(unhostedContainer, newDockPane, side.Value);
 						}
 
-						if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
+						if (closedWindows.Length > 0) this.dockSite.RaiseWindowsOpened(closedWindows);
 
 						// Reactivate the previously active window
 						if (reactivate) BringWindowIntoView(activeWindow, true);
@@ -1770,7 +1770,7 @@ internal class DockManager
 					}
 				}
 
-				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
+				if (closedWindows.Length > 0) this.dockSite.RaiseWindowsOpened(closedWindows);
 
 				if (ignoreWindow != null) BringWindowIntoView(ignoreWindow, ignoreBecauseActive);
 				this.CompleteChanges();
@@ -1806,7 +1806,7 @@ internal class DockManager
 
 				this.DockToSide(window, target, dock);
 
-				if (!wasOpen) this.dockSite.fVM([window]);
+				if (!wasOpen) this.dockSite.RaiseWindowsOpened([window]);
 				if (shouldReactivate) BringWindowIntoView(active, true);
 
 				this.CompleteChanges();
@@ -1849,7 +1849,7 @@ internal class DockManager
 			if (toolWindowActive) this.ActivateNextWindow(toolWindow);
 			this.MoveWindow(toolWindow, target, state, toolWindow.Me2(), 0);
 
-			if (!wasOpen) this.dockSite.fVM([toolWindow]);
+			if (!wasOpen) this.dockSite.RaiseWindowsOpened([toolWindow]);
 			if (toolWindowSelected) BringWindowIntoView(toolWindow, toolWindowActive);
 
 			this.CompleteChanges();
@@ -1872,7 +1872,7 @@ internal class DockManager
 
 	public void MakeFloatingDocument(DocumentWindow window, Point? position, Size? size) 
 	{
-		var activeMdiHost = this.dockSite.VL1;
+		var activeMdiHost = this.dockSite.PrimaryMdiHost;
 		if ((window != null) && (activeMdiHost is TabbedMdiHost))
 		{
 			this.TrackWindow(window);
@@ -1881,7 +1881,7 @@ internal class DockManager
 
 			this.FloatWindows([window], position, size, false);
 
-			if (!wasOpen) this.dockSite.fVM([window]);
+			if (!wasOpen) this.dockSite.RaiseWindowsOpened([window]);
 			BringWindowIntoView(window, true);
 
 			this.CompleteChanges();
@@ -1930,7 +1930,7 @@ internal class DockManager
 
 				this.FloatWindows(windows, position, size, areToolWindows);
 
-				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
+				if (closedWindows.Length > 0) this.dockSite.RaiseWindowsOpened(closedWindows);
 				BringWindowIntoView(targetWindow, true);
 				this.CompleteChanges();
 			}
@@ -1942,20 +1942,20 @@ internal class DockManager
 		if ((toolWindowContainer != null) && (toolWindowContainer.Windows.Count > 0))
 		{
 			// Defer hosting when tabbed dragging applies or any window cannot float
-			var allowTabbed = this.dockSite.vLG() || toolWindowContainer.Windows.Any(x => !x.CanFloatResolved);
+			var allowTabbed = this.dockSite.IsTabbedDraggingEnabled || toolWindowContainer.Windows.Any(x => !x.CanFloatResolved);
 			
 			var selectedWindow = toolWindowContainer.SelectedWindow;
 			var dockHost = toolWindowContainer.DockHost;
-			var newDockPane = this.dockSite.GVt();
+			var newDockPane = this.dockSite.CreateFloatingDockHost();
 			newDockPane.hdP(dockHost);
 			newDockPane.ndF(toolWindowContainer.State);
 			this.InvalidateDockHost(newDockPane);
-			this.dockSite.rV9(newDockPane, toolWindowContainer, startPoint, allowTabbed);
+			this.dockSite.CreateFloatingLayoutHelper(newDockPane, toolWindowContainer, startPoint, allowTabbed);
 			if ((selectedWindow != null) && !allowTabbed) this.ActivateNextWindow(selectedWindow, toolWindowContainer.Windows);
 
 			Func<DockManager, DockHost, bool, ITreeNode> defaultSetupProc = (processor, targetDockHost, onlyRemove) =>
 			{
-				var unhostedContainer = this.dockSite.eVa(targetDockHost);
+				var unhostedContainer = this.dockSite.CreateToolWindowContainer(targetDockHost);
 
 				if (!onlyRemove) targetDockHost.Child = unhostedContainer;
 
@@ -2004,7 +2004,7 @@ internal class DockManager
 		if (dockingWindow != null)
 		{
 			var wasOpen = dockingWindow.IsCurrentlyOpen;
-			var allowTabbed = !wasOpen || this.dockSite.vLG() || !dockingWindow.CanFloatResolved;
+			var allowTabbed = !wasOpen || this.dockSite.IsTabbedDraggingEnabled || !dockingWindow.CanFloatResolved;
 
 			DockHost originalDockPane = null;
 			Control originalControl = null;
@@ -2028,11 +2028,11 @@ internal class DockManager
 			if (!allowTabbed) this.ActivateNextWindow(dockingWindow);
 
 			// Create the new floating dock host that remembers the original one
-			var newDockPane = this.dockSite.GVt();
+			var newDockPane = this.dockSite.CreateFloatingDockHost();
 			newDockPane.hdP(originalDockPane);
 			newDockPane.ndF(dockingWindow.StateCore);
 			this.InvalidateDockHost(newDockPane);
-			this.dockSite.rV9(newDockPane, originalControl, startPoint, allowTabbed);
+			this.dockSite.CreateFloatingLayoutHelper(newDockPane, originalControl, startPoint, allowTabbed);
 
 			var toolWindow = dockingWindow as ToolWindow;
 			Func<DockManager, DockHost, bool, ITreeNode> defaultSetupProc;
@@ -2051,13 +2051,13 @@ internal class DockManager
 						}
 
 						// Add to the new structure after removing from the original structure
-						var targetContainer = this.dockSite.eVa(targetDockHost);
+						var targetContainer = this.dockSite.CreateToolWindowContainer(targetDockHost);
 						targetDockHost.Child = targetContainer;
 						targetContainer.Windows.Add(toolWindow);
 						this.RemoveBreadcrumb(toolWindow.UniqueId, toolWindow.StateCore, targetDockHost);
 						dockingWindow.p5O();
 
-						if (!wasOpen) this.dockSite.fVM([dockingWindow]);
+						if (!wasOpen) this.dockSite.RaiseWindowsOpened([dockingWindow]);
 					}
 					else if (allowTabbed) 
 					{
@@ -2075,7 +2075,7 @@ internal class DockManager
 					this.TrackWindow(dockingWindow);
 					processor.RemoveFromContainer(dockingWindow);
 
-					var tabbedMdiHost = this.dockSite.VL1;
+					var tabbedMdiHost = this.dockSite.PrimaryMdiHost;
 					if (!onlyRemove && (tabbedMdiHost != null))
 					{
 						var workspace = this.dockSite.CreateWorkspace();
@@ -2092,13 +2092,13 @@ internal class DockManager
 								workspace.Content = floatingTabbedMdiHost;
 								targetDockHost.Child = workspace;
 
-								var documentTabContainer = this.dockSite.tVb(targetDockHost);
+								var documentTabContainer = this.dockSite.CreateTabbedMdiContainer(targetDockHost);
 								floatingTabbedMdiHost.Child = documentTabContainer;
 								documentTabContainer.Windows.Add(dockingWindow);
 
 								this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.StateCore, targetDockHost);
 								dockingWindow.p5O();
-								if (!wasOpen) this.dockSite.fVM([dockingWindow]);
+								if (!wasOpen) this.dockSite.RaiseWindowsOpened([dockingWindow]);
 							}
 						}
 					}
@@ -2140,14 +2140,14 @@ internal class DockManager
 				// Prime the state transfer from the old pane to the new one
 				this.InvalidateDockHost(pane);
 
-				var floatingDockHost = this.dockSite.GVt();
+				var floatingDockHost = this.dockSite.CreateFloatingDockHost();
 				floatingDockHost.qui(pane.GetFloatingWindowLocation());
 				floatingDockHost.Uut(pane.GetFloatingWindowSize());
 
 				this.InvalidateDockHost(floatingDockHost);
 
 				// Hide the window since we're going to reposition and then show it again
-				var floatingDockHostWindow = this.dockSite.rV9(floatingDockHost, null, default, false);
+				var floatingDockHostWindow = this.dockSite.CreateFloatingLayoutHelper(floatingDockHost, null, default, false);
 
 				// Indicate persisting data was just used
 				pane.nd0(null);
@@ -2191,7 +2191,7 @@ internal class DockManager
 			if (previouslyActive) this.ActivateNextWindow(window);
 			this.MoveWindow(window, target, DockingWindowState.Document, null, 0);
 
-			if (!wasOpen) this.dockSite.fVM([window]);
+			if (!wasOpen) this.dockSite.RaiseWindowsOpened([window]);
 			if (previouslySelected) BringWindowIntoView(window, previouslyActive);
 
 			this.CompleteChanges();
@@ -2211,7 +2211,7 @@ internal class DockManager
 
 				this.PrepareOpening(new[] { window });
 				this.MoveWindow(window, null, null, null, 0);
-				this.dockSite.fVM([window]);
+				this.dockSite.RaiseWindowsOpened([window]);
 			}
 
 			this.CompleteChanges();
@@ -2259,7 +2259,7 @@ internal class DockManager
 					}
 				}
 
-				if (closedWindows.Length > 0) this.dockSite.fVM(closedWindows);
+				if (closedWindows.Length > 0) this.dockSite.RaiseWindowsOpened(closedWindows);
 				if (ignoreWindow != null) BringWindowIntoView(ignoreWindow, ignoreBecauseActive);
 				this.CompleteChanges();
 			}

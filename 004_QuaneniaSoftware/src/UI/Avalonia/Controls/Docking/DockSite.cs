@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public bool AutoHidePopupOpensOnMouseHover { get; set; } = true;
 
 		/// <summary>Gets the tool window shown in an auto-hide popup.</summary>
-		public ToolWindow AutoHidePopupToolWindow => BL2().Select(x => x.AutoHidePopupToolWindow).FirstOrDefault(x => x != null);
+		public ToolWindow AutoHidePopupToolWindow => GetDockHosts().Select(x => x.AutoHidePopupToolWindow).FirstOrDefault(x => x != null);
 
 		/// <summary>Gets or sets whether closing a tool window closes its whole container.</summary>
 		public bool ClosePerContainer { get; set; }
@@ -244,12 +244,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public ControlTheme ToolWindowTabItemContainerTheme { get => GetValue(ToolWindowTabItemContainerThemeProperty); set => SetValue(ToolWindowTabItemContainerThemeProperty, value); }
 
 		/// <summary>Gets the primary MDI host.</summary>
-		internal IMdiHost VL1 => primaryDockHost?.bdI();
+		internal IMdiHost PrimaryMdiHost => primaryDockHost?.bdI();
 
 		/// <summary>Gets the dock host that shows documents.</summary>
-		internal DockHost jLH => VL1?.DockHost;
+		internal DockHost DocumentDockHost => PrimaryMdiHost?.DockHost;
 
-		IEnumerable<ITreeNode> ITreeNode.ChildNodes => BL2().ToArray();
+		IEnumerable<ITreeNode> ITreeNode.ChildNodes => GetDockHosts().ToArray();
 
 		#endregion
 
@@ -303,7 +303,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				CreateMenuItem(SRName.UICommandMakeDockedWindowText, toolWindow.DockCommand, toolWindow.CanDockResolved && (state != DockingWindowState.Docked || toolWindow.IsFloating)),
 				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeFloating(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandToggleWindowAutoHideStateText, toolWindow.AutoHideCommand, toolWindow.CanAutoHideResolved && state == DockingWindowState.Docked && !toolWindow.IsFloating),
-				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeDocument(toolWindow, null)), VL1 != null && state != DockingWindowState.Document),
+				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeDocument(toolWindow, null)), PrimaryMdiHost != null && state != DockingWindowState.Document),
 				CreateMenuItem(SRName.UICommandCloseWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Close(toolWindow, UY2.Undefined, false, true)), toolWindow.CanCloseResolved),
 			};
 			return MenuFactory.Current.CreateMenuFlyout(new MenuFactoryCreateMenuFlyoutOptions { MenuItems = items });
@@ -379,16 +379,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Creates a tool window container for the host.</summary>
-		internal ToolWindowContainer eVa(DockHost dockHost) => new ToolWindowContainer { DockHost = dockHost };
+		internal ToolWindowContainer CreateToolWindowContainer(DockHost dockHost) => new ToolWindowContainer { DockHost = dockHost };
 
 		/// <summary>Creates a tabbed MDI container for the host.</summary>
-		internal TabbedMdiContainer tVb(DockHost dockHost) => new TabbedMdiContainer { DockHost = dockHost };
+		internal TabbedMdiContainer CreateTabbedMdiContainer(DockHost dockHost) => new TabbedMdiContainer { DockHost = dockHost };
 
 		/// <summary>Creates a split container for the host.</summary>
-		internal static SplitContainer PVx(DockHost dockHost, Orientation orientation) => new SplitContainer { DockHost = dockHost, Orientation = orientation };
+		internal static SplitContainer CreateSplitContainer(DockHost dockHost, Orientation orientation) => new SplitContainer { DockHost = dockHost, Orientation = orientation };
 
 		/// <summary>Creates a floating dock host.</summary>
-		internal DockHost GVt()
+		internal DockHost CreateFloatingDockHost()
 		{
 			var dockHost = new DockHost();
 			dockHost.MakeFloating(this);
@@ -397,7 +397,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Creates the floating window that shows a floating dock host.</summary>
-		internal DockHostLayoutHelper rV9(DockHost dockHost, Control origin, Vector offset, bool isDeferred)
+		internal DockHostLayoutHelper CreateFloatingLayoutHelper(DockHost dockHost, Control origin, Vector offset, bool isDeferred)
 		{
 			var layoutHelper = dockHost.LayoutHelper ??= new DockHostLayoutHelper10(dockHost);
 			if (origin != null && dockHost.GetFloatingWindowLocation() == null && TopLevel.GetTopLevel(origin) != null)
@@ -420,16 +420,16 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Raises the closing event; returns <c>true</c> if a handler cancelled.</summary>
-		internal bool zVQ(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsClosingEvent, windows).Cancel;
+		internal bool RaiseWindowsClosing(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsClosingEvent, windows).Cancel;
 
 		/// <summary>Raises the closed event.</summary>
-		internal void YV6(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsClosedEvent, windows);
+		internal void RaiseWindowsClosed(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsClosedEvent, windows);
 
 		/// <summary>Raises the opening event.</summary>
-		internal void CVC(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsOpeningEvent, windows);
+		internal void RaiseWindowsOpening(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsOpeningEvent, windows);
 
 		/// <summary>Raises the opened event.</summary>
-		internal void fVM(IEnumerable<DockingWindow> windows)
+		internal void RaiseWindowsOpened(IEnumerable<DockingWindow> windows)
 		{
 			foreach (var window in windows)
 				window.p5O();
@@ -437,13 +437,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Raises the state changed event.</summary>
-		internal void UVH(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsStateChangedEvent, windows);
+		internal void RaiseWindowsStateChanged(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsStateChangedEvent, windows);
 
 		/// <summary>Raises the dock host changed event.</summary>
-		internal void VV8(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsDockHostChangedEvent, windows);
+		internal void RaiseWindowsDockHostChanged(IEnumerable<DockingWindow> windows) => RaiseWindowsEvent(WindowsDockHostChangedEvent, windows);
 
 		/// <summary>Raises the auto-hiding event.</summary>
-		internal void vVc(DockingWindowsAutoHidingEventArgs e)
+		internal void RaiseWindowsAutoHiding(DockingWindowsAutoHidingEventArgs e)
 		{
 			e.RoutedEvent = WindowsAutoHidingEvent;
 			e.Source = this;
@@ -451,7 +451,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Raises the default location event.</summary>
-		internal void wVf(DockingWindowDefaultLocationEventArgs e)
+		internal void RaiseWindowDefaultLocationRequested(DockingWindowDefaultLocationEventArgs e)
 		{
 			e.RoutedEvent = WindowDefaultLocationRequestedEvent;
 			e.Source = this;
@@ -466,13 +466,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the open documents.</summary>
-		internal IEnumerable<DockingWindow> vL4() => OL6().Where(x => x.StateCore == DockingWindowState.Document);
+		internal IEnumerable<DockingWindow> GetOpenDocuments() => GetOpenWindows().Where(x => x.StateCore == DockingWindowState.Document);
 
 		/// <summary>Gets the open windows.</summary>
-		internal IEnumerable<DockingWindow> OL6() => toolWindows.Cast<DockingWindow>().Concat(documentWindows).Where(x => x.IsCurrentlyOpen).ToArray();
+		internal IEnumerable<DockingWindow> GetOpenWindows() => toolWindows.Cast<DockingWindow>().Concat(documentWindows).Where(x => x.IsCurrentlyOpen).ToArray();
 
 		/// <summary>Gets every dock host: the primary one and the floating ones.</summary>
-		internal IEnumerable<DockHost> BL2()
+		internal IEnumerable<DockHost> GetDockHosts()
 		{
 			if (primaryDockHost != null)
 				yield return primaryDockHost;
@@ -481,27 +481,24 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the window with the unique identifier.</summary>
-		internal DockingWindow foR(Guid uniqueId) => toolWindows.Cast<DockingWindow>().Concat(documentWindows).FirstOrDefault(x => x.UniqueId == uniqueId);
+		internal DockingWindow FindWindow(Guid uniqueId) => toolWindows.Cast<DockingWindow>().Concat(documentWindows).FirstOrDefault(x => x.UniqueId == uniqueId);
 
 		/// <summary>Gets whether a window that is not yet created is registered for lazy loading.</summary>
-		internal bool Joc(Guid uniqueId, DockingWindowItemKind kind)
+		internal bool IsRegisteredForLazyLoad(Guid uniqueId, DockingWindowItemKind kind)
 			=> lazyLoadWindows.TryGetValue(uniqueId, out var window) && (window is XmlToolWindow ? DockingWindowItemKind.Tool : DockingWindowItemKind.Document) == kind;
 
 		/// <summary>Gets the lazily loaded layouts of windows that are not yet created, by unique identifier.</summary>
 		internal IDictionary<Guid, XmlDockingWindow> LazyLoadWindows => lazyLoadWindows;
 
-		/// <summary>Gets whether drags keep the dragged windows in place until they are dropped.</summary>
-		internal bool vLG() => IsTabbedDraggingEnabled;
-
 		/// <summary>Closes any auto-hide popup.</summary>
-		internal void fVU(bool immediate)
+		internal void CloseAutoHidePopups(bool immediate)
 		{
-			foreach (var dockHost in BL2())
+			foreach (var dockHost in GetDockHosts())
 				dockHost.CloseAutoHidePopup(immediate, false);
 		}
 
 		/// <summary>Prepares a window to open in the site; a window whose layout was lazily loaded takes it now.</summary>
-		internal void zo3(DockingWindow window)
+		internal void PrepareWindowToOpen(DockingWindow window)
 		{
 			window.DockSite = this;
 			if (lazyLoadWindows.Remove(window.UniqueId, out var layout))
@@ -509,7 +506,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Runs after the engine updated the layout.</summary>
-		internal void to6() => InvalidateMeasure();
+		internal void OnManagerLayoutUpdated() => InvalidateMeasure();
 
 		/// <summary>Adds a window to the site's lists.</summary>
 		internal void RegisterWindow(DockingWindow window)
@@ -543,7 +540,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			dockHost.MakePrimary(this);
 			dockHost.Child = Child;
 			DockingManager.CleanUpLayout();
-			foreach (var window in OL6())
+			foreach (var window in GetOpenWindows())
 				window.p5O();
 		}
 

@@ -81,7 +81,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			itemsGrid.Children.Clear();
 			itemsGrid.RowDefinitions.Clear();
 			itemsGrid.ColumnDefinitions = new ColumnDefinitions("Auto,Auto");
-			var windows = ((TemplatedParent as DockSite)?.OL6() ?? Enumerable.Empty<DockingWindow>()).OrderByDescending(x => x.LastActiveDateTime).ToArray();
+			var windows = ((TemplatedParent as DockSite)?.GetOpenWindows() ?? Enumerable.Empty<DockingWindow>()).OrderByDescending(x => x.LastActiveDateTime).ToArray();
 			var columns = new[]
 			{
 				(Header: SRName.UIStandardSwitcherToolWindowsText, Windows: windows.Where(x => x.StateCore != DockingWindowState.Document).ToArray()),

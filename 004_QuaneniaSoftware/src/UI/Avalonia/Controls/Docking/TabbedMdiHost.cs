@@ -110,7 +110,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var container = PrimaryWindow?.ParentContainer as TabbedMdiContainer ?? GetContainers().FirstOrDefault(x => x.Windows.Count > 0) ?? GetContainers().FirstOrDefault();
 			if (container == null)
 			{
-				container = DockSite?.tVb(dockHost) ?? new TabbedMdiContainer();
+				container = DockSite?.CreateTabbedMdiContainer(dockHost) ?? new TabbedMdiContainer();
 				Child = container;
 			}
 			var index = DockSite?.AreNewTabsInsertedBeforeExistingTabs == true ? 0 : container.Windows.Count;

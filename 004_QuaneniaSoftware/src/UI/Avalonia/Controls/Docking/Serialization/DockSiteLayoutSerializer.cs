@@ -99,7 +99,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			var primaryDockHost = dockSite.PrimaryDockHost ?? throw new InvalidOperationException("A layout can only be restored once the DockSite has its template.");
 			var includeDocuments = layout.SerializationFormat == DockSiteSerializationBehavior.All;
 			IEnumerable<DockingWindow> GetWindows() => dockSite.ToolWindows.Concat<DockingWindow>(includeDocuments ? dockSite.DocumentWindows : Enumerable.Empty<DockingWindow>()).ToArray();
-			dockSite.fVU(true);
+			dockSite.CloseAutoHidePopups(true);
 
 			// Windows that the layout leaves closed close as the engine closes them
 			var roots = new[] { layout.Content }.Concat(GetAutoHideContainers(layout.AutoHideContainers))
@@ -116,7 +116,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			var windows = new Dictionary<Guid, DockingWindow>();
 			foreach (var xmlWindow in layout.ToolWindows.Concat<XmlDockingWindow>(includeDocuments ? layout.DocumentWindows : Enumerable.Empty<XmlDockingWindow>()))
 			{
-				var window = dockSite.foR(xmlWindow.UniqueId);
+				var window = dockSite.FindWindow(xmlWindow.UniqueId);
 				var behavior = xmlWindow is XmlToolWindow ? ToolWindowDeserializationBehavior : DocumentWindowDeserializationBehavior;
 				if (window == null && behavior == DockingWindowDeserializationBehavior.LazyLoad)
 					dockSite.LazyLoadWindows[xmlWindow.UniqueId] = xmlWindow;
@@ -156,7 +156,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			var floatingDockHosts = new List<DockHost>();
 			foreach (var xmlDockHost in layout.DockHosts)
 			{
-				var dockHost = dockSite.GVt();
+				var dockHost = dockSite.CreateFloatingDockHost();
 				xmlDockHost.Deserialize(dockHost);
 				dockHost.Child = BuildElement(context, dockHost, xmlDockHost.Content);
 				BuildAutoHideContainers(context, dockHost, xmlDockHost.AutoHideContainers);
@@ -166,7 +166,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				{
 					if (dockHost.GetFloatingWindowSize() == default)
 						dockHost.Uut(lazyPlace.ContainerDockedSize);
-					dockSite.rV9(dockHost, null, default, false);
+					dockSite.CreateFloatingLayoutHelper(dockHost, null, default, false);
 				}
 				else if (!dockHost.Fus())
 					floatingDockHosts.Add(dockHost);
@@ -177,7 +177,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				// A host whose size the layout does not hold takes the default floating size of its window, centred over the site
 				if (dockHost.GetFloatingWindowSize() == default && dockHost.GetWindows().FirstOrDefault() is { } window)
 					dockHost.Uut(window.ContainerDockedSize);
-				var layoutHelper = dockSite.rV9(dockHost, null, default, false);
+				var layoutHelper = dockSite.CreateFloatingLayoutHelper(dockHost, null, default, false);
 				dockHost.NuT();
 				layoutHelper.ShowChromedWindow(true, false, false);
 				dockHost.NuT();
@@ -190,8 +190,8 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				window.p5O();
 			var openedWindows = GetWindows().Where(x => x.IsCurrentlyOpen && !openWindows.Contains(x)).ToArray();
 			if (openedWindows.Length > 0)
-				dockSite.fVM(openedWindows);
-			var activeWindow = dockSite.ActiveWindow is { IsCurrentlyOpen: true } active ? active : dockSite.OL6().OrderByDescending(x => x.LastActiveDateTime).FirstOrDefault();
+				dockSite.RaiseWindowsOpened(openedWindows);
+			var activeWindow = dockSite.ActiveWindow is { IsCurrentlyOpen: true } active ? active : dockSite.GetOpenWindows().OrderByDescending(x => x.LastActiveDateTime).FirstOrDefault();
 			dockSite.ActiveWindow = null;
 			dockSite.ActiveWindow = activeWindow;
 		}
@@ -281,15 +281,15 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			switch (xmlObject)
 			{
 				case XmlSplitContainer xmlSplitContainer:
-					var splitContainer = DockSite.PVx(dockHost, xmlSplitContainer.Orientation);
+					var splitContainer = DockSite.CreateSplitContainer(dockHost, xmlSplitContainer.Orientation);
 					xmlSplitContainer.Deserialize(splitContainer);
 					foreach (var child in xmlSplitContainer.Children.Select(x => BuildElement(context, dockHost, x)).Where(x => x != null))
 						splitContainer.Children.Add(child);
 					return splitContainer;
 				case XmlToolWindowContainer xmlToolWindowContainer:
-					return BuildContainer(context, context.DockSite.eVa(dockHost), xmlToolWindowContainer, DockingWindowState.Docked);
+					return BuildContainer(context, context.DockSite.CreateToolWindowContainer(dockHost), xmlToolWindowContainer, DockingWindowState.Docked);
 				case XmlTabbedMdiContainer xmlTabbedMdiContainer:
-					return BuildContainer(context, context.DockSite.tVb(dockHost), xmlTabbedMdiContainer, DockingWindowState.Document);
+					return BuildContainer(context, context.DockSite.CreateTabbedMdiContainer(dockHost), xmlTabbedMdiContainer, DockingWindowState.Document);
 				case XmlWorkspace xmlWorkspace:
 					// The primary host keeps its workspace; its MDI host is kept when it is of the saved kind
 					var workspace = context.Workspace ?? context.DockSite.CreateWorkspace();
@@ -330,7 +330,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 					container.WindowsCore.Add(window);
 				else if (child is XmlDockingWindowReference lazyReference && context.DockSite.LazyLoadWindows.ContainsKey(lazyReference.UniqueId))
 					container.Dp7(new DockingWindowLayout { UniqueId = lazyReference.UniqueId, ContainerDockedSize = xmlContainer.DockedSize });
-				else if (child is XmlDockingWindowBreadcrumb xmlBreadcrumb && (context.DockSite.foR(xmlBreadcrumb.UniqueId) != null || context.DockSite.LazyLoadWindows.ContainsKey(xmlBreadcrumb.UniqueId)))
+				else if (child is XmlDockingWindowBreadcrumb xmlBreadcrumb && (context.DockSite.FindWindow(xmlBreadcrumb.UniqueId) != null || context.DockSite.LazyLoadWindows.ContainsKey(xmlBreadcrumb.UniqueId)))
 				{
 					var breadcrumb = new DockingWindowLayout();
 					xmlBreadcrumb.Deserialize(breadcrumb);
@@ -346,7 +346,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			foreach (var xmlTabStrip in xmlContainers?.Children ?? Enumerable.Empty<XmlAutoHideTabStrip>())
 			{
 				foreach (var xmlContainer in xmlTabStrip.Children)
-					dockHost.ET8(xmlTabStrip.Placement).Add((ToolWindowContainer)BuildContainer(context, context.DockSite.eVa(dockHost), xmlContainer, DockingWindowState.AutoHide));
+					dockHost.ET8(xmlTabStrip.Placement).Add((ToolWindowContainer)BuildContainer(context, context.DockSite.CreateToolWindowContainer(dockHost), xmlContainer, DockingWindowState.AutoHide));
 			}
 		}
 
