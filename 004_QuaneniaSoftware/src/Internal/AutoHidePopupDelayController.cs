@@ -28,7 +28,7 @@ internal class AutoHidePopupDelayController
 	private void OnCloseTimerTick(object sender, EventArgs e)
 	{
 		StopCloseTimer();
-		if ((dockHost.IsAutoHidePopupOpen && !isPointerOverPopup && pendingToolWindow == null) || (dockHost.AutoHidePopupToolWindow != pendingToolWindow && !dockHost.Fub()))
+		if ((dockHost.IsAutoHidePopupOpen && !isPointerOverPopup && pendingToolWindow == null) || (dockHost.AutoHidePopupToolWindow != pendingToolWindow && !dockHost.IsAutoHidePopupHoldingFocus()))
 		{
 			dockHost.CloseAutoHidePopup(false, false);
 		}
@@ -88,7 +88,7 @@ internal class AutoHidePopupDelayController
 	public void OnPopupPointerExited()
 	{
 		isPointerOverPopup = false;
-		if (dockHost.IsAutoHidePopupOpen && dockHost.DockSite != null && !dockHost.Fub())
+		if (dockHost.IsAutoHidePopupOpen && dockHost.DockSite != null && !dockHost.IsAutoHidePopupHoldingFocus())
 		{
 			StartCloseTimer();
 		}
@@ -121,7 +121,7 @@ internal class AutoHidePopupDelayController
 		isPointerOverPopup = false;
 		pendingToolWindow = null;
 		StopOpenTimer();
-		if (dockHost.IsAutoHidePopupOpen && dockHost.DockSite != null && !dockHost.Fub() && (isForced || dockHost.DockSite.AutoHidePopupOpensOnMouseHover || (toolWindow != null && !toolWindow.IsActive)))
+		if (dockHost.IsAutoHidePopupOpen && dockHost.DockSite != null && !dockHost.IsAutoHidePopupHoldingFocus() && (isForced || dockHost.DockSite.AutoHidePopupOpensOnMouseHover || (toolWindow != null && !toolWindow.IsActive)))
 		{
 			StartCloseTimer();
 		}

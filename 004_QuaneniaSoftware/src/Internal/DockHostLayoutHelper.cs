@@ -24,18 +24,18 @@ namespace QuaneniaSoftware.Internal
 			chromedWindow.PositionChanged += (_, e) =>
 			{
 				if (chromedWindow.IsVisible && DockSite != null && chromedWindow.WindowState == WindowState.Normal)
-					DockHost.qui(DockSite.PointToClient(e.Point));
+					DockHost.SetFloatingLocation(DockSite.PointToClient(e.Point));
 			};
 			chromedWindow.SizeChanged += (_, e) =>
 			{
 				if (chromedWindow.IsVisible && chromedWindow.WindowState == WindowState.Normal)
-					DockHost.Uut(e.NewSize);
+					DockHost.SetFloatingSize(e.NewSize);
 			};
 			chromedWindow.DragMoved += (_, e) =>
 			{
 				// A host that holds its windows back until the drop is not shown; its location follows the drag
-				if (DockHost.WdN() && DockSite != null && (e.UpdatedWindowPosition ?? e.GetWindowPosition()) is { } position)
-					DockHost.qui(DockSite.PointToClient(position));
+				if (DockHost.HasDeferredContent() && DockSite != null && (e.UpdatedWindowPosition ?? e.GetWindowPosition()) is { } position)
+					DockHost.SetFloatingLocation(DockSite.PointToClient(position));
 			};
 			chromedWindow.PropertyChanged += (_, e) =>
 			{
@@ -60,7 +60,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>Starts a drag of the window from the pointer press; the window of a host that holds its windows back stays hidden.</summary>
 		public void BeginDrag(PointerPressedEventArgs e, PixelPoint? pointerScreenPosition)
 		{
-			if (DockHost.WdN())
+			if (DockHost.HasDeferredContent())
 				CorrectInitialWindowState();
 			else if (!chromedWindow.IsVisible)
 				return;

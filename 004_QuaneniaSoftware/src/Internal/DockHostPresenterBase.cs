@@ -27,22 +27,22 @@ internal abstract class DockHostPresenterBase : Xy2
 			}
 			if (currentDockHost != null)
 			{
-				currentDockHost.uh7(HandleDockHostStateChanged);
-				currentDockHost.khu(HandleDockHostLayoutChanged);
-				currentDockHost.qh5 -= HandleDockHostChanged;
-				currentDockHost.PhL(HandleDockHostAttached);
-				currentDockHost.Rhg(HandleDockHostDetached);
-				currentDockHost.ihs(HandleDockHostUpdated);
+				currentDockHost.RemoveStateChangedHandler(HandleDockHostStateChanged);
+				currentDockHost.RemoveLayoutChangedHandler(HandleDockHostLayoutChanged);
+				currentDockHost.DockHostChanged -= HandleDockHostChanged;
+				currentDockHost.RemoveAttachedHandler(HandleDockHostAttached);
+				currentDockHost.RemoveDetachedHandler(HandleDockHostDetached);
+				currentDockHost.RemoveUpdatedHandler(HandleDockHostUpdated);
 			}
 			currentDockHost = value;
 			if (currentDockHost != null)
 			{
-				currentDockHost.FhO(HandleDockHostStateChanged);
-				currentDockHost.IhT(HandleDockHostLayoutChanged);
-				currentDockHost.qh5 += HandleDockHostChanged;
-				currentDockHost.gho(HandleDockHostAttached);
-				currentDockHost.rhr(HandleDockHostDetached);
-				currentDockHost.phP(HandleDockHostUpdated);
+				currentDockHost.AddStateChangedHandler(HandleDockHostStateChanged);
+				currentDockHost.AddLayoutChangedHandler(HandleDockHostLayoutChanged);
+				currentDockHost.DockHostChanged += HandleDockHostChanged;
+				currentDockHost.AddAttachedHandler(HandleDockHostAttached);
+				currentDockHost.AddDetachedHandler(HandleDockHostDetached);
+				currentDockHost.AddUpdatedHandler(HandleDockHostUpdated);
 			}
 		}
 	}

@@ -102,7 +102,7 @@ internal class DockManager
 						{
 							if (!dockHost.IsAutoHidePopupOpen || (dockHost.AutoHidePopupToolWindow != window))
 							{
-								dockHost.KTa(toolWindow);
+								dockHost.OpenAutoHidePopup(toolWindow);
 							}
 						}
 					}
@@ -218,7 +218,7 @@ internal class DockManager
 						}
 						else  
 						{
-							var mdiHost = dockPane.bdI() ?? this.dockSite.PrimaryDockHost?.bdI();
+							var mdiHost = dockPane.GetMdiHost() ?? this.dockSite.PrimaryDockHost?.GetMdiHost();
 							if (mdiHost != null)
 							{
 								var primaryWindow = mdiHost.PrimaryWindow;
@@ -231,7 +231,7 @@ internal class DockManager
 				}
 				else
 				{
-					if (dockPane.fdv() && !candidates.Any() && (this.dockSite.PrimaryDockHost != null)) dockPane = this.dockSite.PrimaryDockHost;
+					if (dockPane.IsFloatingHost() && !candidates.Any() && (this.dockSite.PrimaryDockHost != null)) dockPane = this.dockSite.PrimaryDockHost;
 					dockPane.Focus();
 				}
 			}
@@ -372,12 +372,12 @@ internal class DockManager
 										var newSplitPane = DockSite.CreateSplitContainer(host, ((side == Dock.Left) || (side == Dock.Right)) ? Orientation.Horizontal : Orientation.Vertical);
 										try
 										{
-											tabbedMdiHost.OeY(true);
+											tabbedMdiHost.SuspendLayoutChanges(true);
 											tabbedMdiHost.Child = newSplitPane;
 										}
 										finally
 										{
-											tabbedMdiHost.OeY(false);
+											tabbedMdiHost.SuspendLayoutChanges(false);
 										}
 
 										// Re-add original content pinned to the appropriate side
@@ -426,12 +426,12 @@ internal class DockManager
 
 					try
 					{
-						host.uum(true);
+						host.SuspendLayoutChanges(true);
 						host.Child = newSplitPane;
 					}
 					finally
 					{
-						host.uum(false);
+						host.SuspendLayoutChanges(false);
 					}
 
 					// Move the original hosted content into a sub-pane
@@ -491,7 +491,7 @@ internal class DockManager
 
 	private static void EnsureVisible(DockHost dockHost)
 	{
-		if (dockHost != null) dockHost.duh(true);
+		if (dockHost != null) dockHost.SetIsVisible(true);
 	}
 
 	[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
@@ -559,8 +559,8 @@ internal class DockManager
 
 				// Create a floating host
 				var floatingDockHost = this.dockSite.CreateFloatingDockHost();
-				floatingDockHost.Uut(floatingSize.Value);
-				if (position != null) floatingDockHost.qui(position);
+				floatingDockHost.SetFloatingSize(floatingSize.Value);
+				if (position != null) floatingDockHost.SetFloatingLocation(position);
 
 				this.InvalidateDockHost(floatingDockHost);
 
@@ -680,7 +680,7 @@ internal class DockManager
 		if (dockHost != null)
 		{
 			ITreeNode root = dockHost;
-			if (dockHost.WdN()) root = dockHost.kd9() ?? root;
+			if (dockHost.HasDeferredContent()) root = dockHost.GetDeferredContent() ?? root;
 			if (root is DockingWindow rootWindow)
 			{
 				yield return rootWindow.UniqueId;
@@ -714,7 +714,7 @@ internal class DockManager
 		if ((dockHost != null) && !this.invalidatedDockHosts.Contains(dockHost)) 
 		{
 			this.invalidatedDockHosts.Add(dockHost);
-			dockHost.EdW(true);
+			dockHost.SetIsInvalidated(true);
 		}
 	}
 
@@ -748,7 +748,7 @@ internal class DockManager
 					if (originalDockHost != null)
 					{
 						// Switching between types of windows requires a specific case
-						if ((newState == DockingWindowState.Document) && (originalDockHost.bdI() == null))
+						if ((newState == DockingWindowState.Document) && (originalDockHost.GetMdiHost() == null))
 						{
 							newTarget = this.dockSite.PrimaryDockHost;
 						}
@@ -823,12 +823,12 @@ internal class DockManager
 
 						try
 						{
-							splitContainer.NsF(true);
+							splitContainer.SuspendLayoutChanges(true);
 							splitContainer.Children.RemoveAt(0);
 						}
 						finally
 						{
-							splitContainer.NsF(false);
+							splitContainer.SuspendLayoutChanges(false);
 						}
 
 						dockHost.Child = child;
@@ -878,22 +878,22 @@ internal class DockManager
  
 							try
 							{
-								splitContainer.NsF(true);
+								splitContainer.SuspendLayoutChanges(true);
 								splitContainer.Children.RemoveAt(j);
 							}
 							finally
 							{
-								splitContainer.NsF(false);
+								splitContainer.SuspendLayoutChanges(false);
 							}
 
 							try
 							{
-								childSplitPane.NsF(true);
+								childSplitPane.SuspendLayoutChanges(true);
 								childSplitPane.Children.RemoveAt(0);
 							}
 							finally
 							{
-								childSplitPane.NsF(false);
+								childSplitPane.SuspendLayoutChanges(false);
 							}
 
 							splitContainer.Children.Insert(j, child2);
@@ -905,24 +905,24 @@ internal class DockManager
 								var childChildren = childSplitPane.Children.ToArray();
 								try
 								{
-									splitContainer.NsF(true);
+									splitContainer.SuspendLayoutChanges(true);
 									splitContainer.Children.RemoveAt(j);
 								}
 								finally
 								{
-									splitContainer.NsF(false);
+									splitContainer.SuspendLayoutChanges(false);
 								}
 
 								foreach (var childChild in childChildren)
 								{
 									try
 									{
-										childSplitPane.NsF(true);
+										childSplitPane.SuspendLayoutChanges(true);
 										childSplitPane.Children.Remove(childChild);
 									}
 									finally
 									{
-										childSplitPane.NsF(false);
+										childSplitPane.SuspendLayoutChanges(false);
 									}
 
 									splitContainer.Children.Insert(j++, childChild);
@@ -975,9 +975,9 @@ internal class DockManager
 							else groupContainer.DockedSize = new Size(groupContainer.DockedSize.Width, splitPane.Bounds.Height);
 						}
 
-						splitPane.NsF(true);
+						splitPane.SuspendLayoutChanges(true);
 						splitPane.Children.RemoveAt(0);
-						splitPane.NsF(false);
+						splitPane.SuspendLayoutChanges(false);
 
 						tabbedMdiHost.Child = child;
 						break;
@@ -1050,7 +1050,7 @@ internal class DockManager
 		IList<NodeMatch<DockingWindowLayout>> windowItems;
 		if (dockHost != null) 
 		{
-			windowItems = dockHost.Kdk()
+			windowItems = dockHost.IsPrimary()
 				? TreeSearch.FindDescendants<DockingWindowLayout>(dockHost, x => (x.UniqueId == id))
 				: TreeSearch.FindDescendantsInNodes<DockingWindowLayout>(this.dockSite.FloatingDockHosts, x => (x.UniqueId == id));
 		}
@@ -1190,7 +1190,7 @@ internal class DockManager
 
 		if (state == DockingWindowState.Document)
 		{
-			var mdiHost = targetDockHost.bdI() ?? this.dockSite.PrimaryDockHost?.bdI();
+			var mdiHost = targetDockHost.GetMdiHost() ?? this.dockSite.PrimaryDockHost?.GetMdiHost();
 			if (mdiHost != null)
 			{
 				// Ensure host is visible since this may not be set prior when deserializing
@@ -1212,7 +1212,7 @@ internal class DockManager
 
 			if (state == DockingWindowState.AutoHide)
 			{
-				var autoHideWindowGroups = targetDockHost.ET8(dock);
+				var autoHideWindowGroups = targetDockHost.GetAutoHideContainers(dock);
 				if (autoHideWindowGroups != null)
 				{
 					var toolWindowGroup = this.dockSite.CreateToolWindowContainer(targetDockHost);
@@ -1274,7 +1274,7 @@ internal class DockManager
 							continue;
 						}
 
-						if ((state != DockingWindowState.Docked) || (dockHost == null) || dockHost.fdv())
+						if ((state != DockingWindowState.Docked) || (dockHost == null) || dockHost.IsFloatingHost())
 						{
 							container.tpU(windowItem.GetNode());
 						}
@@ -1311,20 +1311,20 @@ internal class DockManager
 	{
 		foreach (var dockPane in this.invalidatedDockHosts)
 		{
-			dockPane.EdW(false);
-			if (!dockPane.Fus()) dockPane.kuP();
+			dockPane.SetIsInvalidated(false);
+			if (!dockPane.TryRemoveEmptyFloatingHost()) dockPane.AssignDockHostToContainers();
 
 			// Immediately notify
-			var mdiHost = dockPane.bdI();
+			var mdiHost = dockPane.GetMdiHost();
 			if (mdiHost != null) mdiHost.NotifyDockHostInvalidated();
 
-			if (!dockPane.WdN()) dockPane.NuT();
+			if (!dockPane.HasDeferredContent()) dockPane.UpdateFloatingWindow();
 
-			dockPane.tul();
+			dockPane.RaiseUpdated();
 
-			if (dockPane.idn())
+			if (dockPane.IsFloatingWindowPending())
 			{
-				dockPane.quF(true);
+				dockPane.ShowFloatingWindow(true);
 			}
 		}
 		this.invalidatedDockHosts.Clear();
@@ -1362,7 +1362,7 @@ internal class DockManager
 			var wasOpen = window.IsCurrentlyOpen;
 			if (wasOpen) 
 			{
-				if (window.DockHost?.idn() ?? false) EnsureVisible(window.DockHost);	// Make sure visible, then active
+				if (window.DockHost?.IsFloatingWindowPending() ?? false) EnsureVisible(window.DockHost);	// Make sure visible, then active
 			}
 			else
 			{
@@ -1534,7 +1534,7 @@ internal class DockManager
 			{
 				// Make sure the primary dock host is focused if all open windows are removed from the final dock host
 				var commandTarget = FocusHelper.GetFocusedElement(this.dockSite) as DockHost;
-				if ((commandTarget != null) && commandTarget.fdv() && commandTarget.IsEmpty)
+				if ((commandTarget != null) && commandTarget.IsFloatingHost() && commandTarget.IsEmpty)
 				{
 					var primaryDockHost = this.dockSite.PrimaryDockHost;
 					if (primaryDockHost != null) FocusHelper.SetFocusTo(primaryDockHost);
@@ -1586,7 +1586,7 @@ internal class DockManager
 	{
 		if ((oldDockPane != null) && (newDockPane != null))
 		{
-			ITreeNode originalChild = oldDockPane.kd9() ?? (oldDockPane.Child as IDockedContainer);
+			ITreeNode originalChild = oldDockPane.GetDeferredContent() ?? (oldDockPane.Child as IDockedContainer);
 			if (originalChild != null)
 			{
 				if (side == null)
@@ -1601,10 +1601,10 @@ internal class DockManager
 						this.TrackWindows(oldWindows);
 
 						// Indicate handling of persistence
-						if (oldDockPane.WdN())
+						if (oldDockPane.HasDeferredContent())
 						{
-							oldDockPane.nd0(null);
-							oldDockPane.Idb = null;
+							oldDockPane.SetDeferredContent(null);
+							oldDockPane.DeferredContentSetup = null;
 						}
 
 						this.InvalidateDockHost(oldDockPane);
@@ -1639,7 +1639,7 @@ internal class DockManager
 						var keyPath = GetUniqueIds(oldDockPane).ToArray();
 						var unhostedContainer = originalChild;
 
-						if ((originalChild is ToolWindowContainer toolWindowContainer) && !oldDockPane.WdN())
+						if ((originalChild is ToolWindowContainer toolWindowContainer) && !oldDockPane.HasDeferredContent())
 						{
 							var newContainer = this.dockSite.CreateToolWindowContainer(targetOldPane);
 
@@ -1665,19 +1665,19 @@ internal class DockManager
 						else
 						{
 							// Remove the "Child" by setting it to null
-							oldDockPane.uum(true);
+							oldDockPane.SuspendLayoutChanges(true);
 							oldDockPane.Child = null;
-							oldDockPane.uum(false);
+							oldDockPane.SuspendLayoutChanges(false);
 
-							if (oldDockPane.WdN())
+							if (oldDockPane.HasDeferredContent())
 							{
-								oldDockPane.nd0(null);
+								oldDockPane.SetDeferredContent(null);
 
 								// Run the deferred setup to obtain the container
-								if (oldDockPane.Idb != null)
+								if (oldDockPane.DeferredContentSetup != null)
 								{
-									unhostedContainer = oldDockPane.Idb(this, targetOldPane, true);
-									oldDockPane.Idb = null;
+									unhostedContainer = oldDockPane.DeferredContentSetup(this, targetOldPane, true);
+									oldDockPane.DeferredContentSetup = null;
 								}
 							}							
 						}
@@ -1754,7 +1754,7 @@ internal class DockManager
 					if (window.IsCurrentlyOpen && (window.StateCore == state))
 					{
 						var currentOldTarget = window.DockHost;
-						if (((currentOldTarget == null) || currentOldTarget.Kdk()) && ((target == null) || ((object)window.drO == target))) continue;
+						if (((currentOldTarget == null) || currentOldTarget.IsPrimary()) && ((target == null) || ((object)window.drO == target))) continue;
 						if (target == null) target = this.dockSite.PrimaryDockHost;
 					}
 
@@ -1826,7 +1826,7 @@ internal class DockManager
 			if (wasOpen && toolWindow.StateCore == state && target == null)
 			{
 				var targetPane = toolWindow.DockHost;
-				if (targetPane == null || targetPane.Kdk()) return;
+				if (targetPane == null || targetPane.IsPrimary()) return;
 
 				switch (targetPane.LayoutKind)
 				{
@@ -1907,7 +1907,7 @@ internal class DockManager
 							{
 								if (dockingWindowGroup.State == DockingWindowState.Docked)
 								{
-									if (dockingWindowGroup.DockHost?.fdv() ?? false)
+									if (dockingWindowGroup.DockHost?.IsFloatingHost() ?? false)
 									{
 										this.OpenWindow(targetWindow);
 										return;
@@ -1947,8 +1947,8 @@ internal class DockManager
 			var selectedWindow = toolWindowContainer.SelectedWindow;
 			var dockHost = toolWindowContainer.DockHost;
 			var newDockPane = this.dockSite.CreateFloatingDockHost();
-			newDockPane.hdP(dockHost);
-			newDockPane.ndF(toolWindowContainer.State);
+			newDockPane.SetOriginDockHost(dockHost);
+			newDockPane.SetOriginState(toolWindowContainer.State);
 			this.InvalidateDockHost(newDockPane);
 			this.dockSite.CreateFloatingLayoutHelper(newDockPane, toolWindowContainer, startPoint, allowTabbed);
 			if ((selectedWindow != null) && !allowTabbed) this.ActivateNextWindow(selectedWindow, toolWindowContainer.Windows);
@@ -1986,8 +1986,8 @@ internal class DockManager
 			if (allowTabbed)
 			{
 				// Eventually, the unhooked container may be added to a host window, at which point it'll be declared
-				newDockPane.nd0(toolWindowContainer);
-				newDockPane.Idb = defaultSetupProc;
+				newDockPane.SetDeferredContent(toolWindowContainer);
+				newDockPane.DeferredContentSetup = defaultSetupProc;
 			}
 			else
 			{
@@ -2029,8 +2029,8 @@ internal class DockManager
 
 			// Create the new floating dock host that remembers the original one
 			var newDockPane = this.dockSite.CreateFloatingDockHost();
-			newDockPane.hdP(originalDockPane);
-			newDockPane.ndF(dockingWindow.StateCore);
+			newDockPane.SetOriginDockHost(originalDockPane);
+			newDockPane.SetOriginState(dockingWindow.StateCore);
 			this.InvalidateDockHost(newDockPane);
 			this.dockSite.CreateFloatingLayoutHelper(newDockPane, originalControl, startPoint, allowTabbed);
 
@@ -2115,8 +2115,8 @@ internal class DockManager
 			if (allowTabbed)
 			{
 				// Eventually, the unhooked container may be added to a host window, at which point it'll be declared
-				newDockPane.nd0(dockingWindow);
-				newDockPane.Idb = defaultSetupProc;
+				newDockPane.SetDeferredContent(dockingWindow);
+				newDockPane.DeferredContentSetup = defaultSetupProc;
 			}
 			else
 			{
@@ -2141,8 +2141,8 @@ internal class DockManager
 				this.InvalidateDockHost(pane);
 
 				var floatingDockHost = this.dockSite.CreateFloatingDockHost();
-				floatingDockHost.qui(pane.GetFloatingWindowLocation());
-				floatingDockHost.Uut(pane.GetFloatingWindowSize());
+				floatingDockHost.SetFloatingLocation(pane.GetFloatingWindowLocation());
+				floatingDockHost.SetFloatingSize(pane.GetFloatingWindowSize());
 
 				this.InvalidateDockHost(floatingDockHost);
 
@@ -2150,11 +2150,11 @@ internal class DockManager
 				var floatingDockHostWindow = this.dockSite.CreateFloatingLayoutHelper(floatingDockHost, null, default, false);
 
 				// Indicate persisting data was just used
-				pane.nd0(null);
-				if (pane.Idb != null)
+				pane.SetDeferredContent(null);
+				if (pane.DeferredContentSetup != null)
 				{
-					pane.Idb(this, floatingDockHost, false);
-					pane.Idb = null;
+					pane.DeferredContentSetup(this, floatingDockHost, false);
+					pane.DeferredContentSetup = null;
 				}
 
 				floatingDockHostWindow.ShowChromedWindow(false, true, false);

@@ -13,8 +13,8 @@ namespace QuaneniaSoftware.Internal
 		protected FloatingContainer(DockHost dockHost)
 		{
 			DockHost = dockHost ?? throw new ArgumentNullException(nameof(dockHost));
-			dockHost.IhT((_, _) => ApplyDockHost());
-			dockHost.phP((_, _) => UpdateCanClose());
+			dockHost.AddLayoutChangedHandler((_, _) => ApplyDockHost());
+			dockHost.AddUpdatedHandler((_, _) => UpdateCanClose());
 		}
 
 		/// <summary>Gets the hosted dock host.</summary>

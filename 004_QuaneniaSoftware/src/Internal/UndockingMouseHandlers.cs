@@ -88,7 +88,7 @@ namespace QuaneniaSoftware.Internal
 			if (host != null)
 				UpdateGuides(host, screenPoint.Value);
 			var dragged = layoutHelper.DockHost;
-			ShowFloatPreview(SelectedTarget == null && screenPoint != null && dragged.WdN() && dragged.GetWindows().All(x => x.CanFloatResolved));
+			ShowFloatPreview(SelectedTarget == null && screenPoint != null && dragged.HasDeferredContent() && dragged.GetWindows().All(x => x.CanFloatResolved));
 		}
 
 		private void UpdateGuides(DockHost host, PixelPoint screenPoint)

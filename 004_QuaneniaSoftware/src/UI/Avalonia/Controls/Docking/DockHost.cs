@@ -117,7 +117,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 					VisualChildren.Add(child);
 					LogicalChildren.Add(child);
 				}
-				kuP();
+				AssignDockHostToContainers();
 				if (suspendCount == 0)
 					layoutChanged?.Invoke(this, EventArgs.Empty);
 				InvalidateMeasure();
@@ -131,7 +131,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			internal set
 			{
 				dockSite = value;
-				kuP();
+				AssignDockHostToContainers();
 			}
 		}
 
@@ -189,10 +189,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal DockHostLayoutHelper LayoutHelper { get; set; }
 
 		/// <summary>Gets or sets the setup that runs when deferred drag content is hosted.</summary>
-		internal Func<DockManager, DockHost, bool, ITreeNode> Idb { get; set; }
+		internal Func<DockManager, DockHost, bool, ITreeNode> DeferredContentSetup { get; set; }
 
 		/// <summary>Raised when the host changes.</summary>
-		internal event EventHandler<kYE> qh5;
+		internal event EventHandler<kYE> DockHostChanged;
 
 		private Window FloatingWindow => LayoutHelper?.GetChromedWindow();
 
@@ -230,7 +230,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			RemoveAutoHidePopupContainer();
 			if (restoreFocus && hadFocus)
 				dockSite?.DockingManager.ActivateNextWindow(toolWindow);
-			qh5?.Invoke(this, new kYE());
+			DockHostChanged?.Invoke(this, new kYE());
 		}
 
 		/// <summary>Gets whether the host holds open windows that show in a floating window.</summary>
@@ -307,37 +307,37 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public void SetFloatingWindowState(WindowState state) => DockState = state;
 
 		/// <summary>Adds a handler of the state changed event.</summary>
-		internal void FhO(EventHandler handler) => stateChanged += handler;
+		internal void AddStateChangedHandler(EventHandler handler) => stateChanged += handler;
 
 		/// <summary>Removes a handler of the state changed event.</summary>
-		internal void uh7(EventHandler handler) => stateChanged -= handler;
+		internal void RemoveStateChangedHandler(EventHandler handler) => stateChanged -= handler;
 
 		/// <summary>Adds a handler of the layout changed event.</summary>
-		internal void IhT(EventHandler handler) => layoutChanged += handler;
+		internal void AddLayoutChangedHandler(EventHandler handler) => layoutChanged += handler;
 
 		/// <summary>Removes a handler of the layout changed event.</summary>
-		internal void khu(EventHandler handler) => layoutChanged -= handler;
+		internal void RemoveLayoutChangedHandler(EventHandler handler) => layoutChanged -= handler;
 
 		/// <summary>Adds a handler of the attached event.</summary>
-		internal void gho(EventHandler handler) => attached += handler;
+		internal void AddAttachedHandler(EventHandler handler) => attached += handler;
 
 		/// <summary>Removes a handler of the attached event.</summary>
-		internal void PhL(EventHandler handler) => attached -= handler;
+		internal void RemoveAttachedHandler(EventHandler handler) => attached -= handler;
 
 		/// <summary>Adds a handler of the detached event.</summary>
-		internal void rhr(EventHandler handler) => detached += handler;
+		internal void AddDetachedHandler(EventHandler handler) => detached += handler;
 
 		/// <summary>Removes a handler of the detached event.</summary>
-		internal void Rhg(EventHandler handler) => detached -= handler;
+		internal void RemoveDetachedHandler(EventHandler handler) => detached -= handler;
 
 		/// <summary>Adds a handler of the updated event.</summary>
-		internal void phP(EventHandler handler) => updated += handler;
+		internal void AddUpdatedHandler(EventHandler handler) => updated += handler;
 
 		/// <summary>Removes a handler of the updated event.</summary>
-		internal void ihs(EventHandler handler) => updated -= handler;
+		internal void RemoveUpdatedHandler(EventHandler handler) => updated -= handler;
 
 		/// <summary>Gets the auto-hide containers of a side.</summary>
-		internal IList<ToolWindowContainer> ET8(Dock side) => side switch
+		internal IList<ToolWindowContainer> GetAutoHideContainers(Dock side) => side switch
 		{
 			Dock.Left => autoHideLeft,
 			Dock.Top => autoHideTop,
@@ -346,10 +346,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		};
 
 		/// <summary>Gets whether the auto-hide popup is kept open, because it holds focus.</summary>
-		internal bool Fub() => autoHidePopup.IsKeyboardFocusWithin;
+		internal bool IsAutoHidePopupHoldingFocus() => autoHidePopup.IsKeyboardFocusWithin;
 
 		/// <summary>Opens the auto-hide popup of the tool window: its container slides out from the side of its tab.</summary>
-		internal void KTa(ToolWindow toolWindow)
+		internal void OpenAutoHidePopup(ToolWindow toolWindow)
 		{
 			var container = toolWindow?.ParentContainer;
 			if (GetDockSideForAutoHide(container) is not { } side || dockSite?.IsAutoHidePopupAllowed() == false)
@@ -375,7 +375,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var offset = (side is Dock.Left or Dock.Top ? -1 : 1) * (isHorizontal ? autoHidePopup.Width : autoHidePopup.Height);
 			autoHidePopupAnimator.HMV(autoHidePopup, new[] { new Setter(offsetProperty, offset) }, new[] { new Setter(offsetProperty, 0d) },
 				TimeSpan.FromMilliseconds(150), AnimationSettings.Instance.StandardEnterEasing, null);
-			qh5?.Invoke(this, new kYE());
+			DockHostChanged?.Invoke(this, new kYE());
 			InvalidateMeasure();
 		}
 
@@ -394,20 +394,20 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		void f39.v3a() => InvalidateMeasure();
 
 		/// <summary>Gets the MDI host of the host's workspace.</summary>
-		internal IMdiHost bdI() => TreeSearch.FindDescendants<Workspace>(this).FirstOrDefault()?.GetNode().Content as IMdiHost;
+		internal IMdiHost GetMdiHost() => TreeSearch.FindDescendants<Workspace>(this).FirstOrDefault()?.GetNode().Content as IMdiHost;
 
 		/// <summary>Shows or hides the host.</summary>
-		internal void duh(bool visible) => IsVisible = visible;
+		internal void SetIsVisible(bool visible) => IsVisible = visible;
 
 		/// <summary>Marks the host as invalidated by the engine, or as updated.</summary>
-		internal void EdW(bool invalidated) => isInvalidated = invalidated;
+		internal void SetIsInvalidated(bool invalidated) => isInvalidated = invalidated;
 
 		/// <summary>Gets whether the host is a floating host.</summary>
-		internal bool fdv() => isFloating;
+		internal bool IsFloatingHost() => isFloating;
 
 		/// <summary>Removes the host from its site when it is an empty floating host.</summary>
 		/// <returns><c>true</c> if the host was removed.</returns>
-		internal bool Fus()
+		internal bool TryRemoveEmptyFloatingHost()
 		{
 			if (!isFloating || !IsEmpty || deferredContent != null || autoHideLeft.Count + autoHideTop.Count + autoHideRight.Count + autoHideBottom.Count > 0)
 				return false;
@@ -417,19 +417,19 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Sets the host from which a floating drag host came.</summary>
-		internal void hdP(DockHost dockHost) => originDockHost = dockHost;
+		internal void SetOriginDockHost(DockHost dockHost) => originDockHost = dockHost;
 
 		/// <summary>Gets whether the floating window of the host waits to be shown.</summary>
-		internal bool idn() => isFloating && deferredContent == null && !IsEmpty && LayoutHelper != null && FloatingWindow?.IsVisible != true;
+		internal bool IsFloatingWindowPending() => isFloating && deferredContent == null && !IsEmpty && LayoutHelper != null && FloatingWindow?.IsVisible != true;
 
 		/// <summary>Gets the deferred drag content.</summary>
-		internal ITreeNode kd9() => deferredContent;
+		internal ITreeNode GetDeferredContent() => deferredContent;
 
 		/// <summary>Gets whether the host is the primary host of its site.</summary>
-		internal bool Kdk() => isPrimary;
+		internal bool IsPrimary() => isPrimary;
 
 		/// <summary>Assigns the host to every container below it, but not to deferred drag content, which stays in its own host.</summary>
-		internal void kuP()
+		internal void AssignDockHostToContainers()
 		{
 			foreach (var item in TreeSearch.FindDescendants<IDockedContainer>(this, x => x != deferredContent))
 				item.GetNode().DockHost = this;
@@ -439,35 +439,35 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Sets the deferred drag content.</summary>
-		internal void nd0(ITreeNode content) => deferredContent = content;
+		internal void SetDeferredContent(ITreeNode content) => deferredContent = content;
 
 		/// <summary>Sets the state of the windows from which a floating drag host came.</summary>
-		internal void ndF(DockingWindowState state) => originState = state;
+		internal void SetOriginState(DockingWindowState state) => originState = state;
 
 		/// <summary>Updates the floating window of the host.</summary>
-		internal void NuT() => LayoutHelper?.Refresh();
+		internal void UpdateFloatingWindow() => LayoutHelper?.Refresh();
 
 		/// <summary>Shows the floating window.</summary>
-		internal void quF(bool activate) => LayoutHelper?.ShowChromedWindow(false, activate, false);
+		internal void ShowFloatingWindow(bool activate) => LayoutHelper?.ShowChromedWindow(false, activate, false);
 
 		/// <summary>Sets the location of the floating window.</summary>
-		internal void qui(Point? location) => floatingLocation = location;
+		internal void SetFloatingLocation(Point? location) => floatingLocation = location;
 
 		/// <summary>Raises the updated event.</summary>
-		internal void tul()
+		internal void RaiseUpdated()
 		{
 			updated?.Invoke(this, EventArgs.Empty);
 			InvalidateMeasure();
 		}
 
 		/// <summary>Suspends or resumes layout change notifications while the child is replaced.</summary>
-		internal void uum(bool suspend) => suspendCount += suspend ? 1 : -1;
+		internal void SuspendLayoutChanges(bool suspend) => suspendCount += suspend ? 1 : -1;
 
 		/// <summary>Sets the size of the floating window.</summary>
-		internal void Uut(Size size) => floatingSize = size;
+		internal void SetFloatingSize(Size size) => floatingSize = size;
 
 		/// <summary>Gets whether the host holds deferred drag content.</summary>
-		internal bool WdN() => deferredContent != null;
+		internal bool HasDeferredContent() => deferredContent != null;
 
 		/// <summary>Marks the host as the primary host of the site.</summary>
 		internal void MakePrimary(DockSite site)

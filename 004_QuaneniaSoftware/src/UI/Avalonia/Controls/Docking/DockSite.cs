@@ -244,7 +244,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public ControlTheme ToolWindowTabItemContainerTheme { get => GetValue(ToolWindowTabItemContainerThemeProperty); set => SetValue(ToolWindowTabItemContainerThemeProperty, value); }
 
 		/// <summary>Gets the primary MDI host.</summary>
-		internal IMdiHost PrimaryMdiHost => primaryDockHost?.bdI();
+		internal IMdiHost PrimaryMdiHost => primaryDockHost?.GetMdiHost();
 
 		/// <summary>Gets the dock host that shows documents.</summary>
 		internal DockHost DocumentDockHost => PrimaryMdiHost?.DockHost;
@@ -354,11 +354,11 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				return;
 			if (!isCanceled && target != null && DockingManager.MoveDockHostContent(dockHost, target.Target, target.Side))
 				return;
-			if (dockHost.WdN() && (isCanceled || !DockingManager.FloatDockHostContent(dockHost)))
+			if (dockHost.HasDeferredContent() && (isCanceled || !DockingManager.FloatDockHostContent(dockHost)))
 			{
-				dockHost.nd0(null);
-				dockHost.Idb = null;
-				dockHost.Fus();
+				dockHost.SetDeferredContent(null);
+				dockHost.DeferredContentSetup = null;
+				dockHost.TryRemoveEmptyFloatingHost();
 			}
 		}
 
@@ -402,12 +402,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			var layoutHelper = dockHost.LayoutHelper ??= new DockHostLayoutHelper10(dockHost);
 			if (origin != null && dockHost.GetFloatingWindowLocation() == null && TopLevel.GetTopLevel(origin) != null)
 			{
-				dockHost.qui(this.PointToClient(origin.PointToScreen(default)) + offset);
-				dockHost.Uut(origin.Bounds.Size);
+				dockHost.SetFloatingLocation(this.PointToClient(origin.PointToScreen(default)) + offset);
+				dockHost.SetFloatingSize(origin.Bounds.Size);
 				layoutHelper.DragOffset = offset;
 			}
 			else if (origin == null && offset != default && dockHost.GetFloatingWindowLocation() == null)
-				dockHost.qui((Point)offset);
+				dockHost.SetFloatingLocation((Point)offset);
 			return layoutHelper;
 		}
 

@@ -203,7 +203,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public bool IsCurrentlyOpen => container != null;
 
 		/// <summary>Gets whether the window is shown in a floating dock host.</summary>
-		public bool IsFloating => DockHost?.fdv() ?? false;
+		public bool IsFloating => DockHost?.IsFloatingHost() ?? false;
 
 		/// <summary>Gets whether the window is open.</summary>
 		public bool IsOpen => isOpenField;

@@ -87,7 +87,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		int IDockedContainer.GetVisibleToolWindowContainerCount() => children.OfType<IDockedContainer>().Sum(x => x.GetVisibleToolWindowContainerCount());
 
 		/// <summary>Suspends or resumes the notification of layout changes while children move.</summary>
-		internal void NsF(bool suspend) => suspendCount += suspend ? 1 : -1;
+		internal void SuspendLayoutChanges(bool suspend) => suspendCount += suspend ? 1 : -1;
 
 		/// <summary>Inserts a child at the specified index.</summary>
 		internal void esV(int index, Control child) => children.Insert(Math.Max(0, Math.Min(children.Count, index)), child);
@@ -100,12 +100,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				splitContainer.dockedSize = dockedChild.DockedSize;
 			try
 			{
-				NsF(true);
+				SuspendLayoutChanges(true);
 				children.RemoveAt(index);
 			}
 			finally
 			{
-				NsF(false);
+				SuspendLayoutChanges(false);
 			}
 			children.Insert(index, splitContainer);
 		}

@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Suspends or resumes layout change notifications while the child is replaced.</summary>
-		internal void OeY(bool suspend) => suspendCount += suspend ? 1 : -1;
+		internal void SuspendLayoutChanges(bool suspend) => suspendCount += suspend ? 1 : -1;
 
 		/// <inheritdoc/>
 		protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)

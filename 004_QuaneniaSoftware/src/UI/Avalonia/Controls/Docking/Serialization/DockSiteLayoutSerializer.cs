@@ -146,7 +146,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			(workspaceMatch?.GetParentNode() as SplitContainer)?.Children.Remove(workspaceMatch.GetNode());
 			primaryDockHost.Child = null;
 			foreach (var side in Sides)
-				primaryDockHost.ET8(side).Clear();
+				primaryDockHost.GetAutoHideContainers(side).Clear();
 
 			// Build the saved layout
 			var context = new BuildContext(dockSite, windows, workspaceMatch?.GetNode());
@@ -165,10 +165,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				if (lazyPlace != null)
 				{
 					if (dockHost.GetFloatingWindowSize() == default)
-						dockHost.Uut(lazyPlace.ContainerDockedSize);
+						dockHost.SetFloatingSize(lazyPlace.ContainerDockedSize);
 					dockSite.CreateFloatingLayoutHelper(dockHost, null, default, false);
 				}
-				else if (!dockHost.Fus())
+				else if (!dockHost.TryRemoveEmptyFloatingHost())
 					floatingDockHosts.Add(dockHost);
 			}
 			dockSite.DockingManager.CleanUpLayout();
@@ -176,14 +176,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			{
 				// A host whose size the layout does not hold takes the default floating size of its window, centred over the site
 				if (dockHost.GetFloatingWindowSize() == default && dockHost.GetWindows().FirstOrDefault() is { } window)
-					dockHost.Uut(window.ContainerDockedSize);
+					dockHost.SetFloatingSize(window.ContainerDockedSize);
 				var layoutHelper = dockSite.CreateFloatingLayoutHelper(dockHost, null, default, false);
-				dockHost.NuT();
+				dockHost.UpdateFloatingWindow();
 				layoutHelper.ShowChromedWindow(true, false, false);
-				dockHost.NuT();
+				dockHost.UpdateFloatingWindow();
 			}
-			primaryDockHost.bdI()?.NotifyDockHostInvalidated();
-			primaryDockHost.tul();
+			primaryDockHost.GetMdiHost()?.NotifyDockHostInvalidated();
+			primaryDockHost.RaiseUpdated();
 
 			// Report the windows that opened and refresh the others
 			foreach (var window in GetWindows())
@@ -250,10 +250,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 		private static XmlAutoHideContainers SerializeAutoHideContainers(DockHost dockHost)
 		{
 			var xmlContainers = new XmlAutoHideContainers();
-			foreach (var side in Sides.Where(x => dockHost.ET8(x).Count > 0))
+			foreach (var side in Sides.Where(x => dockHost.GetAutoHideContainers(x).Count > 0))
 			{
 				var xmlTabStrip = new XmlAutoHideTabStrip { Placement = side };
-				xmlTabStrip.Children.AddRange(dockHost.ET8(side).Select(x => SerializeContainer(new XmlToolWindowContainer(), x)));
+				xmlTabStrip.Children.AddRange(dockHost.GetAutoHideContainers(side).Select(x => SerializeContainer(new XmlToolWindowContainer(), x)));
 				xmlContainers.Children.Add(xmlTabStrip);
 			}
 			return xmlContainers.Children.Count > 0 ? xmlContainers : null;
@@ -346,7 +346,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			foreach (var xmlTabStrip in xmlContainers?.Children ?? Enumerable.Empty<XmlAutoHideTabStrip>())
 			{
 				foreach (var xmlContainer in xmlTabStrip.Children)
-					dockHost.ET8(xmlTabStrip.Placement).Add((ToolWindowContainer)BuildContainer(context, context.DockSite.CreateToolWindowContainer(dockHost), xmlContainer, DockingWindowState.AutoHide));
+					dockHost.GetAutoHideContainers(xmlTabStrip.Placement).Add((ToolWindowContainer)BuildContainer(context, context.DockSite.CreateToolWindowContainer(dockHost), xmlContainer, DockingWindowState.AutoHide));
 			}
 		}
 
