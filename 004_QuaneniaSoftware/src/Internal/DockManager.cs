@@ -36,7 +36,7 @@ internal class DockManager
 			var targetWindow = target as DockingWindow ?? (target as TabbedMdiContainer)?.Windows?.FirstOrDefault();
 			if (targetWindow?.IsCurrentlyOpen == true)
 			{
-				if (targetWindow.drO is TabbedMdiContainer container)
+				if (targetWindow.CurrentContainer is TabbedMdiContainer container)
 				{
 					dockingWindow.ContainerDockedSize = container.DockedSize;
 					if ((index == 0) && (!this.dockSite.AreNewTabsInsertedBeforeExistingTabs)) index = container.Windows.Count;
@@ -78,7 +78,7 @@ internal class DockManager
 	{
 		if (window != null)
 		{
-			if (window.drO is IMdiWrapperContainer mdiContainer)
+			if (window.CurrentContainer is IMdiWrapperContainer mdiContainer)
 			{
 				mdiContainer.MdiHost?.BringToFront(window);
 			}
@@ -143,7 +143,7 @@ internal class DockManager
 
 					foreach (var openWindow in openWindows)
 					{
-						openWindow.SetCurrentValue(DockingWindow.Lrn, closeReason);
+						openWindow.SetCurrentValue(DockingWindow.CloseReasonProperty, closeReason);
 
 						this.ActivateNextWindow(openWindow, openWindows);
 						this.RemoveFromContainer(openWindow);
@@ -172,7 +172,7 @@ internal class DockManager
 				{
 					foreach (var window in openWindows)
 					{
-						if (!window.IsOpen) window.wYb(true);
+						if (!window.IsOpen) window.SetIsOpen(true);
 					}
 
 					success = false;
@@ -210,7 +210,7 @@ internal class DockManager
 					if (candidates.TakeWhile(x => (x.LastActiveDateTime == newActiveWindow.LastActiveDateTime)).ToArray().Length > 1)
 					{
 						var alternateWindow = candidates
-							.Where(x => x.drO == window.drO);
+							.Where(x => x.CurrentContainer == window.CurrentContainer);
 
 						if (alternateWindow.Any())
 						{
@@ -285,7 +285,7 @@ internal class DockManager
 			// Follow some more checks to see if we can find an open window
 			if (host == null)
 			{
-				var windowGroupBase = target as IDockedContainer ?? (target as DockingWindow)?.drO as IDockedContainer;
+				var windowGroupBase = target as IDockedContainer ?? (target as DockingWindow)?.CurrentContainer as IDockedContainer;
 				if (windowGroupBase != null)
 				{
 					// Find the host
@@ -309,7 +309,7 @@ internal class DockManager
 								if (openWindow != null)
 								{
 									// Remove it from the children collection first
-									if (openWindow.drO?.RemoveWindow(openWindow) ?? false)
+									if (openWindow.CurrentContainer?.RemoveWindow(openWindow) ?? false)
 									{
 										// Attach new size and add to new container
 										openWindow.ContainerDockedSize = dockedSize;
@@ -322,7 +322,7 @@ internal class DockManager
 						}
 
 						// Find anywhere window splitting is used and find positioning
-						var resultTuple = SplitContainer.wsg(windowGroupBase as Control);
+						var resultTuple = SplitContainer.FindSlot(windowGroupBase as Control);
 						if (resultTuple != null)
 						{
 							var parentSplitContainer = resultTuple.Item1;
@@ -338,7 +338,7 @@ internal class DockManager
 										((parentSplitContainer.Orientation == Orientation.Vertical) && ((side == Dock.Left) || (side == Dock.Right))))
 									{
 										var newSplitContainer = DockSite.CreateSplitContainer(host, (side == Dock.Left) || (side == Dock.Right) ? Orientation.Horizontal : Orientation.Vertical);
-										parentSplitContainer.asL(index, newSplitContainer);
+										parentSplitContainer.ReplaceChildWithSplitContainer(index, newSplitContainer);
 										newSplitContainer.Children.Add(currentSplitChild);
 										newSplitContainer.ApplyTemplate();
 
@@ -348,7 +348,7 @@ internal class DockManager
 
 									if ((side == Dock.Bottom) || (side == Dock.Right)) index++;
 
-									parentSplitContainer.esV(index, container);
+									parentSplitContainer.InsertChild(index, container);
 									isAllowed = true;
 								}
 							}
@@ -385,7 +385,7 @@ internal class DockManager
 
 										var index = 0;
 										if ((side == Dock.Bottom) || (side == Dock.Right)) index++;
-										newSplitPane.esV(index, container);
+										newSplitPane.InsertChild(index, container);
 
 										newSplitPane.ApplyTemplate();
 									}
@@ -444,7 +444,7 @@ internal class DockManager
 				if (splitPaneContainer != null)
 				{
 					var index = (((side == Dock.Left) || (side == Dock.Top)) ? 0 : splitPaneContainer.Children.Count);
-					splitPaneContainer.esV(index, container);
+					splitPaneContainer.InsertChild(index, container);
 				}
 			}
 		}
@@ -782,22 +782,22 @@ internal class DockManager
 			// Make sure there are no empty auto-hide containers
 			for (var i = dockHost.AutoHideLeftContainers.Count - 1; i >= 0; i--)
 			{
-				if (!dockHost.AutoHideLeftContainers[i].jpN()) dockHost.AutoHideLeftContainers.RemoveAt(i);
+				if (!dockHost.AutoHideLeftContainers[i].MustBeKept()) dockHost.AutoHideLeftContainers.RemoveAt(i);
 			}
 
 			for (var i = dockHost.AutoHideTopContainers.Count - 1; i >= 0; i--)
 			{
-				if (!dockHost.AutoHideTopContainers[i].jpN()) dockHost.AutoHideTopContainers.RemoveAt(i);
+				if (!dockHost.AutoHideTopContainers[i].MustBeKept()) dockHost.AutoHideTopContainers.RemoveAt(i);
 			}
 
 			for (var i = dockHost.AutoHideRightContainers.Count - 1; i >= 0; i--)
 			{
-				if (!dockHost.AutoHideRightContainers[i].jpN()) dockHost.AutoHideRightContainers.RemoveAt(i);
+				if (!dockHost.AutoHideRightContainers[i].MustBeKept()) dockHost.AutoHideRightContainers.RemoveAt(i);
 			}
 
 			for (var i = dockHost.AutoHideBottomContainers.Count - 1; i >= 0; i--)
 			{
-				if (!dockHost.AutoHideBottomContainers[i].jpN()) dockHost.AutoHideBottomContainers.RemoveAt(i);
+				if (!dockHost.AutoHideBottomContainers[i].MustBeKept()) dockHost.AutoHideBottomContainers.RemoveAt(i);
 			}
 
 			// Collapse split containers that are empty or hold a single child
@@ -839,7 +839,7 @@ internal class DockManager
 			{
 				if (dockHost.Child is ToolWindowContainer) 
 				{
-					if (!((ToolWindowContainer)dockHost.Child).jpN()) dockHost.Child = null;
+					if (!((ToolWindowContainer)dockHost.Child).MustBeKept()) dockHost.Child = null;
 				}
 				else if (dockHost.Child is Workspace) 
 				{
@@ -935,11 +935,11 @@ internal class DockManager
 				{
 					if (child is ToolWindowContainer) 
 					{
-						if (!((ToolWindowContainer)child).jpN()) splitContainer.Children.RemoveAt(j);
+						if (!((ToolWindowContainer)child).MustBeKept()) splitContainer.Children.RemoveAt(j);
 					}
 					else if (child is TabbedMdiContainer)
 					{
-						if (!((TabbedMdiContainer)child).jpN()) splitContainer.Children.RemoveAt(j);
+						if (!((TabbedMdiContainer)child).MustBeKept()) splitContainer.Children.RemoveAt(j);
 					}
 					else if (child is Workspace) 
 					{
@@ -986,7 +986,7 @@ internal class DockManager
 			else
 			{
 				var tabGroup = tabbedMdiHost.Child as TabbedMdiContainer;
-				if ((tabGroup != null) && !tabGroup.jpN()) tabbedMdiHost.Child = null;
+				if ((tabGroup != null) && !tabGroup.MustBeKept()) tabbedMdiHost.Child = null;
 			}
 		}
 	}
@@ -1096,13 +1096,13 @@ internal class DockManager
 						var container = toolWindow.ParentContainer;
 						if (container != null)
 						{
-							container.Qpq(toolWindow);
+							container.RemoveWindowKeepingBreadcrumb(toolWindow);
 							container.UpdateLayout();
 						}
 					}
 					break;
 				case DockingWindowState.Document:
-					if (window.drO is IMdiWrapperContainer mdiContainer)
+					if (window.CurrentContainer is IMdiWrapperContainer mdiContainer)
 					{
 						var mdiHost = mdiContainer.MdiHost;
 						if (mdiHost != null)
@@ -1115,7 +1115,7 @@ internal class DockManager
 					break;
 			}
 			
-			window.SetCurrentValue(DockingWindow.krE, false);
+			window.SetCurrentValue(DockingWindow.IsContainedProperty, false);
 		}
 	}
 
@@ -1157,7 +1157,7 @@ internal class DockManager
 		eventArgs.ShouldFloat = !initiazedTarget && window.IsFloating;
 
 		// Hook for default handling
-		window.x5d(eventArgs);
+		window.RaiseDefaultLocationRequested(eventArgs);
 
 		// Hook on the dock site in case the user wants to customize globally 
 		eventArgs = new DockingWindowDefaultLocationEventArgs(eventArgs.Window ?? window, eventArgs.State) { ShouldFloat = eventArgs.ShouldFloat, Side = eventArgs.Side, Target = eventArgs.Target };
@@ -1269,14 +1269,14 @@ internal class DockManager
 							(state == DockingWindowState.AutoHide) &&
 							(container.AutoHideSide != side)))
 						{
-							success = container.WpX(windowItem.GetNode(), toolWindow);
+							success = container.RestoreWindowToBreadcrumb(windowItem.GetNode(), toolWindow);
 							EnsureVisible(dockHost);
 							continue;
 						}
 
 						if ((state != DockingWindowState.Docked) || (dockHost == null) || dockHost.IsFloatingHost())
 						{
-							container.tpU(windowItem.GetNode());
+							container.RemoveBreadcrumbNode(windowItem.GetNode());
 						}
 					}
 				}
@@ -1291,12 +1291,12 @@ internal class DockManager
 							if (!success && (documentTabHost != null))
 							{
 								this.InvalidateDockHost(documentTabHost);
-								success = documentTabContainer.WpX(windowItem.GetNode(), window);
+								success = documentTabContainer.RestoreWindowToBreadcrumb(windowItem.GetNode(), window);
 								EnsureVisible(documentTabHost);
 							}
 							else
 							{
-								documentTabContainer.tpU(windowItem.GetNode());
+								documentTabContainer.RemoveBreadcrumbNode(windowItem.GetNode());
 							}
 						}
 					}
@@ -1338,7 +1338,7 @@ internal class DockManager
 			window.UpdateCanAttachResolved();
 			window.UpdateCanDockResolved();
 			window.UpdateCanDragTabResolved();
-			window.p5O();
+			window.UpdateOpenState();
 
 			if (!window.IsCurrentlyOpen && window.IsActive)
 			{
@@ -1651,12 +1651,12 @@ internal class DockManager
 									this.TrackWindow(window);
 									this.RemoveFromContainer(window);
 									newContainer.Windows.Add(window);
-									window.p5O();
+									window.UpdateOpenState();
 								}
 								else if (windowGroup is DockingWindowLayout group)
 								{
-									toolWindowContainer.tpU(group);
-									newContainer.Dp7(new DockingWindowLayout(group));
+									toolWindowContainer.RemoveBreadcrumbNode(group);
+									newContainer.AddBreadcrumbNode(new DockingWindowLayout(group));
 								}
 							}
 
@@ -1754,13 +1754,13 @@ internal class DockManager
 					if (window.IsCurrentlyOpen && (window.StateCore == state))
 					{
 						var currentOldTarget = window.DockHost;
-						if (((currentOldTarget == null) || currentOldTarget.IsPrimary()) && ((target == null) || ((object)window.drO == target))) continue;
+						if (((currentOldTarget == null) || currentOldTarget.IsPrimary()) && ((target == null) || ((object)window.CurrentContainer == target))) continue;
 						if (target == null) target = this.dockSite.PrimaryDockHost;
 					}
 
 					if (lastMovedWindow == null)
 					{
-						this.MoveWindow(window, target, state, (window as ToolWindow)?.Me2(), 0);
+						this.MoveWindow(window, target, state, (window as ToolWindow)?.GetPreferredDockSide(), 0);
 						index = window.GetIndexInContainer() + 1;
 						lastMovedWindow = window;
 					}
@@ -1847,7 +1847,7 @@ internal class DockManager
 			var toolWindowActive = toolWindow.IsActive;
 
 			if (toolWindowActive) this.ActivateNextWindow(toolWindow);
-			this.MoveWindow(toolWindow, target, state, toolWindow.Me2(), 0);
+			this.MoveWindow(toolWindow, target, state, toolWindow.GetPreferredDockSide(), 0);
 
 			if (!wasOpen) this.dockSite.RaiseWindowsOpened([toolWindow]);
 			if (toolWindowSelected) BringWindowIntoView(toolWindow, toolWindowActive);
@@ -1865,7 +1865,7 @@ internal class DockManager
 		{
 			foreach (var windowGroupContainerBaseProvider in windowGroupContainerBaseProviders)
 			{
-				windowGroupContainerBaseProvider.GetNode().fpE();
+				windowGroupContainerBaseProvider.GetNode().Normalize();
 			}
 		}
 	}
@@ -1970,12 +1970,12 @@ internal class DockManager
 						unhostedContainer.Windows.Add(window);
 
 						if (!onlyRemove) this.RemoveBreadcrumb(window.UniqueId, window.StateCore, targetDockHost);
-						window.p5O();
+						window.UpdateOpenState();
 					}
 					else if (windowGroup is DockingWindowLayout group)
 					{
-						toolWindowContainer.tpU(group);
-						unhostedContainer.Dp7(new DockingWindowLayout(group));
+						toolWindowContainer.RemoveBreadcrumbNode(group);
+						unhostedContainer.AddBreadcrumbNode(new DockingWindowLayout(group));
 					}
 				}
 
@@ -2008,12 +2008,12 @@ internal class DockManager
 
 			DockHost originalDockPane = null;
 			Control originalControl = null;
-			if (dockingWindow.drO is ToolWindowContainer container)
+			if (dockingWindow.CurrentContainer is ToolWindowContainer container)
 			{
 				originalDockPane = container.DockHost;
 				originalControl = container;
 			}
-			else if (dockingWindow.drO is TabbedMdiContainer container2)
+			else if (dockingWindow.CurrentContainer is TabbedMdiContainer container2)
 			{
 				originalDockPane = container2.DockHost;
 				originalControl = container2;
@@ -2055,7 +2055,7 @@ internal class DockManager
 						targetDockHost.Child = targetContainer;
 						targetContainer.Windows.Add(toolWindow);
 						this.RemoveBreadcrumb(toolWindow.UniqueId, toolWindow.StateCore, targetDockHost);
-						dockingWindow.p5O();
+						dockingWindow.UpdateOpenState();
 
 						if (!wasOpen) this.dockSite.RaiseWindowsOpened([dockingWindow]);
 					}
@@ -2097,7 +2097,7 @@ internal class DockManager
 								documentTabContainer.Windows.Add(dockingWindow);
 
 								this.RemoveBreadcrumb(dockingWindow.UniqueId, dockingWindow.StateCore, targetDockHost);
-								dockingWindow.p5O();
+								dockingWindow.UpdateOpenState();
 								if (!wasOpen) this.dockSite.RaiseWindowsOpened([dockingWindow]);
 							}
 						}

@@ -64,7 +64,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public event System.EventHandler<RoutedEventArgs> CloseRequested { add => AddHandler(CloseRequestedEvent, value); remove => RemoveHandler(CloseRequestedEvent, value); }
 
 		/// <summary>Gets whether the tab item sets its own header, so that it keeps its own values when it is its own item.</summary>
-		internal bool MIX() => IsSet(HeaderProperty);
+		internal bool IsHeaderSet() => IsSet(HeaderProperty);
 
 		/// <inheritdoc/>
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e)

@@ -432,7 +432,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal void RaiseWindowsOpened(IEnumerable<DockingWindow> windows)
 		{
 			foreach (var window in windows)
-				window.p5O();
+				window.UpdateOpenState();
 			RaiseWindowsEvent(WindowsOpenedEvent, windows);
 		}
 
@@ -541,7 +541,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			dockHost.Child = Child;
 			DockingManager.CleanUpLayout();
 			foreach (var window in GetOpenWindows())
-				window.p5O();
+				window.UpdateOpenState();
 		}
 
 		/// <inheritdoc/>

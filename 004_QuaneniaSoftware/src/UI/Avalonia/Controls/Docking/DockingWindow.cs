@@ -98,10 +98,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public static readonly StyledProperty<string> WindowGroupNameProperty = AvaloniaProperty.Register<DockingWindow, string>(nameof(WindowGroupName));
 
 		/// <summary>The reason of the last close.</summary>
-		internal static readonly StyledProperty<UY2> Lrn = AvaloniaProperty.Register<DockingWindow, UY2>("CloseReason");
+		internal static readonly StyledProperty<UY2> CloseReasonProperty = AvaloniaProperty.Register<DockingWindow, UY2>("CloseReason");
 
 		/// <summary>A flag that is cleared when the window is removed from its container.</summary>
-		internal static readonly StyledProperty<bool> krE = AvaloniaProperty.Register<DockingWindow, bool>("krE");
+		internal static readonly StyledProperty<bool> IsContainedProperty = AvaloniaProperty.Register<DockingWindow, bool>("IsContained");
 
 		/// <summary>Identifies the <see cref="DefaultLocationRequested"/> routed event.</summary>
 		public static readonly RoutedEvent<DockingWindowDefaultLocationEventArgs> DefaultLocationRequestedEvent =
@@ -257,7 +257,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public string WindowGroupName { get => GetValue(WindowGroupNameProperty); set => SetValue(WindowGroupNameProperty, value); }
 
 		/// <summary>Gets the container in which the window is open.</summary>
-		internal IDockingWindowContainer drO => container;
+		internal IDockingWindowContainer CurrentContainer => container;
 
 		/// <summary>Occurs when the window asks for its default location.</summary>
 		public event EventHandler<DockingWindowDefaultLocationEventArgs> DefaultLocationRequested
@@ -331,7 +331,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Refreshes the state of the window after it was moved.</summary>
-		internal void p5O()
+		internal void UpdateOpenState()
 		{
 			var isOpen = IsCurrentlyOpen;
 			SetAndRaise(IsOpenProperty, ref isOpenField, isOpen);
@@ -340,13 +340,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Marks the window as open again after a close was cancelled.</summary>
-		internal void wYb(bool isOpen)
+		internal void SetIsOpen(bool isOpen)
 		{
 			SetAndRaise(IsOpenProperty, ref isOpenField, isOpen);
 		}
 
 		/// <summary>Raises the <see cref="DefaultLocationRequested"/> event.</summary>
-		internal void x5d(DockingWindowDefaultLocationEventArgs e)
+		internal void RaiseDefaultLocationRequested(DockingWindowDefaultLocationEventArgs e)
 		{
 			e.RoutedEvent = DefaultLocationRequestedEvent;
 			e.Source = this;

@@ -305,7 +305,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Removes the window and leaves a breadcrumb where it was, so that it can come back there.</summary>
-		internal void Qpq(DockingWindow window)
+		internal void RemoveWindowKeepingBreadcrumb(DockingWindow window)
 		{
 			var index = nodes.IndexOf(window);
 			if (index < 0)
@@ -317,14 +317,14 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Adds a breadcrumb.</summary>
-		internal void Dp7(DockingWindowLayout breadcrumb) => nodes.Add(breadcrumb);
+		internal void AddBreadcrumbNode(DockingWindowLayout breadcrumb) => nodes.Add(breadcrumb);
 
 		/// <summary>Removes a breadcrumb.</summary>
-		internal void tpU(DockingWindowLayout breadcrumb) => nodes.Remove(breadcrumb);
+		internal void RemoveBreadcrumbNode(DockingWindowLayout breadcrumb) => nodes.Remove(breadcrumb);
 
 		/// <summary>Puts the window back in the slot of its breadcrumb.</summary>
 		/// <returns><c>true</c> if the breadcrumb was in this container.</returns>
-		internal bool WpX(DockingWindowLayout breadcrumb, DockingWindow window)
+		internal bool RestoreWindowToBreadcrumb(DockingWindowLayout breadcrumb, DockingWindow window)
 		{
 			var index = nodes.IndexOf(breadcrumb);
 			if (index < 0 || window == null)
@@ -339,10 +339,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets whether the container must be kept: it holds windows or breadcrumbs.</summary>
-		internal bool jpN() => nodes.Count > 0;
+		internal bool MustBeKept() => nodes.Count > 0;
 
 		/// <summary>Normalizes the container: drops breadcrumbs of windows that are open in it, and duplicates.</summary>
-		internal void fpE()
+		internal void Normalize()
 		{
 			var ids = new HashSet<Guid>(windows.Select(x => x.UniqueId));
 			for (var i = nodes.Count - 1; i >= 0; i--)
@@ -496,7 +496,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		/// <returns><c>true</c> if the window was in the container.</returns>
 		public bool RemoveWindow(DockingWindow window) => windows.Remove(window);
 
-		void IBreadcrumbHost.RemoveBreadcrumb(DockingWindowLayout breadcrumb) => tpU(breadcrumb);
+		void IBreadcrumbHost.RemoveBreadcrumb(DockingWindowLayout breadcrumb) => RemoveBreadcrumbNode(breadcrumb);
 
 		int IDockedContainer.GetVisibleToolWindowContainerCount() => this is ToolWindowContainer && windows.Count > 0 ? 1 : 0;
 

@@ -59,7 +59,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public Orientation Orientation { get => GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
 
 		/// <summary>Gets the panel of the template.</summary>
-		internal SplitContainerPanel lsq => panel;
+		internal SplitContainerPanel SplitPanel => panel;
 
 		bool IDockedContainer.ContainsDockingWindows => children.OfType<IDockedContainer>().Any(x => x.ContainsDockingWindows);
 
@@ -90,10 +90,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal void SuspendLayoutChanges(bool suspend) => suspendCount += suspend ? 1 : -1;
 
 		/// <summary>Inserts a child at the specified index.</summary>
-		internal void esV(int index, Control child) => children.Insert(Math.Max(0, Math.Min(children.Count, index)), child);
+		internal void InsertChild(int index, Control child) => children.Insert(Math.Max(0, Math.Min(children.Count, index)), child);
 
 		/// <summary>Replaces the child at the specified index with a split container, which takes its docked size.</summary>
-		internal void asL(int index, SplitContainer splitContainer)
+		internal void ReplaceChildWithSplitContainer(int index, SplitContainer splitContainer)
 		{
 			var child = children[index];
 			if (child is IDockedContainer dockedChild)
@@ -111,7 +111,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the split container that directly holds the control, and the control's slot in it.</summary>
-		internal static Tuple<SplitContainer, Control> wsg(Control control)
+		internal static Tuple<SplitContainer, Control> FindSlot(Control control)
 		{
 			if (control?.Parent is SplitContainerPanel panel && panel.FindOwningSplitContainer() is { } splitContainer && splitContainer.children.Contains(control))
 				return Tuple.Create(splitContainer, control);

@@ -96,7 +96,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if (window?.ParentContainer is TabbedMdiContainer container)
 			{
 				if (keepBreadcrumb)
-					container.Qpq(window);
+					container.RemoveWindowKeepingBreadcrumb(window);
 				else
 					container.RemoveWindow(window);
 			}

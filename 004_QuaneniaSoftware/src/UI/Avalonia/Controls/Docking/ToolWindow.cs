@@ -104,7 +104,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Gets the side at which the window prefers to dock.</summary>
-		internal Dock? Me2() => GetCurrentSide() ?? DefaultDockSide;
+		internal Dock? GetPreferredDockSide() => GetCurrentSide() ?? DefaultDockSide;
 
 		/// <inheritdoc/>
 		protected override AutomationPeer OnCreateAutomationPeer() => new ToolWindowAutomationPeer(this);

@@ -47,12 +47,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 		}
 		
 		/// <summary>
-		/// Nested SplitContainer slots whose lsq is still null are measured before the slot lengths
+		/// Nested SplitContainer slots whose SplitPanel is still null are measured before the slot lengths
 		/// are computed.
 		/// </summary>
 		private void AssignSizes(global::Avalonia.Size constraint) {
 			foreach (SplitContainer nestedSplitContainer in SlotElements.OfType<SplitContainer>())
-				if (nestedSplitContainer.lsq == null)
+				if (nestedSplitContainer.SplitPanel == null)
 					nestedSplitContainer.Measure(constraint);
 		}
 
@@ -211,7 +211,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 				if (dockedElement is IDockedContainer dockableElement) {
 					dockableElement.DockedSize = this.CreateSize(GetSlotLength(dockedElement), this.GetSizeAscent(dockableElement.DockedSize));
 					if (dockableElement is SplitContainer nestedSplitContainer && nestedSplitContainer.Orientation != this.Orientation) {
-						var panel = nestedSplitContainer.lsq;
+						var panel = nestedSplitContainer.SplitPanel;
 						if (panel != null)
 							foreach (var dockedElementInNestedPanel in panel.GetDockingSlotElements().ToArray().OfType<IDockedContainer>())
 								dockedElementInNestedPanel.DockedSize = this.CreateSize(this.GetSizeExtent(dockableElement.DockedSize), this.GetSizeAscent(dockedElementInNestedPanel.DockedSize));

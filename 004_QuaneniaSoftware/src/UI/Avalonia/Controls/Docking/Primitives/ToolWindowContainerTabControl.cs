@@ -56,9 +56,9 @@ public class ToolWindowContainerTabControl : AdvancedTabControl {
 		if (element is AdvancedTabItem container
 			&& item is DockingWindow dockingWindow
 		) {
-			// When the window is its own container and MIX() returns true, no bindings are added.
+			// When the window is its own container and IsHeaderSet() returns true, no bindings are added.
 			// The clear step still resets these properties later.
-			if (ReferenceEquals(container, item) && container.MIX())
+			if (ReferenceEquals(container, item) && container.IsHeaderSet())
 				return;
 
 			// Each container property tracks the matching docking-window property for as long as

@@ -135,9 +135,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			// Take the windows out of the current layout, keeping the workspace of the primary host
 			foreach (var window in GetWindows())
 			{
-				if (window.drO is DockingWindowContainerBase container)
+				if (window.CurrentContainer is DockingWindowContainerBase container)
 					container.RemoveWindow(window);
-				else if (window.drO is StandardMdiHost standardMdiHost)
+				else if (window.CurrentContainer is StandardMdiHost standardMdiHost)
 					standardMdiHost.RemoveWindow(window);
 			}
 			foreach (var dockHost in dockSite.FloatingDockHosts.Where(x => includeDocuments || x.LayoutKind != DockHostLayoutKind.DocumentHostWindow))
@@ -187,7 +187,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 
 			// Report the windows that opened and refresh the others
 			foreach (var window in GetWindows())
-				window.p5O();
+				window.UpdateOpenState();
 			var openedWindows = GetWindows().Where(x => x.IsCurrentlyOpen && !openWindows.Contains(x)).ToArray();
 			if (openedWindows.Length > 0)
 				dockSite.RaiseWindowsOpened(openedWindows);
@@ -329,12 +329,12 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 				if (child is XmlDockingWindowReference reference && context.Windows.TryGetValue(reference.UniqueId, out var window))
 					container.WindowsCore.Add(window);
 				else if (child is XmlDockingWindowReference lazyReference && context.DockSite.LazyLoadWindows.ContainsKey(lazyReference.UniqueId))
-					container.Dp7(new DockingWindowLayout { UniqueId = lazyReference.UniqueId, ContainerDockedSize = xmlContainer.DockedSize });
+					container.AddBreadcrumbNode(new DockingWindowLayout { UniqueId = lazyReference.UniqueId, ContainerDockedSize = xmlContainer.DockedSize });
 				else if (child is XmlDockingWindowBreadcrumb xmlBreadcrumb && (context.DockSite.FindWindow(xmlBreadcrumb.UniqueId) != null || context.DockSite.LazyLoadWindows.ContainsKey(xmlBreadcrumb.UniqueId)))
 				{
 					var breadcrumb = new DockingWindowLayout();
 					xmlBreadcrumb.Deserialize(breadcrumb);
-					container.Dp7(breadcrumb);
+					container.AddBreadcrumbNode(breadcrumb);
 				}
 			}
 			xmlContainer.Deserialize(container);
