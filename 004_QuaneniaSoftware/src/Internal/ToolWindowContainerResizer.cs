@@ -8,7 +8,7 @@ using Avalonia.VisualTree;
 
 namespace QuaneniaSoftware.Internal;
 
-internal class ToolWindowContainerResizer : h4O
+internal class ToolWindowContainerResizer : RangedSplitDragProcessor
 {
 	private readonly ToolWindowContainer toolWindowContainer;
 
@@ -31,7 +31,7 @@ internal class ToolWindowContainerResizer : h4O
 		}
 	}
 
-	protected override double DCa
+	protected override double StartRange
 	{
 		get
 		{
@@ -40,7 +40,7 @@ internal class ToolWindowContainerResizer : h4O
 		}
 	}
 
-	protected override double vCz
+	protected override double EndRange
 	{
 		get
 		{
@@ -49,7 +49,7 @@ internal class ToolWindowContainerResizer : h4O
 		}
 	}
 
-	public override Control vHJ()
+	public override Control GetReferenceVisual()
 	{
 		return dockHost.Child ?? dockHost;
 	}
@@ -68,14 +68,14 @@ internal class ToolWindowContainerResizer : h4O
 		{
 			return;
 		}
-		initialExtent = T4h.GetSizeExtent(toolWindowContainer.Bounds.Size);
-		Size hostSize = vHJ().Bounds.Size;
-		Rect bounds = T4h.GetBounds();
+		initialExtent = Splitter.GetSizeExtent(toolWindowContainer.Bounds.Size);
+		Size hostSize = GetReferenceVisual().Bounds.Size;
+		Rect bounds = Splitter.GetBounds();
 		DockingWindow selectedWindow = toolWindowContainer.SelectedWindow;
 		Size minSize = selectedWindow?.ContainerMinSizeResolved ?? toolWindowContainer.MinSize;
 		Size maxSize = selectedWindow?.ContainerMaxSizeResolved ?? toolWindowContainer.MaxSize;
-		double minExtent = System.Math.Max(0.0, System.Math.Min(T4h.GetSizeExtent(hostSize) - 15.0 - T4h.GetSizeExtent(bounds), T4h.GetSizeExtent(minSize)));
-		double maxExtent = System.Math.Max(0.0, System.Math.Min(T4h.GetSizeExtent(hostSize) - 15.0 - T4h.GetSizeExtent(bounds), T4h.GetSizeExtent(maxSize)));
+		double minExtent = System.Math.Max(0.0, System.Math.Min(Splitter.GetSizeExtent(hostSize) - 15.0 - Splitter.GetSizeExtent(bounds), Splitter.GetSizeExtent(minSize)));
+		double maxExtent = System.Math.Max(0.0, System.Math.Min(Splitter.GetSizeExtent(hostSize) - 15.0 - Splitter.GetSizeExtent(bounds), Splitter.GetSizeExtent(maxSize)));
 		switch (dock)
 		{
 		case Dock.Top:
@@ -98,7 +98,7 @@ internal class ToolWindowContainerResizer : h4O
 		}
 	}
 
-	protected override void oCb(double delta)
+	protected override void ApplyOffset(double delta)
 	{
 		switch (dock)
 		{
@@ -107,12 +107,12 @@ internal class ToolWindowContainerResizer : h4O
 			delta *= -1.0;
 			break;
 		}
-		double boundsExtent = T4h.GetSizeExtent(T4h.GetBounds());
+		double boundsExtent = Splitter.GetSizeExtent(Splitter.GetBounds());
 		double newExtent = System.Math.Max(0.0, InitialExtent + delta);
-		toolWindowContainer.SetWindowAutoHideSize(T4h.CreateSize(newExtent, T4h.GetSizeAscent(toolWindowContainer.GetWindowAutoHideSize())));
+		toolWindowContainer.SetWindowAutoHideSize(Splitter.CreateSize(newExtent, Splitter.GetSizeAscent(toolWindowContainer.GetWindowAutoHideSize())));
 		if (toolWindowContainer.Parent is Layoutable layoutable)
 		{
-			if (T4h.Orientation == Orientation.Horizontal)
+			if (Splitter.Orientation == Orientation.Horizontal)
 			{
 				layoutable.Width = boundsExtent + newExtent;
 			}

@@ -27,13 +27,13 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 		Rect IDockGuideElement.GetBounds() => GetActualRect();
 
 		/// <inheritdoc/>
-		internal override E2N CreateSplitDragProcessor()
+		internal override SplitDragProcessor CreateSplitDragProcessor()
 			=> ElementBefore is IDockedContainer && ElementAfter is IDockedContainer && Parent is SplitContainerPanel panel ? new SlotResizer(this, panel)
 				: (ElementBefore ?? ElementAfter) is ToolWindowContainer { DockHost: { } dockHost } container && dockHost.GetDockSideForAutoHide(container) is { } side
 					? new ToolWindowContainerResizer(dockHost, this, side, true, false) : null;
 
 		/// <summary>Resizes the two slots beside a splitter when the drag ends.</summary>
-		private sealed class SlotResizer : h4O
+		private sealed class SlotResizer : RangedSplitDragProcessor
 		{
 			private readonly SplitContainerPanel panel;
 			private readonly IDockedContainer before;
@@ -47,18 +47,18 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Primitives
 				panel.ApplyDockedSizes();
 			}
 
-			private double Extent(Control c) => T4h.GetSizeExtent(c.Bounds.Size);
+			private double Extent(Control c) => Splitter.GetSizeExtent(c.Bounds.Size);
 
-			protected override double DCa => Math.Max(0, Math.Min(Extent((Control)before) - T4h.GetSizeExtent(before.MinSize), T4h.GetSizeExtent(after.MaxSize) - Extent((Control)after)));
+			protected override double StartRange => Math.Max(0, Math.Min(Extent((Control)before) - Splitter.GetSizeExtent(before.MinSize), Splitter.GetSizeExtent(after.MaxSize) - Extent((Control)after)));
 
-			protected override double vCz => Math.Max(0, Math.Min(Extent((Control)after) - T4h.GetSizeExtent(after.MinSize), T4h.GetSizeExtent(before.MaxSize) - Extent((Control)before)));
+			protected override double EndRange => Math.Max(0, Math.Min(Extent((Control)after) - Splitter.GetSizeExtent(after.MinSize), Splitter.GetSizeExtent(before.MaxSize) - Extent((Control)before)));
 
-			public override Control vHJ() => panel;
+			public override Control GetReferenceVisual() => panel;
 
-			protected override void oCb(double delta)
+			protected override void ApplyOffset(double delta)
 			{
-				before.DockedSize = T4h.CreateSize(Extent((Control)before) + delta, T4h.GetSizeAscent(before.DockedSize));
-				after.DockedSize = T4h.CreateSize(Extent((Control)after) - delta, T4h.GetSizeAscent(after.DockedSize));
+				before.DockedSize = Splitter.CreateSize(Extent((Control)before) + delta, Splitter.GetSizeAscent(before.DockedSize));
+				after.DockedSize = Splitter.CreateSize(Extent((Control)after) - delta, Splitter.GetSizeAscent(after.DockedSize));
 				panel.InvalidateMeasure();
 				panel.InvalidateArrange();
 			}

@@ -14,7 +14,7 @@ using global::Avalonia.Media;
 public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 	private IPointer? capturingPointer;
 	private Point lastMousePoint;
-	private E2N? splitDragProcessor;
+	private SplitDragProcessor? splitDragProcessor;
 	private double splitRatioTranslation;
 	private double splitOffset;
 	private bool isTranslationApplied = true;
@@ -135,7 +135,7 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 	/// <returns>
 	/// The split drag processor used to process changes to the split.
 	/// </returns>
-	internal abstract E2N? CreateSplitDragProcessor();
+	internal abstract SplitDragProcessor? CreateSplitDragProcessor();
 
 	/// <summary>
 	/// Gets the bounds of the splitter.
@@ -165,7 +165,7 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 	protected override void OnPointerCaptureLost(PointerCaptureLostEventArgs e) {
 		// Check if a split is being changed
 		if (this.splitDragProcessor != null) {
-			this.splitDragProcessor.NHS(this.lastMousePoint);
+			this.splitDragProcessor.EndDrag(this.lastMousePoint);
 			this.splitDragProcessor = null;
 		}
 
@@ -176,8 +176,8 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 	protected override void OnPointerMoved(PointerEventArgs e) {
 		// Check if a split is being changed
 		if (this.splitDragProcessor != null) {
-			this.lastMousePoint = e.GetPosition(this.splitDragProcessor.vHJ());
-			this.splitDragProcessor.DHA(this.lastMousePoint);
+			this.lastMousePoint = e.GetPosition(this.splitDragProcessor.GetReferenceVisual());
+			this.splitDragProcessor.UpdateDrag(this.lastMousePoint);
 		}
 		
 		base.OnPointerMoved(e);
@@ -194,8 +194,8 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 				this.capturingPointer.Capture(this);
 
 				this.splitDragProcessor = splitDragProcessor;
-				this.lastMousePoint = e.GetPosition(this.splitDragProcessor.vHJ());
-				this.splitDragProcessor.JHp(this.lastMousePoint);
+				this.lastMousePoint = e.GetPosition(this.splitDragProcessor.GetReferenceVisual());
+				this.splitDragProcessor.BeginDrag(this.lastMousePoint);
 			}
 		}
 		
@@ -207,7 +207,7 @@ public abstract class SplitterBase : TemplatedControl, IOrientedElement {
 		// Check if a split is being changed
 		if (this.splitDragProcessor != null) {
 			e.Handled = true;
-			this.splitDragProcessor.NHS(e.GetPosition(this.splitDragProcessor.vHJ()));
+			this.splitDragProcessor.EndDrag(e.GetPosition(this.splitDragProcessor.GetReferenceVisual()));
 			this.splitDragProcessor = null;
 			this.capturingPointer?.Capture(null);
 			this.capturingPointer = null;

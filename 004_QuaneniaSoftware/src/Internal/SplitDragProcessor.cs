@@ -6,18 +6,18 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Processes the drag of a splitter: start, move and end, in the coordinates of a reference visual.
 	/// </summary>
-	internal abstract class E2N
+	internal abstract class SplitDragProcessor
 	{
 		/// <summary>Starts the drag at the specified point.</summary>
-		public abstract void JHp(Point point);
+		public abstract void BeginDrag(Point point);
 
 		/// <summary>Moves the drag to the specified point.</summary>
-		public abstract void DHA(Point point);
+		public abstract void UpdateDrag(Point point);
 
 		/// <summary>Ends the drag at the specified point.</summary>
-		public abstract void NHS(Point point);
+		public abstract void EndDrag(Point point);
 
 		/// <summary>Gets the visual whose coordinates the points use.</summary>
-		public abstract Control vHJ();
+		public abstract Control GetReferenceVisual();
 	}
 }
