@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (DockSite is not { } dockSite || DockHost.IsEmpty)
 				return true;
-			dockSite.DockingManager.Close(DockHost.GetWindows().ToArray(), UY2.Undefined, false, true);
+			dockSite.DockingManager.Close(DockHost.GetWindows().ToArray(), CloseReason.Undefined, false, true);
 			return false;
 		}
 	}

@@ -7,7 +7,7 @@ using Avalonia.Controls;
 
 namespace QuaneniaSoftware.Internal;
 
-internal abstract class DockHostPresenterBase : Xy2
+internal abstract class DockHostPresenterBase : ExternalDockHostPresenter
 {
 	private DockHost currentDockHost;
 
@@ -142,7 +142,7 @@ internal abstract class DockHostPresenterBase : Xy2
 
 	protected abstract void OnDockHostLayoutChanged();
 
-	protected abstract void OnDockHostChanged(kYE e);
+	protected abstract void OnDockHostChanged(DockHostChangedEventArgs e);
 
 	protected abstract void OnDockHostDetached();
 
@@ -168,7 +168,7 @@ internal abstract class DockHostPresenterBase : Xy2
 		OnDockHostLayoutChanged();
 	}
 
-	private void HandleDockHostChanged(object? sender, kYE e)
+	private void HandleDockHostChanged(object? sender, DockHostChangedEventArgs e)
 	{
 		OnDockHostChanged(e);
 	}

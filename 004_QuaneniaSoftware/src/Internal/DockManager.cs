@@ -128,7 +128,7 @@ internal class DockManager
 		}
 	}
 
-	private bool CloseCore(IEnumerable<DockingWindow> windows, UY2 closeReason, bool force, bool allowDocumentDestroy) 
+	private bool CloseCore(IEnumerable<DockingWindow> windows, CloseReason closeReason, bool force, bool allowDocumentDestroy) 
 	{
 		var success = true;
 
@@ -1498,7 +1498,7 @@ internal class DockManager
 				}
 				else
 				{
-					this.Close(windows, UY2.Undefined, true, true);
+					this.Close(windows, CloseReason.Undefined, true, true);
 				}
 			}
 
@@ -1515,13 +1515,13 @@ internal class DockManager
 		this.TrackWindows(collection);
 
 		// Close all windows no matter what
-		this.Close(collection, UY2.Undefined, true, allowDocumentDestroy);
+		this.Close(collection, CloseReason.Undefined, true, allowDocumentDestroy);
 
 		this.RemoveAllBreadcrumbs(includeDocumentWindows);
 		this.CompleteChanges();
 	}
 
-	public bool Close(IEnumerable<DockingWindow> windows, UY2 closeReason, bool force, bool allowDocumentDestroy)
+	public bool Close(IEnumerable<DockingWindow> windows, CloseReason closeReason, bool force, bool allowDocumentDestroy)
 	{
 		var success = true;
 
@@ -1547,7 +1547,7 @@ internal class DockManager
 		return success;
 	}
 
-	public bool Close(DockingWindow window, UY2 closeReason, bool force, bool allowDocumentDestroy)
+	public bool Close(DockingWindow window, CloseReason closeReason, bool force, bool allowDocumentDestroy)
 	{
 		var success = false;
 
@@ -1574,7 +1574,7 @@ internal class DockManager
 		if (window != null)
 		{
 			this.TrackWindow(window);
-			this.CloseCore([window], UY2.Destroy, true, false);
+			this.CloseCore([window], CloseReason.Destroy, true, false);
 			this.DetachFromDockSite(window);
 
 			this.CompleteChanges();

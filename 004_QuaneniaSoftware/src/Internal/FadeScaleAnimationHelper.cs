@@ -10,7 +10,7 @@ namespace QuaneniaSoftware.Internal;
 
 internal static class FadeScaleAnimationHelper
 {
-	private static readonly Dictionary<WeakReference<Control>, zMg> animators = new Dictionary<WeakReference<Control>, zMg>();
+	private static readonly Dictionary<WeakReference<Control>, PropertyAnimator> animators = new Dictionary<WeakReference<Control>, PropertyAnimator>();
 
 	public static void AnimateShowHide(Control control, TimeSpan duration, bool animateOpacity, bool animateScale, bool isHiding, double hiddenOpacity, double hiddenScale)
 	{
@@ -31,9 +31,9 @@ internal static class FadeScaleAnimationHelper
 		{
 			return;
 		}
-		zMg animator = GetAnimator(control);
+		PropertyAnimator animator = GetAnimator(control);
 		bool easingIn = (animateOpacity && toOpacity > fromOpacity) || (animateScale && toScale > fromScale);
-		animator.HMV(control,
+		animator.Animate(control,
 			[
 				new Setter(Visual.OpacityProperty, animateOpacity ? fromOpacity : control.Opacity),
 				new Setter(ScaleTransform.ScaleXProperty, animateScale ? fromScale : control.GetValue(ScaleTransform.ScaleXProperty)),
@@ -46,11 +46,11 @@ internal static class FadeScaleAnimationHelper
 			], duration, easingIn ? QuaneniaSoftware.UI.Avalonia.Animation.AnimationSettings.Instance.StandardEnterEasing : QuaneniaSoftware.UI.Avalonia.Animation.AnimationSettings.Instance.StandardExitEasing, null);
 	}
 
-	private static zMg GetAnimator(Control control)
+	private static PropertyAnimator GetAnimator(Control control)
 	{
-		zMg animator = null;
+		PropertyAnimator animator = null;
 		HashSet<WeakReference<Control>>? deadReferences = null;
-		foreach (KeyValuePair<WeakReference<Control>, zMg> item in animators)
+		foreach (KeyValuePair<WeakReference<Control>, PropertyAnimator> item in animators)
 		{
 			WeakReference<Control> key = item.Key;
 			if (key == null)
@@ -79,7 +79,7 @@ internal static class FadeScaleAnimationHelper
 		}
 		if (animator == null)
 		{
-			animator = new zMg();
+			animator = new PropertyAnimator();
 			animators.Add(new WeakReference<Control>(control), animator);
 		}
 		return animator;

@@ -94,7 +94,7 @@ internal class ToolWindowContainerResizer : RangedSplitDragProcessor
 	{
 		if (toolWindowContainer.Parent is Visual parent)
 		{
-			parent.FindAncestorOfType<f39>(includeSelf: false)?.v3a();
+			parent.FindAncestorOfType<IAutoHideLayoutHost>(includeSelf: false)?.UpdateLayoutAfterAutoHideResize();
 		}
 	}
 

@@ -6,7 +6,7 @@ using Avalonia.Interactivity;
 
 namespace QuaneniaSoftware.Internal;
 
-internal class WindowDragMoveSession : ViE
+internal class WindowDragMoveSession : WindowDragSessionBase
 {
 	private InputElement? captureElement;
 
@@ -71,11 +71,11 @@ internal class WindowDragMoveSession : ViE
 
 	private void AttachInputHandlers()
 	{
-		pointer = jiy.Pointer;
+		pointer = PressedEventArgs.Pointer;
 		captureElement = pointer.Captured as InputElement;
 		if (captureElement == null)
 		{
-			Window? window = dic;
+			Window? window = DraggedWindow;
 			if (window != null)
 			{
 				captureElement = window;
@@ -104,7 +104,7 @@ internal class WindowDragMoveSession : ViE
 		{
 			startPointerScreenPosition = currentPointer;
 		}
-		if (!isDragging || !startPointerScreenPosition.HasValue || !startWindowPosition.HasValue || !(dic is Window window))
+		if (!isDragging || !startPointerScreenPosition.HasValue || !startWindowPosition.HasValue || !(DraggedWindow is Window window))
 		{
 			return;
 		}
@@ -116,7 +116,7 @@ internal class WindowDragMoveSession : ViE
 		if (!window.Position.Equals(newPosition))
 		{
 			CurrentWindowScreenPosition = newPosition;
-			sik?.Invoke(this);
+			MoveCallback?.Invoke(this);
 			window.Position = CurrentWindowScreenPosition ?? newPosition;
 		}
 	}
@@ -163,7 +163,7 @@ internal class WindowDragMoveSession : ViE
 		}
 		if (wasCtrlKeyDown != IsCtrlKeyDown || wasShiftKeyDown != IsShiftKeyDown)
 		{
-			sik?.Invoke(this);
+			MoveCallback?.Invoke(this);
 		}
 	}
 
@@ -189,7 +189,7 @@ internal class WindowDragMoveSession : ViE
 		}
 		if (wasCtrlKeyDown != IsCtrlKeyDown || wasShiftKeyDown != IsShiftKeyDown)
 		{
-			sik?.Invoke(this);
+			MoveCallback?.Invoke(this);
 		}
 	}
 
@@ -217,10 +217,10 @@ internal class WindowDragMoveSession : ViE
 			isDragging = true;
 			Canceled = false;
 			AttachInputHandlers();
-			startWindowPosition = dic?.Position;
+			startWindowPosition = DraggedWindow?.Position;
 			if (!startPointerScreenPosition.HasValue)
 			{
-				startPointerScreenPosition = xiK(jiy);
+				startPointerScreenPosition = GetPointerScreenPosition(PressedEventArgs);
 			}
 		}
 	}
@@ -232,17 +232,17 @@ internal class WindowDragMoveSession : ViE
 			isDragging = false;
 			Canceled = isCanceled;
 			DetachInputHandlers();
-			if (dic is Window window && isCanceled && startWindowPosition.HasValue)
+			if (DraggedWindow is Window window && isCanceled && startWindowPosition.HasValue)
 			{
 				window.Position = startWindowPosition.Value;
 			}
-			liS?.Invoke(this);
+			CompleteCallback?.Invoke(this);
 		}
 	}
 
 	private PixelPoint? UpdatePointerScreenPosition(PointerEventArgs e)
 	{
-		currentPointerScreenPosition = xiK(e);
+		currentPointerScreenPosition = GetPointerScreenPosition(e);
 		return currentPointerScreenPosition;
 	}
 

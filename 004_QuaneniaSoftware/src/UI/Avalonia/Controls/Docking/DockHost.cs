@@ -22,10 +22,10 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 	/// Represents the area of a <see cref="DockSite"/>, or of one of its floating windows, that hosts docked containers
 	/// in its center and auto-hidden containers in tab strips at its sides.
 	/// </summary>
-	public class DockHost : Control, ITreeNode, IDockGuideTarget, f39
+	public class DockHost : Control, ITreeNode, IDockGuideTarget, IAutoHideLayoutHost
 	{
 		private readonly DockPanel autoHidePopup = new DockPanel { IsVisible = false, ZIndex = 1, RenderTransform = new TranslateTransform(), Focusable = true };
-		private readonly zMg autoHidePopupAnimator = new zMg();
+		private readonly PropertyAnimator autoHidePopupAnimator = new PropertyAnimator();
 		private readonly SplitContainerSplitter autoHideSplitter = new SplitContainerSplitter();
 		private ToolWindowContainer autoHidePopupContainer;
 		private Dock autoHidePopupSide;
@@ -192,7 +192,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		internal Func<DockManager, DockHost, bool, ITreeNode> DeferredContentSetup { get; set; }
 
 		/// <summary>Raised when the host changes.</summary>
-		internal event EventHandler<kYE> DockHostChanged;
+		internal event EventHandler<DockHostChangedEventArgs> DockHostChanged;
 
 		private Window FloatingWindow => LayoutHelper?.GetChromedWindow();
 
@@ -230,7 +230,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			RemoveAutoHidePopupContainer();
 			if (restoreFocus && hadFocus)
 				dockSite?.DockingManager.ActivateNextWindow(toolWindow);
-			DockHostChanged?.Invoke(this, new kYE());
+			DockHostChanged?.Invoke(this, new DockHostChangedEventArgs());
 		}
 
 		/// <summary>Gets whether the host holds open windows that show in a floating window.</summary>
@@ -373,9 +373,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			autoHidePopup.IsVisible = true;
 			var offsetProperty = isHorizontal ? TranslateTransform.XProperty : TranslateTransform.YProperty;
 			var offset = (side is Dock.Left or Dock.Top ? -1 : 1) * (isHorizontal ? autoHidePopup.Width : autoHidePopup.Height);
-			autoHidePopupAnimator.HMV(autoHidePopup, new[] { new Setter(offsetProperty, offset) }, new[] { new Setter(offsetProperty, 0d) },
+			autoHidePopupAnimator.Animate(autoHidePopup, new[] { new Setter(offsetProperty, offset) }, new[] { new Setter(offsetProperty, 0d) },
 				TimeSpan.FromMilliseconds(150), AnimationSettings.Instance.StandardEnterEasing, null);
-			DockHostChanged?.Invoke(this, new kYE());
+			DockHostChanged?.Invoke(this, new DockHostChangedEventArgs());
 			InvalidateMeasure();
 		}
 
@@ -391,7 +391,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		}
 
 		/// <summary>Lays out the auto-hide popup again after its container was resized.</summary>
-		void f39.v3a() => InvalidateMeasure();
+		void IAutoHideLayoutHost.UpdateLayoutAfterAutoHideResize() => InvalidateMeasure();
 
 		/// <summary>Gets the MDI host of the host's workspace.</summary>
 		internal IMdiHost GetMdiHost() => TreeSearch.FindDescendants<Workspace>(this).FirstOrDefault()?.GetNode().Content as IMdiHost;

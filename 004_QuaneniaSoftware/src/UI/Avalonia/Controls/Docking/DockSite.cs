@@ -304,7 +304,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 				CreateMenuItem(SRName.UICommandMakeFloatingWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeFloating(new[] { toolWindow }, null, null)), toolWindow.CanFloatResolved && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandToggleWindowAutoHideStateText, toolWindow.AutoHideCommand, toolWindow.CanAutoHideResolved && state == DockingWindowState.Docked && !toolWindow.IsFloating),
 				CreateMenuItem(SRName.UICommandMakeDocumentWindowText, new Input.DelegateCommand<object>(_ => DockingManager.MakeDocument(toolWindow, null)), PrimaryMdiHost != null && state != DockingWindowState.Document),
-				CreateMenuItem(SRName.UICommandCloseWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Close(toolWindow, UY2.Undefined, false, true)), toolWindow.CanCloseResolved),
+				CreateMenuItem(SRName.UICommandCloseWindowText, new Input.DelegateCommand<object>(_ => DockingManager.Close(toolWindow, CloseReason.Undefined, false, true)), toolWindow.CanCloseResolved),
 			};
 			return MenuFactory.Current.CreateMenuFlyout(new MenuFactoryCreateMenuFlyoutOptions { MenuItems = items });
 		}

@@ -98,7 +98,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public static readonly StyledProperty<string> WindowGroupNameProperty = AvaloniaProperty.Register<DockingWindow, string>(nameof(WindowGroupName));
 
 		/// <summary>The reason of the last close.</summary>
-		internal static readonly StyledProperty<UY2> CloseReasonProperty = AvaloniaProperty.Register<DockingWindow, UY2>("CloseReason");
+		internal static readonly StyledProperty<CloseReason> CloseReasonProperty = AvaloniaProperty.Register<DockingWindow, CloseReason>("CloseReason");
 
 		/// <summary>A flag that is cleared when the window is removed from its container.</summary>
 		internal static readonly StyledProperty<bool> IsContainedProperty = AvaloniaProperty.Register<DockingWindow, bool>("IsContained");
@@ -298,7 +298,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public bool Close()
 		{
 			var dockSite = DockSite;
-			return dockSite != null && dockSite.DockingManager.Close(this, UY2.Undefined, false, true);
+			return dockSite != null && dockSite.DockingManager.Close(this, CloseReason.Undefined, false, true);
 		}
 
 		/// <summary>Gets the size that the container of the window has, or last had, when docked.</summary>

@@ -396,7 +396,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			if ((e.Source as Visual)?.FindAncestorOfType<AdvancedTabItem>(true)?.Content is DockingWindow window && windows.Contains(window))
 			{
 				e.Handled = true;
-				DockingManager?.Close(window, UY2.Undefined, false, true);
+				DockingManager?.Close(window, CloseReason.Undefined, false, true);
 			}
 		}
 
@@ -418,7 +418,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 			else if (properties.IsMiddleButtonPressed && CanTabsCloseOnMiddleClick && window.CanCloseResolved)
 			{
 				e.Handled = true;
-				DockingManager?.Close(window, UY2.Undefined, false, true);
+				DockingManager?.Close(window, CloseReason.Undefined, false, true);
 			}
 		}
 

@@ -916,9 +916,9 @@ public class ToolWindowContainer : DockingWindowContainerBase,
         if (dockSite != null) {
             DockManager docker = dockSite.DockingManager;
             if (dockSite.ClosePerContainer)
-                return docker.Close(Windows, UY2.Undefined, false, true);
+                return docker.Close(Windows, CloseReason.Undefined, false, true);
 
-            return docker.Close(SelectedWindow, UY2.Undefined, false, true);
+            return docker.Close(SelectedWindow, CloseReason.Undefined, false, true);
         }
 
         return false;

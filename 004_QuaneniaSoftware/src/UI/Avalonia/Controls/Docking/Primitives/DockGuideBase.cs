@@ -20,7 +20,7 @@ public abstract class DockGuideBase : ContentControl
 		nameof(IsSelected),
 		defaultValue: false);
 
-	private IDockTarget gK9;
+	private IDockTarget target;
 
 	/// <summary>
 	/// Gets a value indicating whether the guide represents an inner guide.
@@ -82,9 +82,9 @@ public abstract class DockGuideBase : ContentControl
 	/// <value>The target with which this guide is associated.</value>
 	public IDockTarget Target
 	{
-		get => gK9;
+		get => target;
 		// Only this assembly can assign the target; until it does, the target is null and HitTest
 		// always returns null.
-		internal set => gK9 = value;
+		internal set => target = value;
 	}
 }

@@ -107,7 +107,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking.Serialization
 			var openIds = new HashSet<Guid>(roots.SelectMany(GetDescendants).OfType<XmlDockingWindowReference>().Select(x => x.UniqueId));
 			var closingWindows = GetWindows().Where(x => x.IsCurrentlyOpen && !openIds.Contains(x.UniqueId)).ToArray();
 			if (closingWindows.Length > 0)
-				dockSite.DockingManager.Close(closingWindows, UY2.Undefined, true, true);
+				dockSite.DockingManager.Close(closingWindows, CloseReason.Undefined, true, true);
 			var openWindows = new HashSet<DockingWindow>(GetWindows().Where(x => x.IsCurrentlyOpen));
 
 			// Find, create or defer the saved windows

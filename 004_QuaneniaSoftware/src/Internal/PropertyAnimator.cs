@@ -10,12 +10,12 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Animates the properties of a control from one set of values to another; a new animation cancels the running one.
 	/// </summary>
-	internal class zMg
+	internal class PropertyAnimator
 	{
 		private CancellationTokenSource cancellation;
 
 		/// <summary>Runs the animation, then sets the final values and calls the completion action.</summary>
-		public async void HMV(Control control, Setter[] from, Setter[] to, TimeSpan duration, Easing easing, Action completed)
+		public async void Animate(Control control, Setter[] from, Setter[] to, TimeSpan duration, Easing easing, Action completed)
 		{
 			cancellation?.Cancel();
 			var current = cancellation = new CancellationTokenSource();

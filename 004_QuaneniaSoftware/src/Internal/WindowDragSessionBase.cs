@@ -8,25 +8,25 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Represents the base class of a drag session of a window, which reports moves and the end of the drag.
 	/// </summary>
-	internal abstract class ViE : IDragSession
+	internal abstract class WindowDragSessionBase : IDragSession
 	{
-		protected ViE(Window window, PointerPressedEventArgs e)
+		protected WindowDragSessionBase(Window window, PointerPressedEventArgs e)
 		{
-			dic = window ?? throw new ArgumentNullException(nameof(window));
-			jiy = e ?? throw new ArgumentNullException(nameof(e));
+			DraggedWindow = window ?? throw new ArgumentNullException(nameof(window));
+			PressedEventArgs = e ?? throw new ArgumentNullException(nameof(e));
 		}
 
 		/// <summary>Gets the pointer event that started the drag.</summary>
-		protected PointerPressedEventArgs jiy { get; }
+		protected PointerPressedEventArgs PressedEventArgs { get; }
 
 		/// <summary>Gets the dragged window.</summary>
-		protected Window dic { get; }
+		protected Window DraggedWindow { get; }
 
 		/// <summary>Gets the callback run on each move.</summary>
-		protected Action<IDragSession> sik { get; private set; }
+		protected Action<IDragSession> MoveCallback { get; private set; }
 
 		/// <summary>Gets the callback run when the drag ends.</summary>
-		protected Action<IDragSession> liS { get; private set; }
+		protected Action<IDragSession> CompleteCallback { get; private set; }
 
 		public bool Canceled { get; protected set; }
 
@@ -40,18 +40,18 @@ namespace QuaneniaSoftware.Internal
 
 		public IDragSession OnDragComplete(Action<IDragSession> callback)
 		{
-			liS += callback;
+			CompleteCallback += callback;
 			return this;
 		}
 
 		public IDragSession OnDragMove(Action<IDragSession> callback)
 		{
-			sik += callback;
+			MoveCallback += callback;
 			return this;
 		}
 
 		/// <summary>Gets the screen position of the pointer of the event.</summary>
-		protected PixelPoint? xiK(PointerEventArgs e)
+		protected PixelPoint? GetPointerScreenPosition(PointerEventArgs e)
 		{
 			if (e?.Source is not Visual visual || TopLevel.GetTopLevel(visual) is not { } topLevel)
 				return null;
@@ -68,8 +68,8 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (disposing)
 			{
-				sik = null;
-				liS = null;
+				MoveCallback = null;
+				CompleteCallback = null;
 			}
 		}
 	}

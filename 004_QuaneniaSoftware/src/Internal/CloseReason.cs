@@ -3,7 +3,7 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Specifies why a docking window is closed.
 	/// </summary>
-	internal enum UY2
+	internal enum CloseReason
 	{
 		/// <summary>A regular close.</summary>
 		Undefined,
