@@ -80,9 +80,9 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Bars
 		/// <returns>The coerced value.</returns>
 		internal static object? CoerceToolTipPropertyValue(AvaloniaObject obj, object? value)
 		{
-			if (!(value is ToolTip) && Current.ScreenTipProvider.CreateScreenTipUsingContent(obj, value) is object obj2)
+			if (!(value is ToolTip) && Current.ScreenTipProvider.CreateScreenTipUsingContent(obj, value) is object screenTip)
 			{
-				value = obj2;
+				value = screenTip;
 			}
 			if (!Current.ScreenTipProvider.IsToolTipEnabled(obj, value))
 			{

@@ -513,10 +513,10 @@ internal class DockManager
 					var floatingState = isToolWindows ? DockingWindowState.Docked : DockingWindowState.Document;
 					foreach (var item in TreeSearch.FindDescendantsInNodes<DockingWindowLayout>(this.dockSite.FloatingDockHosts, x => x.UniqueId == id))
 					{
-						var item2 = item.GetParentNode() as IBreadcrumbHost;
-						if ((item2 != null) && (item2.State == floatingState))
+						var breadcrumbHost = item.GetParentNode() as IBreadcrumbHost;
+						if ((breadcrumbHost != null) && (breadcrumbHost.State == floatingState))
 						{
-							var dockHost = item2.DockHost;
+							var dockHost = breadcrumbHost.DockHost;
 							if (dockHost != null)
 							{
 								this.RemoveFromContainer(firstWindow);
@@ -697,10 +697,10 @@ internal class DockManager
 						var children = node.ChildNodes;
 						if (children != null)
 						{
-							foreach (var item2 in children)
+							foreach (var child in children)
 							{
-								if (item2 is DockingWindow window) yield return window.UniqueId;
-								else if (item2 is DockingWindowLayout group) yield return group.UniqueId;
+								if (child is DockingWindow window) yield return window.UniqueId;
+								else if (child is DockingWindowLayout group) yield return group.UniqueId;
 							}
 						}
 					}
