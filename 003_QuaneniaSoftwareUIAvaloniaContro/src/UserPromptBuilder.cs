@@ -629,20 +629,20 @@ public sealed class UserPromptBuilder {
 	private void Instance_Responding(object? sender, UserPromptResponseEventArgs e)
 		=> this.beforeRespondCallback(this, e);
 
-	static bool TryGetScreenCoordinates(Window? c, out Size e, out Point g) {
+	static bool TryGetScreenCoordinates(Window? window, out Size workingAreaSize, out Point scale) {
 		try {
-			var s = c?.Screens.ScreenFromWindow(c);
-			if (s is not null) {
-				var scale = s.Scaling;
-				g = new Point(scale, scale);
-				e = new Size(s.WorkingArea.Width, s.WorkingArea.Height);
+			var screen = window?.Screens.ScreenFromWindow(window);
+			if (screen is not null) {
+				var scaling = screen.Scaling;
+				scale = new Point(scaling, scaling);
+				workingAreaSize = new Size(screen.WorkingArea.Width, screen.WorkingArea.Height);
 				return true;
 			}
 		}
 		catch (ObjectDisposedException) { }
 
-		g = new Point(1d, 1d);
-		e = default;
+		scale = new Point(1d, 1d);
+		workingAreaSize = default;
 
 		return false;
 	}

@@ -81,8 +81,8 @@ public partial class UserPromptControl {
 		// null.
 		return obj switch {
 			string s => s,
-			AccessText a => cc(a.Text),
-			Button b => GetButtonClipboardText(b) ?? ToClipboardText(b.Content) ?? cc(GetButtonResult(b).ToUIButtonText()),
+			AccessText a => StripMnemonics(a.Text),
+			Button b => GetButtonClipboardText(b) ?? ToClipboardText(b.Content) ?? StripMnemonics(GetButtonResult(b).ToUIButtonText()),
 			TextBlock t => t.Text,
 			_ => obj?.ToString()
 		};

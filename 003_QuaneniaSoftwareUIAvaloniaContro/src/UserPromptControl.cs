@@ -612,7 +612,7 @@ public partial class UserPromptControl : HeaderedContentControl {
 	/// </summary>
 	/// <param name="text">The <see cref="string"/> to clean.</param>
 	/// <returns>The cleaned <see cref="string"/>.</returns>
-	internal static string? cc(string? text) {
+	internal static string? StripMnemonics(string? text) {
 		// Underscores mark mnemonics and a doubled underscore is a literal one, so "_Save__As"
 		// becomes "Save_As". The placeholder keeps "__" from being removed along with the single
 		// underscores.

@@ -6,7 +6,7 @@ namespace CompiledAvaloniaXaml
     /// <summary>
     /// Provides the converters that the compiled fragment of the control themes builds, for the control themes of the bars (<c>{x:Static}</c>).
     /// </summary>
-    public partial class cc
+    public partial class BorderConverters
     {
         /// <summary>Gets the converter that keeps the bottom corners of a corner radius.</summary>
         public static IValueConverter BottomCornersConverter { get; } = (IValueConverter)XamlClosure_1.Build_158(null!);

@@ -4,7 +4,7 @@ namespace CompiledAvaloniaXaml
     using global::Avalonia;
     using global::QuaneniaSoftware.UI.Avalonia;
     using global::QuaneniaSoftware.UI.Avalonia.Controls.Converters;
-    public partial class bh {
+    public partial class ThicknessConverters {
         private class XamlClosure_1
         {
             public static object Build_47(global::System.IServiceProvider c) {

@@ -13,7 +13,7 @@ using Avalonia.Media.Transformation;
 
 namespace CompiledAvaloniaXaml
 {
-    public partial class cc
+    public partial class BorderConverters
     {
         partial class XamlClosure_1
         {
