@@ -1,6 +1,7 @@
 using System;
 using MacPlatformBindings.Foundation;
 using MacPlatformBindings.ObjectiveC;
+using MacPlatformBindings.SystemConfiguration;
 
 namespace MacPlatformBindings.AppKit;
 

@@ -1,3 +1,4 @@
+using MacPlatformBindings.Foundation;
 using MacPlatformBindings.AppKit;
 
 namespace MacPlatformBindings.AppKit;

@@ -1,3 +1,0 @@
-using MacPlatformBindings.SystemConfiguration;
-
-namespace MacPlatformBindings.AppKit;

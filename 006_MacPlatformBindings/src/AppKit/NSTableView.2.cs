@@ -1,3 +1,0 @@
-using MacPlatformBindings.Foundation;
-
-namespace MacPlatformBindings.AppKit;
