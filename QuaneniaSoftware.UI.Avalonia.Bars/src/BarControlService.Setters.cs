@@ -13,8 +13,8 @@ public partial class BarControlService {
     /// </summary>
     /// <param name="b">The object being coerced.</param>
     /// <param name="value">if set to <c>true</c> [value].</param>
-    internal static void SetIsInRibbonQuickAccessToolBar(AvaloniaObject b, bool value) {
-        b.SetValue(IsInRibbonQuickAccessToolBarProperty, value);
+    internal static void SetIsInRibbonQuickAccessToolBar(AvaloniaObject obj, bool value) {
+        obj.SetValue(IsInRibbonQuickAccessToolBarProperty, value);
     }
 
     /// <summary>

@@ -336,8 +336,8 @@ public partial class BarControlService : AvaloniaObject {
 	/// </summary>
 	/// <param name="b">The object being coerced.</param>
 	/// <param name="value">if set to <c>true</c> [value].</param>
-	private static void SetHasLabel(AvaloniaObject b, bool value) {
-		b.SetValue(HasLabelProperty, value);
+	private static void SetHasLabel(AvaloniaObject obj, bool value) {
+		obj.SetValue(HasLabelProperty, value);
 	}
 
 	/// <summary>
@@ -345,12 +345,12 @@ public partial class BarControlService : AvaloniaObject {
 	/// </summary>
 	/// <param name="b">The object being coerced.</param>
 	/// <param name="value">The value.</param>
-	private static void SetDefaultKey(AvaloniaObject b, string value) {
-		b.SetValue(DefaultKeyProperty, value);
+	private static void SetDefaultKey(AvaloniaObject obj, string value) {
+		obj.SetValue(DefaultKeyProperty, value);
 	}
 
-	private static IImage GetMissingIcon(VariantSize b) {
-		return (b == VariantSize.Large) ? (missingIconLarge ??= new MissingIcon32()) : (missingIconSmall ??= new MissingIcon16());
+	private static IImage GetMissingIcon(VariantSize variantSize) {
+		return (variantSize == VariantSize.Large) ? (missingIconLarge ??= new MissingIcon32()) : (missingIconSmall ??= new MissingIcon16());
 	}
 
 	/// <summary>

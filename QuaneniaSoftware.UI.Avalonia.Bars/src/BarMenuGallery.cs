@@ -185,28 +185,28 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         }
     }
 
-    private IDataTemplate CoerceCategoryHeaderTemplate(IDataTemplate b)
+    private IDataTemplate CoerceCategoryHeaderTemplate(IDataTemplate template)
     {
-        return b ?? DefaultCategoryHeaderTemplate;
+        return template ?? DefaultCategoryHeaderTemplate;
     }
 
-    private IEnumerable CoerceItemsSource(IEnumerable b)
+    private IEnumerable CoerceItemsSource(IEnumerable itemsSource)
     {
         // Save the original used as coercion input
-        this.originalItemsSource = b;
+        this.originalItemsSource = itemsSource;
 
         if (this.IsCategorizing)
         {
-            if (b is ICollectionView iCollectionView)
+            if (itemsSource is ICollectionView iCollectionView)
             {
                 // Apply the filter only when filtering is enabled
                 iCollectionView.Filter = this.CanFilter ? new Predicate<object>(this.FilterItem) : null;
 
                 // Use custom enumerable
-                b = new GroupItemUnionEnumerable(iCollectionView);
+                itemsSource = new GroupItemUnionEnumerable(iCollectionView);
             }
         }
-        else if (b is ICollectionView plainView && Equals(plainView.Filter, new Predicate<object>(this.FilterItem)))
+        else if (itemsSource is ICollectionView plainView && Equals(plainView.Filter, new Predicate<object>(this.FilterItem)))
         {
             // Remove the category filter applied while categorizing
             plainView.Filter = null;
@@ -215,7 +215,7 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         // Refresh the filter to reflect latest grouping
         this.UpdateIsFilterButtonVisible();
 
-        return b;
+        return itemsSource;
     }
 
     private BarMenuItem CreateFilterMenuItem(string category)
@@ -319,12 +319,12 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         this.UpdateIsFilterButtonVisible();
     }
 
-    private void OnFilterButtonClosed(object sender, RoutedEventArgs b)
+    private void OnFilterButtonClosed(object sender, RoutedEventArgs e)
     {
         this.filterButton?.Items.Clear();
     }
 
-    private void OnFilterButtonOpening(object sender, CancelRoutedEventArgs b)
+    private void OnFilterButtonOpening(object sender, CancelRoutedEventArgs e)
     {
         if (this.filterButton != null)
             if (this.originalItemsSource is ICollectionView iCollectionView && iCollectionView.HasGroups)
@@ -338,13 +338,13 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
                 }
     }
 
-    private bool FilterItem(object b)
+    private bool FilterItem(object item)
     {
         if (!string.IsNullOrEmpty(this.SelectedFilterCategory))
         {
             if (this.originalItemsSource is ICollectionView iCollectionView && iCollectionView.HasGroups)
             {
-                var groupName = iCollectionView.ResolveGroupName(b);
+                var groupName = iCollectionView.ResolveGroupName(item);
                 return string.Compare(groupName, this.SelectedFilterCategory, StringComparison.OrdinalIgnoreCase) == 0;
             }
         }
@@ -369,10 +369,10 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         UpdatePseudoClasses();
     }
 
-    private static void OnScrollChanged(BarMenuGallery b, RoutedEventArgs c)
+    private static void OnScrollChanged(BarMenuGallery gallery, RoutedEventArgs e)
     {
         // Kick off rendering to take the scroll changes into account
-        b.InvalidateVisual();
+        gallery.InvalidateVisual();
     }
 
     private void OnSelectedFilterCategoryPropertyChanged()
@@ -414,16 +414,16 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         return this.resizablePanel;
     }
 
-    private void SetResizablePanel(BarMenuGalleryResizablePanel b)
+    private void SetResizablePanel(BarMenuGalleryResizablePanel panel)
     {
-        this.resizablePanel = b;
+        this.resizablePanel = panel;
     }
 
-    private void SelectFilterCategory(string b)
+    private void SelectFilterCategory(string category)
     {
-        if (b == string.Empty)
-            b = null;
-        this.SelectedFilterCategory = b;
+        if (category == string.Empty)
+            category = null;
+        this.SelectedFilterCategory = category;
     }
 
     internal double? SurroundingMenuItemMaxWidth
@@ -432,11 +432,11 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
         set => this.surroundingMenuItemMaxWidth = value;
     }
 
-    private static void ApplyItemTemplateSelector(BarMenuGallery b, Control c, object e)
+    private static void ApplyItemTemplateSelector(BarMenuGallery gallery, Control container, object item)
     {
-        if (!ReferenceEquals(c, e) && c is ContentControl contentControl)
+        if (!ReferenceEquals(container, item) && container is ContentControl contentControl)
             if (!contentControl.IsSet(ContentControl.ContentTemplateProperty))
-                if (b?.ItemTemplateSelector?.SelectTemplate(e, c) is IDataTemplate additionalItemTemplate)
+                if (gallery?.ItemTemplateSelector?.SelectTemplate(item, container) is IDataTemplate additionalItemTemplate)
                     contentControl.SetCurrentValue(ContentControl.ContentTemplateProperty, additionalItemTemplate);
     }
 
@@ -620,14 +620,14 @@ public class BarMenuGallery : BarGalleryBase, IDragResizableControl
     /// <value><c>true</c> to use menu item indent area around gallery items; otherwise, <c>false</c>.</value>
     public bool UseMenuItemIndent => this.GetValue(UseMenuItemIndentProperty);
 
-    private object GetUseMenuItemAppearance(BarGalleryItem b)
+    private object GetUseMenuItemAppearance(BarGalleryItem item)
     {
         return this.UseMenuItemAppearance;
     }
 
-    private void OnSelectFilterCategoryCommandExecute(string b)
+    private void OnSelectFilterCategoryCommandExecute(string category)
     {
-        this.SelectFilterCategory(b);
+        this.SelectFilterCategory(category);
         if (this.filterButton?.IsOpen ?? false)
             this.filterButton.Close();
     }

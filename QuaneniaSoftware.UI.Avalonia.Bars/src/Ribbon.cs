@@ -236,10 +236,10 @@ public partial class Ribbon : SelectingItemsControl, ICustomKeyboardNavigation, 
 		return b;
 	}
 
-	private static RibbonQuickAccessToolBarMode CoerceQuickAccessToolBarMode(AvaloniaObject b, RibbonQuickAccessToolBarMode c)
+	private static RibbonQuickAccessToolBarMode CoerceQuickAccessToolBarMode(AvaloniaObject obj, RibbonQuickAccessToolBarMode value)
 	{
-		if (((Ribbon)b).QuickAccessToolBar == null)
+		if (((Ribbon)obj).QuickAccessToolBar == null)
 			return RibbonQuickAccessToolBarMode.None;
-		return c;
+		return value;
 	}
 }

@@ -228,28 +228,28 @@ public partial class RibbonGroup : global::Avalonia.Controls.ItemsControl, IVari
         return b;
     }
 
-    private static bool CoerceIsAnimationEnabled(global::Avalonia.AvaloniaObject b, bool c)
+    private static bool CoerceIsAnimationEnabled(global::Avalonia.AvaloniaObject obj, bool value)
     {
-        RibbonGroup ribbonGroup = b as RibbonGroup;
+        RibbonGroup ribbonGroup = obj as RibbonGroup;
         if ((object)ribbonGroup != null)
         {
-            ribbonGroup.IsPopupPresenterAnimationEnabled = !false.Equals(c);
+            ribbonGroup.IsPopupPresenterAnimationEnabled = !false.Equals(value);
             if (ribbonGroup.VariantSize == VariantSize.Collapsed)
             {
                 return false;
             }
-            return c;
+            return value;
         }
-        return c;
+        return value;
     }
 
-    private static bool CoerceIsVisible(global::Avalonia.AvaloniaObject b, bool c)
+    private static bool CoerceIsVisible(global::Avalonia.AvaloniaObject obj, bool value)
     {
-        RibbonGroup ribbonGroup = b as RibbonGroup;
+        RibbonGroup ribbonGroup = obj as RibbonGroup;
         if ((object)ribbonGroup != null && ribbonGroup.LayoutMode == RibbonLayoutMode.Simplified && ribbonGroup.VariantSize == VariantSize.Collapsed)
         {
             return false;
         }
-        return c;
+        return value;
     }
 }

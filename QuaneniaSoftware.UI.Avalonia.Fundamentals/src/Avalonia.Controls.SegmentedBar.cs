@@ -69,7 +69,7 @@ public partial class SegmentedBar : SelectingItemsControl, IOrientedElement
 	/// Called when an avalonia property is changed.
 	/// </summary>
 	/// <param name="c">The event data.</param>
-	private void OnItemContainerThemeChanged(AvaloniaPropertyChangedEventArgs c) {
+	private void OnItemContainerThemeChanged(AvaloniaPropertyChangedEventArgs e) {
 		InvalidateArrange();
 	}
 	
@@ -77,7 +77,7 @@ public partial class SegmentedBar : SelectingItemsControl, IOrientedElement
 	/// Called when an avalonia property is changed.
 	/// </summary>
 	/// <param name="c">The event data.</param>
-	private void OnOrientationChanged(AvaloniaPropertyChangedEventArgs c) {
+	private void OnOrientationChanged(AvaloniaPropertyChangedEventArgs e) {
 		UpdatePseudoClasses();
 	}
 	

@@ -61,10 +61,10 @@ public partial class UserPromptControl {
 		return footerClipboardText;
 	}
 
-	private static bool CoerceHasAlignedHeader(AvaloniaObject c, bool baseValue) {
+	private static bool CoerceHasAlignedHeader(AvaloniaObject obj, bool baseValue) {
 		// Only the brushes count, not the thickness. Without a header the base value is returned
 		// unchanged.
-		if (c is UserPromptControl o && o.HasHeader)
+		if (obj is UserPromptControl o && o.HasHeader)
 			return o.HeaderBackground != null || o.HeaderBorderBrush != null;
 		return baseValue;
 	}
