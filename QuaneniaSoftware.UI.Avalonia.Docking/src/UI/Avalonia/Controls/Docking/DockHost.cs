@@ -164,7 +164,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls.Docking
 		public bool IsFloatingWindowShown => isFloating && FloatingWindow?.IsVisible == true;
 
 		/// <summary>Gets whether a drag of one of the host's containers takes that container out, rather than moving the host's floating window.</summary>
-		public bool IsSingleInnerTarget => LayoutKind == DockHostLayoutKind.Inner;
+		public bool HasInnerLayout => LayoutKind == DockHostLayoutKind.Inner;
 
 		/// <summary>Gets the layout kind of the host.</summary>
 		internal DockHostLayoutKind LayoutKind

@@ -475,7 +475,7 @@ public class ToolWindowContainer : DockingWindowContainerBase,
     /// </param>
     private void DragStart(Vector offset, PointerPressedEventArgs? pointerEventArgs, PixelPoint? launchWindowPosition) {
         var dockHost = DockHost;
-        if (dockHost != null && dockHost.IsFloatingWindowShown && !dockHost.IsSingleInnerTarget) {
+        if (dockHost != null && dockHost.IsFloatingWindowShown && !dockHost.HasInnerLayout) {
             dockHost.BeginFloatingWindowDrag(Vector.Zero, pointerEventArgs, launchWindowPosition);
             return;
         }
