@@ -14,8 +14,6 @@ public class NSStatusBar : NSObject
     private static readonly Selector _statusItemWithLength = new Selector("statusItemWithLength:");
     // Selector for removing a status item
     private static readonly Selector _removeStatusItem = new Selector("removeStatusItem:");
-    // Selector for taking a reference on the created status item
-    private static readonly Selector _retain = new Selector("retain");
 
     // Constructor initializes the NSStatusBar using the given handle
     protected NSStatusBar(IntPtr handle, bool ownsHandle = false) : base(handle, ownsHandle)
@@ -52,7 +50,7 @@ public class NSStatusBar : NSObject
         return new NSStatusItem(
             ObjCRuntime.objc_msgSend_IntPtr(
                 itemHandle,
-                _retain
+                Selectors.Retain
             )
         );
     }

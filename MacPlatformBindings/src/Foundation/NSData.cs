@@ -14,7 +14,6 @@ public class NSData : NSObject
     private static readonly Selector _dataWithBytes = new Selector("dataWithBytes:length:");
     private static readonly Selector _bytes = new Selector("bytes");
     private static readonly Selector _length = new Selector("length");
-    private static readonly Selector _retain = new Selector("retain");
 
     /// <summary>
     /// NSData is initialized via class methods (factory methods) or directly wraps a handle.
@@ -43,7 +42,7 @@ public class NSData : NSObject
             (nint)Classes.NSData, _dataWithContentsOfURL, url.Handle);
         if (dataPtr == IntPtr.Zero)
             return null;
-        return new NSData(ObjCRuntime.objc_msgSend_IntPtr(dataPtr, _retain));
+        return new NSData(ObjCRuntime.objc_msgSend_IntPtr(dataPtr, Selectors.Retain));
     }
 
     /// <summary>
@@ -65,7 +64,7 @@ public class NSData : NSObject
                 (nint)Classes.NSData, _dataWithBytes, pinnedArray.AddrOfPinnedObject(), (nuint)bytes.Length);
             if (dataPtr == IntPtr.Zero)
                 return null;
-            return new NSData(ObjCRuntime.objc_msgSend_IntPtr(dataPtr, _retain));
+            return new NSData(ObjCRuntime.objc_msgSend_IntPtr(dataPtr, Selectors.Retain));
         }
         finally
         {
