@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.UI.Avalonia.Controls
         private void CollapseBadge()
         {
             PseudoClasses.Set(":show", false);
-            PseudoClasses.Set(":hide", false);
+            PseudoClasses.Set(":hide", true);
         }
 
         /// <summary>

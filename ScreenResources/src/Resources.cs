@@ -69,15 +69,13 @@ namespace ScreenResources
 
         public static Task<string>? GetStringAsync(string path, bool throwIfNotFound = true)
         {
-            using (var stream = GetStream(path, throwIfNotFound))
-            {
-                if (stream == null)
-                    return null;
+            var stream = GetStream(path, throwIfNotFound);
+            if (stream == null)
+                return null;
 
-                using (var reader = new StreamReader(stream))
-                    return reader.ReadToEndAsync();
-
-            }
+            // The reader, and the stream with it, is disposed only when the read has finished.
+            var reader = new StreamReader(stream);
+            return reader.ReadToEndAsync().ContinueWith(read => { reader.Dispose(); return read; }, TaskScheduler.Default).Unwrap();
         }
 
         public static byte[]? GetBytes(string path, bool throwIfNotFound = true)

@@ -184,6 +184,7 @@ public class ControlTests
         view.FindControl<CheckBox>("ShowBadgesBox")!.IsChecked = false;
         Assert.False(count.IsActive);
         Assert.Equal(0, Part<Border>(count, "PART_RootContent").Opacity, 1);
+        Assert.Contains(":hide", count.Classes);
 
         view.FindControl<Button>("InboxButton")!.IsVisible = false;
         view.FindControl<CheckBox>("ShowBadgesBox")!.IsChecked = true;
